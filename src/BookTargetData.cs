@@ -1,0 +1,21 @@
+using UnityEngine;
+
+/// <summary>
+/// One book-collecting goal. The constructor leaves model null.
+/// </summary>
+public class BookTargetData
+{
+    public bool beCollected;
+    public ElementColor color;
+    public int numRequire;
+    public int numCollected;
+    public ElementModel model;
+    
+    public BookTargetData()
+    {
+        beCollected = false;
+        color = ElementColor.None;
+        numRequire = 0;
+        numCollected = 0;
+    }
+}

@@ -1,0 +1,4 @@
+public enum GameEventType{
+None=0,
+FestivalA=0,
+}

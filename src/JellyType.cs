@@ -1,0 +1,6 @@
+using System;
+[Serializable]
+public enum JellyType{
+Normal=0,
+ColorGroup=1,
+}

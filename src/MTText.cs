@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.UI;
+using EasyAlphabetArabic.Helpers;
+using EasyAlphabetArabic;
+
+
+public class MTText : Text 
+{
+    public void Update()
+    {
+        if (Input.GetKeyDown(KeyCode.A))
+        {
+            // Runs only on the frame A goes down, passing null instead of the current text.
+            text = EasyArabicCore.CorrectWithLineWrapping(null, this, 0);
+        }
+    }
+}

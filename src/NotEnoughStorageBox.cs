@@ -1,0 +1,22 @@
+using UnityEngine;
+using QuabeRex;
+
+
+public class NotEnoughStorageBox : PopupPanel 
+{
+    /// <summary>
+    /// Escape closes the box only when the base allows it.
+    /// </summary>
+    public override bool CanEscape ()
+    {
+        if (!base.CanEscape ())
+            return false;
+
+        this.OnClose ();
+        return true;
+    }
+
+    public void OnClose () {
+        PopupPanelManager.Current.HideNotEnoughStorageBox (this);
+    }
+}
