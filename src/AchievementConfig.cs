@@ -23,7 +23,7 @@ public class AchievementConfig
     public void TryGotAchievementIds()
     {
         var user = GameManager.Instance.User;
-        var social = QuabeRex.Singleton<QuabeRex.UnitySocial>.Instance;
+        var social = QuabeRex.Singleton<UnitySocial>.Instance;
         foreach( var pair in taskConditionAchievementIds )
         {
             // Achievements that are already completed are skipped. An empty task list unlocks the

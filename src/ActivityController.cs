@@ -1,5 +1,4 @@
 using QuabeRex;
-using Utils;
 using System;
 using QuabeRex.Utils;
 using UnityEngine;

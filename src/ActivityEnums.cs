@@ -6,6 +6,7 @@ Closed=0,
 Opened=1,
 Started=2,
 Completed=3,
+Stop=Closed,
 }
 public enum ActivityType{
 EasterDay=0,

@@ -1,5 +1,4 @@
 using QuabeRex;
-using Utils;
 using System;
 using System.Collections.Generic;
 using QuabeRex.Utils;
@@ -391,7 +390,7 @@ public class ActivityManager : Singleton<ActivityManager>, IOrderAction
         return this.Controllers[type];
     }
     
-    public T GetController<T>(ActivityType type, bool autoCreate) where T : IActivityController
+    public T GetController<T>(ActivityType type, bool autoCreate = false) where T : IActivityController
     {
         var controller = GetController(type, autoCreate);
         if (controller != null && controller is T)

@@ -1,5 +1,4 @@
 using QuabeRex;
-using Utils;
 using QuabeRex.Utils;
 
 public class ActivityUserDataModel : IDataModel {

@@ -1,5 +1,5 @@
 using QuabeRex;
-using Utils;
+using QuabeRex.Utils;
 
 /// <summary>
 /// Persisted per-activity player state. Times are UTC seconds, timeLeft is in seconds, and

@@ -115,7 +115,7 @@ public class AdditionModel: ItemModel
         /// <summary>
         /// Returns null for any type without a case here, Honey included.
         /// </summary>
-        public static AdditionModel Create(AdditionType type, int hp, int rowSpan = 1, int colSpan = 1)
+        public static AdditionModel Create(AdditionType type, int hp = 1, int rowSpan = 1, int colSpan = 1)
         {
             AdditionModel rst = null;
 

@@ -26,7 +26,7 @@ public class AnimCurveInfo
     /// constructing. startScale is zero, so scale curves give an absolute scale of curve × sX.
     /// rotationZ starts at 0, so the rotation curve has no effect unless it is set.
     /// </summary>
-    public AnimCurveInfo(GameObject obj, float dX, float dY, float sX, float sY ,float durationTime = 1.0f)
+    public AnimCurveInfo(GameObject obj, float dX, float dY, float sX = 1f, float sY = 1f ,float durationTime = 1.0f)
     {
         name = obj.name;
         curveObj = obj;

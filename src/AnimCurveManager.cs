@@ -69,7 +69,7 @@ public class AnimCurveManager : MonoBehaviour
     /// <summary>
     /// An unknown name is only logged, so that info never animates and its endCallBack never runs.
     /// </summary>
-    public void CurveFlyTo(AnimCurveInfo info, string curveName)
+    public void CurveFlyTo(AnimCurveInfo info, string curveName = "GoldFlyCurve")
     {
         AnimCurveTemplate template;
         if (animCurves.TryGetValue(curveName, out template))

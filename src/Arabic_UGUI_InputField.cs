@@ -1,5 +1,4 @@
 using EasyAlphabetArabic;
-using EasyAlphabetArabic.Helpers;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,16 +1,11 @@
 using CinemaDirector;
-using DragonU3DSDK.Game.FlyProp;
-using DragonU3DSDK.Network.API.ILProtocol;
 using QuabeRex.Actions;
-using QuabeRex.Singleton;
+using QuabeRex;
 using QuabeRex.Utils;
-using QuabeRex.Utils.Debugger;
-using SpineEditor;
 using Spine.Unity;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Hop.UI.FriendTrail;
 
 /// <summary>
 /// 资源工具，通过名称获取或创建游戏对象
@@ -628,7 +623,7 @@ public class AssetUtility {
 	/// 通过名称创建元件
 	/// </summary>
 	/// <returns>The element.</returns>
-	public static Element CreateElement(ElementModel model, bool mask)
+	public static Element CreateElement(ElementModel model, bool mask = false)
 	{
 		string resName = null;
 		string bombLeadParticlePath = null;

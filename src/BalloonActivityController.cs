@@ -3,7 +3,6 @@ using QuabeRex;
 using QuabeRex.Utils;
 using System.Collections.Generic;
 using CinemaDirector;
-using QuabeRex.Network.MiniJSON;
 using System;
 using Spine.Unity;
 using Spine;

@@ -19,6 +19,8 @@ Dye=5,
 Cross=6,
 EightDirection=7,
 BigBomb2x2=8,
+BlastBomb=9,
+TimedBomb=10,
 }
 /// <summary>
 /// Values do not follow declaration order: Color 1 is lowest, then Cross 2, Straight 3, Square 4.

@@ -17,7 +17,7 @@ public class CanvasGroupFade : MonoBehaviour
 	public float fadeInTime = 0.3f;
 	public float fadeOutTime = 0.1f;
 
-	public void FadeInAnim(Action actionCallBack)
+	public void FadeInAnim(Action actionCallBack = null)
 	{
 		if (canvasGroup != null) {
 			// Fade-in starts from zero toward the alpha captured in Awake, and is ignored while a
@@ -29,7 +29,7 @@ public class CanvasGroupFade : MonoBehaviour
 		}
 	}
 
-	public void FadeOutAnim(Action actionCallBack)
+	public void FadeOutAnim(Action actionCallBack = null)
 	{
 		if (canvasGroup != null) {
 			if (!_action || _changeAplSpeed > 0) {

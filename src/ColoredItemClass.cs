@@ -14,6 +14,7 @@ MagicMirror,
 AlternaterColor,
 MushroomColor,
 Popcorn,
+Unknown=-1,
 }
 public enum HoneyJarType{
 None=0,

@@ -1,10 +1,8 @@
 using QuabeRex;
 using System;
-using cogs;
 using CinemaDirector;
 using System.Collections;
 using System.Collections.Generic;
-using HttpUtility;
 using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.SceneManagement;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using QuabeRex.Utils;
-using Utils;
 
 [System.Serializable]
 public class DiamondPayItem

@@ -3,9 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using QuabeRex;
 using QuabeRex.Utils;
-using Facebook.Unity;
 using Spine.Unity;
-using QuabeRex.Utils.ImageFilters;
 
 using ScientificRevenuePlugin;
 

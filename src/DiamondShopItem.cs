@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using QuabeRex;
 using QuabeRex.Utils;
-using QuabeRex.Utils.ImageFilters;
 using QuabeRex.Purchase;
 
 /// <summary>

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using QuabeRex;
 using QuabeRex.Utils;
 using QuabeRex.Purchase;
-using QuabeRex.Utils.ImageFilters;
 using Spine.Unity;
 /// <summary>
 /// Savings-pot tile. The pig animation, bubble text and buy buttons follow the controller's state.

@@ -1,6 +1,4 @@
 using CinemaDirector;
-using I2.Loc;
-using LevelResult;
 using QuabeRex;
 using QuabeRex.Actions;
 using QuabeRex.Utils;

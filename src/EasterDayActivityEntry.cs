@@ -1,4 +1,3 @@
-using I2.Loc;
 using QuabeRex;
 using UnityEngine;
 using UnityEngine.UI;

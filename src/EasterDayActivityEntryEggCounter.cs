@@ -1,5 +1,4 @@
 using QuabeRex;
-using Soomla.Store;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -838,6 +838,11 @@ public class EffectController : MonoBehaviour
         ShowEffectAndDestroy(path, row, col);
     }
 
+    public void ShowElimScore(float row, float col, int score, ElementColor color, int matchNo = 1)
+    {
+        throw new NotImplementedException();
+    }
+
     public void ShowHBombEffect(
         ElementColor color,
         int row,

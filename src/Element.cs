@@ -471,7 +471,7 @@ public class Element : ItemView
         ShowStillAnim ();
     }
        
-    public void ShowTriggerAnim(CellModel[] triggers, float flyTime)
+    public void ShowTriggerAnim(CellModel[] triggers = null, float flyTime = 0f)
     {
         if (element.type == ElementType.JamJar)
         {

@@ -29,6 +29,7 @@ Honey=2,
 Cloud=3,
 Tiles=4,
 RedCarpet=5,
+Soil=6,
 }
 [Serializable]
 public struct CollectionItem{
@@ -48,4 +49,7 @@ ToyDuck=2,
 Mice=3,
 Antique=4,
 Bear=101,
+Any=-1,
+Collection_Mice=Mice,
+Collection_Antique=Antique,
 }

@@ -32,7 +32,7 @@ public class FlyProp : MonoBehaviour
         }
     }
 
-    public virtual void Fly(System.Action flyItemGenerateOver, System.Action flyOver, string particlePath, bool addDelayInfo)
+    public virtual void Fly(System.Action flyItemGenerateOver, System.Action flyOver, string particlePath, bool addDelayInfo = true)
     {
         CheckTargetScale();
         FlyPropsManager.current.Fly(this, flyItemGenerateOver, flyOver, particlePath, addDelayInfo);

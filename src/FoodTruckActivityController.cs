@@ -5,7 +5,6 @@ using Spine.Unity;
 using QuabeRex;
 using QuabeRex.Utils;
 using QuabeRex.Actions;
-using DG.Tweening;
 
 /// <summary>
 /// Ice cream truck event. Each level win adds one food, up to 15, with reward tiers along the way.

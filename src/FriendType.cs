@@ -5,4 +5,6 @@ public enum FriendType{
 Facebook=2,
 MM=4,
 All=6,
+CanVisited=8,
+CanVisitAndVisited=16,
 }

@@ -6,7 +6,6 @@ using QuabeRex;
 using QuabeRex.Actions;
 using QuabeRex.Purchase;
 using QuabeRex.Utils;
-using IxbeZo;
 
 /// GameManager 在整个游戏中的持久化对象（不随着游戏场景切换而销毁）
 public class GameManager : Singleton<GameManager>, ValsaZoListener

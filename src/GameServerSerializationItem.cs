@@ -1,11 +1,6 @@
 using QuabeRex;
-using QuabeRex.Events;
-using QuabeRex.Interface;
 using QuabeRex.Utils;
-using LODGUI.Basis;
-using LuaInterface;
 using System;
-using LODSystem;
 using UnityEngine;
 
 [System.Serializable]

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using Spine.Unity;
 using QuabeRex;
 using QuabeRex.Utils;
-using UIWidgets;
 
 /// <summary>
 /// Shows a downloaded Facebook picture when there is one, otherwise a numbered default avatar.

@@ -49,8 +49,6 @@ DailyBonus,
 FeatureGiftPanel,
 GiftPanel,
 End,
-}
-public interface IOrderAction{
-IOrderActionType CurrOrderActionType();
-bool Execute();
+None=Start,
+Max=End,
 }

@@ -76,7 +76,7 @@ public class HopUIDailyBonus : PopupPanel
 		HopDailyBonusConfigItem config = HopDailyBonusConfig.Current.GetAwardAtDay(Singleton<GameManager>.Instance.User.dailybonus.dayIndex);
 		List<SystemAwardItem> awardItems = config.awailableItems;
 		Tracker.Instance.TrackDailybonus(DailyBonusTrackAction.ClaimReward, dayIndex, dayIndexInCycle, config.GetRewardString());
-		Singleton<GameManager>.Instance.User.dailybonus.Claim();
+		Singleton<GameManager>.Instance.User.dailybonus.Claim(awardItems);
 		PropertyViewDelayInfo<int> diamondDelayInfo = null;
 		PropertyViewDelayInfo<EnergyStruct> energyDelayInfo = null;
 		PropertyViewDelayInfo<int> starDelayInfo = null;

@@ -3,7 +3,6 @@ using QuabeRex.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 using Spine.Unity;
-using UIWidgets;
 
 /// <summary>
 /// Map button for a timed diamond gift, with a countdown label.

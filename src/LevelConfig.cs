@@ -86,7 +86,7 @@ public class LevelConfig
 			TargetConfig target = new TargetConfig(tjo[i]);
 			// Targets of type None are dropped here and again when writing, so they never survive
 			// a round trip.
-			if (target.type != TargetType.None)
+			if (target.type != ItemType.None)
 			{
 				targets.Add(target);
 			}
@@ -195,7 +195,7 @@ public class LevelConfig
 		dict.Add("targets", tjo);
 		for (int i = 0; i < targets.Count; i++)
 		{
-			if (targets[i].type != TargetType.None)
+			if (targets[i].type != ItemType.None)
 			{
 				tjo.Add(targets[i].GetJsonData());
 			}

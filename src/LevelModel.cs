@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using QuabeRex;
 using QuabeRex.Utils;
-using CQJson;
 
 /// <summary>
 /// Runtime state of one level, built from its config and a chosen seed. It holds moves, score,

@@ -328,7 +328,7 @@ public class MapCharactorObject : MapObject
         this._onMoveFinish = onMoveFinish;
     }
 
-    public void MoveTo(Transform pos, OnActionFinish onMoveFinish)
+    public void MoveTo(Transform pos, OnActionFinish onMoveFinish = null)
     {
         MoveFinish(true);
 

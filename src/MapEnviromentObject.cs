@@ -4,7 +4,6 @@ using UnityEngine.Rendering;
 using UnityEngine.Events;
 using System;
 using Spine.Unity;
-using IDecoration;
 
 /// <summary>
 /// Skins are children of "Skins" named by their integer index and cached by index. Missing ones are

@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using QuabeRex;
-using QuabeRex.Foundations;
 using QuabeRex.Actions;
-using QuabeRex.Extensions;
-using QuabeRex.Helpers;
 using QuabeRex.Utils;
 
 /// <summary>

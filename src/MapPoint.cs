@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Valteren.Util;
 using QuabeRex;
 using CinemaDirector;
 

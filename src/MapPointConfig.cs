@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using QuabeRex;
-using QuabeRex.Data;
 using QuabeRex.Utils;
 
-using MTGameData.Data;
 
 /// <summary>
 /// Config row for one map spot, keyed by the spot's GameObject name.

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using QuabeRex.Utils;
 using QuabeRex;
 using Spine;
-using Spine.Unity.Modules;
 using QuabeRex.Actions;
 using UnityEngine;
 using UnityEngine.UI;

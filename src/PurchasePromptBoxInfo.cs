@@ -18,7 +18,7 @@ public class PurchasePromptBoxInfo
 	/// <summary>
 	/// Looks up the item by IAP id, then delegates to the constructor below.
 	/// </summary>
-	public PurchasePromptBoxInfo(MTPurchaseResult type_, string iapId, OnExitEvent eEvent, object parameter_)
+	public PurchasePromptBoxInfo(MTPurchaseResult type_, string iapId, OnExitEvent eEvent = null, object parameter_ = null)
 		:this(type_,IAPConfig.Current.GetIAPItemByID(iapId),eEvent,parameter_)
 	{
         

@@ -3,7 +3,6 @@ using QuabeRex.Actions;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using QuabeRex.Helper;
 using QuabeRex.Purchase;
 
 /// <summary>

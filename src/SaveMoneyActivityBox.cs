@@ -2,12 +2,10 @@
 
 using QuabeRex;
 using QuabeRex.Purchase;
-using QuabeRex.Tween;
 using QuabeRex.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 using Spine.Unity;
-using QuabeRex.Tween.Easing;
 
 
 public class SaveMoneyActivityBox : PopupPanel, MTPurchaseManagerPurchaseListener

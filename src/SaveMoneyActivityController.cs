@@ -2,13 +2,10 @@
 
 using System;
 using System.Collections.Generic;
-using QuabeRex.Networking;
 using QuabeRex.Utils;
 using QuabeRex;
 using QuabeRex.Purchase;
-using Newtonsoft.Json;
 using UnityEngine;
-using GA;
 
 public class SaveMoneyActivityController : ActivityController
 {

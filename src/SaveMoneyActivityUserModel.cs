@@ -1,5 +1,4 @@
 using QuabeRex.Utils;
-using Pathfinding.Serialization.JsonFx;
 using UnityEngine;
 
 public class SaveMoneyActivityUserModel : ActivityUserModel

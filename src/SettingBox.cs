@@ -1,9 +1,4 @@
-using Cutscene;
-using Facebook.Unity;
-using MTFramework;
 using QuabeRex;
-using QuabeRex.ModelBinder;
-using QuabeRex.UI;
 using QuabeRex.Utils;
 using Spine.Unity;
 using System;

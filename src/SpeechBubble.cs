@@ -29,7 +29,7 @@ public class SpeechBubble : Bubble<SpeechBubble>
         }
     }
 
-    public void Speak(float delayTime, string content, bool autoStop, bool usePadding)
+    public void Speak(float delayTime, string content, bool autoStop = true, bool usePadding = false)
     {
         if (TestSpeechBubble.IsTestBubbleKey())
         {

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using QuabeRex;
-using QuabeRex.Data;
 using QuabeRex.Utils;
 
 using System.Text;
-using MTGameData.Data;
 
 [System.Serializable]
 public class TalkItem

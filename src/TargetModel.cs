@@ -9,7 +9,7 @@ public class TargetModelChangeInfo{
 	public int changeValue;
 	public bool showAnim;
 
-	public TargetModelChangeInfo(TargetModel targetModel_, int changeValue_, bool showAnim_){
+	public TargetModelChangeInfo(TargetModel targetModel_, int changeValue_ = 0, bool showAnim_ = true){
 		this.targetModel = targetModel_;
 		this.changeValue = changeValue_;
 		this.showAnim = showAnim_;

@@ -82,7 +82,7 @@ public class TaskInfo
         get { return _status; }
     }
 
-    public void SetStatus(TaskStatus value, bool triggerEvent)
+    public void SetStatus(TaskStatus value, bool triggerEvent = true)
     {
         // A Build request for a task with no build time jumps straight to Finish.
         if (value == TaskStatus.Build)

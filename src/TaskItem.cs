@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using QuabeRex;
-using QuabeRex.Data;
 using QuabeRex.Utils;
 
-using MTGameData.Data;
 
 /// <summary>
 /// Config row for one task. Its fields are assigned after construction.

@@ -1,5 +1,3 @@
-using CommonBehaviour;
-using MTFramework;
 using QuabeRex;
 using QuabeRex.Utils;
 using Spine;

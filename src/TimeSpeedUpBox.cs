@@ -1,6 +1,4 @@
-using Cutscene;
 using QuabeRex;
-using QuabeRex.ModelBinder;
 using UnityEngine;
 using UnityEngine.UI;
 

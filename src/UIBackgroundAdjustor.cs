@@ -1,6 +1,5 @@
 using UnityEngine;
 using QuabeRex;
-using QuabeRex.AssetLoad;
 
 public class UIBackgroundAdjustor : MonoBehaviour
 {

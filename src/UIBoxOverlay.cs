@@ -1,6 +1,5 @@
 using UnityEngine;
 using QuabeRex;
-using QuabeRex.UI;
 using QuabeRex.Utils;
 
 /// <summary>

@@ -4,6 +4,7 @@ using System;
 public class UIElementEffectBaseAction : MonoBehaviour
 {
 	protected Action _finishCallback;
+	public float time = 0.15f;
 	
 	/// <summary>
 	/// Subclasses call this first; it stops any running action, stores the callback and returns the

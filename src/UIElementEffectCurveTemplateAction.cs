@@ -12,7 +12,7 @@ public class UIElementEffectCurveTemplateAction : UIElementEffectBaseAction {
 
 	public UIElementEffectCurveTemplateAction() {}
 
-	public override float StartAction (Transform target, Action finishCallback) {
+	public override float StartAction (Transform target, Action finishCallback = null) {
 		base.StartAction (target, finishCallback);
 
         _target = target;

@@ -501,7 +501,7 @@ public class UITextLanguage : MonoBehaviour
             else
             {
 
-				foreach (KeyValuePair<string, string> item in lang.LangKeys)
+				foreach (var item in lang.LangKeys)
 				{
 					if (this.KeyMatchCheck(item.Key))
 					{

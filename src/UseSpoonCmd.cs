@@ -1,4 +1,5 @@
 using UnityEngine;
+using QuabeRex.Actions;
 
 /// <summary>
 /// Waits 1.3s for the spoon animation, then hits the cell once per frame until none of the items

@@ -1568,7 +1568,7 @@ public class UserModel {
 		}
 	}
 
-	public void ReduceStartProp(StartPropType type, int num, TrackGotSource trackSource) {
+	public void ReduceStartProp(StartPropType type, int num, TrackGotSource trackSource = TrackGotSource.PassLevel) {
 		if (num > 0) {
 			// A non-positive num is ignored silently, unlike ReduceProp.
 			IncPropVariation(SysteItemType.StartProp, type, -num, trackSource);
@@ -2552,7 +2552,7 @@ public class UserModel {
 	/// "Prop-Spoon". Int subtypes are named through their enum, and types other than Prop,
 	/// StartProp and Skin get "None".
 	/// </summary>
-	public static string GetSystemId(SysteItemType type, object subType) {
+	public static string GetSystemId(SysteItemType type, object subType = null) {
 		string tmpSubTypeStr;
 		if (type == SysteItemType.Prop) {
 			if (subType is int) {

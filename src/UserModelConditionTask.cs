@@ -1,4 +1,3 @@
-using Common.BO;
 
 public class UserModelConditionTask : UserModelCondition {
 

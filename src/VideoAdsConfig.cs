@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using QuabeRex;
+using QuabeRex.Utils;
 
 /// <summary>
 /// Rewarded-video rules. One instance is built per config file, and the user's adsConfigIndex picks

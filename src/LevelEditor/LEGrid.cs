@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using QuabeRex.Utils;
 using UnityEngine.UI;
-using QuabeRex.Managers;
-using QuabeRex.Generic;
 
 namespace LevelEditor
 {

@@ -18,7 +18,7 @@ namespace QuabeRex
         throw new ArgumentNullException();
       }
 
-      var regexParser = new Regex(@"(?<Order>\d+)\r?\n(?<StartTime>(\d\d:){2}\d\d,\d{3})-->(?<EndTime>(\d\d:){2}\d\d,\d{3})\r?\n(?<Text>(.|[\r?\n])+?(?=\r?\n\r?\n|$))");
+      var regexParser = new Regex(@"(?<Order>\d+)\r?\n(?<StartTime>(\d\d:){2}\d\d,\d{3})\s*-->\s*(?<EndTime>(\d\d:){2}\d\d,\d{3})\r?\n(?<Text>(.|[\r?\n])+?(?=\r?\n\r?\n|$))");
       var matches = regexParser.Matches(text);
       var subs = new Subtitle[matches.Count];
       for (var i = 0; i < matches.Count; i++)

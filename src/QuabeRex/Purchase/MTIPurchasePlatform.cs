@@ -4,22 +4,6 @@ using UnityEngine;
 namespace QuabeRex.Purchase
 {
 
-	public interface MTIPurchasePlatformInfo
-	{
-    bool debugInfo { get; set; }
-		void RemoveAds();
-		bool IsNotAds();
-		void RemoveAdsWithPlayTimes( int times );
-		bool IsNotAdsLeft(bool haveLowConsent = false);
-		int GetNotAdsLeftTimes();
-		void DecreaseNotAdsLeftTimes();
-		void AddNotAdsLeftTimes( int times );
-    void SetUserAge(int age);
-    int GetUserAge();
-    void Released();
-    void SetRelease(bool f);
-	}
-
 	public class MTIPurchasePlatform:MonoBehaviour
 	{
 

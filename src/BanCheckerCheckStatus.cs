@@ -1,0 +1,7 @@
+public enum BanCheckerCheckStatus
+{
+    NotChecking,
+    Checking,
+    Pass,
+    Ban,
+}

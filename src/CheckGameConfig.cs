@@ -1,0 +1,9 @@
+using System;
+
+public static class CheckGameConfig
+{
+    public static void CheckAreaId()
+    {
+        throw new NotImplementedException();
+    }
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+/// <summary>
+/// Overlay shown while waiting for a server or an ad.
+/// </summary>
+public class ConnectingServerCanvas : MonoBehaviour
+{
+    public static ConnectingServerCanvas instance { get; private set; }
+
+    void Awake()
+    {
+        instance = this;
+    }
+
+    void OnDestroy()
+    {
+        if (instance == this)
+            instance = null;
+    }
+
+    public void Show()
+    {
+        gameObject.SetActive(true);
+    }
+
+    public void Hide()
+    {
+        gameObject.SetActive(false);
+    }
+}

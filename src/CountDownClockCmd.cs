@@ -1,0 +1,25 @@
+using System;
+
+public class CountDownClockCmd : BaseCommand
+{
+    private CellModel[] _cells;
+    private int _value;
+
+    public CountDownClockCmd(CellModel[] cells, int value)
+        : base()
+    {
+        _cells = cells;
+        _value = value;
+    }
+
+    public override void Start()
+    {
+        base.Start();
+        throw new NotImplementedException();
+    }
+
+    public override void Update(float deltaTime)
+    {
+        base.Update(deltaTime);
+    }
+}

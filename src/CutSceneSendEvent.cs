@@ -1,0 +1,4 @@
+public enum CutSceneSendEvent
+{
+    CutSceneEvent_RefreshWishingTree,
+}

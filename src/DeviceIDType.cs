@@ -1,0 +1,6 @@
+public enum DeviceIDType
+{
+    IDFA,
+    IDFV,
+    AAID,
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class DyeRugView : MonoBehaviour
+{
+    public DyeRug model { get; set; }
+}

@@ -1,0 +1,9 @@
+using System;
+
+public class ElementMarkedJelly : Element
+{
+    public void TryCollectOriginal()
+    {
+        throw new NotImplementedException();
+    }
+}

@@ -1,0 +1,4 @@
+public static class IcecreamCarCustomerState
+{
+    public const IcecreamCarCustomer.ECustomerState Freeze = IcecreamCarCustomer.ECustomerState.Freeze;
+}

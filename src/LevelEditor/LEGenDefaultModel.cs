@@ -1,0 +1,24 @@
+namespace LevelEditor
+{
+    using System;
+
+    using QuabeRex.Utils;
+
+    public class LEGenDefaultModel
+    {
+        public void Clear()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void Deserialize(MTJSONObject data)
+        {
+            throw new NotImplementedException();
+        }
+
+        public MTJSONObject Serialize(MTJSONObject data = null)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

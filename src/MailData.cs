@@ -1,0 +1,6 @@
+public class MailData
+{
+    public string ID;
+    public int mailType;
+    public string Attachment;
+}

@@ -1,0 +1,9 @@
+using System;
+
+public class MapUINormal : MapUIBase
+{
+    public static int GetPlayLevelID()
+    {
+        throw new NotImplementedException();
+    }
+}

@@ -1,0 +1,5 @@
+public enum MouseState
+{
+    None,
+    MouseMoving,
+}

@@ -1,0 +1,6 @@
+public enum NetworkStatusConnectType
+{
+    Unknow,
+    Wifi,
+    CarrierData,
+}

@@ -1,0 +1,5 @@
+public enum OccurrenceType
+{
+    Possible = 0,
+    Certain = 1,
+}

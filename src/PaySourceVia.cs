@@ -1,0 +1,8 @@
+public enum PaySourceVia
+{
+    EnergyBox,
+    BuyPropItem,
+    GiftBox,
+    SaveMoneyActivityBox,
+    SpeedUp,
+}

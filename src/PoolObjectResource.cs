@@ -1,0 +1,5 @@
+public enum PoolObjectResource
+{
+    Resources = 0,
+    AssetsBundle = 1,
+}

@@ -1,0 +1,7 @@
+public enum PoolPlace
+{
+    None = 0,
+    Global,
+    Map,
+    Level,
+}

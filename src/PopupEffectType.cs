@@ -1,0 +1,4 @@
+public enum PopupEffectType
+{
+    NONE,
+}

@@ -1,0 +1,6 @@
+public enum PopupPanelCloseType
+{
+    Close,
+    OK,
+    Goto,
+}

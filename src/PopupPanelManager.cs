@@ -1,0 +1,338 @@
+using System;
+using UnityEngine;
+using QuabeRex.Utils;
+
+public class PopupPanelManager : MonoBehaviour
+{
+    public static PopupPanelManager Current { get; private set; }
+
+    void Awake()
+    {
+        Current = this;
+    }
+
+    public ShowStartBoxReason GetShowStartBoxReason()
+    {
+        throw new NotImplementedException();
+    }
+
+    public void Reset()
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowBox(PopupPanelAnimInfo animInfo)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowAlert(PopupPanelType type, AlertInfo info, AlertType alertType)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowConfirmBox(ConfirmBoxInfo info)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowStartBox(int level, PopupPanelWayType wayType, ShowStartBoxReason reason, Action onClose = null)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void HideAddStarBox(AddStarBox box, PopupPanelCloseType closeType)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void HideBalloomPromptAddFive(BalloonCollectPromptAddFive box)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowBalloonActivityMainUI(bool isAuto)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void HideBalloonActivityMainUI(BalloonActivityMainUI box)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowCharacterInfoBox(CharacterInfoBoxData data)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void HideCharacterInfoBox(CharacterInfoPanel box)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowCheatBox()
+    {
+        throw new NotImplementedException();
+    }
+
+    public void HideCheatBox(CheatPanel box)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void HideCongratulationTip(CongratulationTip box)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowDailyBonus()
+    {
+        throw new NotImplementedException();
+    }
+
+    public void HideDailyBonus(HopUIDailyBonus box, PopupPanelCloseType closeType)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowDiamondShopBox(DiamondShopBoxInfo info)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void HideDiamondShopBox(DiamondShopBox box)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowEasterDayActivityMainUI(bool isAuto)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void HideEasterDayActivityMainUI(EasterDayActivityMainUI box)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowEasterDayMapEnegyUI()
+    {
+        throw new NotImplementedException();
+    }
+
+    public void HideEasterDayMapEnegyUI(EasterDayActivityMapEnegyUI box)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowEnergyBox(EnergyBoxInfo info, PopupPanelWayType wayType)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void HideEnergyBox(EnergyBox box, PopupPanelWayType wayType, PopupPanelCloseType closeType, string gotoType = null)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowEvaluationBox()
+    {
+        throw new NotImplementedException();
+    }
+
+    public void HideEvaluationBox(EvaluationBox box)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowRatingTransistionPopup()
+    {
+        throw new NotImplementedException();
+    }
+
+    public void HideRatingGameFeedbackBox(RatingGameFeedbackBox box)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowFB1stLoginAwardBox()
+    {
+        throw new NotImplementedException();
+    }
+
+    public void HideFacebookConnectedBox(FacebookConnectedBox box)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowFoodTruckActivityMainUI(bool? isAuto = null)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void HideFoodTruckActivityMainUI(FoodTruckActivityMainUI box)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowInputNameBox(string key)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowLanguageSettingBox()
+    {
+        throw new NotImplementedException();
+    }
+
+    public void HideSettingBox(SettingBox box, PopupPanelCloseType closeType)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowNetworkDisconnectivityBox()
+    {
+        throw new NotImplementedException();
+    }
+
+    public void HideNetworkDisconnectivityBox(NetworkDisconnectivityBox box)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowNoVideoAdsBox()
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowNotEnoughStorageBox()
+    {
+        throw new NotImplementedException();
+    }
+
+    public void HideNotEnoughStorageBox(NotEnoughStorageBox box)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void HideNotiPromptBox(NoticeBox box, NoticeBoxInfo info, PopupPanelCloseType closeType)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowOpenGiftView(OpenGiftView.Data data)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowPropBuyBox(PropBuyInfo info, PopupPanelWayType wayType)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void HidePropBuyBox(PropBuyBox box, PropBuyInfo info, PopupPanelWayType wayType, PopupPanelCloseType closeType)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowMorePropBuyBox(PropBuyInfo info, PopupPanelWayType wayType)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowPropClaimBox(PropClaimInfo info, PopupPanelWayType wayType)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void HidePropClaimBox(PropClaimBox box, PropClaimInfo info, PopupPanelWayType wayType, PopupPanelCloseType closeType)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowPurchasePromptBox(PurchasePromptBoxInfo info)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void HidePurchasePromptBox(PurchasePromptBox box, PurchasePromptBoxInfo info)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void HideQuitGameConfirmBox(GameQuitComfirmBox box, PopupPanelCloseType closeType)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowResourcesDownloadBox()
+    {
+        throw new NotImplementedException();
+    }
+
+    public void HideResourcesDownloadBox(ResourcesDownloadBox box)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowRoomCompeleteBox(string info)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowSaleGiftBoxUI(DiamondPayItem payItem, string source)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowSaleFeatureGiftBoxUI(DiamondPayItem payItem, string source)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void HideSaleGiftBoxUI(PopupPanel box, PopupPanelCloseType closeType)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowSaveMoneyActivityBox(bool isAuto)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void HideSaveMoneyActivityBox(SaveMoneyActivityBox box)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowSendMessageBox(SendMessageInfo info)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowTaskUpdateUI()
+    {
+        throw new NotImplementedException();
+    }
+
+    public void HideTaskUpdateUI(TaskUpdateShow box, PopupPanelCloseType closeType)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowTimeSpeedUpBox(string taskId, PopupPanelWayType wayType = PopupPanelWayType.Normal, Action onClose = null)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void HideTimeSpeedUpBox(TimeSpeedUpBox box, PopupPanelCloseType closeType)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void ShowUserSyncChooseBox(MTJSONObject serverJson)
+    {
+        throw new NotImplementedException();
+    }
+}

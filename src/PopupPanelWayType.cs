@@ -1,0 +1,6 @@
+public enum PopupPanelWayType
+{
+    Default,
+    Normal,
+    Recover,
+}

@@ -1,0 +1,3 @@
+public enum PropConfEnumsFileEnum{
+PropConf=0,
+}

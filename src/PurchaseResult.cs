@@ -1,0 +1,5 @@
+public class PurchaseResult
+{
+    public string iapKey;
+    public int code;
+}

@@ -1,0 +1,10 @@
+namespace QuabeRex.Actions
+{
+    public abstract class MTFiniteTimeAction : MTAction
+    {
+        protected MTFiniteTimeAction(float duration)
+        {
+            Duration = duration < 0 ? 0 : duration;
+        }
+    }
+}

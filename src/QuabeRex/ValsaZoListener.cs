@@ -1,0 +1,7 @@
+namespace QuabeRex
+{
+	public interface ValsaZoListener
+	{
+		void OnAuthorChanged(bool beforeAuthorized, bool newAuthorized);
+	}
+}

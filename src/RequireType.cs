@@ -1,0 +1,7 @@
+public enum RequireType
+{
+    PreParationWindow = 0,
+    LevelTopBar,
+    LevelAddFive,
+    LevelFailed,
+}

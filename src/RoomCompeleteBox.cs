@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class RoomCompeleteBox : PopupPanel
+{
+    public static Texture2D screenShot;
+}

@@ -1,0 +1,6 @@
+public enum SaveMoneyState
+{
+    NotReachMininum,
+    ReceiveMininumButNotFull,
+    Full,
+}

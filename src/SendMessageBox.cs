@@ -1,0 +1,9 @@
+using System;
+
+public class SendMessageBox : PopupPanel
+{
+    public void OnItemSelectedChanged()
+    {
+        throw new NotImplementedException();
+    }
+}

@@ -1,0 +1,7 @@
+using System;
+using System.Collections.Generic;
+
+[Serializable]
+public class SerializableDictionary<TKey, TValue> : Dictionary<TKey, TValue>
+{
+}

@@ -1,0 +1,5 @@
+public enum ShareAction
+{
+    Send,
+    SendSucc,
+}

@@ -1,0 +1,9 @@
+public enum ShowStartBoxReason
+{
+    keepSameReason,
+    fromMapButton,
+    fromTask,
+    fromBalloonActivity,
+    fromEasterDayActivity,
+    fromFoodTruckActivity,
+}

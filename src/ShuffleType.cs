@@ -1,0 +1,5 @@
+public enum ShuffleType
+{
+    Normal = 0,
+    ContainCellsUnderCurtains = 1,
+}

@@ -1,0 +1,25 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// One shared component per type, each on its own object that survives scene loads.
+/// </summary>
+public static class SingleObject
+{
+    private static readonly Dictionary<Type, Component> _objects = new Dictionary<Type, Component>();
+
+    public static T Get<T>() where T : Component
+    {
+        Component obj;
+        if (_objects.TryGetValue(typeof(T), out obj) && obj != null)
+        {
+            return (T)obj;
+        }
+        GameObject go = new GameObject(typeof(T).Name);
+        UnityEngine.Object.DontDestroyOnLoad(go);
+        T created = go.AddComponent<T>();
+        _objects[typeof(T)] = created;
+        return created;
+    }
+}

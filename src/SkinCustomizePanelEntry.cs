@@ -1,0 +1,5 @@
+public enum SkinCustomizePanelEntry
+{
+    Edit,
+    LongPress,
+}

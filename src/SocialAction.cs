@@ -1,0 +1,5 @@
+public enum SocialAction
+{
+    Send,
+    SendSucc,
+}

@@ -1,0 +1,5 @@
+public enum SocialTrackSource
+{
+    SettingPanel,
+    SocialPanel,
+}

@@ -1,0 +1,6 @@
+public enum TOTUR_UNMASKED_OBJECT
+{
+    Other,
+    Moves,
+    Targets,
+}

@@ -1,0 +1,5 @@
+public enum TrackEasterDayGetEggType
+{
+    Map,
+    Level,
+}

@@ -1,0 +1,6 @@
+public enum TrackEasterDayPanelActionType
+{
+    Show,
+    Hide,
+    Play,
+}

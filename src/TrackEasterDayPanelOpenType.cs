@@ -1,0 +1,5 @@
+public enum TrackEasterDayPanelOpenType
+{
+    Auto,
+    Manual,
+}

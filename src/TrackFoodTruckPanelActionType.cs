@@ -1,0 +1,6 @@
+public enum TrackFoodTruckPanelActionType
+{
+    Show,
+    Hide,
+    Play,
+}

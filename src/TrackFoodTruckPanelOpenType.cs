@@ -1,0 +1,5 @@
+public enum TrackFoodTruckPanelOpenType
+{
+    DirectOpen,
+    FromEntrance,
+}

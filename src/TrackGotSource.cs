@@ -1,0 +1,19 @@
+public enum TrackGotSource
+{
+    Cheat,
+    OnLine,
+    OffLine,
+    PassLevel,
+    AddMoves,
+    PropBuyBox,
+    IAP,
+    Recharge,
+    VideoAds,
+    DailyBonus,
+    TaskUpdate,
+    FacebookAccept,
+    UnLimitEnergyOver,
+    BalloonActivity,
+    EventEasterDayActivity,
+    FoodTruckActivity,
+}

@@ -1,0 +1,4 @@
+public enum TutorConfEnumsFileEnum{
+tutoConf=0,
+tutoinswitchscenconf=1,
+}

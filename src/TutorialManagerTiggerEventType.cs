@@ -1,0 +1,11 @@
+public enum TutorialManagerTiggerEventType
+{
+    None,
+    TutorialStart,
+    TutorialFinishd,
+    CutsceneFinished,
+    UIViewShowStart,
+    UIViewShowDone,
+    HopEvnControllerUpdated,
+    HopEnvControllerInitFinish,
+}

@@ -1,0 +1,7 @@
+public enum UIHolderType
+{
+    HUD,
+    Box,
+    Info,
+    Effect,
+}

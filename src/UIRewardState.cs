@@ -1,0 +1,11 @@
+public enum UIRewardState
+{
+    ScreenIn,
+    ScreenStill,
+    ScreenOut,
+    ScreenInBonus,
+    ScreenStillBonus,
+    ScreenOutBonus,
+    ScreenInEasterDay,
+    ScreenStillEasterDay,
+}

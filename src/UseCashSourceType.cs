@@ -1,0 +1,7 @@
+public enum UseCashSourceType
+{
+    Cheat,
+    EnergyBuy,
+    PropBuy,
+    BuildingSpeedUp,
+}

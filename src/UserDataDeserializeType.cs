@@ -1,0 +1,6 @@
+public enum UserDataDeserializeType
+{
+    Local,
+    ServerOverride,
+    whole,
+}

@@ -1,0 +1,6 @@
+public enum UserDataSerializeType
+{
+    Local,
+    ServerFull,
+    whole,
+}

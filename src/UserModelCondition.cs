@@ -1,0 +1,7 @@
+public class UserModelCondition
+{
+    public virtual bool IsSatisfy(UserModel user)
+    {
+        return true;
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+public class UserSyncChooseBox : PopupPanel
+{
+    public void OnLocal()
+    {
+        throw new NotImplementedException();
+    }
+}

@@ -1,0 +1,10 @@
+public enum VideoAdsTrackAction
+{
+    ShowEntry,
+    HideEntry,
+    ClickEntry,
+    BeginPlay,
+    PlayComplete,
+    PlayFailed,
+    ClaimReward,
+}

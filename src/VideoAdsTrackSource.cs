@@ -1,0 +1,5 @@
+public enum VideoAdsTrackSource
+{
+    AddFive,
+    BuildingSpeedUp,
+}

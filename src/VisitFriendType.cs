@@ -1,0 +1,7 @@
+public enum VisitFriendType
+{
+    LocalRandom,
+    ServerRandom,
+    DefaultFriend,
+    FacebookFriend,
+}

@@ -1,0 +1,67 @@
+// Stand-in for Unity's NavMeshAgent (UnityEngine.AI): keeps its destination and speed; walking it
+// in a straight line each frame belongs with the frame loop (later issue).
+namespace UnityEngine.AI
+{
+    public class NavMeshAgent : Behaviour
+    {
+        private Vector3 _destination;
+        private bool _hasPath;
+
+        public float speed { get; set; } = 3.5f;
+        public float angularSpeed { get; set; } = 120f;
+        public float acceleration { get; set; } = 8f;
+        public float stoppingDistance { get; set; }
+        public bool autoBraking { get; set; } = true;
+        public bool updateRotation { get; set; } = true;
+        public bool updatePosition { get; set; } = true;
+        public bool isStopped { get; set; }
+        public Vector3 velocity { get; set; }
+        public bool pathPending { get { return false; } }
+        public bool hasPath { get { return _hasPath; } }
+
+        public bool isOnNavMesh
+        {
+            get { return enabled && gameObject.activeInHierarchy; }
+        }
+
+        public Vector3 destination
+        {
+            get { return _destination; }
+            set { SetDestination(value); }
+        }
+
+        public float remainingDistance
+        {
+            get { return _hasPath ? Vector3.Distance(transform.position, _destination) : 0f; }
+        }
+
+        public Vector3 desiredVelocity
+        {
+            get
+            {
+                if (!_hasPath || isStopped)
+                    return Vector3.zero;
+                Vector3 d = _destination - transform.position;
+                return d.magnitude <= stoppingDistance ? Vector3.zero : d.normalized * speed;
+            }
+        }
+
+        public bool SetDestination(Vector3 target)
+        {
+            _destination = target;
+            _hasPath = true;
+            return true;
+        }
+
+        public void ResetPath()
+        {
+            _hasPath = false;
+        }
+
+        public bool Warp(Vector3 newPosition)
+        {
+            transform.position = newPosition;
+            return true;
+        }
+    }
+}

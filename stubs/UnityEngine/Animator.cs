@@ -1,0 +1,119 @@
+// Stand-in for Unity's Animator (UnityEngine): animates nothing; keeps the played state, parameters and speed.
+// A state's length is taken as one second, so normalizedTime counts seconds since the state began.
+using System.Collections.Generic;
+using System.Text;
+
+namespace UnityEngine
+{
+    public class Animator : Behaviour
+    {
+        private readonly Dictionary<int, object> _params = new Dictionary<int, object>();
+        private readonly Dictionary<int, string> _names = new Dictionary<int, string>();
+        private readonly Dictionary<int, int> _stateHash = new Dictionary<int, int>();
+        private readonly Dictionary<int, float> _stateTime = new Dictionary<int, float>();
+
+        public float speed { get; set; } = 1f;
+        public bool applyRootMotion { get; set; }
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+
+        public static int StringToHash(string name)
+        {
+            uint crc = 0xFFFFFFFFu;
+            foreach (byte b in Encoding.UTF8.GetBytes(name ?? ""))
+            {
+                crc ^= b;
+                for (int k = 0; k < 8; k++)
+                    crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320u : crc >> 1;
+            }
+            return (int)~crc;
+        }
+
+        private int Hash(string name)
+        {
+            int h = StringToHash(name);
+            _names[h] = name;
+            return h;
+        }
+
+        public void Play(string stateName) { Play(Hash(stateName), -1, float.NegativeInfinity); }
+        public void Play(string stateName, int layer) { Play(Hash(stateName), layer, float.NegativeInfinity); }
+        public void Play(string stateName, int layer, float normalizedTime) { Play(Hash(stateName), layer, normalizedTime); }
+        public void Play(int stateNameHash) { Play(stateNameHash, -1, float.NegativeInfinity); }
+        public void Play(int stateNameHash, int layer) { Play(stateNameHash, layer, float.NegativeInfinity); }
+
+        public void Play(int stateNameHash, int layer, float normalizedTime)
+        {
+            int l = layer < 0 ? 0 : layer;
+            int h = ShortHash(stateNameHash);
+            bool same = _stateHash.TryGetValue(l, out int current) && current == h;
+            _stateHash[l] = h;
+            if (!same || !float.IsNegativeInfinity(normalizedTime))
+                _stateTime[l] = Time.time - (float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime) / Mathf.Max(speed, 0.0001f);
+        }
+
+        public void CrossFade(string stateName, float transitionDuration) { Play(stateName); }
+        public void CrossFade(string stateName, float transitionDuration, int layer) { Play(stateName, layer); }
+        public void CrossFade(int stateNameHash, float transitionDuration) { Play(stateNameHash); }
+
+        // A full path hash ("Base Layer.Name") played back is turned into its short name hash when known.
+        private int ShortHash(int hash)
+        {
+            foreach (KeyValuePair<int, string> p in _names)
+                if (StringToHash("Base Layer." + p.Value) == hash)
+                    return p.Key;
+            return hash;
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            AnimatorStateInfo info = new AnimatorStateInfo();
+            if (_stateHash.TryGetValue(layerIndex, out int h))
+            {
+                info.m_Name = h;
+                info.m_Path = h;
+                info.m_FullPath = _names.TryGetValue(h, out string n) ? StringToHash("Base Layer." + n) : h;
+                info.m_NormalizedTime = (Time.time - _stateTime[layerIndex]) * speed;
+            }
+            info.m_Length = 1f;
+            info.m_Speed = 1f;
+            return info;
+        }
+
+        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex)
+        {
+            return new AnimatorStateInfo();
+        }
+
+        public bool IsInTransition(int layerIndex)
+        {
+            return false;
+        }
+
+        public void Update(float deltaTime)
+        {
+        }
+
+        public void Rebind()
+        {
+            _stateHash.Clear();
+            _stateTime.Clear();
+        }
+
+        public void SetBool(string name, bool value) { _params[Hash(name)] = value; }
+        public void SetBool(int id, bool value) { _params[id] = value; }
+        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
+        public bool GetBool(int id) { return _params.TryGetValue(id, out object v) && v is bool b && b; }
+        public void SetFloat(string name, float value) { _params[Hash(name)] = value; }
+        public void SetFloat(int id, float value) { _params[id] = value; }
+        public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
+        public float GetFloat(int id) { return _params.TryGetValue(id, out object v) && v is float f ? f : 0f; }
+        public void SetInteger(string name, int value) { _params[Hash(name)] = value; }
+        public void SetInteger(int id, int value) { _params[id] = value; }
+        public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
+        public int GetInteger(int id) { return _params.TryGetValue(id, out object v) && v is int i ? i : 0; }
+        public void SetTrigger(string name) { _params[Hash(name)] = true; }
+        public void SetTrigger(int id) { _params[id] = true; }
+        public void ResetTrigger(string name) { _params.Remove(StringToHash(name)); }
+        public void ResetTrigger(int id) { _params.Remove(id); }
+    }
+}

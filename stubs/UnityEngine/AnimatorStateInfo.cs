@@ -1,0 +1,35 @@
+// Stand-in for Unity's AnimatorStateInfo (UnityEngine): the state an Animator layer is in.
+namespace UnityEngine
+{
+    public struct AnimatorStateInfo
+    {
+        internal int m_Name;
+        internal int m_Path;
+        internal int m_FullPath;
+        internal float m_NormalizedTime;
+        internal float m_Length;
+        internal float m_Speed;
+        internal bool m_Loop;
+
+        public int fullPathHash { get { return m_FullPath; } }
+        public int nameHash { get { return m_Path; } }
+        public int shortNameHash { get { return m_Name; } }
+        public float normalizedTime { get { return m_NormalizedTime; } }
+        public float length { get { return m_Length; } }
+        public float speed { get { return m_Speed; } }
+        public float speedMultiplier { get { return 1f; } }
+        public int tagHash { get { return 0; } }
+        public bool loop { get { return m_Loop; } }
+
+        public bool IsName(string name)
+        {
+            int hash = Animator.StringToHash(name);
+            return hash == m_FullPath || hash == m_Name || hash == m_Path;
+        }
+
+        public bool IsTag(string tag)
+        {
+            return false;
+        }
+    }
+}

@@ -1,0 +1,160 @@
+// Part of the Unity stand-in (UnityEngine): Object.Instantiate's copy of a hierarchy and its components' fields.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    internal static class Cloner
+    {
+        public static Object Clone(Object original, Transform parent, bool worldSpace, Vector3 position, Quaternion rotation, bool usePositionRotation)
+        {
+            if (ReferenceEquals(original, null) || original._destroyed)
+                throw new ArgumentException("The Object you want to instantiate is null.");
+            GameObject sourceGo = original as GameObject;
+            if (sourceGo == null && original is Component comp)
+                sourceGo = comp.gameObject;
+            if (sourceGo == null)
+            {
+                Object copy = original.ShallowCopy();
+                copy.name = original.name + "(Clone)";
+                return copy;
+            }
+
+            Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
+            List<Component> added = new List<Component>();
+            GameObject root = CloneTree(sourceGo, map, added);
+            root.name = sourceGo.name + "(Clone)";
+            foreach (Component c in added)
+                RemapFields(c, map);
+
+            Transform rt = root.transform;
+            if (usePositionRotation)
+            {
+                if (parent != null)
+                    rt.SetParent(parent, false);
+                rt.position = position;
+                rt.rotation = rotation;
+            }
+            else if (parent != null)
+            {
+                if (worldSpace)
+                {
+                    Vector3 p = rt.position;
+                    Quaternion q = rt.rotation;
+                    rt.SetParent(parent, false);
+                    rt.position = p;
+                    rt.rotation = q;
+                }
+                else
+                {
+                    rt.SetParent(parent, false);
+                }
+            }
+
+            foreach (Component c in added)
+                EngineLoop.OnComponentAdded(c);
+            return map[original];
+        }
+
+        private static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map, List<Component> added)
+        {
+            Transform st = src.transform;
+            GameObject dst = new GameObject(src.name, st is RectTransform);
+            dst.tag = src.tag;
+            dst.layer = src.layer;
+            if (!src.activeSelf)
+                dst.SetActive(false);
+            Transform dt = dst.transform;
+            dt.localPosition = st.localPosition;
+            dt.localRotation = st.localRotation;
+            dt.localScale = st.localScale;
+            if (st is RectTransform srt && dt is RectTransform drt)
+            {
+                drt.anchorMin = srt.anchorMin;
+                drt.anchorMax = srt.anchorMax;
+                drt.pivot = srt.pivot;
+                drt.sizeDelta = srt.sizeDelta;
+            }
+            map[src] = dst;
+            map[st] = dt;
+
+            foreach (Component c in src.ComponentList.ToArray())
+            {
+                if (c is Transform || c._destroyed)
+                    continue;
+                Component copy = (Component)c.ShallowCopy();
+                dst.Bind(copy);
+                map[c] = copy;
+                added.Add(copy);
+            }
+
+            for (int i = 0; i < st.childCount; i++)
+            {
+                GameObject child = CloneTree(st.GetChild(i).gameObject, map, added);
+                child.transform.SetParentRaw(dt);
+            }
+            return dst;
+        }
+
+        // Fields pointing into the copied hierarchy are pointed at the copies; arrays, lists and dictionaries
+        // are copied; a UnityEvent starts without the runtime listeners, as in Unity.
+        private static void RemapFields(Component c, Dictionary<Object, Object> map)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            for (Type t = c.GetType(); t != null && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(flags))
+                {
+                    if (f.IsLiteral)
+                        continue;
+                    object value = f.GetValue(c);
+                    object copy = CopyValue(value, map);
+                    if (!ReferenceEquals(copy, value))
+                        f.SetValue(c, copy);
+                }
+            }
+        }
+
+        private static object CopyValue(object value, Dictionary<Object, Object> map)
+        {
+            if (value == null)
+                return null;
+            if (value is Object o)
+                return map.TryGetValue(o, out Object mapped) ? mapped : value;
+            if (value is Events.UnityEventBase)
+                return Activator.CreateInstance(value.GetType());
+            Type type = value.GetType();
+            if (value is Array arr)
+            {
+                Array copy = (Array)arr.Clone();
+                for (int i = 0; i < copy.Length; i++)
+                    if (copy.GetValue(i) is Object e && map.TryGetValue(e, out Object m))
+                        copy.SetValue(m, i);
+                return copy;
+            }
+            if (!type.IsGenericType)
+                return value;
+            Type def = type.GetGenericTypeDefinition();
+            if (def == typeof(List<>))
+            {
+                IList copy = (IList)Activator.CreateInstance(type);
+                foreach (object e in (IList)value)
+                    copy.Add(e is Object eo && map.TryGetValue(eo, out Object m) ? m : e);
+                return copy;
+            }
+            if (def == typeof(Dictionary<,>))
+            {
+                IDictionary copy = (IDictionary)Activator.CreateInstance(type);
+                foreach (DictionaryEntry e in (IDictionary)value)
+                {
+                    object v = e.Value is Object eo && map.TryGetValue(eo, out Object m) ? m : e.Value;
+                    copy[e.Key] = v;
+                }
+                return copy;
+            }
+            return value;
+        }
+    }
+}

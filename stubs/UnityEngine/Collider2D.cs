@@ -1,0 +1,14 @@
+// Stand-in for Unity's Collider2D (UnityEngine): keeps its state; there is no physics here.
+namespace UnityEngine
+{
+    public class Collider2D : Behaviour
+    {
+        public bool isTrigger { get; set; }
+        public Vector2 offset { get; set; }
+
+        public Rigidbody2D attachedRigidbody
+        {
+            get { return GetComponentInParent<Rigidbody2D>(); }
+        }
+    }
+}

@@ -1,0 +1,424 @@
+// Stand-in for Unity's GameObject (UnityEngine): a node of the hierarchy holding components.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        private static readonly List<GameObject> s_all = new List<GameObject>();
+
+        private readonly List<Component> _components = new List<Component>();
+        private Transform _transform;
+        private bool _activeSelf = true;
+        private string _tag = "Untagged";
+        internal string _sceneName = SceneManagement.SceneManager.CreationScene;
+
+        public GameObject() : this("New Game Object")
+        {
+        }
+
+        public GameObject(string name) : this(name, null)
+        {
+        }
+
+        public GameObject(string name, params Type[] components)
+        {
+            this.name = name;
+            s_all.Add(this);
+            _transform = new Transform();
+            Bind(_transform);
+            if (components != null)
+                foreach (Type t in components)
+                    AddComponent(t);
+        }
+
+        internal GameObject(string name, bool rectTransform)
+        {
+            this.name = name;
+            s_all.Add(this);
+            _transform = rectTransform ? new RectTransform() : new Transform();
+            Bind(_transform);
+        }
+
+        internal static List<GameObject> AllGameObjects()
+        {
+            s_all.RemoveAll(g => g._destroyed);
+            return new List<GameObject>(s_all);
+        }
+
+        internal List<Component> ComponentList
+        {
+            get { return _components; }
+        }
+
+        public GameObject gameObject
+        {
+            get { return this; }
+        }
+
+        public Transform transform
+        {
+            get { return _transform; }
+        }
+
+        public int layer { get; set; }
+
+        public SceneManagement.Scene scene
+        {
+            get { return new SceneManagement.Scene(_sceneName); }
+        }
+
+        public string tag
+        {
+            get { return _tag; }
+            set { _tag = value; }
+        }
+
+        public bool CompareTag(string tag)
+        {
+            return _tag == tag;
+        }
+
+        public bool activeSelf
+        {
+            get { return _activeSelf; }
+        }
+
+        public bool activeInHierarchy
+        {
+            get
+            {
+                if (_destroyed || !_activeSelf)
+                    return false;
+                Transform p = _transform.parent;
+                return p == null || p.gameObject.activeInHierarchy;
+            }
+        }
+
+        public void SetActive(bool value)
+        {
+            if (_activeSelf == value)
+                return;
+            bool wasActive = activeInHierarchy;
+            _activeSelf = value;
+            if (wasActive != activeInHierarchy)
+                EngineLoop.OnActiveChanged(this, !wasActive);
+        }
+
+        public static GameObject CreatePrimitive(PrimitiveType type)
+        {
+            GameObject go = new GameObject(type.ToString());
+            go.AddComponent<MeshFilter>();
+            go.AddComponent<MeshRenderer>();
+            return go;
+        }
+
+        public static GameObject Find(string name)
+        {
+            if (string.IsNullOrEmpty(name))
+                return null;
+            if (name.IndexOf('/') >= 0)
+            {
+                bool rooted = name[0] == '/';
+                string path = rooted ? name.Substring(1) : name;
+                int slash = path.IndexOf('/');
+                string first = slash < 0 ? path : path.Substring(0, slash);
+                foreach (GameObject go in AllGameObjects())
+                {
+                    if (!go.activeInHierarchy || go.name != first)
+                        continue;
+                    if (rooted && go.transform.parent != null)
+                        continue;
+                    if (slash < 0)
+                        return go;
+                    Transform t = go.transform.Find(path.Substring(slash + 1));
+                    if (t != null && t.gameObject.activeInHierarchy)
+                        return t.gameObject;
+                }
+                return null;
+            }
+            foreach (GameObject go in AllGameObjects())
+                if (go.activeInHierarchy && go.name == name)
+                    return go;
+            return null;
+        }
+
+        public static GameObject FindWithTag(string tag)
+        {
+            return FindGameObjectWithTag(tag);
+        }
+
+        public static GameObject FindGameObjectWithTag(string tag)
+        {
+            foreach (GameObject go in AllGameObjects())
+                if (go.activeInHierarchy && go._tag == tag)
+                    return go;
+            return null;
+        }
+
+        public static GameObject[] FindGameObjectsWithTag(string tag)
+        {
+            List<GameObject> result = new List<GameObject>();
+            foreach (GameObject go in AllGameObjects())
+                if (go.activeInHierarchy && go._tag == tag)
+                    result.Add(go);
+            return result.ToArray();
+        }
+
+        internal void Bind(Component c)
+        {
+            c._gameObject = this;
+            if (c is Transform t && _transform != null && _transform != t)
+            {
+                // Replacing a Transform by a RectTransform (as Unity does when a UI component is added).
+                t.CopyFrom(_transform);
+                int i = _components.IndexOf(_transform);
+                _components[i] = t;
+                _transform._destroyed = true;
+                _transform = t;
+                return;
+            }
+            _components.Add(c);
+        }
+
+        public T AddComponent<T>() where T : Component
+        {
+            return (T)AddComponent(typeof(T));
+        }
+
+        public Component AddComponent(Type componentType)
+        {
+            if (componentType == typeof(Transform))
+                return _transform;
+            if (componentType == typeof(RectTransform) && _transform is RectTransform)
+                return _transform;
+            Component c = (Component)Activator.CreateInstance(componentType, true);
+            if (c is RectTransform rt && _transform != null)
+            {
+                Bind(rt);
+                return rt;
+            }
+            Bind(c);
+            EngineLoop.OnComponentAdded(c);
+            return c;
+        }
+
+        internal void RemoveComponent(Component c)
+        {
+            _components.Remove(c);
+        }
+
+        public T GetComponent<T>()
+        {
+            foreach (Component c in _components)
+                if (c is T found && !c._destroyed)
+                    return found;
+            return default(T);
+        }
+
+        public Component GetComponent(Type type)
+        {
+            foreach (Component c in _components)
+                if (type.IsInstanceOfType(c) && !c._destroyed)
+                    return c;
+            return null;
+        }
+
+        public Component GetComponent(string type)
+        {
+            foreach (Component c in _components)
+                if (c.GetType().Name == type && !c._destroyed)
+                    return c;
+            return null;
+        }
+
+        public T[] GetComponents<T>()
+        {
+            List<T> result = new List<T>();
+            GetComponents(result);
+            return result.ToArray();
+        }
+
+        public void GetComponents<T>(List<T> results)
+        {
+            results.Clear();
+            foreach (Component c in _components)
+                if (c is T found && !c._destroyed)
+                    results.Add(found);
+        }
+
+        public Component[] GetComponents(Type type)
+        {
+            List<Component> result = new List<Component>();
+            foreach (Component c in _components)
+                if (type.IsInstanceOfType(c) && !c._destroyed)
+                    result.Add(c);
+            return result.ToArray();
+        }
+
+        public T GetComponentInChildren<T>()
+        {
+            return GetComponentInChildren<T>(false);
+        }
+
+        public T GetComponentInChildren<T>(bool includeInactive)
+        {
+            T[] all = GetComponentsInChildren<T>(includeInactive);
+            return all.Length > 0 ? all[0] : default(T);
+        }
+
+        public Component GetComponentInChildren(Type type)
+        {
+            Component[] all = GetComponentsInChildren(type, false);
+            return all.Length > 0 ? all[0] : null;
+        }
+
+        public T[] GetComponentsInChildren<T>()
+        {
+            return GetComponentsInChildren<T>(false);
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        {
+            List<T> result = new List<T>();
+            GetComponentsInChildren(includeInactive, result);
+            return result.ToArray();
+        }
+
+        public void GetComponentsInChildren<T>(List<T> results)
+        {
+            GetComponentsInChildren(false, results);
+        }
+
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
+        {
+            results.Clear();
+            CollectInChildren(this, includeInactive, results);
+        }
+
+        private static void CollectInChildren<T>(GameObject go, bool includeInactive, List<T> results)
+        {
+            if (!includeInactive && !go.activeInHierarchy)
+                return;
+            foreach (Component c in go._components)
+                if (c is T found && !c._destroyed)
+                    results.Add(found);
+            for (int i = 0; i < go._transform.childCount; i++)
+                CollectInChildren(go._transform.GetChild(i).gameObject, includeInactive, results);
+        }
+
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+        {
+            List<Component> all = new List<Component>();
+            CollectInChildren(this, includeInactive, all);
+            return all.FindAll(c => type.IsInstanceOfType(c)).ToArray();
+        }
+
+        public T GetComponentInParent<T>()
+        {
+            for (Transform t = _transform; t != null; t = t.parent)
+            {
+                if (!t.gameObject.activeInHierarchy)
+                    continue;
+                T found = t.gameObject.GetComponent<T>();
+                if (found != null)
+                    return found;
+            }
+            return default(T);
+        }
+
+        public Component GetComponentInParent(Type type)
+        {
+            for (Transform t = _transform; t != null; t = t.parent)
+            {
+                Component found = t.gameObject.GetComponent(type);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        public T[] GetComponentsInParent<T>()
+        {
+            return GetComponentsInParent<T>(false);
+        }
+
+        public T[] GetComponentsInParent<T>(bool includeInactive)
+        {
+            List<T> result = new List<T>();
+            for (Transform t = _transform; t != null; t = t.parent)
+            {
+                if (!includeInactive && !t.gameObject.activeInHierarchy)
+                    continue;
+                result.AddRange(t.gameObject.GetComponents<T>());
+            }
+            return result.ToArray();
+        }
+
+        public void SendMessage(string methodName)
+        {
+            SendMessage(methodName, null);
+        }
+
+        public void SendMessage(string methodName, object value)
+        {
+            foreach (Component c in _components.ToArray())
+                if (c is MonoBehaviour mb && !c._destroyed)
+                    CallByName(mb, methodName, value);
+        }
+
+        public void BroadcastMessage(string methodName)
+        {
+            BroadcastMessage(methodName, null);
+        }
+
+        public void BroadcastMessage(string methodName, object parameter)
+        {
+            if (!activeInHierarchy)
+                return;
+            SendMessage(methodName, parameter);
+            for (int i = 0; i < _transform.childCount; i++)
+                _transform.GetChild(i).gameObject.BroadcastMessage(methodName, parameter);
+        }
+
+        internal static object CallByName(object target, string methodName, object value)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                foreach (MethodInfo m in t.GetMethods(flags | BindingFlags.DeclaredOnly))
+                {
+                    if (m.Name != methodName)
+                        continue;
+                    ParameterInfo[] ps = m.GetParameters();
+                    if (ps.Length == 0)
+                        return m.Invoke(target, null);
+                    if (ps.Length == 1)
+                        return m.Invoke(target, new[] { value });
+                }
+            }
+            return null;
+        }
+
+        internal override void DestroyNow()
+        {
+            if (_destroyed)
+                return;
+            for (int i = _transform.childCount - 1; i >= 0; i--)
+                _transform.GetChild(i).gameObject.DestroyNow();
+            foreach (Component c in _components.ToArray())
+            {
+                if (c is Transform)
+                    continue;
+                EngineLoop.OnComponentDestroyed(c);
+                c._destroyed = true;
+            }
+            _transform.SetParentRaw(null);
+            _transform._destroyed = true;
+            _destroyed = true;
+            s_all.Remove(this);
+        }
+    }
+}

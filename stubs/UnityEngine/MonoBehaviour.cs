@@ -1,0 +1,86 @@
+// Stand-in for Unity's MonoBehaviour (UnityEngine): base of the scripts; coroutines and Invoke run on the engine loop.
+using System.Collections;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public class MonoBehaviour : Behaviour
+    {
+        public bool useGUILayout { get; set; } = true;
+
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            if (routine == null)
+                throw new System.NullReferenceException("routine is null");
+            return EngineLoop.StartCoroutine(this, routine, null);
+        }
+
+        public Coroutine StartCoroutine(string methodName)
+        {
+            return StartCoroutine(methodName, null);
+        }
+
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            IEnumerator routine = GameObject.CallByName(this, methodName, value) as IEnumerator;
+            if (routine == null)
+                return null;
+            return EngineLoop.StartCoroutine(this, routine, methodName);
+        }
+
+        public void StopCoroutine(IEnumerator routine)
+        {
+            EngineLoop.StopCoroutines(this, c => ReferenceEquals(c.routine, routine));
+        }
+
+        public void StopCoroutine(Coroutine routine)
+        {
+            EngineLoop.StopCoroutine(routine);
+        }
+
+        public void StopCoroutine(string methodName)
+        {
+            EngineLoop.StopCoroutines(this, c => c.methodName == methodName);
+        }
+
+        public void StopAllCoroutines()
+        {
+            EngineLoop.StopCoroutines(this, null);
+        }
+
+        public void Invoke(string methodName, float time)
+        {
+            EngineLoop.AddInvoke(this, methodName, time, -1f);
+        }
+
+        public void InvokeRepeating(string methodName, float time, float repeatRate)
+        {
+            EngineLoop.AddInvoke(this, methodName, time, repeatRate);
+        }
+
+        public void CancelInvoke()
+        {
+            EngineLoop.CancelInvoke(this, null);
+        }
+
+        public void CancelInvoke(string methodName)
+        {
+            EngineLoop.CancelInvoke(this, methodName);
+        }
+
+        public bool IsInvoking()
+        {
+            return EngineLoop.IsInvoking(this, null);
+        }
+
+        public bool IsInvoking(string methodName)
+        {
+            return EngineLoop.IsInvoking(this, methodName);
+        }
+
+        public static void print(object message)
+        {
+            Debug.Log(message);
+        }
+    }
+}

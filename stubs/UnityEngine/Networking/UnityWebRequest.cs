@@ -1,0 +1,102 @@
+// Stand-in for Unity's UnityWebRequest (UnityEngine.Networking): completes when sent (file:// read, other hosts fail).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Networking
+{
+    public class UnityWebRequest : IDisposable
+    {
+        public const string kHttpVerbGET = "GET";
+        public const string kHttpVerbPOST = "POST";
+
+        private readonly Dictionary<string, string> _headers = new Dictionary<string, string>();
+
+        public UnityWebRequest()
+        {
+        }
+
+        public UnityWebRequest(string url) : this(url, kHttpVerbGET)
+        {
+        }
+
+        public UnityWebRequest(string url, string method)
+        {
+            this.url = url;
+            this.method = method;
+        }
+
+        public string url { get; set; }
+        public string method { get; set; } = kHttpVerbGET;
+        public DownloadHandler downloadHandler { get; set; }
+        public string error { get; private set; }
+        public bool isDone { get; private set; }
+        public long responseCode { get; private set; }
+        public int timeout { get; set; }
+        public ulong downloadedBytes { get; private set; }
+        public float downloadProgress { get { return isDone ? 1f : 0f; } }
+
+        public bool isError
+        {
+            get { return error != null; }
+        }
+
+        public bool isNetworkError
+        {
+            get { return error != null && responseCode == 0; }
+        }
+
+        public bool isHttpError
+        {
+            get { return responseCode >= 400; }
+        }
+
+        public static UnityWebRequest Get(string uri)
+        {
+            return new UnityWebRequest(uri, kHttpVerbGET) { downloadHandler = new DownloadHandlerBuffer() };
+        }
+
+        public void SetRequestHeader(string name, string value)
+        {
+            _headers[name] = value;
+        }
+
+        public string GetRequestHeader(string name)
+        {
+            return _headers.TryGetValue(name, out string v) ? v : null;
+        }
+
+        public UnityWebRequestAsyncOperation Send()
+        {
+            return SendWebRequest();
+        }
+
+        public UnityWebRequestAsyncOperation SendWebRequest()
+        {
+            UrlLoader.Fetch(url, out byte[] data, out string err, out long code);
+            error = err;
+            responseCode = code;
+            if (data != null)
+            {
+                if (downloadHandler == null)
+                    downloadHandler = new DownloadHandlerBuffer();
+                downloadHandler._data = data;
+                downloadedBytes = (ulong)data.Length;
+            }
+            isDone = true;
+            UnityWebRequestAsyncOperation op = new UnityWebRequestAsyncOperation { webRequest = this };
+            op.Complete();
+            return op;
+        }
+
+        public void Abort()
+        {
+            if (!isDone)
+                error = "Request aborted";
+            isDone = true;
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+}

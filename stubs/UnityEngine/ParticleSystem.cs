@@ -1,0 +1,212 @@
+// Stand-in for Unity's ParticleSystem (UnityEngine): emits nothing; keeps play state and the module settings scripts set.
+namespace UnityEngine
+{
+    public class ParticleSystem : Component
+    {
+        public struct MinMaxCurve
+        {
+            public float constant;
+
+            public MinMaxCurve(float constant)
+            {
+                this.constant = constant;
+            }
+
+            public static implicit operator MinMaxCurve(float constant)
+            {
+                return new MinMaxCurve(constant);
+            }
+        }
+
+        public struct MinMaxGradient
+        {
+            public Color color;
+
+            public MinMaxGradient(Color color)
+            {
+                this.color = color;
+            }
+
+            public static implicit operator MinMaxGradient(Color color)
+            {
+                return new MinMaxGradient(color);
+            }
+        }
+
+        public struct MainModule
+        {
+            private readonly ParticleSystem _owner;
+
+            internal MainModule(ParticleSystem owner)
+            {
+                _owner = owner;
+            }
+
+            public MinMaxGradient startColor
+            {
+                get { return _owner._startColor; }
+                set { _owner._startColor = value; }
+            }
+
+            public MinMaxCurve startSize
+            {
+                get { return _owner.startSize; }
+                set { _owner.startSize = value.constant; }
+            }
+
+            public MinMaxCurve startSpeed
+            {
+                get { return _owner.startSpeed; }
+                set { _owner.startSpeed = value.constant; }
+            }
+
+            public MinMaxCurve startLifetime
+            {
+                get { return _owner.startLifetime; }
+                set { _owner.startLifetime = value.constant; }
+            }
+
+            public float duration
+            {
+                get { return _owner._duration; }
+                set { _owner._duration = value; }
+            }
+
+            public bool loop
+            {
+                get { return _owner.loop; }
+                set { _owner.loop = value; }
+            }
+
+            public float simulationSpeed
+            {
+                get { return _owner.playbackSpeed; }
+                set { _owner.playbackSpeed = value; }
+            }
+        }
+
+        public struct EmissionModule
+        {
+            private readonly ParticleSystem _owner;
+
+            internal EmissionModule(ParticleSystem owner)
+            {
+                _owner = owner;
+            }
+
+            public bool enabled
+            {
+                get { return _owner._emissionEnabled; }
+                set { _owner._emissionEnabled = value; }
+            }
+        }
+
+        private MinMaxGradient _startColor = new MinMaxGradient(Color.white);
+        private float _duration = 5f;
+        private bool _emissionEnabled = true;
+        private bool _isPlaying;
+        private bool _isPaused;
+
+        public float startSize { get; set; } = 1f;
+        public float startSpeed { get; set; } = 5f;
+        public float startLifetime { get; set; } = 5f;
+        public float gravityModifier { get; set; }
+        public float playbackSpeed { get; set; } = 1f;
+        public bool loop { get; set; } = true;
+        public bool playOnAwake { get; set; } = true;
+
+        public Color startColor
+        {
+            get { return _startColor.color; }
+            set { _startColor = value; }
+        }
+
+        public MainModule main
+        {
+            get { return new MainModule(this); }
+        }
+
+        public EmissionModule emission
+        {
+            get { return new EmissionModule(this); }
+        }
+
+        public bool isPlaying
+        {
+            get { return _isPlaying; }
+        }
+
+        public bool isPaused
+        {
+            get { return _isPaused; }
+        }
+
+        public bool isStopped
+        {
+            get { return !_isPlaying && !_isPaused; }
+        }
+
+        public int particleCount
+        {
+            get { return 0; }
+        }
+
+        public void Play()
+        {
+            Play(true);
+        }
+
+        public void Play(bool withChildren)
+        {
+            _isPlaying = true;
+            _isPaused = false;
+            if (withChildren)
+                foreach (ParticleSystem ps in GetComponentsInChildren<ParticleSystem>(true))
+                    if (ps != this)
+                        ps.Play(false);
+        }
+
+        public void Stop()
+        {
+            Stop(true);
+        }
+
+        public void Stop(bool withChildren)
+        {
+            _isPlaying = false;
+            _isPaused = false;
+            if (withChildren)
+                foreach (ParticleSystem ps in GetComponentsInChildren<ParticleSystem>(true))
+                    if (ps != this)
+                        ps.Stop(false);
+        }
+
+        public void Pause()
+        {
+            Pause(true);
+        }
+
+        public void Pause(bool withChildren)
+        {
+            _isPlaying = false;
+            _isPaused = true;
+        }
+
+        public void Clear()
+        {
+            Clear(true);
+        }
+
+        public void Clear(bool withChildren)
+        {
+        }
+
+        public void Simulate(float t)
+        {
+        }
+
+        public void Emit(int count)
+        {
+        }
+    }
+}

@@ -1,0 +1,15 @@
+// Stand-in for Unity's TrailRenderer (UnityEngine): draws nothing.
+namespace UnityEngine
+{
+    public class TrailRenderer : Renderer
+    {
+        public float time { get; set; } = 5f;
+        public bool emitting { get; set; } = true;
+        public float startWidth { get; set; } = 1f;
+        public float endWidth { get; set; } = 1f;
+
+        public void Clear()
+        {
+        }
+    }
+}
