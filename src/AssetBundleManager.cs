@@ -1,9 +1,12 @@
 using System;
+using System.IO;
 using QuabeRex;
 using UnityEngine;
 
 /// <summary>
-/// Client of the asset bundle service: loads bundled assets and downloads missing bundles.
+/// Client of the asset bundle service: loads bundled assets and downloads missing bundles. This
+/// build ships no bundles and lists none to download, so no asset is a bundle asset, nothing is
+/// missing, and assets load from Resources.
 /// </summary>
 public class AssetBundleManager : Singleton<AssetBundleManager>
 {
@@ -11,64 +14,76 @@ public class AssetBundleManager : Singleton<AssetBundleManager>
     public string policyName { get; private set; }
     public string localAssetsPath { get; private set; }
     public bool isDownloadingMissingAssets { get; private set; }
+    public string serverUrl { get; private set; }
 
+    /// <summary>
+    /// onInited gets 0 when the manager is ready.
+    /// </summary>
     public void Init(string name, string policy, string serverUrl, string localPath, Action<int> onInited)
     {
-        throw new NotImplementedException();
+        policyName = policy;
+        this.serverUrl = serverUrl;
+        localAssetsPath = string.IsNullOrEmpty(localPath) ? Path.Combine(Application.persistentDataPath, name) : localPath;
+        if (onInited != null)
+            onInited(0);
     }
 
     public bool IsBundleAsset(string assetPath)
     {
-        throw new NotImplementedException();
+        return false;
     }
 
+    /// <summary>
+    /// An asset no bundle holds comes from Resources.
+    /// </summary>
     public T LoadAsset<T>(string assetPath, string tag = null) where T : UnityEngine.Object
     {
-        throw new NotImplementedException();
+        if (string.IsNullOrEmpty(assetPath))
+            return null;
+        return Resources.Load<T>(assetPath);
     }
 
     public void UnloadAssetsByTag(string tag, bool unloadAllLoadedObjects)
     {
-        throw new NotImplementedException();
     }
 
     public bool HasMissingAssets(bool isBundleName, params string[] names)
     {
-        throw new NotImplementedException();
+        return false;
     }
 
     public void SetMissingAssetsHighestPriority(bool isBundleName, params string[] names)
     {
-        throw new NotImplementedException();
     }
 
     public void DownloadMissingAssets(bool isBundleName, params string[] names)
     {
-        throw new NotImplementedException();
     }
 
+    /// <summary>
+    /// With nothing missing there is nothing to download, so no download starts.
+    /// </summary>
     public void StartDownloadMissingAssets()
     {
-        throw new NotImplementedException();
     }
 
     public void StopDownloadMissingAssets(bool clearQueue)
     {
-        throw new NotImplementedException();
+        isDownloadingMissingAssets = false;
     }
 
     public bool IsMissingAssetsDownloadComplete()
     {
-        throw new NotImplementedException();
+        return true;
     }
 
     public int GetMissingAssetsBytesTotal()
     {
-        throw new NotImplementedException();
+        return 0;
     }
 
     public int GetMissingAssetsBytesDownloaded()
     {
-        throw new NotImplementedException();
+        return 0;
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using QuabeRex.Utils;
 
 /// <summary>
@@ -21,14 +22,56 @@ public class BonusDataManager
 
     public LevelStatus BonusLevelStatus { get; private set; }
 
+    private Dictionary<BirdType, List<SystemAwardItem>> _birdRewards = new Dictionary<BirdType, List<SystemAwardItem>>();
+    private Dictionary<BirdType, string> _birdCutscenes = new Dictionary<BirdType, string>();
+    private Dictionary<BirdType, int> _birdWeights = new Dictionary<BirdType, int>();
+
+    /// <summary>
+    /// Reads LevelEndBonus (a row per bird: Reward items and Cutscene) and BirdsWeights (a row per
+    /// bird: BirdsName and Weights). Only the first root entry of each config is read.
+    /// </summary>
     public void Init()
     {
-        throw new NotImplementedException();
+        _birdRewards.Clear();
+        _birdCutscenes.Clear();
+        _birdWeights.Clear();
+
+        foreach (var row in GetRows(LevelEndBonusEnumsFileEnum.LevelEndBonus.ToString()))
+        {
+            BirdType bird = DataUtil.ParseEnum<BirdType>(row.Key);
+            List<SystemAwardItem> rewards = new List<SystemAwardItem>();
+            foreach (MTJSONObject item in row.Value[KeyLevelEndBonusEnum.Reward.ToString()].list)
+            {
+                rewards.Add(new SystemAwardItem(item));
+            }
+            _birdRewards[bird] = rewards;
+            _birdCutscenes[bird] = row.Value.GetString(KeyLevelEndBonusEnum.Cutscene.ToString(), string.Empty);
+        }
+
+        foreach (var row in GetRows(LevelEndBonusEnumsFileEnum.BirdsWeights.ToString()))
+        {
+            BirdType bird = DataUtil.ParseEnum<BirdType>(row.Value[KeyBirdsWeightsEnum.BirdsName.ToString()].s);
+            _birdWeights[bird] = row.Value[KeyBirdsWeightsEnum.Weights.ToString()].i;
+        }
+    }
+
+    private static Dictionary<string, MTJSONObject> GetRows(string configName)
+    {
+        MTJSONObject conf = GameConfig.Instance.GetConfig(configName);
+        if (conf == null)
+        {
+            MTDebug.LogError("BonusDataManager::Init: Config " + configName + " is null.");
+            return new Dictionary<string, MTJSONObject>();
+        }
+        var enu = conf.dict.GetEnumerator();
+        enu.MoveNext();
+        return enu.Current.Value.dict;
     }
 
     public void Reset(UserModel user)
     {
-        throw new NotImplementedException();
+        BonusLevelStatus = null;
+        BonusLevelStatus = new LevelStatus(user, GetBonusLevel());
     }
 
     public void CheckBonusState()
@@ -36,19 +79,33 @@ public class BonusDataManager
         throw new NotImplementedException();
     }
 
+    /// <summary>
+    /// The next bonus level after the current one in the configured list, wrapping round to the
+    /// first; 0 when no bonus level is configured.
+    /// </summary>
     public int GetBonusLevel()
     {
-        throw new NotImplementedException();
+        LevelConfig[] list = GameConfig.Instance.GetBonusLevelList();
+        if (list == null || list.Length == 0)
+            return 0;
+        int current = BonusLevelStatus != null ? BonusLevelStatus.Level : 0;
+        foreach (LevelConfig level in list)
+        {
+            if (level.id > current)
+                return level.id;
+        }
+        return list[0].id;
     }
 
     public void DeserializeFromJson(MTJSONObject json, UserDataDeserializeType type)
     {
-        throw new NotImplementedException();
+        if (json != null && BonusLevelStatus != null)
+            BonusLevelStatus.DeserializeFromJson(json, type);
     }
 
     public MTJSONObject SerializeToJson(UserDataSerializeType type)
     {
-        throw new NotImplementedException();
+        return BonusLevelStatus.SerializeToJson(type);
     }
 
     public void Cheat_ASSIGN_BIRD_TYPE(string birdType)

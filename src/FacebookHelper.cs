@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using QuabeRex;
 using UnityEngine;
 
 /// <summary>
-/// Client of the Facebook SDK: login, friends, requests and pictures.
+/// Client of the Facebook SDK: login, friends, requests and pictures. No Facebook SDK is in this
+/// build, so a login attempt ends not logged in: the login state change is still announced, so
+/// the waiting UI closes.
 /// </summary>
 public class FacebookHelper : MonoBehaviour
 {
@@ -28,6 +31,8 @@ public class FacebookHelper : MonoBehaviour
     public string CurrFacebookId { get; private set; }
     public List<string> fbIdList { get; private set; }
 
+    private readonly Dictionary<string, Sprite> _pictures = new Dictionary<string, Sprite>();
+
     void Awake()
     {
         Instance = this;
@@ -49,53 +54,80 @@ public class FacebookHelper : MonoBehaviour
         return fbIdList.Contains(fbId) ? CheckFaceBookType.Yes : CheckFaceBookType.No;
     }
 
+    /// <summary>
+    /// Takes the login state for the current user: with no SDK session, nobody is logged in.
+    /// </summary>
     public void InitUserInfo()
     {
-        throw new NotImplementedException();
+        IsLoggedIn = false;
+        CurrFacebookId = string.Empty;
+        fbIdList = null;
     }
 
     public void LogIn(SocialTrackSource source, bool fromSocialPanel = false)
     {
-        throw new NotImplementedException();
+        Tracker.Instance.StartFbLogin(source, FBLoginTrackAction.BeginLogin);
+        MTDebug.Log("FacebookHelper: login is not available");
+        IsLoggedIn = false;
+        ModelBinder.OnPropChanged(ModelPropKey.FacebookLoginLogout.ToString(), IsLoggedIn);
     }
 
     public void LogOut(FBLogoutSource source)
     {
-        throw new NotImplementedException();
+        if (!IsLoggedIn)
+            return;
+        Tracker.Instance.FacebookLogout(CurrFacebookId, source);
+        IsLoggedIn = false;
+        CurrFacebookId = string.Empty;
+        fbIdList = null;
+        _pictures.Clear();
+        ModelBinder.OnPropChanged(ModelPropKey.FacebookLoginLogout.ToString(), IsLoggedIn);
     }
 
     public void InviteByRequest(SocialTrackSource source)
     {
-        throw new NotImplementedException();
+        if (!IsLoggedIn)
+            LogIn(source);
     }
 
+    /// <summary>
+    /// Sends an app request to the friends; false when it could not be sent.
+    /// </summary>
     public void RequestFriends(List<string> friendIds, string key, Action<bool> onResult)
     {
-        throw new NotImplementedException();
+        if (onResult != null)
+            onResult(false);
     }
 
     public void TrackPay(float price, string currency)
     {
-        throw new NotImplementedException();
+        MTDebug.Log("FacebookHelper: pay " + price + " " + currency);
     }
 
     public void CheckDownloadPicture()
     {
-        throw new NotImplementedException();
     }
 
+    /// <summary>
+    /// A picture already downloaded for the id, or null.
+    /// </summary>
     public Sprite GetPictureById(string fbId, Tracker.GetFacebookPicLocation location)
     {
-        throw new NotImplementedException();
+        Sprite sprite;
+        if (string.IsNullOrEmpty(fbId) || !_pictures.TryGetValue(fbId, out sprite))
+            return null;
+        return sprite;
     }
 
     public Sprite GetUserFacebookHeadImg()
     {
-        throw new NotImplementedException();
+        if (!IsLoggedIn)
+            return null;
+        return GetPictureById(CurrFacebookId, Tracker.GetFacebookPicLocation.PlayerFbId);
     }
 
     public Sprite GetUserHeadPortrait()
     {
-        throw new NotImplementedException();
+        return GetUserFacebookHeadImg();
     }
 }

@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// Lazily created singleton over the feedback tables: the cutscenes played on entering the map and
-/// after a cutscene ends (keyed by its name).
+/// after a cutscene ends (keyed by its name), and the cutscene start types that hold them back.
 /// </summary>
 public class FeedbackConfig
 {
@@ -22,13 +22,21 @@ public class FeedbackConfig
         }
     }
 
-    private Dictionary<string, MTJSONObject> _limit = new Dictionary<string, MTJSONObject>();
+    private CutsceneStartType _limitTypes = CutsceneStartType.None;
     private Dictionary<string, List<string>> _cutsceneFinish = new Dictionary<string, List<string>>();
     private List<string> _enterMap = new List<string>();
 
     public void Init()
     {
-        _limit = ReadTable(FeedbackEnumsFileEnum.FeedbackLimit);
+        _limitTypes = CutsceneStartType.None;
+        foreach (var pair in ReadTable(FeedbackEnumsFileEnum.FeedbackLimit))
+        {
+            MTJSONObject keys = pair.Value.Get(KeyFeedbackLimitEnum.stringKeys.ToString());
+            for (int i = 0; keys != null && i < keys.count; i++)
+            {
+                _limitTypes |= (CutsceneStartType)Enum.Parse(typeof(CutsceneStartType), keys.Get(i).s);
+            }
+        }
         _cutsceneFinish.Clear();
         foreach (var pair in ReadTable(FeedbackEnumsFileEnum.CutsceneFinishFeedbackConfig))
         {
@@ -41,9 +49,12 @@ public class FeedbackConfig
         }
     }
 
+    /// <summary>
+    /// False while a cutscene of a start type that FeedbackLimit names is playing.
+    /// </summary>
     public bool CanPlayFeedback()
     {
-        throw new NotImplementedException();
+        return _limitTypes == CutsceneStartType.None || !CutsceneManager.Current.Has(_limitTypes);
     }
 
     /// <summary>

@@ -1,16 +1,34 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using QuabeRex;
 using QuabeRex.Utils;
 using UnityEngine;
 
+/// <summary>
+/// The player's mails: local ones (from localMails config or a version update) and those that the
+/// game server's mail list gives. Lives with the GameManager for the whole game.
+/// </summary>
 public class MailManager : MonoBehaviour
 {
+    public const int LocalMailType = 0;
+    public const int ServerMailType = 1;
+    public const string MailUpdateEvent = "MailUpdateEvent";
+    public const string MailBoxOpenEvent = "MailBoxOpenEvent";
+    private const string MailBoxUIPath = "UI/MailBox/MailBoxUI";
+
     public static MailManager current { get; private set; }
+
+    private readonly List<MailData> _mails = new List<MailData>();
+    private DateTime _lastRequestDay = DateTime.MinValue;
+    private DateTime _lastOpenDay = DateTime.MinValue;
+    private string _activeItemId = string.Empty;
 
     public string GameVersion { get; set; }
 
     public int MailCount
     {
-        get { throw new NotImplementedException(); }
+        get { return _mails.Count; }
     }
 
     void Awake()
@@ -18,44 +36,150 @@ public class MailManager : MonoBehaviour
         current = this;
     }
 
+    void OnDestroy()
+    {
+        if (current == this)
+            current = null;
+    }
+
+    /// <summary>
+    /// Cheat panel: adds the local mail of that id.
+    /// </summary>
     public static void CheatMail(string args)
     {
-        throw new NotImplementedException();
+        if (current != null && !string.IsNullOrEmpty(args))
+            current.AddLocalMail(args.Trim());
     }
 
+    /// <summary>
+    /// A mail id already held is not added twice. Ids of the localMails config carry its attachment.
+    /// </summary>
     public void AddLocalMail(string mailId)
     {
-        throw new NotImplementedException();
+        if (GetMailData(mailId) != null)
+            return;
+        MailData data = new MailData();
+        data.ID = mailId;
+        data.mailType = LocalMailType;
+        data.Attachment = string.Empty;
+        Dictionary<string, MTJSONObject> config = LocalMailsConfig.Instance.MailsData;
+        MTJSONObject item;
+        if (config != null && config.TryGetValue(mailId, out item))
+            data.Attachment = item.GetString("Attachment", string.Empty);
+        _mails.Add(data);
+        Tracker.Instance.TrackReceivedMail(data);
+        EventManager.ExecuteEvent(MailUpdateEvent);
     }
 
+    /// <summary>
+    /// True while the configured game version has not yet been rewarded to this player.
+    /// </summary>
     public bool CheckVersionUpdate()
     {
-        throw new NotImplementedException();
+        string version = CommonConfig.GameVersion;
+        if (string.IsNullOrEmpty(version) || GameManager.Instance.User == null)
+            return false;
+        return !GameManager.Instance.User.VersionRewardsList.Contains(version);
     }
 
     public MailData GetMailData(string mailId)
     {
-        throw new NotImplementedException();
+        return _mails.Find(m => m.ID == mailId);
     }
 
+    /// <summary>
+    /// Opens the mail box on that mail.
+    /// </summary>
     public void ShowMailLetterPaper(MailData data)
     {
-        throw new NotImplementedException();
+        ShowMailBoxUI();
+        if (data != null)
+            SetActiveItem(data.ID);
     }
 
     public void ShowMailBoxUI()
     {
-        throw new NotImplementedException();
+        if (MailBoxUI.current == null)
+        {
+            GameObject go = AssetUtility.InstantiatePrefab(MailBoxUIPath);
+            if (go == null)
+                return;
+            go.GetComponent<MailBoxUI>();
+            UIManager.Instance.AddToHolder(UIHolderType.Box, go.transform, false);
+        }
+        _lastOpenDay = DateTime.Now.Date;
+        Tracker.Instance.TrackClickMail();
+        EventManager.ExecuteEvent(MailBoxOpenEvent);
     }
 
     public void SetActiveItem(string mailId)
     {
-        throw new NotImplementedException();
+        _activeItemId = mailId;
     }
 
+    /// <summary>
+    /// Asks the game server for the player's mails, once a day unless forced. Without an answer
+    /// (offline) the mails held stay as they are.
+    /// </summary>
     public void RequestMailList(bool force)
     {
-        throw new NotImplementedException();
+        UserModel user = GameManager.Instance.User;
+        if (user == null || GameServerHelper.Instance == null)
+            return;
+        if (!force && _lastRequestDay == DateTime.Now.Date)
+            return;
+        _lastRequestDay = DateTime.Now.Date;
+        Dictionary<string, object> message = new Dictionary<string, object>();
+        message["uid"] = user.devId;
+        GameServerRequestItem item = new GameServerRequestItem(new GameServerRequestBaseItem(GameServerRequestCmd.getMailList, MTJSON.Serialize(message)));
+        StartCoroutine(SendRequest(item));
+    }
+
+    private IEnumerator SendRequest(GameServerRequestItem item)
+    {
+        GameServerHelper helper = GameServerHelper.Instance;
+        string message = item.GetMessage();
+        Dictionary<string, string> headers = new Dictionary<string, string>();
+        headers["Content-Type"] = "application/json";
+        headers["sign"] = MTSecurity.Md5Sum(message + helper.signKey);
+        headers["version"] = helper.version.ToString();
+        MTJSONObject res = null;
+        using (WWW www = new WWW(helper.GetUrl(), FileUtil.utf8NoBOM.GetBytes(message), headers))
+        {
+            yield return www;
+            if (!string.IsNullOrEmpty(www.error))
+            {
+                MTDebug.Log("MailManager: getMailList failed: " + www.error);
+                yield break;
+            }
+            string sign;
+            www.responseHeaders.TryGetValue("sign", out sign);
+            if (sign == MTSecurity.Md5Sum(www.text + helper.signKey))
+                res = MTJSON.Deserialize(www.text, true);
+        }
+        if (res == null || res.GetInt("ret", -1) != 0)
+            yield break;
+        OnMailList(res["mails"]);
+    }
+
+    private void OnMailList(MTJSONObject mails)
+    {
+        ClearServerMails();
+        List<MailData> received = new List<MailData>();
+        if (mails != null && mails.isList)
+        {
+            foreach (MTJSONObject item in mails.list)
+            {
+                MailData data = new MailData();
+                data.ID = item.GetString("id", string.Empty);
+                data.mailType = ServerMailType;
+                data.Attachment = item.GetString("attachment", string.Empty);
+                received.Add(data);
+            }
+        }
+        _mails.AddRange(received);
+        Tracker.Instance.TrackReceivedMail(received);
+        EventManager.ExecuteEvent(MailUpdateEvent);
     }
 
     public bool IsUnLock()
@@ -63,28 +187,50 @@ public class MailManager : MonoBehaviour
         throw new NotImplementedException();
     }
 
+    /// <summary>
+    /// True until the mail box is opened today.
+    /// </summary>
     public bool IsNewDay()
     {
-        throw new NotImplementedException();
+        return _lastOpenDay != DateTime.Now.Date;
     }
 
     public void Clear()
     {
-        throw new NotImplementedException();
+        _mails.Clear();
     }
 
     public void ClearServerMails()
     {
-        throw new NotImplementedException();
+        _mails.RemoveAll(m => m.mailType == ServerMailType);
     }
 
     public void DeserializeFromJson(MTJSONObject json)
     {
-        throw new NotImplementedException();
+        _mails.Clear();
+        if (json == null || !json.isList)
+            return;
+        foreach (MTJSONObject item in json.list)
+        {
+            MailData data = new MailData();
+            data.ID = item.GetString("id", string.Empty);
+            data.mailType = item.GetInt("type", 0);
+            data.Attachment = item.GetString("attachment", string.Empty);
+            _mails.Add(data);
+        }
     }
 
     public MTJSONObject SerializeToJson()
     {
-        throw new NotImplementedException();
+        MTJSONObject json = MTJSONObject.CreateList();
+        foreach (MailData data in _mails)
+        {
+            MTJSONObject item = MTJSONObject.CreateDict();
+            item.Set("id", data.ID);
+            item.Set("type", data.mailType);
+            item.Set("attachment", data.Attachment);
+            json.Add(item);
+        }
+        return json;
     }
 }

@@ -1,33 +1,42 @@
-using System;
+using System.IO;
 using QuabeRex;
+using UnityEngine;
 
 /// <summary>
-/// Device queries answered by the native platform layer.
+/// Device queries answered by the native platform layer. The player runs as an iPhone: the device
+/// id is the vendor id (IDFV), and the Android-only ids are empty.
 /// </summary>
 public static class NativeUtil
 {
     public static DeviceID GetDeviceIdentifier()
     {
-        throw new NotImplementedException();
+        DeviceID id = new DeviceID();
+        id.type = DeviceIDType.IDFV;
+        id.id = SystemInfo.deviceUniqueIdentifier;
+        return id;
     }
 
+    /// <summary>
+    /// Free bytes on the drive that holds the game's saved data.
+    /// </summary>
     public static long GetFreeDiskSpace()
     {
-        throw new NotImplementedException();
+        string root = Path.GetPathRoot(Path.GetFullPath(Application.persistentDataPath));
+        return new DriveInfo(root).AvailableFreeSpace;
     }
 
     public static string GetIMEI()
     {
-        throw new NotImplementedException();
+        return string.Empty;
     }
 
     public static string GetAndroidID()
     {
-        throw new NotImplementedException();
+        return string.Empty;
     }
 
     public static string GetGoogleAdvertisingId()
     {
-        throw new NotImplementedException();
+        return string.Empty;
     }
 }

@@ -1,79 +1,97 @@
-using System;
 using UnityEngine;
 
+/// <summary>
+/// Base of every box that PopupPanelManager shows. Boxes show and hide at once (no animation):
+/// the effect hooks run in order and a hidden box is destroyed.
+/// </summary>
 public class PopupPanel : MonoBehaviour
 {
+    private enum State { Hidden, Showing, Shown, Hiding }
+
     public Transform mainContent;
 
     protected PopupPanelAnimInfo _popupPanelAnimInfo;
 
+    private State _state = State.Hidden;
+
     protected virtual void Awake()
     {
-        throw new NotImplementedException();
     }
 
     protected virtual void OnDestroy()
     {
-        throw new NotImplementedException();
+        if (PopupPanelManager.Current != null)
+            PopupPanelManager.Current.OnPanelDestroyed(this);
     }
 
     public virtual bool CanEscape()
     {
-        throw new NotImplementedException();
+        return _state == State.Shown;
     }
 
     public virtual void BoxOverlayClick()
     {
-        throw new NotImplementedException();
     }
 
     public bool IsHide()
     {
-        throw new NotImplementedException();
+        return _state == State.Hiding || _state == State.Hidden;
     }
 
     public bool IsShowOrHide()
     {
-        throw new NotImplementedException();
+        return _state == State.Showing || _state == State.Hiding;
+    }
+
+    public void ShowPopupPanel(PopupPanelAnimInfo animInfo)
+    {
+        _popupPanelAnimInfo = animInfo;
+        _state = State.Showing;
+        gameObject.SetActive(true);
+        PlayShowEffectSound();
+        OnShowEffectStart();
+        _state = State.Shown;
+        OnShowEffectDone();
     }
 
     protected void HidePopupPanel(PopupPanelAnimInfo animInfo)
     {
-        throw new NotImplementedException();
+        if (IsHide())
+            return;
+        _state = State.Hiding;
+        PlayHideEffectSound();
+        OnHideEffectStart();
+        _state = State.Hidden;
+        OnHideEffectDone();
+        Destroy(gameObject);
     }
 
     protected virtual PopupEffectType GetEffectTypeByWayType(PopupPanelWayType wayType)
     {
-        throw new NotImplementedException();
+        return PopupEffectType.NONE;
     }
 
     protected virtual void OnShowEffectStart()
     {
-        throw new NotImplementedException();
     }
 
     protected virtual void OnShowEffectDone()
     {
-        throw new NotImplementedException();
     }
 
     protected virtual void OnHideEffectStart()
     {
-        throw new NotImplementedException();
     }
 
     protected virtual void OnHideEffectDone()
     {
-        throw new NotImplementedException();
     }
 
     protected virtual void PlayShowEffectSound()
     {
-        throw new NotImplementedException();
     }
 
     protected virtual void PlayHideEffectSound()
     {
-        throw new NotImplementedException();
     }
 }

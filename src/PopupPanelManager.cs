@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using QuabeRex.Utils;
 
@@ -6,9 +7,20 @@ public class PopupPanelManager : MonoBehaviour
 {
     public static PopupPanelManager Current { get; private set; }
 
+    private const string AlertUrl = "Popup/Alert";
+
+    private readonly List<PopupPanel> _panels = new List<PopupPanel>();
+
     void Awake()
     {
+        // One manager for the whole game; boxes are dropped on each scene change through Reset.
+        if (Current != null && Current != this)
+        {
+            Destroy(gameObject);
+            return;
+        }
         Current = this;
+        DontDestroyOnLoad(gameObject);
     }
 
     public ShowStartBoxReason GetShowStartBoxReason()
@@ -16,19 +28,41 @@ public class PopupPanelManager : MonoBehaviour
         throw new NotImplementedException();
     }
 
+    /// <summary>
+    /// Drops every box still shown, as on a scene change.
+    /// </summary>
     public void Reset()
     {
-        throw new NotImplementedException();
+        foreach (PopupPanel panel in _panels.ToArray())
+        {
+            if (panel != null)
+                Destroy(panel.gameObject);
+        }
+        _panels.Clear();
     }
 
     public void ShowBox(PopupPanelAnimInfo animInfo)
     {
-        throw new NotImplementedException();
+        GameObject go = Instantiate(Resources.Load<GameObject>(animInfo.url), transform);
+        PopupPanel panel = go.GetComponent(animInfo.popupPanelType) as PopupPanel;
+        if (panel == null)
+            panel = go.AddComponent(animInfo.popupPanelType) as PopupPanel;
+        _panels.Add(panel);
+        panel.ShowPopupPanel(animInfo);
     }
 
     public void ShowAlert(PopupPanelType type, AlertInfo info, AlertType alertType)
     {
-        throw new NotImplementedException();
+        PopupPanelAnimInfo animInfo = new PopupPanelAnimInfo();
+        animInfo.popupPanelType = typeof(Alert);
+        animInfo.url = AlertUrl;
+        animInfo.data = info;
+        ShowBox(animInfo);
+    }
+
+    public void OnPanelDestroyed(PopupPanel panel)
+    {
+        _panels.Remove(panel);
     }
 
     public void ShowConfirmBox(ConfirmBoxInfo info)

@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// One shared component per type, each on its own object that survives scene loads.
+/// One shared component per type: the one already in the scene, else one on its own object that
+/// survives scene loads.
 /// </summary>
 public static class SingleObject
 {
@@ -15,6 +16,12 @@ public static class SingleObject
         if (_objects.TryGetValue(typeof(T), out obj) && obj != null)
         {
             return (T)obj;
+        }
+        T existing = UnityEngine.Object.FindObjectOfType<T>();
+        if (existing != null)
+        {
+            _objects[typeof(T)] = existing;
+            return existing;
         }
         GameObject go = new GameObject(typeof(T).Name);
         UnityEngine.Object.DontDestroyOnLoad(go);

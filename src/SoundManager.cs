@@ -1,4 +1,4 @@
-using System;
+using QuabeRex;
 using UnityEngine;
 
 /// <summary>
@@ -40,6 +40,45 @@ public class SoundManager : MonoBehaviour
     public static SoundManager Instance { get; private set; }
 
     /// <summary>
+    /// The background music chosen last, and whether it is playing (music on, not stopped).
+    /// </summary>
+    public string CurrentMusic { get; private set; }
+    public bool IsMusicPlaying { get; private set; }
+    public string LastSound { get; private set; }
+
+    // Music and sound follow the current user's settings; both are on before a user exists.
+    private static bool MusicEnabled
+    {
+        get { return GameManager.Instance.User == null || GameManager.Instance.User.MusicEnabled; }
+    }
+
+    private static bool SoundEnabled
+    {
+        get { return GameManager.Instance.User == null || GameManager.Instance.User.SoundEnabled; }
+    }
+
+    void Awake()
+    {
+        ModelBinder.BindProp(ModelPropKey.UserMusic.ToString(), OnMusicEnabledChanged);
+    }
+
+    void OnDestroy()
+    {
+        ModelBinder.UnbindProp(ModelPropKey.UserMusic.ToString(), OnMusicEnabledChanged);
+    }
+
+    private void OnMusicEnabledChanged(object enabled)
+    {
+        IsMusicPlaying = CurrentMusic != null && (bool)enabled;
+    }
+
+    private void PlayMusic(string musicName)
+    {
+        CurrentMusic = musicName;
+        IsMusicPlaying = MusicEnabled;
+    }
+
+    /// <summary>
     /// Creates the manager on its own object that survives scene loads, once.
     /// </summary>
     public static void InitInstance()
@@ -53,312 +92,322 @@ public class SoundManager : MonoBehaviour
 
     public void Combo(string comboName)
     {
-        throw new NotImplementedException();
+        PlaySound(comboName);
     }
 
     public void ElimElement(int matchCount)
     {
-        throw new NotImplementedException();
+        PlaySound("ElimElement" + matchCount);
     }
 
     public void ElimAntiqueBox(int hp)
     {
-        throw new NotImplementedException();
+        PlaySound("ElimAntiqueBox" + hp);
     }
 
     public void ElimMiceBox(int hp)
     {
-        throw new NotImplementedException();
+        PlaySound("ElimMiceBox" + hp);
     }
 
     public void StoneElim(int hp)
     {
-        throw new NotImplementedException();
+        PlaySound("StoneElim" + hp);
     }
 
+    /// <summary>
+    /// No audio is played: the last effect is recorded, while sound is on.
+    /// </summary>
     public void PlaySound(string soundName)
     {
-        throw new NotImplementedException();
+        if (string.IsNullOrEmpty(soundName) || !SoundEnabled)
+            return;
+        LastSound = soundName;
     }
 
+    /// <summary>
+    /// The map plays its music on arrival; a level starts its own melody from the loading scene.
+    /// </summary>
     public void OnSceneSwitched(SceneType scene)
     {
-        throw new NotImplementedException();
+        if (scene == SceneType.MapScene)
+            PlayMapBGM();
     }
 
     public void PlayCandelabraSound(CandelabraSoundType type)
     {
-        throw new NotImplementedException();
+        PlaySound("Candelabra" + type);
     }
 
     public void PlayClockSound(ClockSoundType type)
     {
-        throw new NotImplementedException();
+        PlaySound("Clock" + type);
     }
 
     public void PlayFireworkSound(FireworkSoundType type)
     {
-        throw new NotImplementedException();
+        PlaySound("Firework" + type);
     }
 
     public void PlaySoundTelephone(TelephoneSoundType type, float delay = 0f)
     {
-        throw new NotImplementedException();
+        PlaySound("Telephone" + type);
     }
 
     public void PlayUmbrellaSound(UmbrellaSoundType type, float delay = 0f)
     {
-        throw new NotImplementedException();
+        PlaySound("Umbrella" + type);
     }
 
     public void BalloonFlyAway()
     {
-        throw new NotImplementedException();
+        PlaySound("BalloonFlyAway");
     }
 
     public void BreakHoneyJar()
     {
-        throw new NotImplementedException();
+        PlaySound("BreakHoneyJar");
     }
 
     public void BreakPretzel()
     {
-        throw new NotImplementedException();
+        PlaySound("BreakPretzel");
     }
 
     public void BucketSprayOut()
     {
-        throw new NotImplementedException();
+        PlaySound("BucketSprayOut");
     }
 
     public void ButtonOff()
     {
-        throw new NotImplementedException();
+        PlaySound("ButtonOff");
     }
 
     public void CollectBubble()
     {
-        throw new NotImplementedException();
+        PlaySound("CollectBubble");
     }
 
     public void CollectElement()
     {
-        throw new NotImplementedException();
+        PlaySound("CollectElement");
     }
 
     public void CreateColorBomb()
     {
-        throw new NotImplementedException();
+        PlaySound("CreateColorBomb");
     }
 
     public void CreateCrossBomb()
     {
-        throw new NotImplementedException();
+        PlaySound("CreateCrossBomb");
     }
 
     public void CreateQuadBomb()
     {
-        throw new NotImplementedException();
+        PlaySound("CreateQuadBomb");
     }
 
     public void CreateSquareBomb()
     {
-        throw new NotImplementedException();
+        PlaySound("CreateSquareBomb");
     }
 
     public void CreateStripedBomb()
     {
-        throw new NotImplementedException();
+        PlaySound("CreateStripedBomb");
     }
 
     public void DyeRugTakeEffect()
     {
-        throw new NotImplementedException();
+        PlaySound("DyeRugTakeEffect");
     }
 
     public void ElimAddStep()
     {
-        throw new NotImplementedException();
+        PlaySound("ElimAddStep");
     }
 
     public void ElimBook()
     {
-        throw new NotImplementedException();
+        PlaySound("ElimBook");
     }
 
     public void ElimButton()
     {
-        throw new NotImplementedException();
+        PlaySound("ElimButton");
     }
 
     public void ElimCotton()
     {
-        throw new NotImplementedException();
+        PlaySound("ElimCotton");
     }
 
     public void ElimJelly()
     {
-        throw new NotImplementedException();
+        PlaySound("ElimJelly");
     }
 
     public void ElimMonster()
     {
-        throw new NotImplementedException();
+        PlaySound("ElimMonster");
     }
 
     public void ElimTeaCup()
     {
-        throw new NotImplementedException();
+        PlaySound("ElimTeaCup");
     }
 
     public void GainCoins()
     {
-        throw new NotImplementedException();
+        PlaySound("GainCoins");
     }
 
     public void GainLife()
     {
-        throw new NotImplementedException();
+        PlaySound("GainLife");
     }
 
     public void GainStar()
     {
-        throw new NotImplementedException();
+        PlaySound("GainStar");
     }
 
     public void Hammering()
     {
-        throw new NotImplementedException();
+        PlaySound("Hammering");
     }
 
     public void JamJarEruption()
     {
-        throw new NotImplementedException();
+        PlaySound("JamJarEruption");
     }
 
     public void JamJarGrowUp()
     {
-        throw new NotImplementedException();
+        PlaySound("JamJarGrowUp");
     }
 
     public void MapLevelButtonOn()
     {
-        throw new NotImplementedException();
+        PlaySound("MapLevelButtonOn");
     }
 
     public void MonsterDizzy()
     {
-        throw new NotImplementedException();
+        PlaySound("MonsterDizzy");
     }
 
     public void MonsterEat()
     {
-        throw new NotImplementedException();
+        PlaySound("MonsterEat");
     }
 
     public void MonsterFly()
     {
-        throw new NotImplementedException();
+        PlaySound("MonsterFly");
     }
 
     public void MonsterRevive()
     {
-        throw new NotImplementedException();
+        PlaySound("MonsterRevive");
     }
 
     public void MoveHit()
     {
-        throw new NotImplementedException();
+        PlaySound("MoveHit");
     }
 
     public void MusicExit()
     {
-        throw new NotImplementedException();
+        IsMusicPlaying = false;
+        CurrentMusic = null;
     }
 
     public void PlayLevelStartMelody()
     {
-        throw new NotImplementedException();
+        PlayMusic("LevelStartMelody");
     }
 
     public void PlayMapBGM()
     {
-        throw new NotImplementedException();
+        PlayMusic("MapBGM");
     }
 
     public void PlayPurchaseCoins()
     {
-        throw new NotImplementedException();
+        PlaySound("PlayPurchaseCoins");
     }
 
     public void PlayPurchaseCoinsInLevel()
     {
-        throw new NotImplementedException();
+        PlaySound("PlayPurchaseCoinsInLevel");
     }
 
     public void PlaySocialBGM()
     {
-        throw new NotImplementedException();
+        PlayMusic("SocialBGM");
     }
 
     public void PopcornBucketEruption()
     {
-        throw new NotImplementedException();
+        PlaySound("PopcornBucketEruption");
     }
 
     public void PopcornBucketGrowUp()
     {
-        throw new NotImplementedException();
+        PlaySound("PopcornBucketGrowUp");
     }
 
     public void QuadBombExplode()
     {
-        throw new NotImplementedException();
+        PlaySound("QuadBombExplode");
     }
 
     public void QuadSquareBombExplode()
     {
-        throw new NotImplementedException();
+        PlaySound("QuadSquareBombExplode");
     }
 
     public void ResumeBGMusic()
     {
-        throw new NotImplementedException();
+        IsMusicPlaying = CurrentMusic != null && MusicEnabled;
     }
 
     public void SpendCoins()
     {
-        throw new NotImplementedException();
+        PlaySound("SpendCoins");
     }
 
     public void SpendStar()
     {
-        throw new NotImplementedException();
+        PlaySound("SpendStar");
     }
 
     public void SprawJam()
     {
-        throw new NotImplementedException();
+        PlaySound("SprawJam");
     }
 
     public void SprawlCotton()
     {
-        throw new NotImplementedException();
+        PlaySound("SprawlCotton");
     }
 
     public void StopBGMusic()
     {
-        throw new NotImplementedException();
+        IsMusicPlaying = false;
     }
 
     public void UsePropColorBomb()
     {
-        throw new NotImplementedException();
+        PlaySound("UsePropColorBomb");
     }
 
     public void UsePropSpoon()
     {
-        throw new NotImplementedException();
+        PlaySound("UsePropSpoon");
     }
 
 }

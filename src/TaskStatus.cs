@@ -1,11 +1,12 @@
 /// <summary>
-/// States of a map task, in the order it goes through them (saved as the int value).
+/// States of a map task, in the order it goes through them (saved as the int value). A task
+/// not yet reached is Unactive: new (Init) and locked ones are the same state.
 /// </summary>
 public enum TaskStatus
 {
-    Init,
-    Lock,
     Unactive,
+    Init = Unactive,
+    Lock = Unactive,
     Active,
     Build,
     Finish,

@@ -81,9 +81,21 @@ public class UIManager : Singleton<UIManager>
         return null;
     }
 
+    /// <summary>
+    /// Before a scene change: the canvas goes with its scene, so the cached objects wait under this
+    /// manager until the next SetCanvas.
+    /// </summary>
     public void ResetUIHierarchy()
     {
-        throw new NotImplementedException();
+        foreach (MonoBehaviour cached in _cache.Values)
+        {
+            if (cached != null)
+            {
+                cached.transform.SetParent(transform, false);
+            }
+        }
+        _holders.Clear();
+        _canvas = null;
     }
 
     private void AttachToHolder(UICacheInfo info)

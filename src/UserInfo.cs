@@ -1,6 +1,10 @@
-using System;
+using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// The player's info bar (hearts, coins, stars). It lives for the whole game: each scene sets its
+/// base parameters, and a visit shows its own parameters over them until hidden.
+/// </summary>
 public class UserInfo : MonoBehaviour
 {
     public static UserInfo Current { get; private set; }
@@ -10,43 +14,94 @@ public class UserInfo : MonoBehaviour
     public StarPropertyView starPropertyView;
     public Transform goldIcon;
 
+    private UserInfoParams _baseParams;
+    private readonly List<UserInfoParams> _shownParams = new List<UserInfoParams>();
+
+    private UserInfoParams CurrParams
+    {
+        get { return _shownParams.Count > 0 ? _shownParams[_shownParams.Count - 1] : _baseParams; }
+    }
+
     public bool IsActive
     {
-        get { throw new NotImplementedException(); }
+        get { return CurrParams != null && CurrParams.IsActive(); }
     }
 
     void Awake()
     {
+        if (Current != null && Current != this)
+        {
+            Destroy(gameObject);
+            return;
+        }
         Current = this;
+        DontDestroyOnLoad(gameObject);
+        UpdateView();
     }
 
+    void OnDestroy()
+    {
+        if (Current == this)
+            Current = null;
+    }
+
+    /// <summary>
+    /// Hours, minutes and seconds of the time left, e.g. 3725 gives 01:02:05.
+    /// </summary>
     public static string FormatUnlimitedTime(int seconds)
     {
-        throw new NotImplementedException();
+        if (seconds < 0)
+            seconds = 0;
+        return string.Format("{0:D2}:{1:D2}:{2:D2}", seconds / 3600, seconds % 3600 / 60, seconds % 60);
     }
 
     public void SetBase(UserInfoParams infoParams)
     {
-        throw new NotImplementedException();
+        _baseParams = infoParams;
+        UpdateView();
     }
 
     public void Show(UserInfoParams infoParams)
     {
-        throw new NotImplementedException();
+        _shownParams.Remove(infoParams);
+        _shownParams.Add(infoParams);
+        UpdateView();
     }
 
     public void Hide(UserInfoParams infoParams)
     {
-        throw new NotImplementedException();
+        if (_shownParams.Remove(infoParams))
+            UpdateView();
     }
 
+    /// <summary>
+    /// On a scene change: parameters shown over the base and deliveries still in flight are dropped.
+    /// </summary>
     public void Reset()
     {
-        throw new NotImplementedException();
+        _shownParams.Clear();
+        goldPropertyView.ClearDelayValues();
+        energyPropertyView.ClearDelayValues();
+        starPropertyView.ClearDelayValues();
+        UpdateView();
     }
 
     public Vector3 GetStarViewPos(Transform space)
     {
-        throw new NotImplementedException();
+        return space.InverseTransformPoint(starPropertyView.icon.position);
+    }
+
+    private void UpdateView()
+    {
+        UserInfoParams infoParams = CurrParams;
+        bool active = infoParams != null;
+        goldPropertyView.gameObject.SetActive(active && infoParams.showGold);
+        energyPropertyView.gameObject.SetActive(active && infoParams.showHeart);
+        starPropertyView.gameObject.SetActive(active && infoParams.showStar);
+        if (!IsActive)
+            return;
+        goldPropertyView.UpdateView();
+        energyPropertyView.UpdateView();
+        starPropertyView.UpdateView();
     }
 }

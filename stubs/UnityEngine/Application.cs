@@ -18,7 +18,10 @@ namespace UnityEngine
         public static bool isPlaying { get; set; } = true;
         public static bool isEditor { get { return false; } }
         public static bool isMobilePlatform { get { return true; } }
-        public static bool isQuitting { get; private set; }
+        public static bool isQuitting { get; internal set; }
+
+        // Set by Quit(); the engine loop quits at the end of the frame.
+        public static bool quitRequested { get; private set; }
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.IPhonePlayer;
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.NotReachable;
@@ -79,8 +82,21 @@ namespace UnityEngine
 
         public static void Quit()
         {
-            isQuitting = true;
+            quitRequested = true;
+        }
+
+        internal static void RaiseQuitting()
+        {
             quitting?.Invoke();
+        }
+
+        internal static void ResetForHost()
+        {
+            isQuitting = false;
+            quitRequested = false;
+            logMessageReceived = null;
+            logMessageReceivedThreaded = null;
+            quitting = null;
         }
     }
 }

@@ -53,8 +53,16 @@ namespace UnityEngine
                 }
             }
 
-            foreach (Component c in added)
-                EngineLoop.OnComponentAdded(c);
+            EngineLoop.BeginBatch();
+            try
+            {
+                foreach (Component c in added)
+                    EngineLoop.OnComponentAdded(c);
+            }
+            finally
+            {
+                EngineLoop.EndBatch();
+            }
             return map[original];
         }
 
@@ -62,6 +70,7 @@ namespace UnityEngine
         {
             Transform st = src.transform;
             GameObject dst = new GameObject(src.name, st is RectTransform);
+            dst._isPlaceholder = src._isPlaceholder;
             dst.tag = src.tag;
             dst.layer = src.layer;
             if (!src.activeSelf)

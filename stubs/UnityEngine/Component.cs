@@ -7,6 +7,7 @@ namespace UnityEngine
     public class Component : Object
     {
         internal GameObject _gameObject;
+        internal bool _placeholderFilled;
 
         public GameObject gameObject
         {
@@ -154,6 +155,7 @@ namespace UnityEngine
                     _gameObject.DestroyNow();
                 return;
             }
+            EngineLoop.OnComponentDestroyed(this);
             if (_gameObject != null)
                 _gameObject.RemoveComponent(this);
             base.DestroyNow();

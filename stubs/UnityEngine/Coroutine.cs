@@ -13,6 +13,7 @@ namespace UnityEngine
         private readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         private Func<bool> _waitUntil;
         internal bool waitingEndOfFrame;
+        internal Coroutine waitingOn;
         internal bool finished;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
@@ -32,6 +33,7 @@ namespace UnityEngine
         internal void Advance()
         {
             _waitUntil = null;
+            waitingOn = null;
             waitingEndOfFrame = false;
             while (!finished)
             {
@@ -68,6 +70,7 @@ namespace UnityEngine
                 }
                 if (current is Coroutine other)
                 {
+                    waitingOn = other;
                     _waitUntil = () => other.finished;
                     return;
                 }

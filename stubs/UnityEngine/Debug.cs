@@ -20,10 +20,14 @@ namespace UnityEngine
         public static void LogWarningFormat(string format, params object[] args) { Write(LogType.Warning, string.Format(format, args)); }
         public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
 
+        // Host: whether logs are echoed to the console (Log and Warning to stdout, the rest to stderr, with a prefix).
+        public static bool HostEcho = true;
+
         public static void LogException(Exception exception)
         {
-            Application.RaiseLog(exception.Message, exception.StackTrace ?? "", LogType.Exception);
-            Console.Error.WriteLine(exception);
+            if (HostEcho)
+                Console.Error.WriteLine("[Exception] " + exception);
+            Application.RaiseLog(exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "", LogType.Exception);
         }
 
         public static void LogException(Exception exception, Object context)
@@ -53,10 +57,13 @@ namespace UnityEngine
         private static void Write(LogType type, object message)
         {
             string text = message != null ? message.ToString() : "Null";
-            if (type == LogType.Log)
-                Console.Error.WriteLine(text);
-            else
-                Console.Error.WriteLine(type + ": " + text);
+            if (HostEcho)
+            {
+                if (type == LogType.Log || type == LogType.Warning)
+                    Console.Out.WriteLine("[" + type + "] " + text);
+                else
+                    Console.Error.WriteLine("[" + type + "] " + text);
+            }
             Application.RaiseLog(text, "", type);
         }
     }

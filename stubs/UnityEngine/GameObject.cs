@@ -14,6 +14,8 @@ namespace UnityEngine
         private bool _activeSelf = true;
         private string _tag = "Untagged";
         internal string _sceneName = SceneManagement.SceneManager.CreationScene;
+        internal bool _isPlaceholder;
+        internal bool _isAsset;
 
         public GameObject() : this("New Game Object")
         {
@@ -46,6 +48,14 @@ namespace UnityEngine
         {
             s_all.RemoveAll(g => g._destroyed);
             return new List<GameObject>(s_all);
+        }
+
+        // A prefab asset: outside every scene, not found by Find, its scripts never run; Instantiate makes live copies.
+        internal void MakeAsset()
+        {
+            _isAsset = true;
+            _sceneName = null;
+            s_all.Remove(this);
         }
 
         internal List<Component> ComponentList
@@ -213,17 +223,38 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             foreach (Component c in _components)
+            {
                 if (c is T found && !c._destroyed)
+                {
+                    if (_isPlaceholder && !c._placeholderFilled)
+                        Placeholder.Fill(c, 0);
                     return found;
+                }
+            }
+            if (_isPlaceholder && CanAddBlank(typeof(T)))
+                return (T)(object)Placeholder.AddComponent(this, typeof(T));
             return default(T);
         }
 
         public Component GetComponent(Type type)
         {
             foreach (Component c in _components)
+            {
                 if (type.IsInstanceOfType(c) && !c._destroyed)
+                {
+                    if (_isPlaceholder && !c._placeholderFilled)
+                        Placeholder.Fill(c, 0);
                     return c;
+                }
+            }
+            if (_isPlaceholder && CanAddBlank(type))
+                return Placeholder.AddComponent(this, type);
             return null;
+        }
+
+        private bool CanAddBlank(Type type)
+        {
+            return !_destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters;
         }
 
         public Component GetComponent(string type)
@@ -406,6 +437,7 @@ namespace UnityEngine
         {
             if (_destroyed)
                 return;
+            EngineLoop.OnGameObjectDestroying(this);
             for (int i = _transform.childCount - 1; i >= 0; i--)
                 _transform.GetChild(i).gameObject.DestroyNow();
             foreach (Component c in _components.ToArray())

@@ -91,8 +91,30 @@ namespace UnityEngine
             s_touches = touches ?? new Touch[0];
         }
 
+        internal static void ResetForHost()
+        {
+            s_keys.Clear();
+            s_axes.Clear();
+            for (int i = 0; i < 3; i++)
+                s_mouse[i] = false;
+            s_touches = new Touch[0];
+            mousePosition = Vector3.zero;
+            EndFrame();
+        }
+
         internal static void EndFrame()
         {
+            List<Touch> held = new List<Touch>();
+            foreach (Touch t in s_touches)
+            {
+                if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled)
+                    continue;
+                Touch s = t;
+                s.phase = TouchPhase.Stationary;
+                s.deltaPosition = Vector2.zero;
+                held.Add(s);
+            }
+            s_touches = held.ToArray();
             s_keysDown.Clear();
             s_keysUp.Clear();
             for (int i = 0; i < 3; i++)

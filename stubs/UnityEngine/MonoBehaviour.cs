@@ -6,6 +6,12 @@ namespace UnityEngine
 {
     public class MonoBehaviour : Behaviour
     {
+        // Lifecycle state kept by EngineLoop.
+        internal bool _registered;
+        internal bool _awoken;
+        internal bool _started;
+        internal bool _enableCalled;
+
         public bool useGUILayout { get; set; } = true;
 
         public Coroutine StartCoroutine(IEnumerator routine)

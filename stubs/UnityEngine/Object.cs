@@ -106,6 +106,11 @@ namespace UnityEngine
             obj.DestroyNow();
         }
 
+        internal static void ClearPendingDestroys()
+        {
+            s_pendingDestroy.Clear();
+        }
+
         internal static void FlushPendingDestroys()
         {
             while (s_pendingDestroy.Count > 0)

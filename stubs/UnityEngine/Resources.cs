@@ -1,6 +1,7 @@
-// Stand-in for Unity's Resources (UnityEngine): text assets come from files under Assets/Resources;
-// placeholders for prefabs and art are a later issue.
+// Stand-in for Unity's Resources (UnityEngine): text assets come from files under Assets/Resources; a prefab or
+// art with no data gives a blank placeholder (see Placeholder).
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -24,6 +25,8 @@ namespace UnityEngine
 
         public static Object Load(string path, Type systemTypeInstance)
         {
+            if (path == null)
+                return null;
             if (systemTypeInstance == typeof(TextAsset) || systemTypeInstance == typeof(Object))
             {
                 string file = FindFile(path);
@@ -32,7 +35,7 @@ namespace UnityEngine
                 if (systemTypeInstance == typeof(TextAsset))
                     return null;
             }
-            throw new NotImplementedException();
+            return Placeholder.Load(path, systemTypeInstance);
         }
 
         private static string FindFile(string path)
@@ -57,9 +60,20 @@ namespace UnityEngine
             return new ResourceRequest(Load<T>(path));
         }
 
+        // The text assets of a folder under Assets/Resources; other kinds have no data, so none.
         public static T[] LoadAll<T>(string path) where T : Object
         {
-            throw new NotImplementedException();
+            List<T> result = new List<T>();
+            string dir = Path.Combine(RootPath, path ?? "");
+            if ((typeof(T) == typeof(TextAsset) || typeof(T) == typeof(Object)) && Directory.Exists(dir))
+            {
+                string[] files = Directory.GetFiles(dir);
+                Array.Sort(files, StringComparer.Ordinal);
+                foreach (string f in files)
+                    if (!f.EndsWith(".meta"))
+                        result.Add((T)(Object)new TextAsset(File.ReadAllBytes(f)) { name = Path.GetFileNameWithoutExtension(f) });
+            }
+            return result.ToArray();
         }
 
         public static void UnloadAsset(Object assetToUnload)

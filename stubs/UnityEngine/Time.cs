@@ -15,6 +15,17 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float maximumDeltaTime { get; set; } = 0.333333343f;
 
+        internal static void ResetForHost()
+        {
+            time = 0f;
+            unscaledTime = 0f;
+            realtimeSinceStartup = 0f;
+            timeSinceLevelLoad = 0f;
+            frameCount = 0;
+            s_timeScale = 1f;
+            fixedDeltaTime = 0.02f;
+        }
+
         public static float deltaTime
         {
             get { return fixedStep * s_timeScale; }

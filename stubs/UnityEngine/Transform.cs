@@ -173,7 +173,11 @@ namespace UnityEngine
                 _parent._children.Remove(this);
             _parent = ReferenceEquals(p, null) || p._destroyed ? null : p;
             if (_parent != null)
+            {
                 _parent._children.Add(this);
+                if (gameObject != null && _parent.gameObject != null)
+                    gameObject._sceneName = _parent.gameObject._sceneName;
+            }
         }
 
         public void DetachChildren()

@@ -24,7 +24,7 @@ namespace UnityEngine.SceneManagement
 
         public int buildIndex
         {
-            get { return -1; }
+            get { return SceneManager.BuildIndexOf(_name); }
         }
 
         public int rootCount

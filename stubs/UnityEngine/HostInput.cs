@@ -1,0 +1,203 @@
+// Part of the Unity stand-in (UnityEngine): the host's pointer and key input, delivered as Unity's EventSystem does
+// (IPointerDown/Up/Click and drag handlers on the object or its nearest parent that has one, e.g. Button.onClick,
+// EventTriggerListener) and as state for scripts that poll Input (mouse button 0, one touch, keys).
+// Each call acts now; the caller runs frames in between (see the player).
+using System.Collections.Generic;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine
+{
+    public static class HostInput
+    {
+        private static GameObject s_pressed;
+        private static GameObject s_dragging;
+        private static bool s_dragged;
+        private static Vector2 s_position;
+
+        public static GameObject Pressed
+        {
+            get { return s_pressed; }
+        }
+
+        // The first active object, in hierarchy order, whose name is `name`, or whose path ends with `name` when it
+        // holds '/'; a "#n" suffix picks the n-th match (from 1).
+        public static GameObject Find(string name)
+        {
+            int index = 1;
+            int hash = name.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out int n))
+            {
+                index = n;
+                name = name.Substring(0, hash);
+            }
+            foreach (GameObject go in ActiveObjects())
+            {
+                if (Matches(go, name) && --index == 0)
+                    return go;
+            }
+            return null;
+        }
+
+        // Every active object, depth first, roots in creation order.
+        public static List<GameObject> ActiveObjects()
+        {
+            List<GameObject> result = new List<GameObject>();
+            foreach (GameObject go in GameObject.AllGameObjects())
+                if (go.transform.parent == null)
+                    Collect(go, result);
+            return result;
+        }
+
+        private static void Collect(GameObject go, List<GameObject> result)
+        {
+            if (!go.activeInHierarchy)
+                return;
+            result.Add(go);
+            for (int i = 0; i < go.transform.childCount; i++)
+                Collect(go.transform.GetChild(i).gameObject, result);
+        }
+
+        private static bool Matches(GameObject go, string name)
+        {
+            string[] parts = name.Split('/');
+            Transform t = go.transform;
+            for (int i = parts.Length - 1; i >= 0; i--)
+            {
+                if (t == null || t.name != parts[i])
+                    return false;
+                t = t.parent;
+            }
+            return true;
+        }
+
+        public static Vector2 ScreenPosition(GameObject go)
+        {
+            Vector3 p = go.transform.position;
+            Camera cam = Camera.main;
+            if (cam != null && !(go.transform is RectTransform))
+                p = cam.WorldToScreenPoint(p);
+            return new Vector2(p.x, p.y);
+        }
+
+        public static void Down(GameObject go)
+        {
+            s_position = ScreenPosition(go);
+            SetPointer(true, TouchPhase.Began, Vector2.zero);
+            PointerEventData data = NewData(Vector2.zero);
+            GameObject handler = Execute<IPointerDownHandler>(go, h => h.OnPointerDown(data));
+            s_pressed = handler != null ? handler : FindHandler<IPointerClickHandler>(go);
+            if (s_pressed == null)
+                s_pressed = go;
+            s_dragging = null;
+            s_dragged = false;
+        }
+
+        public static void Drag(GameObject go, Vector2 delta)
+        {
+            if (s_dragging == null)
+            {
+                s_dragging = FindHandler<IDragHandler>(go) ?? go;
+                PointerEventData begin = NewData(Vector2.zero);
+                Execute<IBeginDragHandler>(s_dragging, h => h.OnBeginDrag(begin));
+            }
+            s_dragged = true;
+            s_position += delta;
+            SetPointer(true, TouchPhase.Moved, delta);
+            PointerEventData data = NewData(delta);
+            Execute<IDragHandler>(s_dragging, h => h.OnDrag(data));
+        }
+
+        // Pointer up over go: OnPointerUp on the pressed object, then OnEndDrag after a drag, or else OnPointerClick
+        // when the click handler over go is the pressed one.
+        public static void Up(GameObject go)
+        {
+            SetPointer(false, TouchPhase.Ended, Vector2.zero);
+            PointerEventData data = NewData(Vector2.zero);
+            GameObject pressed = s_pressed;
+            s_pressed = null;
+            if (pressed != null)
+                Execute<IPointerUpHandler>(pressed, h => h.OnPointerUp(data));
+            if (s_dragging != null)
+            {
+                GameObject dragging = s_dragging;
+                s_dragging = null;
+                Execute<IEndDragHandler>(dragging, h => h.OnEndDrag(data));
+            }
+            else if (!s_dragged && go != null && pressed != null && FindHandler<IPointerClickHandler>(go) == pressed)
+            {
+                Execute<IPointerClickHandler>(pressed, h => h.OnPointerClick(data));
+            }
+            s_dragged = false;
+        }
+
+        public static void Key(KeyCode key, bool pressed)
+        {
+            Input.HostSetKey(key, pressed);
+        }
+
+        private static PointerEventData NewData(Vector2 delta)
+        {
+            return new PointerEventData(EventSystem.current) { pointerId = 0, position = s_position, delta = delta };
+        }
+
+        private static void SetPointer(bool pressed, TouchPhase phase, Vector2 delta)
+        {
+            Input.mousePosition = new Vector3(s_position.x, s_position.y, 0f);
+            Input.HostSetMouseButton(0, pressed);
+            Input.HostSetTouches(new[]
+            {
+                new Touch { fingerId = 0, position = s_position, rawPosition = s_position, deltaPosition = delta, phase = phase, tapCount = 1, deltaTime = Time.deltaTime }
+            });
+        }
+
+        // The object itself or its nearest parent with an active handler of that kind.
+        public static GameObject FindHandler<T>(GameObject go) where T : class
+        {
+            for (Transform t = go != null ? go.transform : null; t != null; t = t.parent)
+                if (Handlers<T>(t.gameObject).Count > 0)
+                    return t.gameObject;
+            return null;
+        }
+
+        private static List<T> Handlers<T>(GameObject go) where T : class
+        {
+            List<T> result = new List<T>();
+            foreach (Component c in go.ComponentList.ToArray())
+            {
+                if (c._destroyed || !(c is T h))
+                    continue;
+                if (c is Behaviour b && !b.isActiveAndEnabled)
+                    continue;
+                result.Add(h);
+            }
+            return result;
+        }
+
+        private static GameObject Execute<T>(GameObject go, System.Action<T> call) where T : class
+        {
+            GameObject target = FindHandler<T>(go);
+            if (target == null)
+                return null;
+            foreach (T h in Handlers<T>(target))
+            {
+                try
+                {
+                    call(h);
+                }
+                catch (System.Exception e)
+                {
+                    EngineLoop.LogException(e);
+                }
+            }
+            return target;
+        }
+
+        internal static void ResetForHost()
+        {
+            s_pressed = null;
+            s_dragging = null;
+            s_dragged = false;
+            s_position = Vector2.zero;
+        }
+    }
+}

@@ -1,0 +1,179 @@
+// Part of the Unity stand-in (UnityEngine): blank placeholders for the prefabs, art and scene objects that are not
+// written. GetComponent<T>() on a placeholder GameObject adds a blank T, and a component added so gets blank
+// placeholders in its null serialized fields (public or [SerializeField]) of Unity object types, as a prefab would
+// have wired them, so that scripts run with blank art.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+namespace UnityEngine
+{
+    public static class Placeholder
+    {
+        // How many levels of fields are filled when a component is added (further ones fill on their own GetComponent).
+        public static int FillDepth = 2;
+
+        private static readonly Dictionary<string, Object> s_cache = new Dictionary<string, Object>();
+
+        public static bool IsPlaceholder(GameObject go)
+        {
+            return !ReferenceEquals(go, null) && go._isPlaceholder;
+        }
+
+        // A placeholder GameObject: live in the current scene, or a prefab asset (outside any scene, never awoken).
+        public static GameObject CreateGameObject(string name, bool asset)
+        {
+            GameObject go = new GameObject(name);
+            go._isPlaceholder = true;
+            if (asset)
+                go.MakeAsset();
+            return go;
+        }
+
+        // Adds a component to a GameObject and fills its fields with placeholders before its Awake (scene tables use it).
+        public static Component AddComponent(GameObject go, Type type)
+        {
+            return AddComponent(go, type, 0);
+        }
+
+        private static Component AddComponent(GameObject go, Type type, int depth)
+        {
+            EngineLoop.BeginBatch();
+            try
+            {
+                Component c = go.AddComponent(type);
+                if (depth < FillDepth)
+                    Fill(c, depth);
+                return c;
+            }
+            finally
+            {
+                EngineLoop.EndBatch();
+            }
+        }
+
+        // What Resources.Load (or an asset bundle) gives for a path with no data: the same blank asset for the same path.
+        public static Object Load(string path, Type type)
+        {
+            string name = path;
+            int slash = name.LastIndexOfAny(new[] { '/', '\\' });
+            if (slash >= 0)
+                name = name.Substring(slash + 1);
+            int dot = name.LastIndexOf('.');
+            if (dot > 0)
+                name = name.Substring(0, dot);
+
+            if (type == null || type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                string key = "GameObject|" + path;
+                if (!s_cache.TryGetValue(key, out Object prefab) || !prefab)
+                    s_cache[key] = prefab = CreateGameObject(name, true);
+                GameObject go = (GameObject)prefab;
+                if (type == null || type == typeof(Object) || type == typeof(GameObject))
+                    return go;
+                return go.GetComponent(type);
+            }
+            string assetKey = type.FullName + "|" + path;
+            if (!s_cache.TryGetValue(assetKey, out Object asset) || !asset)
+            {
+                asset = CreateAsset(type, name);
+                if (asset == null)
+                    return null;
+                s_cache[assetKey] = asset;
+            }
+            return asset;
+        }
+
+        // A blank asset of a Unity object type (Sprite, Texture2D, Material, ScriptableObject...); null for TextAsset
+        // and abstract types.
+        public static Object CreateAsset(Type type, string name)
+        {
+            if (type.IsAbstract || type == typeof(TextAsset) || typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject))
+                return null;
+            Object o;
+            if (type == typeof(Sprite))
+                o = Sprite.Create(new Texture2D(2, 2) { name = name }, new Rect(0f, 0f, 2f, 2f), new Vector2(0.5f, 0.5f));
+            else if (type == typeof(Texture2D) || type == typeof(Texture))
+                o = new Texture2D(2, 2);
+            else if (type == typeof(Material))
+                o = new Material(Shader.Find("Sprites/Default"));
+            else if (typeof(ScriptableObject).IsAssignableFrom(type))
+                o = ScriptableObject.CreateInstance(type);
+            else
+            {
+                try
+                {
+                    o = (Object)Activator.CreateInstance(type, true);
+                }
+                catch (MissingMethodException)
+                {
+                    o = (Object)RuntimeHelpers.GetUninitializedObject(type);
+                }
+            }
+            o.name = name;
+            return o;
+        }
+
+        // Fills the null serialized fields of a component added to a placeholder, once.
+        internal static void Fill(Component c, int depth)
+        {
+            if (c._placeholderFilled || c is Transform)
+                return;
+            c._placeholderFilled = true;
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(flags))
+                {
+                    if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized)
+                        continue;
+                    if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)
+                        continue;
+                    if (f.GetValue(c) != null)
+                        continue;
+                    object value = Blank(c, f.FieldType, f.Name, depth);
+                    if (value != null)
+                        f.SetValue(c, value);
+                }
+            }
+        }
+
+        private static object Blank(Component owner, Type type, string name, int depth)
+        {
+            if (type == typeof(string))
+                return "";
+            if (type.IsArray && type.GetArrayRank() == 1)
+                return Array.CreateInstance(type.GetElementType(), 0);
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+                return Activator.CreateInstance(type);
+            if (!typeof(Object).IsAssignableFrom(type) || type.IsAbstract || type.ContainsGenericParameters)
+                return null;
+            if (type == typeof(GameObject))
+                return CreateChild(owner, name);
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                GameObject child = CreateChild(owner, name);
+                if (type == typeof(Transform))
+                    return child.transform;
+                return AddComponent(child, type, depth + 1);
+            }
+            return CreateAsset(type, name);
+        }
+
+        private static GameObject CreateChild(Component owner, string name)
+        {
+            GameObject parent = owner.gameObject;
+            GameObject child = CreateGameObject(name, parent._isAsset);
+            child._sceneName = parent._sceneName;
+            child.transform.SetParent(parent.transform, false);
+            return child;
+        }
+
+        internal static void ClearCache()
+        {
+            s_cache.Clear();
+        }
+    }
+}

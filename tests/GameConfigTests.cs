@@ -1,0 +1,101 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class GameConfigTests
+{
+    static GameConfig LoadConfigs()
+    {
+        GameHost.Start();
+        bool loaded = false;
+        GameConfig gc = GameConfig.Instance;
+        gc.LoadComplete += () => loaded = true;
+        gc.Load();
+        EngineLoop.Run(5);
+        Assert.True(loaded);
+        return gc;
+    }
+
+    [Fact]
+    public void LoadedConfigsInitFromThePackedData()
+    {
+        GameConfig gc = LoadConfigs();
+        // The order of GameManager.OnConfigsLoaded.
+        CommonConfig.Instance.Init();
+        LevelSetConfig.Current.Init();
+        gc.ParseLevels(gc.GetConfig("levels"));
+        IAPConfig.Current.Init();
+        DiamondPayConfig.Current.Init();
+        SrDataConfig.Instance.Init();
+        LangConfig.Current.Init();
+        PropConfig.Current.Init();
+        HopDailyBonusConfig.Current.Init();
+        TaskConfig.Current.Init();
+        TalkConfig.Current.Init();
+        SkinConfig.Current.Init();
+        MapPointConfig.Current.Init();
+        ClickFeedbackConfig.Current.Init();
+        CloseupConfig.Current.Init();
+        CharactorConfig.Current.Init(false);
+        CharactorMoveAnimConfig.Current.Init();
+        MapObjectConfig.Current.Init();
+        EventConfig.Current.Init();
+        LevelSupplyConfig.Current.Init();
+        ObjectNameConfig.Current.Init();
+        WishingTreeConfig.Current.Init();
+        FeedbackConfig.Current.Init();
+        VideoAdsConfig.Init();
+        AreaConfig.Current.Init(false);
+        LocalMailsConfig.Instance.Init(false);
+        AddMovesConfig.Instance.Init();
+        CharacterInfoConfig.Current.Init();
+        BonusDataManager.Instance.Init();
+        SwearWordsConfig.Current.Init();
+        AnimSoundConfig.Instance.Init();
+        BalloonActivityConfig.Current.Init();
+
+        Assert.Equal(500, CommonConfig.initCash);
+        Assert.Equal(5, CommonConfig.energyMax);
+        LevelConfig level1 = gc.GetLevel(1);
+        Assert.Equal(20, level1.moves);
+        TargetConfig target = Assert.Single(level1.targets);
+        Assert.Equal(ElementColor.Red, target.color);
+        Assert.Equal(12, target.num);
+        Assert.Equal(2, gc.GetLevel(2).targets.Count);
+        Assert.Equal("Spoon", LangConfig.Current.GetLangByKey("gameProp.name.Spoon"));
+        LangConfig.Current.CurLangCode = "ar";
+        Assert.Equal("الملعقة", LangConfig.Current.GetLangByKey("gameProp.name.Spoon"));
+        Assert.Equal(200, PropConfig.Current.GetPropPayItem(2, 2).price);
+        Assert.Equal("T_DoorwayRepairDoor", CharacterInfoConfig.Current.characterList[0].taskId);
+    }
+
+    [Fact]
+    public void ANameThatIsNotPackedLogsAndGivesNull()
+    {
+        GameConfig gc = LoadConfigs();
+        var errors = new List<string>();
+        Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Error) errors.Add(message); };
+
+        Assert.Null(gc.GetConfig("no_such_config"));
+        Assert.Contains(errors, e => e.Contains("Config no_such_config not exist"));
+    }
+
+    [Fact]
+    public void ALevelsSeedsParseThroughSetSeeds()
+    {
+        GameConfig gc = LoadConfigs();
+        gc.ParseLevels(gc.GetConfig("levels"));
+        LevelConfig level3 = gc.GetLevel(3);
+
+        level3.SetSeeds(gc.GetConfig("seeds_3").dict["seeds"].list);
+
+        GridConfig grid = Assert.Single(level3.seeds).grids[0];
+        Assert.Equal(9, grid.rowSpan);
+        Assert.Equal(9, grid.colSpan);
+        int ice = 0;
+        foreach (var row in grid.cells)
+            foreach (var cell in row)
+                if (cell != null && cell.addition != null) ice++;
+        Assert.Equal(25, ice);
+    }
+}
