@@ -74,9 +74,35 @@ public class BonusDataManager
         BonusLevelStatus = new LevelStatus(user, GetBonusLevel());
     }
 
+    /// <summary>
+    /// On the player's own map: puts the bonus level's bird, drawn by the birds' weights, in the
+    /// bonus animal area when the map has that area and a bonus level is configured.
+    /// </summary>
     public void CheckBonusState()
     {
-        throw new NotImplementedException();
+        MapManager map = MapManager.Current;
+        if (map == null || !map.IsSelfMap() || BonusLevelStatus == null || BonusLevelStatus.Level <= 0)
+            return;
+        MapAnimalArea area = map.bonusLevelMapAnimalArea;
+        if (area == null || !area.gameObject.activeInHierarchy)
+            return;
+        area.DestroyBonusBirds();
+        area.AddMapBird(RandomBird(), MapAnimalGenerateSource.BonusLevel);
+    }
+
+    private BirdType RandomBird()
+    {
+        int total = 0;
+        foreach (int weight in _birdWeights.Values)
+            total += weight;
+        int roll = UnityEngine.Random.Range(0, total);
+        foreach (var kv in _birdWeights)
+        {
+            if (roll < kv.Value)
+                return kv.Key;
+            roll -= kv.Value;
+        }
+        return MapAnimalArea.defaultBirdTypes[0];
     }
 
     /// <summary>

@@ -1,8 +1,9 @@
 using System;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
-/// Fades the object's image in to AlpValue or out to transparent.
+/// Fades the object's image in to AlpValue or out to transparent. The fades are immediate.
 /// </summary>
 public class ImageFade : MonoBehaviour
 {
@@ -10,7 +11,9 @@ public class ImageFade : MonoBehaviour
 
     public void FadeInAnim(Action onFinished, bool fromTransparent)
     {
-        throw new NotImplementedException();
+        SetAlpha(AlpValue);
+        if (onFinished != null)
+            onFinished();
     }
 
     /// <summary>
@@ -18,11 +21,21 @@ public class ImageFade : MonoBehaviour
     /// </summary>
     public bool FadeOutAnim(Action onFinished)
     {
-        throw new NotImplementedException();
+        SetAlpha(0f);
+        return false;
     }
 
     public void StopActionAnim()
     {
-        throw new NotImplementedException();
+    }
+
+    private void SetAlpha(float alpha)
+    {
+        Graphic graphic = GetComponent<Graphic>();
+        if (graphic == null)
+            return;
+        Color color = graphic.color;
+        color.a = alpha;
+        graphic.color = color;
     }
 }

@@ -22,9 +22,13 @@ public class MailManager : MonoBehaviour
     private readonly List<MailData> _mails = new List<MailData>();
     private DateTime _lastRequestDay = DateTime.MinValue;
     private DateTime _lastOpenDay = DateTime.MinValue;
-    private string _activeItemId = string.Empty;
 
     public string GameVersion { get; set; }
+
+    /// <summary>
+    /// The mail that the mail box opens on.
+    /// </summary>
+    public string ActiveItemId { get; private set; }
 
     public int MailCount
     {
@@ -114,7 +118,7 @@ public class MailManager : MonoBehaviour
 
     public void SetActiveItem(string mailId)
     {
-        _activeItemId = mailId;
+        ActiveItemId = mailId;
     }
 
     /// <summary>

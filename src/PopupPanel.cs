@@ -16,6 +16,11 @@ public class PopupPanel : MonoBehaviour
 
     protected virtual void Awake()
     {
+        // A shown box owns the dimming overlay behind it; a click on the overlay goes to the box.
+        UIBoxOverlayInfo overlayInfo = GetComponent<UIBoxOverlayInfo>();
+        if (overlayInfo == null)
+            overlayInfo = gameObject.AddComponent<UIBoxOverlayInfo>();
+        overlayInfo.BoxOverlayClick = BoxOverlayClick;
     }
 
     protected virtual void OnDestroy()
@@ -54,6 +59,11 @@ public class PopupPanel : MonoBehaviour
         OnShowEffectDone();
     }
 
+    public void Hide()
+    {
+        HidePopupPanel(_popupPanelAnimInfo);
+    }
+
     protected void HidePopupPanel(PopupPanelAnimInfo animInfo)
     {
         if (IsHide())
@@ -63,6 +73,8 @@ public class PopupPanel : MonoBehaviour
         OnHideEffectStart();
         _state = State.Hidden;
         OnHideEffectDone();
+        // Deactivated first, so the overlay stops counting the box before it is destroyed.
+        gameObject.SetActive(false);
         Destroy(gameObject);
     }
 

@@ -44,6 +44,17 @@ public class PopupPanelManager : MonoBehaviour
     public void ShowBox(PopupPanelAnimInfo animInfo)
     {
         GameObject go = Instantiate(Resources.Load<GameObject>(animInfo.url), transform);
+        // Boxes go to the scene UI's box holder, above the shared dimming overlay; without a scene
+        // UI (the launcher) they stay under this manager.
+        UIManager.Instance.AddToHolder(UIHolderType.Box, go.transform, false);
+        if (UIBoxOverlay.Current == null)
+        {
+            GameObject overlay = new GameObject("UIBoxOverlay");
+            overlay.AddComponent<RectTransform>();
+            overlay.transform.SetParent(go.transform.parent, false);
+            overlay.transform.SetAsFirstSibling();
+            overlay.AddComponent<UIBoxOverlay>();
+        }
         PopupPanel panel = go.GetComponent(animInfo.popupPanelType) as PopupPanel;
         if (panel == null)
             panel = go.AddComponent(animInfo.popupPanelType) as PopupPanel;
@@ -58,6 +69,15 @@ public class PopupPanelManager : MonoBehaviour
         animInfo.url = AlertUrl;
         animInfo.data = info;
         ShowBox(animInfo);
+    }
+
+    /// <summary>
+    /// Hides a shown box (it is destroyed once hidden).
+    /// </summary>
+    public void HideBox(PopupPanel box)
+    {
+        if (box != null)
+            box.Hide();
     }
 
     public void OnPanelDestroyed(PopupPanel panel)
@@ -122,12 +142,16 @@ public class PopupPanelManager : MonoBehaviour
 
     public void ShowDailyBonus()
     {
-        throw new NotImplementedException();
+        PopupPanelAnimInfo animInfo = new PopupPanelAnimInfo();
+        animInfo.popupPanelType = typeof(HopUIDailyBonus);
+        animInfo.url = "Popup/HopUIDailyBonus";
+        animInfo.data = null;
+        ShowBox(animInfo);
     }
 
     public void HideDailyBonus(HopUIDailyBonus box, PopupPanelCloseType closeType)
     {
-        throw new NotImplementedException();
+        HideBox(box);
     }
 
     public void ShowDiamondShopBox(DiamondShopBoxInfo info)
@@ -172,12 +196,16 @@ public class PopupPanelManager : MonoBehaviour
 
     public void ShowEvaluationBox()
     {
-        throw new NotImplementedException();
+        PopupPanelAnimInfo animInfo = new PopupPanelAnimInfo();
+        animInfo.popupPanelType = typeof(EvaluationBox);
+        animInfo.url = "Popup/EvaluationBox";
+        animInfo.data = null;
+        ShowBox(animInfo);
     }
 
     public void HideEvaluationBox(EvaluationBox box)
     {
-        throw new NotImplementedException();
+        HideBox(box);
     }
 
     public void ShowRatingTransistionPopup()
@@ -192,12 +220,16 @@ public class PopupPanelManager : MonoBehaviour
 
     public void ShowFB1stLoginAwardBox()
     {
-        throw new NotImplementedException();
+        PopupPanelAnimInfo animInfo = new PopupPanelAnimInfo();
+        animInfo.popupPanelType = typeof(FacebookConnectedBox);
+        animInfo.url = "Popup/FacebookConnectedBox";
+        animInfo.data = null;
+        ShowBox(animInfo);
     }
 
     public void HideFacebookConnectedBox(FacebookConnectedBox box)
     {
-        throw new NotImplementedException();
+        HideBox(box);
     }
 
     public void ShowFoodTruckActivityMainUI(bool? isAuto = null)
@@ -277,22 +309,30 @@ public class PopupPanelManager : MonoBehaviour
 
     public void ShowPropClaimBox(PropClaimInfo info, PopupPanelWayType wayType)
     {
-        throw new NotImplementedException();
+        PopupPanelAnimInfo animInfo = new PopupPanelAnimInfo();
+        animInfo.popupPanelType = typeof(PropClaimBox);
+        animInfo.url = "Popup/PropClaimBox";
+        animInfo.data = info;
+        ShowBox(animInfo);
     }
 
     public void HidePropClaimBox(PropClaimBox box, PropClaimInfo info, PopupPanelWayType wayType, PopupPanelCloseType closeType)
     {
-        throw new NotImplementedException();
+        HideBox(box);
     }
 
     public void ShowPurchasePromptBox(PurchasePromptBoxInfo info)
     {
-        throw new NotImplementedException();
+        PopupPanelAnimInfo animInfo = new PopupPanelAnimInfo();
+        animInfo.popupPanelType = typeof(PurchasePromptBox);
+        animInfo.url = "Popup/PurchasePromptBox";
+        animInfo.data = info;
+        ShowBox(animInfo);
     }
 
     public void HidePurchasePromptBox(PurchasePromptBox box, PurchasePromptBoxInfo info)
     {
-        throw new NotImplementedException();
+        HideBox(box);
     }
 
     public void HideQuitGameConfirmBox(GameQuitComfirmBox box, PopupPanelCloseType closeType)
@@ -347,12 +387,16 @@ public class PopupPanelManager : MonoBehaviour
 
     public void ShowTaskUpdateUI()
     {
-        throw new NotImplementedException();
+        PopupPanelAnimInfo animInfo = new PopupPanelAnimInfo();
+        animInfo.popupPanelType = typeof(TaskUpdateShow);
+        animInfo.url = "Popup/TaskUpdateShow";
+        animInfo.data = null;
+        ShowBox(animInfo);
     }
 
     public void HideTaskUpdateUI(TaskUpdateShow box, PopupPanelCloseType closeType)
     {
-        throw new NotImplementedException();
+        HideBox(box);
     }
 
     public void ShowTimeSpeedUpBox(string taskId, PopupPanelWayType wayType = PopupPanelWayType.Normal, Action onClose = null)

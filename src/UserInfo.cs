@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The player's info bar (hearts, coins, stars). It lives for the whole game: each scene sets its
-/// base parameters, and a visit shows its own parameters over them until hidden.
+/// The player's info bar (hearts, coins, stars) of the scene's UI: the scene sets its base
+/// parameters, and a visit shows its own parameters over them until hidden.
 /// </summary>
 public class UserInfo : MonoBehaviour
 {
@@ -29,13 +29,7 @@ public class UserInfo : MonoBehaviour
 
     void Awake()
     {
-        if (Current != null && Current != this)
-        {
-            Destroy(gameObject);
-            return;
-        }
         Current = this;
-        DontDestroyOnLoad(gameObject);
         UpdateView();
     }
 

@@ -84,6 +84,7 @@ public class GameConfigTests
     public void ALevelsSeedsParseThroughSetSeeds()
     {
         GameConfig gc = LoadConfigs();
+        LevelSetConfig.Current.Init();
         gc.ParseLevels(gc.GetConfig("levels"));
         LevelConfig level3 = gc.GetLevel(3);
 

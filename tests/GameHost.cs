@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -22,10 +23,30 @@ public static class GameHost
 
     public static void Start()
     {
-        EngineLoop.Reset();
+        Reset();
         Application.dataPath = AssetsPath;
         string persistent = Path.Combine(Path.GetTempPath(), "program-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(persistent);
         Application.persistentDataPath = persistent;
+    }
+
+    /// A second start of the program on the same saved data: every object and the engine's state reset, the
+    /// persistent data folder kept.
+    public static void Restart()
+    {
+        string persistent = Application.persistentDataPath;
+        Reset();
+        Application.persistentDataPath = persistent;
+    }
+
+    // What a new process starts without: every object and the engine's state, and the game's plain-class
+    // instances held in a static field of their own type (the configs' and managers' Current).
+    static void Reset()
+    {
+        EngineLoop.Reset();
+        foreach (Type type in typeof(GameConfig).Assembly.GetTypes())
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (field.FieldType == type && !field.IsLiteral && !field.IsInitOnly && !type.IsValueType && !type.ContainsGenericParameters)
+                    field.SetValue(null, null);
     }
 }

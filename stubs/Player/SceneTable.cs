@@ -2,6 +2,7 @@
 // that the scripts expect each scene to hold. "Name(A, B)" is a root object with components A and B (types found by
 // name in the game's and the stand-ins' assemblies; a missing one is logged), "Parent/Name(...)" a child,
 // "*Name" a root kept across loads (DontDestroyOnLoad), "Name#Tag" a tagged one. Objects are blank placeholders.
+// Awake runs in table order once the whole scene exists, so a scene's managers come before the scripts that use them.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -12,11 +13,18 @@ public static class SceneTable
 {
     public static readonly string[] Lines =
     {
-        "LauncherScene: Main Camera#MainCamera(Camera); *Global(EventSystem); Global/LoadingTips(LoadingTips); Global/ConnectingServerCanvas(ConnectingServerCanvas); Global/HopHelpshift(HopHelpshift); GameObjectPoolManager(GameObjectPoolManager); FPSHelper(FPSHelper); Timmer(Timmer); UnityPerformanceHelper(UnityPerformanceHelper); Launcher(Launcher)",
-        "MapScene: HopEnvController(HopEnvController); MapUI(Canvas); MapUI/UserInfo(UserInfo); MapUI/PopupPanelManager(PopupPanelManager); CutsceneManager(CutsceneManager); EventCutsceneTrigger(EventCutsceneTrigger); Closeup(Closeup); EditorPressProgress(EditorPressProgress)",
+        "LauncherScene: Main Camera#MainCamera(Camera); *Global(EventSystem); Global/LoadingTips(LoadingTips); Global/ConnectingServerCanvas(ConnectingServerCanvas); Global/HopHelpshift(HopHelpshift); Cheat(Cheat); PopupPanelManager(PopupPanelManager); GameObjectPoolManager(GameObjectPoolManager); FPSHelper(FPSHelper); Timmer(Timmer); UnityPerformanceHelper(UnityPerformanceHelper); Launcher(Launcher)",
+        "MapScene: MapUI(Canvas); MapUI/UserInfo(UserInfo); CutsceneManager(CutsceneManager); EventCutsceneTrigger(EventCutsceneTrigger); Closeup(Closeup); EditorPressProgress(EditorPressProgress); HopEnvController(HopEnvController)",
         "LoadingScene: Main Camera#MainCamera(Camera); LoadingScene(LoadingScene)",
-        "LevelScene: GridCamera#MainCamera(Camera, GridCamera, CameraShake); LevelController(LevelController); LevelUI(Canvas); LevelUI/LevelTopBar(LevelTopBar); LevelUI/SettingsBar(SettingsBar); LevelUI/PopupPanelManager(PopupPanelManager); EffectController(EffectController); AnimCurveManager(AnimCurveManager); LevelRobot(LevelRobot)",
-        "LevelEditorScene: Main Camera#MainCamera(Camera); LevelEditorController(LevelEditorController, LEAssets, OperationManager, PropertyViewManager, LECellViewManager)",
+        "LevelScene: GridCamera#MainCamera(Camera, GridCamera, CameraShake); LevelUI(Canvas); LevelUI/LevelTopBar(LevelTopBar); LevelUI/SettingsBar(SettingsBar); EffectController(EffectController); AnimCurveManager(AnimCurveManager); LevelRobot(LevelRobot); LevelController(LevelController)",
+        "LevelEditorScene: Main Camera#MainCamera(Camera); LevelEditorController(LEAssets, OperationManager, PropertyViewManager, LECellViewManager, LevelEditorController)",
+    };
+
+    // The prefabs whose components the scripts look up, one line each: a path prefix, then the root's components.
+    public static readonly string[] Prefabs =
+    {
+        "Assets/Art/AbResources/HopEnv/Charactors/: NavMeshAgent, Animator, MapCharactorObject",
+        "MTPurchaseManager/MTIPurchasePlatformItem: StoreBillingPlatform",
     };
 
     private static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
@@ -30,6 +38,23 @@ public static class SceneTable
             string scene = line.Substring(0, colon).Trim();
             string body = line.Substring(colon + 1);
             SceneManager.HostRegisterScene(scene, () => Build(scene, body));
+        }
+        Placeholder.PrefabBuilder = BuildPrefab;
+    }
+
+    private static void BuildPrefab(string path, GameObject prefab)
+    {
+        foreach (string line in Prefabs)
+        {
+            int colon = line.IndexOf(": ");
+            if (!path.StartsWith(line.Substring(0, colon)))
+                continue;
+            foreach (string c in line.Substring(colon + 2).Split(','))
+            {
+                Type type = FindType(c.Trim());
+                if (type != null && prefab.GetComponent(type) == null)
+                    prefab.AddComponent(type);
+            }
         }
     }
 

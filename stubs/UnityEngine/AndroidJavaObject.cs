@@ -1,4 +1,5 @@
-// Stand-in for Unity's AndroidJavaObject (UnityEngine): there is no Java VM here.
+// Stand-in for Unity's AndroidJavaObject (UnityEngine): the device's Java side is not here, so a call does nothing
+// and a call for a value gives its default.
 using System;
 
 namespace UnityEngine
@@ -7,27 +8,24 @@ namespace UnityEngine
     {
         public AndroidJavaObject(string className, params object[] args)
         {
-            throw new NotImplementedException();
         }
 
         public void Call(string methodName, params object[] args)
         {
-            throw new NotImplementedException();
         }
 
         public T Call<T>(string methodName, params object[] args)
         {
-            throw new NotImplementedException();
+            return default(T);
         }
 
         public void CallStatic(string methodName, params object[] args)
         {
-            throw new NotImplementedException();
         }
 
         public T CallStatic<T>(string methodName, params object[] args)
         {
-            throw new NotImplementedException();
+            return default(T);
         }
 
         public void Dispose()

@@ -22,7 +22,7 @@ namespace UnityEngine
 
         // Set by Quit(); the engine loop quits at the end of the frame.
         public static bool quitRequested { get; private set; }
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.IPhonePlayer;
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.NotReachable;
         public static string identifier { get; set; } = "com.example.program";

@@ -71,6 +71,7 @@ namespace UnityEngine
             Transform st = src.transform;
             GameObject dst = new GameObject(src.name, st is RectTransform);
             dst._isPlaceholder = src._isPlaceholder;
+            dst._placeholderDepth = src._placeholderDepth;
             dst.tag = src.tag;
             dst.layer = src.layer;
             if (!src.activeSelf)

@@ -52,7 +52,6 @@ namespace UnityEngine
             Dispatch("Update");
             RunTimers();
             RunCoroutines(false);
-            RunStarts();
             Dispatch("LateUpdate");
             RunCoroutines(true);
             Object.FlushPendingDestroys();
@@ -91,7 +90,8 @@ namespace UnityEngine
             Broadcast("OnApplicationPause", paused);
         }
 
-        // OnApplicationQuit on every active behaviour, then Application.quitting; objects stay for inspection.
+        // OnApplicationQuit on every active behaviour, then Application.quitting, then PlayerPrefs are saved, as Unity
+        // does on quitting; objects stay for inspection.
         public static void Quit()
         {
             if (HasQuit)
@@ -100,18 +100,23 @@ namespace UnityEngine
             Application.isQuitting = true;
             Broadcast("OnApplicationQuit", null);
             Application.RaiseQuitting();
+            PlayerPrefs.Save();
         }
 
         // Destroys every object (DontDestroyOnLoad ones too, with OnDisable/OnDestroy), clears timers, coroutines,
         // scenes, input and time, so that a test starts clean.
         public static void Reset()
         {
-            foreach (GameObject go in GameObject.AllGameObjects())
-                if (go.transform.parent == null)
+            // A script's OnDestroy may make new objects (a Singleton's Instance): a few passes.
+            for (int pass = 0; pass < 5 && GameObject.AllGameObjects().Count > 0; pass++)
+            {
+                foreach (GameObject go in GameObject.AllGameObjects())
+                    if (go.transform.parent == null)
+                        Object.DestroyImmediate(go);
+                Object.FlushPendingDestroys();
+                foreach (GameObject go in GameObject.AllGameObjects())
                     Object.DestroyImmediate(go);
-            Object.FlushPendingDestroys();
-            foreach (GameObject go in GameObject.AllGameObjects())
-                Object.DestroyImmediate(go);
+            }
             Object.ClearPendingDestroys();
             s_timers.Clear();
             s_coroutines.Clear();
@@ -367,7 +372,7 @@ namespace UnityEngine
         // OnDisable as it becomes active-and-enabled or stops being so.
         private static void Refresh(MonoBehaviour mb)
         {
-            if (!mb._registered || mb._destroyed || mb.gameObject == null)
+            if (!mb._registered || mb._destroyed || mb.gameObject == null || mb.gameObject._isAsset)
                 return;
             if (!mb._awoken)
             {

@@ -16,6 +16,7 @@ namespace UnityEngine
         internal string _sceneName = SceneManagement.SceneManager.CreationScene;
         internal bool _isPlaceholder;
         internal bool _isAsset;
+        internal int _placeholderDepth;
 
         public GameObject() : this("New Game Object")
         {
@@ -297,12 +298,16 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             T[] all = GetComponentsInChildren<T>(includeInactive);
+            if (all.Length == 0 && _isPlaceholder)
+                return GetComponent<T>();
             return all.Length > 0 ? all[0] : default(T);
         }
 
         public Component GetComponentInChildren(Type type)
         {
             Component[] all = GetComponentsInChildren(type, false);
+            if (all.Length == 0 && _isPlaceholder)
+                return GetComponent(type);
             return all.Length > 0 ? all[0] : null;
         }
 

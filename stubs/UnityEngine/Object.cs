@@ -137,9 +137,15 @@ namespace UnityEngine
                 go = c.gameObject;
             if (go != null)
             {
-                GameObject root = go.transform.root.gameObject;
-                root._dontDestroyOnLoad = true;
-                root._sceneName = "DontDestroyOnLoad";
+                if (go.transform.parent != null)
+                {
+                    Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
+                    return;
+                }
+                go._dontDestroyOnLoad = true;
+                go._sceneName = "DontDestroyOnLoad";
+                foreach (Transform t in go.GetComponentsInChildren<Transform>(true))
+                    t.gameObject._sceneName = "DontDestroyOnLoad";
             }
             else
                 target._dontDestroyOnLoad = true;

@@ -1,7 +1,7 @@
 // Part of the Unity stand-in (UnityEngine): blank placeholders for the prefabs, art and scene objects that are not
 // written. GetComponent<T>() on a placeholder GameObject adds a blank T, and a component added so gets blank
 // placeholders in its null serialized fields (public or [SerializeField]) of Unity object types, as a prefab would
-// have wired them, so that scripts run with blank art.
+// have wired them, so that scripts run with blank art. Placeholder objects have a RectTransform (UI or not).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,6 +15,16 @@ namespace UnityEngine
         // How many levels of fields are filled when a component is added (further ones fill on their own GetComponent).
         public static int FillDepth = 2;
 
+        // Transform.Find on a placeholder gives a blank child of that name when it has none (a prefab's named parts).
+        public static bool FindCreatesChildren = true;
+
+        // No blank objects are made for fields below this many levels of filled placeholders (a guard against scripts
+        // that fill one level more each time they wake).
+        public static int MaxDepth = 8;
+
+        // The host's part: gives a new blank prefab the components that the scripts expect that prefab to hold.
+        public static Action<string, GameObject> PrefabBuilder;
+
         private static readonly Dictionary<string, Object> s_cache = new Dictionary<string, Object>();
 
         public static bool IsPlaceholder(GameObject go)
@@ -25,7 +35,7 @@ namespace UnityEngine
         // A placeholder GameObject: live in the current scene, or a prefab asset (outside any scene, never awoken).
         public static GameObject CreateGameObject(string name, bool asset)
         {
-            GameObject go = new GameObject(name);
+            GameObject go = new GameObject(name, true);
             go._isPlaceholder = true;
             if (asset)
                 go.MakeAsset();
@@ -69,7 +79,10 @@ namespace UnityEngine
             {
                 string key = "GameObject|" + path;
                 if (!s_cache.TryGetValue(key, out Object prefab) || !prefab)
+                {
                     s_cache[key] = prefab = CreateGameObject(name, true);
+                    PrefabBuilder?.Invoke(path, (GameObject)prefab);
+                }
                 GameObject go = (GameObject)prefab;
                 if (type == null || type == typeof(Object) || type == typeof(GameObject))
                     return go;
@@ -127,7 +140,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(flags))
                 {
-                    if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized)
+                    if (f.IsInitOnly || f.IsLiteral || (f.Attributes & FieldAttributes.NotSerialized) != 0)
                         continue;
                     if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)
                         continue;
@@ -150,6 +163,8 @@ namespace UnityEngine
                 return Activator.CreateInstance(type);
             if (!typeof(Object).IsAssignableFrom(type) || type.IsAbstract || type.ContainsGenericParameters)
                 return null;
+            if ((type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) && owner.gameObject._placeholderDepth >= MaxDepth)
+                return null;
             if (type == typeof(GameObject))
                 return CreateChild(owner, name);
             if (typeof(Component).IsAssignableFrom(type))
@@ -164,9 +179,14 @@ namespace UnityEngine
 
         private static GameObject CreateChild(Component owner, string name)
         {
-            GameObject parent = owner.gameObject;
+            return CreateChild(owner.gameObject, name);
+        }
+
+        internal static GameObject CreateChild(GameObject parent, string name)
+        {
             GameObject child = CreateGameObject(name, parent._isAsset);
             child._sceneName = parent._sceneName;
+            child._placeholderDepth = parent._placeholderDepth + 1;
             child.transform.SetParent(parent.transform, false);
             return child;
         }

@@ -244,7 +244,11 @@ namespace UnityEngine
                     }
                 }
                 if (next == null)
-                    return null;
+                {
+                    if (!t.gameObject._isPlaceholder || !Placeholder.FindCreatesChildren)
+                        return null;
+                    next = Placeholder.CreateChild(t.gameObject, part).transform;
+                }
                 t = next;
             }
             return t;

@@ -1,0 +1,70 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class StartTests
+{
+    // The program's start as the player runs it: LauncherScene, then frames until the map is up.
+    static void Launch()
+    {
+        SceneTable.Register();
+        SceneManager.LoadSceneNow("LauncherScene", LoadSceneMode.Single);
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MapScene"
+            && GameManager.Instance.CurrSceneType == SceneType.MapScene && HopEnvController.Current != null, 300));
+        EngineLoop.Run(30);
+    }
+
+    static string UserDb
+    {
+        get { return Path.Combine(Application.persistentDataPath, "user.db"); }
+    }
+
+    [Fact]
+    public void ANewPlayerReachesTheMapWithTheConfiguredCoinsAndLivesAndQuittingSaves()
+    {
+        GameHost.Start();
+
+        Launch();
+
+        Assert.Empty(EngineLoop.Exceptions);
+        Assert.True(GameManager.Instance.NewInstallUser);
+        Assert.Equal(CommonConfig.initCash, GameManager.Instance.User.Cash);
+        Assert.Equal(CommonConfig.energyMax, GameManager.Instance.User.EnergyStatus.Energy);
+        Assert.Equal("500", HostInput.Find("goldPropertyView/text").GetComponent<Text>().text);
+        Assert.Equal("5", HostInput.Find("heartNum").GetComponent<Text>().text);
+        File.Delete(UserDb);
+        EngineLoop.Quit();
+        Assert.True(File.Exists(UserDb));
+    }
+
+    [Fact]
+    public void ASecondStartReadsTheSavedCoinsBack()
+    {
+        GameHost.Start();
+        Launch();
+        GameManager.Instance.User.AddCash(123, TrackGotSource.PassLevel);
+        EngineLoop.Quit();
+
+        GameHost.Restart();
+        Launch();
+
+        Assert.False(GameManager.Instance.NewInstallUser);
+        Assert.Equal(CommonConfig.initCash + 123, GameManager.Instance.User.Cash);
+    }
+
+    [Fact]
+    public void AUserDbThatDoesNotDecryptShowsTheAlertAndStartsFromDefaults()
+    {
+        GameHost.Start();
+        File.WriteAllBytes(UserDb, new byte[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12 });
+        SceneTable.Register();
+        SceneManager.LoadSceneNow("LauncherScene", LoadSceneMode.Single);
+
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<Alert>() != null, 300));
+        Assert.Equal(LangConfig.Current.GetLangByKey("common.userDataException"),
+            Object.FindObjectOfType<Alert>().GetComponentInChildren<Text>().text);
+        Assert.Equal(CommonConfig.initCash, GameManager.Instance.User.Cash);
+    }
+}
