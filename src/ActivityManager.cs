@@ -367,6 +367,10 @@ public class ActivityManager : Singleton<ActivityManager>, IOrderAction
             
             switch (type)
             {
+                case ActivityType.EasterDay:
+                    this.Controllers[type] = new EasterDayActivityController();
+                    break;
+
                 case ActivityType.DailyEvent_FoodTruck_A:
                     this.Controllers[type] = new FoodTruckActivityController();
                     break;

@@ -1,5 +1,7 @@
-using System;
-
+/// <summary>
+/// Shows an addition put on a cell (honey): a stacked addition of the same type redraws, a new
+/// one gets a view and its spread effect, and an addition it replaced loses its view.
+/// </summary>
 public class AddAdditionCmd : BaseCommand
 {
     private AdditionModel _addition;
@@ -17,11 +19,28 @@ public class AddAdditionCmd : BaseCommand
     public override void Start()
     {
         base.Start();
-        throw new NotImplementedException();
+        Grid grid = LevelController.Current.currGridView;
+        ItemView item;
+        if (_oldAddition != null && _oldAddition != _addition && grid.items.TryGetValue(_oldAddition, out item))
+        {
+            grid.DestroyItem(item, true);
+        }
+
+        if (grid.items.TryGetValue(_addition, out item))
+        {
+            item.UpdateView();
+        }
+        else
+        {
+            Addition view = AssetUtility.CreateAddition(_addition, true);
+            grid.AddItem(view);
+            EffectController.Current.PlayAddAdditionEffect(view);
+        }
     }
 
     public override void Update(float deltaTime)
     {
         base.Update(deltaTime);
+        Done();
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using QuabeRex;
 
 /// <summary>
@@ -20,12 +19,16 @@ public class AdsButtonColdDownDoubleLevelWinCoins : AdsButtonColdDown
 
     public override VideoAdsTrackSource GetTrackSource()
     {
-        throw new NotImplementedException();
+        return VideoAdsTrackSource.LevelWinCoins;
     }
 
+    /// <summary>
+    /// The extra coins: the level's coin reward times levelWinCoinsTimes.
+    /// </summary>
     public override string GetAward()
     {
-        throw new NotImplementedException();
+        int coins = (int)(LevelTopBar.Current.CoinReward * VideoAdsConfig.Current.levelWinCoinsTimes);
+        return UserModel.GetSystemId(SysteItemType.Diamond) + "." + coins;
     }
 
     protected override int GetUnlockLevel()
@@ -33,8 +36,11 @@ public class AdsButtonColdDownDoubleLevelWinCoins : AdsButtonColdDown
         return VideoAdsConfig.Current.LevelWinUnlockLevel;
     }
 
+    /// <summary>
+    /// Leaves the win panel with it (no fade is drawn).
+    /// </summary>
     public void FadeAway()
     {
-        throw new NotImplementedException();
+        gameObject.SetActive(false);
     }
 }

@@ -1,5 +1,3 @@
-using System;
-
 /// <summary>
 /// Rewarded video in the energy box that gives energy.
 /// </summary>
@@ -14,12 +12,12 @@ public class AdsButtonEnergy : AdsButton
 
     public override VideoAdsTrackSource GetTrackSource()
     {
-        throw new NotImplementedException();
+        return VideoAdsTrackSource.Energy;
     }
 
     public override string GetAward()
     {
-        throw new NotImplementedException();
+        return UserModel.GetSystemId(SysteItemType.Energy) + ".1";
     }
 
     protected override int GetUnlockLevel()

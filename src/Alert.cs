@@ -1,8 +1,10 @@
+using System;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Alert box: shows the AlertInfo passed in the panel's data.
+/// Alert box: shows the AlertInfo passed in the panel's data; each button closes it, then runs its
+/// handler.
 /// </summary>
 public class Alert : PopupPanel
 {
@@ -18,5 +20,35 @@ public class Alert : PopupPanel
         {
             _content.text = _alertInfo.content;
         }
+    }
+
+    public void OnEnsure()
+    {
+        Close(_alertInfo == null ? null : _alertInfo.onEnsure);
+    }
+
+    public void OnCancel()
+    {
+        Close(_alertInfo == null ? null : _alertInfo.onCancel);
+    }
+
+    public void OnClose()
+    {
+        Close(_alertInfo == null ? null : _alertInfo.onClose);
+    }
+
+    public override bool CanEscape()
+    {
+        if (!base.CanEscape())
+            return false;
+        Close(_alertInfo == null ? null : _alertInfo.escapeEvent);
+        return true;
+    }
+
+    private void Close(Action handler)
+    {
+        PopupPanelManager.Current.HideBox(this);
+        if (handler != null)
+            handler();
     }
 }

@@ -1,7 +1,11 @@
-using System;
-
+/// <summary>
+/// Shows one hit on an obstacle (the engine has already taken its hp): the break animation, the
+/// flight to its target slot when it counts, and, once it is gone, opens its cell.
+/// </summary>
 public class BreakObstacleCmd : BaseCommand
 {
+    private const float RECV_DELAY = 0.334f;
+
     private ObstacleModel _obstacle;
     private int _targetIndex;
 
@@ -15,11 +19,26 @@ public class BreakObstacleCmd : BaseCommand
     public override void Start()
     {
         base.Start();
-        throw new NotImplementedException();
+        Grid grid = LevelController.Current.currGridView;
+        ItemView item;
+        Obstacle view = grid.items.TryGetValue(_obstacle, out item) ? item as Obstacle : null;
+        if (view != null)
+        {
+            if (_targetIndex >= 0)
+            {
+                view.ShowCollectAnim(_targetIndex);
+            }
+            view.OnHPChange();
+        }
+        if (_obstacle.isDead)
+        {
+            Engine.Instance.SetCellRecvDelayTime(_obstacle.range, RECV_DELAY);
+        }
     }
 
     public override void Update(float deltaTime)
     {
         base.Update(deltaTime);
+        Done();
     }
 }

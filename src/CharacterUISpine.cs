@@ -1,10 +1,18 @@
-using System;
+using Spine.Unity;
 using UnityEngine;
 
+/// <summary>
+/// A character's Spine figure in the UI: the skeleton named by the icon, playing one animation.
+/// </summary>
 public class CharacterUISpine : MonoBehaviour
 {
+    public SkeletonGraphic skeletonGraphic;
+
+    public string SkeletonName { get; private set; }
+
     public void UpdateView(string skeletonName, string animName, bool loop)
     {
-        throw new NotImplementedException();
+        SkeletonName = skeletonName;
+        skeletonGraphic.AnimationState.SetAnimation(0, animName, loop);
     }
 }

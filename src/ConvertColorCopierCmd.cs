@@ -1,5 +1,6 @@
-using System;
-
+/// <summary>
+/// A colour copier takes the colour of the piece that was eliminated beside it.
+/// </summary>
 public class ConvertColorCopierCmd : BaseCommand
 {
     private CellModel _cell;
@@ -15,11 +16,22 @@ public class ConvertColorCopierCmd : BaseCommand
     public override void Start()
     {
         base.Start();
-        throw new NotImplementedException();
+        ElementModel copier = _cell.element;
+        if (copier == null || copier.type != ElementType.ColorCopier || copier.color == _color)
+        {
+            return;
+        }
+        copier.color = _color;
+        Element view = LevelController.Current.currGridView.GetElement(copier);
+        if (view != null)
+        {
+            view.UpdateView();
+        }
     }
 
     public override void Update(float deltaTime)
     {
         base.Update(deltaTime);
+        Done();
     }
 }

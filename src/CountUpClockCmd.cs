@@ -1,5 +1,6 @@
-using System;
-
+/// <summary>
+/// Adds value to the number of every clock on the board.
+/// </summary>
 public class CountUpClockCmd : BaseCommand
 {
     private CellModel[] _cells;
@@ -15,11 +16,13 @@ public class CountUpClockCmd : BaseCommand
     public override void Start()
     {
         base.Start();
-        throw new NotImplementedException();
+        CountDownClockCmd.ChangeClocks(_cells, _value);
+        SoundManager.Instance.PlayClockSound(SoundManager.ClockSoundType.Match);
     }
 
     public override void Update(float deltaTime)
     {
         base.Update(deltaTime);
+        Done();
     }
 }

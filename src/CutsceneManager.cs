@@ -45,11 +45,19 @@ public class CutsceneManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns null when the cutscene can't be loaded. Playing one that already plays restarts its
-    /// tracking under the new start type.
+    /// Returns null for an empty name or when the cutscene can't be loaded. Playing one that already
+    /// plays restarts its tracking under the new start type.
     /// </summary>
     public Cutscene Play(string cutsceneName, CutsceneStartType startType, bool hideUI = true)
     {
+        // Configs leave a step without a cutscene as an empty id; a task step without one shows
+        // its result on the map at once.
+        if (string.IsNullOrEmpty(cutsceneName))
+        {
+            if (startType == CutsceneStartType.Task)
+                RefreshMap();
+            return null;
+        }
         Cutscene cutscene = Get(cutsceneName);
         if (cutscene == null)
         {
@@ -106,5 +114,16 @@ public class CutsceneManager : MonoBehaviour
         CutsceneStartType startType = _playing[index].Value;
         _playing.RemoveAt(index);
         EventManager.ExecuteEvent<Cutscene, CutsceneStartType>(CutsceneFinishEvent, cutscene, startType);
+        if (startType == CutsceneStartType.Task)
+            RefreshMap();
+    }
+
+    // A task cutscene leaves the map as the user's tasks and skins now make it: new areas, skins, the
+    // wishing tree.
+    private static void RefreshMap()
+    {
+        if (MapManager.Current != null)
+            MapManager.Current.UpdateViews();
+        EventManager.ExecuteEvent(CutSceneSendEvent.CutSceneEvent_RefreshWishingTree.ToString());
     }
 }

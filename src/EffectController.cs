@@ -838,9 +838,25 @@ public class EffectController : MonoBehaviour
         ShowEffectAndDestroy(path, row, col);
     }
 
+    /// <summary>
+    /// Pops the score of an elimination at (row, col): it rises half a cell and goes after 0.8 s.
+    /// Later matches of a cascade (matchNo up to 6) pop larger. Nothing shows for a score of 0.
+    /// </summary>
     public void ShowElimScore(float row, float col, int score, ElementColor color, int matchNo = 1)
     {
-        throw new NotImplementedException();
+        if (score <= 0)
+        {
+            return;
+        }
+        var pop = new GameObject("ElimScore_" + color);
+        pop.AddComponent<TextMesh>().text = score.ToString();
+        gridEffectsHolder.AddChild(pop.transform, false);
+        pop.transform.localPosition = new Vector3(col, row, 0);
+        float scale = 1f + 0.1f * (Mathf.Clamp(matchNo, 1, 6) - 1);
+        pop.transform.localScale = new Vector3(scale, scale, 1f);
+        pop.RunActions(
+            new MTMoveBy(0.8f, new Vector3(0, 0.5f, 0)),
+            new MTDestroy());
     }
 
     public void ShowHBombEffect(

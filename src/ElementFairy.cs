@@ -1,14 +1,27 @@
-using System;
-
+/// <summary>
+/// The fairy's ship: it sails its road once the road to its destination is clear, one leg at
+/// the end of each swap round.
+/// </summary>
 public class ElementFairy : Element
 {
+    public bool IsRoadCleaned { get; private set; }
+
+    protected override void InitView()
+    {
+        base.InitView();
+        IsRoadCleaned = false;
+    }
+
     public void OnRoadCleaned()
     {
-        throw new NotImplementedException();
+        if (IsRoadCleaned)
+            return;
+        IsRoadCleaned = true;
+        ShowAnim("happy");
     }
 
     public void OnRoundEnded()
     {
-        throw new NotImplementedException();
+        ShowAnim(IsRoadCleaned ? "sail" : "still", true);
     }
 }

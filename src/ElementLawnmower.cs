@@ -1,34 +1,65 @@
-using System;
 using UnityEngine;
 
+/// <summary>
+/// A lawnmower: it fills up as jellies of its colour are collected and is ready to run once
+/// full (its fill animation done); then it drives along its row and is gone.
+/// </summary>
 public class ElementLawnmower : Element
 {
-    public AnimationCurve moveSpeedCurve;
+    public const float FILL_TIME = 0.5f;
+
+    public AnimationCurve moveSpeedCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
 
     public bool ReadToRun { get; private set; }
 
-    public void FullProgress()
+    public bool IsFull { get; private set; }
+
+    protected override void InitView()
     {
-        throw new NotImplementedException();
+        base.InitView();
+        ReadToRun = false;
+        IsFull = false;
     }
 
+    /// <summary>
+    /// Shows the full state at once (the flying copy of a collected mower).
+    /// </summary>
+    public void FullProgress()
+    {
+        IsFull = true;
+        ShowAnim("full", true);
+    }
+
+    /// <summary>
+    /// Fills up: the mower is ready to run when the fill animation has played.
+    /// </summary>
     public void FullProgressValue()
     {
-        throw new NotImplementedException();
+        if (IsFull)
+            return;
+        IsFull = true;
+        ShowAnim("fill");
+        Invoke("OnFilled", FILL_TIME);
+    }
+
+    private void OnFilled()
+    {
+        ReadToRun = true;
     }
 
     public void ShowRunAnim()
     {
-        throw new NotImplementedException();
+        ShowAnim("run_start");
     }
 
     public void ShowRunEffect()
     {
-        throw new NotImplementedException();
+        ShowAnim("run", true);
     }
 
     public void Over()
     {
-        throw new NotImplementedException();
+        ReadToRun = false;
+        gameObject.SetActive(false);
     }
 }

@@ -277,8 +277,8 @@ public class ElementModel : ItemModel
     }
 
     /// <summary>
-    /// Flags of the plain pieces (jelly, marked jelly, bombs, fish). Other types keep every flag
-    /// false here until their rules are written.
+    /// Flags of the plain pieces (jelly, marked jelly, bombs, fish) and the waffle blocker. Other
+    /// types keep every flag false here until their rules are written.
     /// </summary>
     private void InitProperties()
     {
@@ -295,6 +295,10 @@ public class ElementModel : ItemModel
                 break;
             case ElementType.Fish:
                 _isSwappable = _isMovable = _isMatchElement = _isElimByMatch = _isElimByBomb = true;
+                break;
+            case ElementType.Waffle:
+                // A fixed blocker worn down by matches beside it and by bombs.
+                _isSideElimByMatch = _isElimByBomb = _isElimByFireWork = true;
                 break;
         }
         _maxHp = System.Math.Max(GameConfig.GetMaxHP(_type, _subType), _hp);

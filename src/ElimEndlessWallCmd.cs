@@ -1,23 +1,15 @@
-using System;
-
-public class ElimEndlessWallCmd : BaseCommand
+/// <summary>
+/// An endless well that is hit shows its hit; it leaves the board only when it dies.
+/// </summary>
+public class ElimEndlessWallCmd : ElimElementCmd
 {
-    private ElementModel _element;
-
     public ElimEndlessWallCmd(ElementModel element)
-        : base()
+        : base(element, -1)
     {
-        _element = element;
     }
 
-    public override void Start()
+    public override string ToString()
     {
-        base.Start();
-        throw new NotImplementedException();
-    }
-
-    public override void Update(float deltaTime)
-    {
-        base.Update(deltaTime);
+        return "ElimEndlessWallCmd";
     }
 }

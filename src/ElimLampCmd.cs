@@ -1,23 +1,15 @@
-using System;
-
-public class ElimLampCmd : BaseCommand
+/// <summary>
+/// A lamp that is hit shows its hit, and once out it leaves the board.
+/// </summary>
+public class ElimLampCmd : ElimElementCmd
 {
-    private ElementModel _element;
-
     public ElimLampCmd(ElementModel element)
-        : base()
+        : base(element, -1)
     {
-        _element = element;
     }
 
-    public override void Start()
+    public override string ToString()
     {
-        base.Start();
-        throw new NotImplementedException();
-    }
-
-    public override void Update(float deltaTime)
-    {
-        base.Update(deltaTime);
+        return "ElimLampCmd";
     }
 }

@@ -1,25 +1,15 @@
-using System;
-
-public class ElimLockCmd : BaseCommand
+/// <summary>
+/// A lock that is hit by a piece of its colour shows the hit and, once open, leaves the board.
+/// </summary>
+public class ElimLockCmd : ElimElementCmd
 {
-    private ElementModel _element;
-    private int _targetIndex;
-
     public ElimLockCmd(ElementModel element, int targetIndex)
-        : base()
+        : base(element, targetIndex)
     {
-        _element = element;
-        _targetIndex = targetIndex;
     }
 
-    public override void Start()
+    public override string ToString()
     {
-        base.Start();
-        throw new NotImplementedException();
-    }
-
-    public override void Update(float deltaTime)
-    {
-        base.Update(deltaTime);
+        return "ElimLockCmd";
     }
 }

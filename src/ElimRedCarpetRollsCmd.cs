@@ -1,23 +1,15 @@
-using System;
-
-public class ElimRedCarpetRollsCmd : BaseCommand
+/// <summary>
+/// A red carpet roll that is hit plays its roll-away and leaves the board.
+/// </summary>
+public class ElimRedCarpetRollsCmd : ElimElementCmd
 {
-    private ElementModel _element;
-
     public ElimRedCarpetRollsCmd(ElementModel element)
-        : base()
+        : base(element, -1)
     {
-        _element = element;
     }
 
-    public override void Start()
+    public override string ToString()
     {
-        base.Start();
-        throw new NotImplementedException();
-    }
-
-    public override void Update(float deltaTime)
-    {
-        base.Update(deltaTime);
+        return "ElimRedCarpetRollsCmd";
     }
 }

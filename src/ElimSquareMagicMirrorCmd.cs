@@ -1,23 +1,24 @@
-using System;
-
-public class ElimSquareMagicMirrorCmd : BaseCommand
+/// <summary>
+/// A magic-mirror match with a square piece: a power-2 blast on the match's fixed cell (or its
+/// first cell), which takes the hit as well.
+/// </summary>
+public class ElimSquareMagicMirrorCmd : ElimSquareCmd
 {
     private MatchInfo _info;
 
     public ElimSquareMagicMirrorCmd(MatchInfo info)
-        : base()
+        : base(CenterOf(info).row, CenterOf(info).col, ElementColor.MagicMirror, 2, true)
     {
         _info = info;
     }
 
-    public override void Start()
+    private static CellModel CenterOf(MatchInfo info)
     {
-        base.Start();
-        throw new NotImplementedException();
+        return info.complexFixedCell != null ? info.complexFixedCell : info.matchCells[0];
     }
 
-    public override void Update(float deltaTime)
+    protected override void PlayEffect()
     {
-        base.Update(deltaTime);
+        EffectController.Current.ShowSquareWithSquare(new UnityEngine.Vector3(_col, _row, 0), _color, _power);
     }
 }

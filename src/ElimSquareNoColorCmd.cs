@@ -1,25 +1,22 @@
-using System;
-
-public class ElimSquareNoColorCmd : BaseCommand
+/// <summary>
+/// The square blast with the colourless effect (HOP_TYPE 0; cross bombs use it with power 2).
+/// </summary>
+public class ElimSquareNoColorCmd : ElimSquareCmd
 {
-    private ElementModel _element;
-    private int _power;
-
     public ElimSquareNoColorCmd(ElementModel element, int power)
-        : base()
+        : base(element, power)
     {
-        _element = element;
-        _power = power;
     }
 
-    public override void Start()
+    protected override void PlayEffect()
     {
-        base.Start();
-        throw new NotImplementedException();
-    }
-
-    public override void Update(float deltaTime)
-    {
-        base.Update(deltaTime);
+        if (_power == 1)
+        {
+            EffectController.Current.ShowSBombEffect(_color, _row, _col);
+        }
+        else
+        {
+            EffectController.Current.ShowSquareWithSquare(new UnityEngine.Vector3(_col, _row, 0), _color, _power);
+        }
     }
 }

@@ -1,12 +1,13 @@
-using System;
-
-public class ElimSquareSquareCmd : BaseCommand
+/// <summary>
+/// Two square bombs swapped together (HOP_TYPE 1): the full 5x5 block around the second one.
+/// </summary>
+public class ElimSquareSquareCmd : ElimSquareCmd
 {
     private ElementModel _element1;
     private ElementModel _element2;
 
     public ElimSquareSquareCmd(ElementModel element1, ElementModel element2)
-        : base()
+        : base(element2, 2)
     {
         _element1 = element1;
         _element2 = element2;
@@ -15,11 +16,16 @@ public class ElimSquareSquareCmd : BaseCommand
     public override void Start()
     {
         base.Start();
-        throw new NotImplementedException();
+        Engine.Instance.SetCellRecvDelayTime(_element1.range, RECV_DELAY);
     }
 
-    public override void Update(float deltaTime)
+    protected override bool includeCorner
     {
-        base.Update(deltaTime);
+        get { return true; }
+    }
+
+    protected override void PlayEffect()
+    {
+        EffectController.Current.ShowSquareWithSquare(_element1.row, _element1.col, _element2.row, _element2.col, _color);
     }
 }

@@ -1,12 +1,14 @@
-using System;
-
-public class ElimSquareSquareNoColorCmd : BaseCommand
+/// <summary>
+/// Two square or two cross bombs swapped together (HOP_TYPE 0): a power-3 blast around the second
+/// one, the 7-wide block without its corners.
+/// </summary>
+public class ElimSquareSquareNoColorCmd : ElimSquareCmd
 {
     private ElementModel _element1;
     private ElementModel _element2;
 
     public ElimSquareSquareNoColorCmd(ElementModel element1, ElementModel element2)
-        : base()
+        : base(element2, 3)
     {
         _element1 = element1;
         _element2 = element2;
@@ -15,11 +17,11 @@ public class ElimSquareSquareNoColorCmd : BaseCommand
     public override void Start()
     {
         base.Start();
-        throw new NotImplementedException();
+        Engine.Instance.SetCellRecvDelayTime(_element1.range, RECV_DELAY);
     }
 
-    public override void Update(float deltaTime)
+    protected override void PlayEffect()
     {
-        base.Update(deltaTime);
+        EffectController.Current.ShowSquareWithSquare(new UnityEngine.Vector3(_col, _row, 0), _color, _power);
     }
 }

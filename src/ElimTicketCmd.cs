@@ -1,23 +1,28 @@
-using System;
-
-public class ElimTicketCmd : BaseCommand
+/// <summary>
+/// A train ticket that is collected gives the toy train one more cell to roll.
+/// </summary>
+public class ElimTicketCmd : ElimElementCmd
 {
-    private ElementModel _element;
-
     public ElimTicketCmd(ElementModel element)
-        : base()
+        : base(element, -1)
     {
-        _element = element;
     }
 
     public override void Start()
     {
         base.Start();
-        throw new NotImplementedException();
+        if (_element.isDead)
+        {
+            ToyTrainModel train = LevelController.Current.currGridView.model.trainModel;
+            if (train != null && train.IsActive())
+            {
+                train.ticketCount++;
+            }
+        }
     }
 
-    public override void Update(float deltaTime)
+    public override string ToString()
     {
-        base.Update(deltaTime);
+        return "ElimTicketCmd";
     }
 }

@@ -158,12 +158,14 @@ public partial class Engine : MonoBehaviour
         }
         else
         {
+            // Level weights start at Red, as in GetDefaultColorWeights: levelColorWeight[i] is
+            // colour i + 1.
             int[] colorWeights = LevelController.Current.level.levelGeneratorModels.levelColorWeight;
             for (int i = 0; i < colorWeights.Length; i++)
             {
                 if (colorWeights[i] > 0)
                 {
-                    types.Add(i);
+                    types.Add(i + 1);
                 }
             }
         }

@@ -1,4 +1,4 @@
-using System;
+using UnityEngine;
 
 /// <summary>
 /// Walks the open UI for something the back key can close (an IEscape).
@@ -7,6 +7,15 @@ public static class EscapeTraverse
 {
     public static bool CanEscape()
     {
-        throw new NotImplementedException();
+        MonoBehaviour[] behaviours = Object.FindObjectsOfType<MonoBehaviour>();
+        for (int i = 0; i < behaviours.Length; i++)
+        {
+            IEscape escape = behaviours[i] as IEscape;
+            if (escape != null && behaviours[i].isActiveAndEnabled && escape.CanEscape())
+            {
+                return true;
+            }
+        }
+        return false;
     }
 }

@@ -21,6 +21,14 @@ public class EventConfig
 
     private Dictionary<string, MTJSONObject> _items = new Dictionary<string, MTJSONObject>();
 
+    /// <summary>
+    /// The rows by id; each row's "conditions" lists the tasks that must be finished.
+    /// </summary>
+    public Dictionary<string, MTJSONObject> Items
+    {
+        get { return _items; }
+    }
+
     public void Init()
     {
         _items.Clear();

@@ -1,16 +1,17 @@
-using System;
-using System.Collections.Generic;
-
-public class GenerateConditionElim : IGenerateCondition
+/// <summary>
+/// Gives back what the board lost: each piece of its kind that left the board since the last
+/// round may drop again, within the round, total and board caps. With continueStop, a round in
+/// which none left stops the drops still owed.
+/// </summary>
+public class GenerateConditionElim : GenerateConditionBase
 {
-    private ElementPrototypeHelper _epHelper;
     private ElementPrototype _element;
-    private ItemGenerateCounter _counter;
-    private WeightedItems _weightedItems;
     private int _maxAmount;
     private int _maxTotal;
     private int _maxOnBoard;
     private bool _continueStop;
+    private int _lastOnBoard = -1;
+    private int _owed;
 
     public GenerateConditionElim(
         ElementPrototypeHelper epHelper,
@@ -21,38 +22,48 @@ public class GenerateConditionElim : IGenerateCondition
         int maxTotal,
         int maxOnBoard,
         bool continueStop)
+        : base(epHelper, counter, weightedItems)
     {
-        _epHelper = epHelper;
         _element = element;
-        _counter = counter;
-        _weightedItems = weightedItems;
         _maxAmount = maxAmount;
         _maxTotal = maxTotal;
         _maxOnBoard = maxOnBoard;
         _continueStop = continueStop;
     }
 
-    public bool Setup(bool startDone, bool basedOnSwap)
+    public override bool Setup(bool startDone, bool basedOnSwap)
     {
-        throw new NotImplementedException();
+        int onBoard = CountOnBoard(_element);
+        if (_lastOnBoard >= 0)
+        {
+            int lost = _lastOnBoard + _spawnedThisRound - onBoard;
+            if (lost > 0)
+            {
+                _owed += lost;
+            }
+            else if (_continueStop && basedOnSwap)
+            {
+                _owed = 0;
+            }
+        }
+        _lastOnBoard = onBoard;
+        return base.Setup(startDone, basedOnSwap);
     }
 
-    public bool IsConditionMet()
+    public override bool IsConditionMet()
     {
-        throw new NotImplementedException();
+        return _owed > 0 && _spawnedThisRound < _maxAmount && _spawnedTotal < _maxTotal
+            && CountOnBoard(_element) < _maxOnBoard;
     }
 
-    public ElementPrototype GenerateElementPrototype(GridPosition pos)
+    public override int GetPriority()
     {
-        throw new NotImplementedException();
+        return 3;
     }
 
-    public int GetPriority()
+    protected override ElementPrototype Pick(GridPosition pos)
     {
-        throw new NotImplementedException();
-    }
-
-    public void OnDestroy()
-    {
+        _owed--;
+        return Spawnable(_element);
     }
 }

@@ -1,46 +1,37 @@
-using System;
 using System.Collections.Generic;
 
-public class GenerateConditionItemQueue : IGenerateCondition
+/// <summary>
+/// A preset queue: its pieces come in order, cycleTimes rounds through the list (at least once),
+/// and the condition is met until the queue is used up.
+/// </summary>
+public class GenerateConditionItemQueue : GenerateConditionBase
 {
-    private ElementPrototypeHelper _epHelper;
     private List<ElementPrototype> _elements;
     private int _cycleTimes;
-    private WeightedItems _weightedItems;
 
     public GenerateConditionItemQueue(
         ElementPrototypeHelper epHelper,
         List<ElementPrototype> elements,
         int cycleTimes,
         WeightedItems weightedItems)
+        : base(epHelper, null, weightedItems)
     {
-        _epHelper = epHelper;
         _elements = elements;
         _cycleTimes = cycleTimes;
-        _weightedItems = weightedItems;
     }
 
-    public bool Setup(bool startDone, bool basedOnSwap)
+    public override bool IsConditionMet()
     {
-        throw new NotImplementedException();
+        return _elements.Count > 0 && _spawnedTotal < _elements.Count * System.Math.Max(1, _cycleTimes);
     }
 
-    public bool IsConditionMet()
+    public override int GetPriority()
     {
-        throw new NotImplementedException();
+        return 4;
     }
 
-    public ElementPrototype GenerateElementPrototype(GridPosition pos)
+    protected override ElementPrototype Pick(GridPosition pos)
     {
-        throw new NotImplementedException();
-    }
-
-    public int GetPriority()
-    {
-        throw new NotImplementedException();
-    }
-
-    public void OnDestroy()
-    {
+        return Spawnable(_elements[_spawnedTotal % _elements.Count]);
     }
 }

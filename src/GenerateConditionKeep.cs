@@ -1,16 +1,17 @@
-using System;
-using System.Collections.Generic;
-
-public class GenerateConditionKeep : IGenerateCondition
+/// <summary>
+/// Keeps its piece on the board: startSpawn of them drop before the start is done, then one
+/// drops whenever fewer than minOnBoard are there, never past maxOnBoard. expectedMoves spreads
+/// the drops: at most one every expectedMoves swap rounds while the minimum is kept.
+/// </summary>
+public class GenerateConditionKeep : GenerateConditionBase
 {
-    private ElementPrototypeHelper _epHelper;
-    private WeightedItems _weightedItems;
-    private ItemGenerateCounter _counter;
     private ElementPrototype _element;
     private int _minOnBoard;
     private int _maxOnBoard;
     private int _startSpawn;
     private int _expectedMoves;
+    private bool _startDone;
+    private int _roundsSinceDrop;
 
     public GenerateConditionKeep(
         ElementPrototypeHelper epHelper,
@@ -21,10 +22,8 @@ public class GenerateConditionKeep : IGenerateCondition
         int maxOnBoard,
         int startSpawn,
         int expectedMoves)
+        : base(epHelper, counter, weightedItems)
     {
-        _epHelper = epHelper;
-        _weightedItems = weightedItems;
-        _counter = counter;
         _element = element;
         _minOnBoard = minOnBoard;
         _maxOnBoard = maxOnBoard;
@@ -32,27 +31,42 @@ public class GenerateConditionKeep : IGenerateCondition
         _expectedMoves = expectedMoves;
     }
 
-    public bool Setup(bool startDone, bool basedOnSwap)
+    public override bool Setup(bool startDone, bool basedOnSwap)
     {
-        throw new NotImplementedException();
+        _startDone = startDone;
+        if (basedOnSwap)
+        {
+            _roundsSinceDrop++;
+        }
+        return base.Setup(startDone, basedOnSwap);
     }
 
-    public bool IsConditionMet()
+    public override bool IsConditionMet()
     {
-        throw new NotImplementedException();
+        int onBoard = CountOnBoard(_element.CountedEp ?? _element);
+        if (onBoard >= _maxOnBoard)
+        {
+            return false;
+        }
+        if (!_startDone)
+        {
+            return _spawnedTotal < _startSpawn;
+        }
+        if (onBoard < _minOnBoard)
+        {
+            return true;
+        }
+        return _expectedMoves > 0 && _roundsSinceDrop >= _expectedMoves && _spawnedThisRound == 0;
     }
 
-    public ElementPrototype GenerateElementPrototype(GridPosition pos)
+    public override int GetPriority()
     {
-        throw new NotImplementedException();
+        return 5;
     }
 
-    public int GetPriority()
+    protected override ElementPrototype Pick(GridPosition pos)
     {
-        throw new NotImplementedException();
-    }
-
-    public void OnDestroy()
-    {
+        _roundsSinceDrop = 0;
+        return Spawnable(_element);
     }
 }

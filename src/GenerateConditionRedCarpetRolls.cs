@@ -1,10 +1,10 @@
-using System;
-using System.Collections.Generic;
-
-public class GenerateConditionRedCarpetRolls : IGenerateCondition
+/// <summary>
+/// Keeps at least minOnBoard red carpet rolls on the board. With continueStop it stops once the
+/// level needs no more of them.
+/// </summary>
+public class GenerateConditionRedCarpetRolls : GenerateConditionBase
 {
-    private ElementPrototypeHelper _epHelper;
-    private ItemGenerateCounter _counter;
+    private ElementPrototype _element;
     private int _minOnBoard;
     private bool _continueStop;
 
@@ -13,34 +13,30 @@ public class GenerateConditionRedCarpetRolls : IGenerateCondition
         ItemGenerateCounter counter,
         int minOnBoard,
         bool continueStop)
+        : base(epHelper, counter, null)
     {
-        _epHelper = epHelper;
-        _counter = counter;
+        _element = epHelper.GetSharedPrototype(ElementType.RedCarpetRolls, ElementColor.None);
         _minOnBoard = minOnBoard;
         _continueStop = continueStop;
     }
 
-    public bool Setup(bool startDone, bool basedOnSwap)
+    public override bool IsConditionMet()
     {
-        throw new NotImplementedException();
+        if (_continueStop && LevelController.Current != null && LevelController.Current.level != null
+            && LevelController.Current.level.CheckThenGetRemainNumOfTarget(ItemType.Element, (int)ElementType.RedCarpetRolls) == 0)
+        {
+            return false;
+        }
+        return CountOnBoard(_element) < _minOnBoard;
     }
 
-    public bool IsConditionMet()
+    public override int GetPriority()
     {
-        throw new NotImplementedException();
+        return 6;
     }
 
-    public ElementPrototype GenerateElementPrototype(GridPosition pos)
+    protected override ElementPrototype Pick(GridPosition pos)
     {
-        throw new NotImplementedException();
-    }
-
-    public int GetPriority()
-    {
-        throw new NotImplementedException();
-    }
-
-    public void OnDestroy()
-    {
+        return _element;
     }
 }

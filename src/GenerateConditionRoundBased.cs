@@ -1,17 +1,20 @@
-using System;
 using System.Collections.Generic;
 
-public class GenerateConditionRoundBased : IGenerateCondition
+/// <summary>
+/// Drops its piece on a countdown of swap rounds: the first count is drawn from initCountDown,
+/// later ones between minInterval and maxInterval. In an active round it drops up to maxAmount,
+/// and never more than maxTotal in all.
+/// </summary>
+public class GenerateConditionRoundBased : GenerateConditionBase
 {
-    private ElementPrototypeHelper _epHelper;
     private ElementPrototype _element;
-    private ItemGenerateCounter _counter;
-    private WeightedItems _weightedItems;
     private List<int> _initCountDown;
     private int _minInterval;
     private int _maxInterval;
     private int _maxAmount;
     private int _maxTotal;
+    private int _countDown;
+    private bool _active;
 
     public GenerateConditionRoundBased(
         ElementPrototypeHelper epHelper,
@@ -23,39 +26,44 @@ public class GenerateConditionRoundBased : IGenerateCondition
         int maxInterval,
         int maxAmount,
         int maxTotal)
+        : base(epHelper, counter, weightedItems)
     {
-        _epHelper = epHelper;
         _element = element;
-        _counter = counter;
-        _weightedItems = weightedItems;
         _initCountDown = initCountDown;
         _minInterval = minInterval;
         _maxInterval = maxInterval;
         _maxAmount = maxAmount;
         _maxTotal = maxTotal;
+        _countDown = initCountDown != null && initCountDown.Count > 0
+            ? initCountDown[UnityEngine.Random.Range(0, initCountDown.Count)] : 0;
+        _active = _countDown <= 0;
     }
 
-    public bool Setup(bool startDone, bool basedOnSwap)
+    public override bool Setup(bool startDone, bool basedOnSwap)
     {
-        throw new NotImplementedException();
+        if (basedOnSwap)
+        {
+            _active = --_countDown <= 0;
+            if (_active)
+            {
+                _countDown = UnityEngine.Random.Range(_minInterval, _maxInterval + 1);
+            }
+        }
+        return base.Setup(startDone, basedOnSwap);
     }
 
-    public bool IsConditionMet()
+    public override bool IsConditionMet()
     {
-        throw new NotImplementedException();
+        return _active && _spawnedThisRound < _maxAmount && _spawnedTotal < _maxTotal;
     }
 
-    public ElementPrototype GenerateElementPrototype(GridPosition pos)
+    public override int GetPriority()
     {
-        throw new NotImplementedException();
+        return 2;
     }
 
-    public int GetPriority()
+    protected override ElementPrototype Pick(GridPosition pos)
     {
-        throw new NotImplementedException();
-    }
-
-    public void OnDestroy()
-    {
+        return Spawnable(_element);
     }
 }

@@ -19,9 +19,34 @@ public class GridModel
         public int curCameraTarget;
         public bool IsScrollType;
 
+        /// <summary>
+        /// The next camera target once the current one's cells hold nothing a level target still
+        /// asks for; null when the camera stays (one target, the last one, or work left here).
+        /// The grid moves its active range and curCameraTarget on.
+        /// </summary>
         public GridCameraPointConfig GetNextSegment(GridModel grid)
         {
-            throw new NotImplementedException();
+            GridCameraPointConfig next = null;
+            foreach (var pair in grid.cameraPoints)
+            {
+                if (pair.Key > curCameraTarget && (next == null || pair.Key < next.id))
+                {
+                    next = pair.Value;
+                }
+            }
+            if (next == null || LevelController.Current == null)
+            {
+                return null;
+            }
+            CameraPointInfo current;
+            if (grid.cameraTargets.TryGetValue(curCameraTarget, out current)
+                && grid.HoldsRemainingTargets(current.cellRangeBelongToThisPoint, LevelController.Current.level))
+            {
+                return null;
+            }
+            curCameraTarget = next.id;
+            grid.activeRange = next.cellRangeBelongToThisPoint;
+            return next;
         }
     }
 
@@ -64,9 +89,269 @@ public class GridModel
     public ToyTrainModel trainModel;
     public WaterModel water;
 
+    private Dictionary<int, GridCameraPointConfig> cameraPoints = new Dictionary<int, GridCameraPointConfig>();
+
+    /// <summary>
+    /// Cells take their flow direction from the config (down when none); each cell's next is the
+    /// cell it flows into and that cell's prev is the first cell flowing in (others are side
+    /// prevs). Heads have no prev, tails no next. Each camera target owns the cells its view
+    /// covers; the active range is the one of the first target in the level-begin sequence.
+    /// </summary>
     public static GridModel Create(GridConfig conf)
     {
-        throw new NotImplementedException();
+        GridModel grid = new GridModel();
+        grid.id = conf.id;
+        grid.rowSpan = conf.rowSpan;
+        grid.colSpan = conf.colSpan;
+        grid.range = new GridRange(conf.startRow, conf.startCol, conf.rowSpan, conf.colSpan);
+        grid.maxActiveFlyMobNum = conf.maxActiveFlyMobNum;
+        grid.maxHoneyNum = conf.maxHoneyNum;
+
+        for (int r = 0; r < conf.rowSpan; r++)
+        {
+            List<CellModel> cellRow = new List<CellModel>(conf.colSpan);
+            for (int c = 0; c < conf.colSpan; c++)
+            {
+                CellConfig cellConf = conf.cells[r][c];
+                CellModel cell = null;
+                if (cellConf != null)
+                {
+                    cell = new CellModel(r, c, cellConf);
+                    cell.enable = cellConf.enable;
+                    if (!cell.isShaft && cellConf.direction != Vector2.zero)
+                    {
+                        cell.rawDirection = cell.direction = cellConf.direction;
+                    }
+                    cell.generatorEnable = cell.HasGenerator();
+                    if (cell.isExit)
+                    {
+                        grid.exits.Add(cell);
+                    }
+                }
+                cellRow.Add(cell);
+            }
+            grid.cells.Add(cellRow);
+        }
+
+        if (conf.borders != null)
+        {
+            foreach (var line in conf.borders)
+            {
+                foreach (var item in line.Value)
+                {
+                    if (item.Value == null)
+                    {
+                        continue;
+                    }
+                    Dictionary<int, BorderModel> borderLine;
+                    if (!grid.borders.TryGetValue(line.Key, out borderLine))
+                    {
+                        borderLine = new Dictionary<int, BorderModel>();
+                        grid.borders.Add(line.Key, borderLine);
+                    }
+                    borderLine[item.Key] = new BorderModel(line.Key, item.Key, item.Value);
+                }
+            }
+        }
+
+        grid.LinkChains();
+
+        if (conf.collections != null)
+        {
+            for (int i = 0; i < conf.collections.Count; i++)
+            {
+                CollectionConfig cc = conf.collections[i];
+                grid.collections.Add(new CollectionModel(cc.type, cc.row, cc.col, cc.rowSpan, cc.colSpan));
+            }
+        }
+        if (conf.outBubbleNozzles != null)
+        {
+            for (int i = 0; i < conf.outBubbleNozzles.Count; i++)
+            {
+                grid.outBubbleNozzles.Add(new OutBubbleNozzleModel(conf.outBubbleNozzles[i]));
+            }
+        }
+        grid.SortPieces();
+        grid.InitCamera(conf);
+        grid.InitPosWeights();
+
+        grid.cornerModel = new CornerItemGridModel(grid);
+        grid.trainModel = new ToyTrainModel(grid);
+        grid.water = new WaterModel();
+        return grid;
+    }
+
+    private void LinkChains()
+    {
+        foreach (List<CellModel> cellRow in cells)
+        {
+            foreach (CellModel cell in cellRow)
+            {
+                if (cell == null || !cell.available || cell.direction == Vector2.zero)
+                {
+                    continue;
+                }
+                CellModel next = GetCellByDirection(cell.row, cell.col, cell.direction);
+                if (next == null || !next.available)
+                {
+                    continue;
+                }
+                cell.next = next;
+                if (next.prev == null)
+                {
+                    next.prev = cell;
+                }
+                else
+                {
+                    if (next.sidePrevs == null)
+                    {
+                        next.sidePrevs = new List<CellModel>();
+                    }
+                    next.sidePrevs.Add(cell);
+                }
+            }
+        }
+        foreach (List<CellModel> cellRow in cells)
+        {
+            foreach (CellModel cell in cellRow)
+            {
+                if (cell == null || !cell.available)
+                {
+                    continue;
+                }
+                if (cell.prev == null)
+                {
+                    heads.Add(cell);
+                }
+                if (cell.next == null)
+                {
+                    tails.Add(cell);
+                }
+                CellModel root = cell;
+                int guard = rowSpan * colSpan;
+                while (root.prev != null && guard-- > 0)
+                {
+                    root = root.prev;
+                }
+                cell.root = root;
+            }
+        }
+    }
+
+    private void SortPieces()
+    {
+        List<ElementModel> telephones = new List<ElementModel>();
+        foreach (List<CellModel> cellRow in cells)
+        {
+            foreach (CellModel cell in cellRow)
+            {
+                if (cell == null || cell.element == null || cell.HasBigElementCellAndNotAnchor())
+                {
+                    continue;
+                }
+                if (cell.element.type == ElementType.Door)
+                {
+                    doorsSorted.Add(cell.element);
+                }
+                else if (cell.element.type == ElementType.Telephone)
+                {
+                    telephones.Add(cell.element);
+                }
+            }
+        }
+        doorsSorted.Sort((a, b) => a.subType.CompareTo(b.subType));
+        telephones.Sort((a, b) => a.subType.CompareTo(b.subType));
+        for (int i = 0; i < telephones.Count; i++)
+        {
+            telephoneSorted.AddLast(telephones[i]);
+        }
+        telephoneCurrent = telephoneSorted.First;
+    }
+
+    /// <summary>
+    /// A target owns the cameraRowCount x cameraColCount cells centred on it, kept inside the grid.
+    /// </summary>
+    private void InitCamera(GridConfig conf)
+    {
+        int viewRows = conf.cameraRowCount > 0 ? Math.Min(conf.cameraRowCount, rowSpan) : rowSpan;
+        int viewCols = conf.cameraColCount > 0 ? Math.Min(conf.cameraColCount, colSpan) : colSpan;
+        List<int> ids = new List<int>(conf.gridTargets.Keys);
+        ids.Sort();
+        foreach (int targetId in ids)
+        {
+            GridCameraPointConfig point = conf.gridTargets[targetId];
+            int minRow = Mathf.Clamp(point.row - (viewRows - 1) / 2, range.minRow, range.maxRow - viewRows + 1);
+            int minCol = Mathf.Clamp(point.col - (viewCols - 1) / 2, range.minCol, range.maxCol - viewCols + 1);
+            point.cellRangeBelongToThisPoint = new GridRange(minRow, minCol, viewRows, viewCols);
+            cameraPoints[targetId] = point;
+            cameraTargets[targetId] = new CameraPointInfo(point.cellRangeBelongToThisPoint);
+        }
+
+        List<int> sequence = new List<int>();
+        if (!string.IsNullOrEmpty(conf.cameraMoveSequenceLevelBegin))
+        {
+            foreach (string part in conf.cameraMoveSequenceLevelBegin.Split(','))
+            {
+                int value;
+                if (int.TryParse(part.Trim(), out value) && cameraTargets.ContainsKey(value))
+                {
+                    sequence.Add(value);
+                }
+            }
+        }
+        cameraInfo.IsScrollType = ids.Count > 1;
+        if (sequence.Count == 0 && ids.Count > 0)
+        {
+            sequence.Add(ids[0]);
+        }
+        cameraSequenceLevelBegin = sequence.ToArray();
+        if (sequence.Count > 0)
+        {
+            cameraInfo.curCameraTarget = sequence[sequence.Count - 1];
+            activeRange = cameraTargets[cameraInfo.curCameraTarget].cellRangeBelongToThisPoint;
+        }
+        else
+        {
+            activeRange = range;
+        }
+    }
+
+    /// <summary>
+    /// True when a cell of the range holds an element, obstacle or addition that an unfinished
+    /// target of the level counts.
+    /// </summary>
+    private bool HoldsRemainingTargets(GridRange cellRange, LevelModel level)
+    {
+        if (level == null)
+        {
+            return false;
+        }
+        for (int row = cellRange.minRow; row <= cellRange.maxRow; row++)
+        {
+            for (int col = cellRange.minCol; col <= cellRange.maxCol; col++)
+            {
+                CellModel cell = GetCellAt(row, col);
+                if (cell == null)
+                {
+                    continue;
+                }
+                foreach (TargetModel target in level.targets)
+                {
+                    if (target.isComplete)
+                    {
+                        continue;
+                    }
+                    if ((target.type == ItemType.Element && cell.element != null && target.subType == (int)cell.element.type
+                            && (target.color == ElementColor.None || target.color == cell.element.color))
+                        || (target.type == ItemType.Obstacle && cell.obstacle != null && target.subType == (int)cell.obstacle.type)
+                        || (target.type == ItemType.Addition && cell.addition != null && target.subType == (int)cell.addition.type))
+                    {
+                        return true;
+                    }
+                }
+            }
+        }
+        return false;
     }
 
     #region cells
@@ -130,19 +415,108 @@ public class GridModel
         return GetActiveCellAt(row + (int)direction.y, col + (int)direction.x);
     }
 
+    /// <summary>
+    /// A cell's weight is its number of steps upstream from the end of its chain: tails get 0,
+    /// their prevs (straight or side) 1, and so on, so pieces only flow towards lower weights.
+    /// </summary>
     public void InitPosWeights()
     {
-        throw new NotImplementedException();
+        foreach (List<CellModel> cellRow in cells)
+        {
+            foreach (CellModel cell in cellRow)
+            {
+                if (cell != null)
+                {
+                    cell.posWeight = -1;
+                }
+            }
+        }
+        Queue<CellModel> queue = new Queue<CellModel>();
+        foreach (CellModel tail in tails)
+        {
+            tail.posWeight = 0;
+            queue.Enqueue(tail);
+        }
+        while (queue.Count > 0)
+        {
+            CellModel cell = queue.Dequeue();
+            List<CellModel> sources = new List<CellModel>();
+            if (cell.prev != null)
+            {
+                sources.Add(cell.prev);
+            }
+            if (cell.sidePrevs != null)
+            {
+                sources.AddRange(cell.sidePrevs);
+            }
+            foreach (CellModel source in sources)
+            {
+                if (source.posWeight == -1)
+                {
+                    source.posWeight = cell.posWeight + 1;
+                    queue.Enqueue(source);
+                }
+            }
+        }
+        foreach (List<CellModel> cellRow in cells)
+        {
+            foreach (CellModel cell in cellRow)
+            {
+                if (cell != null && cell.posWeight == -1)
+                {
+                    cell.posWeight = 0;
+                }
+            }
+        }
     }
 
+    /// <summary>
+    /// Called when a cell loses its addition: a collection whose cells are all uncovered now is
+    /// cleaned, leaves the grid and is handed to the engine.
+    /// </summary>
     public void CleanAddition(CellModel cell)
     {
-        throw new NotImplementedException();
+        CollectionModel collection = cell.collectionModel;
+        if (collection == null || !collections.Contains(collection))
+        {
+            return;
+        }
+        GridRange collectionRange = collection.range;
+        for (int row = collectionRange.minRow; row <= collectionRange.maxRow; row++)
+        {
+            for (int col = collectionRange.minCol; col <= collectionRange.maxCol; col++)
+            {
+                CellModel covered = GetCellAt(row, col);
+                if (covered != null && covered.HasAddition())
+                {
+                    return;
+                }
+            }
+        }
+        collections.Remove(collection);
+        Engine.Instance.OnCleanCollectionModel(collection);
     }
 
+    /// <summary>
+    /// Cells under the water line (rows below the water level) are shut; the rest are open.
+    /// </summary>
     public void UpdateWaterLevel()
     {
-        throw new NotImplementedException();
+        if (water == null)
+        {
+            return;
+        }
+        int level = water.CurrentWaterLevel;
+        foreach (List<CellModel> cellRow in cells)
+        {
+            foreach (CellModel cell in cellRow)
+            {
+                if (cell != null)
+                {
+                    cell.isEnabled = cell.row >= level;
+                }
+            }
+        }
     }
     #endregion
 
@@ -353,24 +727,133 @@ public class GridModel
         return telephoneCurrent != null && telephoneCurrent.Value == element;
     }
 
+    /// <summary>
+    /// The spoon opens the door without its key: it leaves the key order and falls to one hit.
+    /// </summary>
     public void UseSpoonOnDoor(ElementModel door)
     {
-        throw new NotImplementedException();
+        doorsSorted.Remove(door);
+        door.hp = 1;
     }
 
+    /// <summary>
+    /// The spoon fills the lawnmower: a ready lawnmower is an invincible one.
+    /// </summary>
     public void UseSpoonOnLawnmower(ElementModel lawnmower)
     {
-        throw new NotImplementedException();
+        lawnmower.isInvincible = true;
     }
 
+    /// <summary>
+    /// Places the seed's random collections: for each kind, as many as the config asks beyond
+    /// those the grid already has, at the preset positions first, then at random free places
+    /// fully under additions.
+    /// </summary>
     public void SetRandomCollection(CollectRandomConfig conf)
     {
-        throw new NotImplementedException();
+        if (conf == null || conf.confList == null)
+        {
+            return;
+        }
+        for (int i = 0; i < conf.confList.Count; i++)
+        {
+            CollectRandomConfigUnit unit = conf.confList[i];
+            string key = CollectionConfig.GetKeyByTypeAndSpan(unit.type, unit.rowSpan, unit.colSpan);
+            int placed = 0;
+            foreach (CollectionModel c in collections)
+            {
+                if (CollectionConfig.GetKeyByTypeAndSpan(c.type, c.rowSpan, c.colSpan) == key)
+                {
+                    placed++;
+                }
+            }
+            int toPlace = unit.numInConf - placed;
+            if (toPlace <= 0)
+            {
+                continue;
+            }
+            List<GridPosition> places = new List<GridPosition>();
+            for (int row = range.minRow; row <= range.maxRow; row++)
+            {
+                for (int col = range.minCol; col <= range.maxCol; col++)
+                {
+                    if (CanPlaceCollection(row, col, unit.rowSpan, unit.colSpan))
+                    {
+                        places.Add(new GridPosition(row, col));
+                    }
+                }
+            }
+            places.RandomShuffle();
+            if (conf.presetCollR != null)
+            {
+                places.Sort((a, b) => (conf.presetCollR.Contains(b) ? 1 : 0) - (conf.presetCollR.Contains(a) ? 1 : 0));
+            }
+            for (int p = 0; p < places.Count && toPlace > 0; p++)
+            {
+                GridPosition pos = places[p];
+                if (!CanPlaceCollection(pos.row, pos.col, unit.rowSpan, unit.colSpan))
+                {
+                    continue;
+                }
+                CollectionModel collection = new CollectionModel(unit.type, pos.row, pos.col, unit.rowSpan, unit.colSpan);
+                collections.Add(collection);
+                MarkCollection(collection);
+                toPlace--;
+            }
+        }
     }
 
+    private bool CanPlaceCollection(int row, int col, int spanRows, int spanCols)
+    {
+        for (int r = row; r < row + spanRows; r++)
+        {
+            for (int c = col; c < col + spanCols; c++)
+            {
+                CellModel cell = GetCellAt(r, c);
+                if (cell == null || !cell.available || !cell.HasAddition() || cell.HasCollection())
+                {
+                    return false;
+                }
+            }
+        }
+        return true;
+    }
+
+    private void MarkCollection(CollectionModel collection)
+    {
+        GridRange collectionRange = collection.range;
+        for (int row = collectionRange.minRow; row <= collectionRange.maxRow; row++)
+        {
+            for (int col = collectionRange.minCol; col <= collectionRange.maxCol; col++)
+            {
+                CellModel cell = GetCellAt(row, col);
+                if (cell != null)
+                {
+                    cell.collectionModel = collection;
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Every cell points at the collection lying on it, or at none.
+    /// </summary>
     public void ResetCellCollections()
     {
-        throw new NotImplementedException();
+        foreach (List<CellModel> cellRow in cells)
+        {
+            foreach (CellModel cell in cellRow)
+            {
+                if (cell != null)
+                {
+                    cell.collectionModel = null;
+                }
+            }
+        }
+        foreach (CollectionModel collection in collections)
+        {
+            MarkCollection(collection);
+        }
     }
     #endregion
 }

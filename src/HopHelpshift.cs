@@ -1,8 +1,8 @@
-using System;
 using UnityEngine;
 
 /// <summary>
-/// Client of the Helpshift support SDK.
+/// Client of the Helpshift support SDK. No support SDK is linked in this build: the requests are
+/// logged, and reading the conversation clears the unread flag.
 /// </summary>
 public class HopHelpshift : MonoBehaviour
 {
@@ -23,11 +23,12 @@ public class HopHelpshift : MonoBehaviour
 
     public void ShowConversation()
     {
-        throw new NotImplementedException();
+        hasNewMessage = false;
+        MTDebug.Log("HopHelpshift: ShowConversation (no support SDK)");
     }
 
     public void ShowFAQs()
     {
-        throw new NotImplementedException();
+        MTDebug.Log("HopHelpshift: ShowFAQs (no support SDK)");
     }
 }

@@ -1,9 +1,13 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using QuabeRex;
+using QuabeRex.Utils;
 
 /// <summary>
 /// Root of the level scene: owns the level model, the board view and the level's tutorial state.
+/// Start builds the level the loading scene chose (a level editor test config first), the engine
+/// and the board; each settled round then checks for a win or for moves running out.
 /// </summary>
 public class LevelController : MonoBehaviour
 {
@@ -33,6 +37,11 @@ public class LevelController : MonoBehaviour
     public bool MustUsePropWhenShowTutor { get; set; }
     public int TutorReferenceCount { get; set; }
 
+    private Engine _engine;
+    private float _backBtnBlockedUntil;
+    private GameObject _selectAnim;
+    private readonly List<Element> _hintViews = new List<Element>();
+
     public bool inTutor
     {
         get { return TutorReferenceCount > 0; }
@@ -43,8 +52,17 @@ public class LevelController : MonoBehaviour
         Current = this;
     }
 
+    void Start()
+    {
+        BuildLevel();
+    }
+
     void OnDestroy()
     {
+        if (_engine != null)
+            _engine.StateChangeEvent -= OnEngineStateChanged;
+        if (level != null)
+            level.OnDestroy();
         if (Current == this)
             Current = null;
     }
@@ -54,9 +72,203 @@ public class LevelController : MonoBehaviour
         TimeCount += Time.deltaTime;
     }
 
+    private void BuildLevel()
+    {
+        int seed = 0;
+        conf = LevelEditor.LevelEditorController.testLevelConf;
+        if (conf != null)
+            seed = LevelEditor.LevelEditorController.testLevelSeed;
+        else
+            conf = Singleton<GameConfig>.Instance.GetLevel(Singleton<GameManager>.Instance.currLevel);
+
+        level = new LevelModel(conf, seed);
+        level.SetCurrentGrid(0);
+        mode = CreateMode(level.targets);
+
+        levelLog = new LevelLog();
+        levelLog.level = conf.id;
+        levelLog.seedId = level.seedId;
+        levelLog.initMoves = level.moves;
+
+        // The scene's board, masks and grid view, or new ones.
+        if (board == null)
+            board = new GameObject("Board").transform;
+        board.localScale = new Vector3(boardScale, boardScale, 1f);
+        if (gridMask == null)
+            gridMask = new GameObject("GridMask").AddComponent<GridMask>();
+        gridMask.transform.SetParent(board, false);
+        if (gridMaskForUseProp == null)
+            gridMaskForUseProp = new GameObject("GridMaskForUseProp").AddComponent<GridMask>();
+        gridMaskForUseProp.transform.SetParent(board, false);
+        gridMaskForUseProp.Hide();
+        if (currGridView == null)
+            currGridView = new GameObject("Grid").AddComponent<Grid>();
+        currGridView.transform.SetParent(board, false);
+
+        _engine = Engine.Instance;
+        _engine.Init(level);
+        _engine.grid = level.currentGrid;
+        _engine.InitAllTargetFinders();
+        _engine.StateChangeEvent += OnEngineStateChanged;
+
+        currGridView.Build(level.currentGrid);
+        CenterBoard();
+
+        LevelStatus status = Singleton<GameManager>.Instance.CurrLevelStatus;
+        if (status != null)
+        {
+            status.PlayCount++;
+            IsPlayCountAdded = true;
+        }
+
+        if (LevelTopBar.Current != null)
+        {
+            Canvas ui = LevelTopBar.Current.transform.root.GetComponent<Canvas>();
+            if (ui != null)
+                Singleton<UIManager>.Instance.SetCanvas(ui);
+            LevelTopBar.Current.Init(level);
+        }
+
+        PlayStep = LevelPlayStep.Playing;
+    }
+
+    // Every level collects its targets; other modes follow from what the targets ask for.
+    private static LevelModeInfo CreateMode(List<TargetModel> targets)
+    {
+        LevelModeInfo info = new LevelModeInfo();
+        info.AddType(LevelModeType.CollectItems);
+        foreach (TargetModel target in targets)
+        {
+            if (target.type == ItemType.Jam)
+                info.AddType(LevelModeType.SprawlJam);
+            else if (target.type == ItemType.Element && target.subType == (int)ElementType.MusicNote)
+                info.AddType(LevelModeType.ExitMusicNote);
+        }
+        return info;
+    }
+
+    // Puts the active range in the middle of the grid camera's view.
+    private void CenterBoard()
+    {
+        GridRange range = level.currentGrid.activeRange;
+        float x = (range.minCol + range.maxCol) * 0.5f * boardScale;
+        float y = (range.minRow + range.maxRow) * 0.5f * boardScale;
+        board.position = new Vector3(-x, -y, 0f);
+        if (GridCamera.current != null)
+        {
+            GridCamera.current.viewport.start = new GridPosition(range.minRow, range.minCol);
+            GridCamera.current.viewport.end = new GridPosition(range.maxRow, range.maxCol);
+        }
+    }
+
+    /// <summary>
+    /// A swap by the player between two neighbouring cells: a valid one costs a move and runs in
+    /// the engine; an invalid one only plays the blocked animation.
+    /// </summary>
+    public bool TrySwap(CellModel from, CellModel to)
+    {
+        if (from == null || to == null || !IsOperatable(true))
+            return false;
+        Vector2 direction = new Vector2(to.col - from.col, to.row - from.row);
+        SwapablePair pair = Engine.Instance.TrySwapping(from, to);
+        if (pair == null)
+        {
+            Element view = currGridView.GetElement(from.element);
+            if (view != null)
+                view.ShowBorderBlockAnim(direction);
+            return false;
+        }
+        StopGuideActions();
+        HideSelectAnim();
+        level.moves--;
+        levelLog.currMoves = level.moves;
+        Element activeView = currGridView.GetElement(pair.activeCell.element);
+        Element passiveView = currGridView.GetElement(pair.passiveCell.element);
+        Engine.Instance.DoSwapping(pair);
+        if (activeView != null)
+            activeView.ResetPosition();
+        if (passiveView != null)
+            passiveView.ResetPosition();
+        return true;
+    }
+
+    private void OnEngineStateChanged(EngineState state)
+    {
+        if (state != EngineState.RoundEnded)
+            return;
+        if (PlayStep == LevelPlayStep.Playing)
+        {
+            if (level.isComplete)
+                OnWin();
+            else if (level.moves <= 0)
+                OnLose();
+            else if (!Engine.Instance.CheckSwappable())
+                DoShuffle();
+        }
+        else if (PlayStep == LevelPlayStep.JammingTime && level.moves <= 0)
+        {
+            FinishWin();
+        }
+    }
+
+    private void OnWin()
+    {
+        PlayStep = LevelPlayStep.JammingTime;
+        HideSelectAnim();
+        PopupPanelAnimInfo info = new PopupPanelAnimInfo();
+        info.popupPanelType = typeof(CongratulationTip);
+        info.url = "Popup/CongratulationTip";
+        PopupPanelManager.Current.ShowBox(info);
+    }
+
+    public void OnHideCongratulationTip()
+    {
+        // The end-of-level bonus: remaining moves turn into bombs, then every bomb goes off.
+        StartCoroutine(Engine.Instance.ShowGrandFinalBoom());
+    }
+
+    private void FinishWin()
+    {
+        PlayStep = LevelPlayStep.Ended;
+        UpdateLevelLogInfo(LevelLogResult.Succ);
+        GameManager gm = Singleton<GameManager>.Instance;
+        UserModel user = gm.User;
+        LevelStatus status = gm.CurrLevelStatus;
+        if (status != null)
+            status.IsPass = true;
+
+        int coins = LevelTopBar.Current != null ? LevelTopBar.Current.CoinReward : 0;
+        bool isBonus = status != null && status == BonusDataManager.Instance.BonusLevelStatus;
+        PropertyViewDelayInfo<int> starDelay = null;
+        PropertyViewDelayInfo<int> goldDelay = null;
+        // The counters hold the new star and coins back until the reward panel flies them in.
+        if (!isBonus)
+        {
+            user.StarInfo.AddStar(1, TrackGotSource.PassLevel);
+            if (UserInfo.Current != null)
+                starDelay = UserInfo.Current.starPropertyView.AddDelayInfo(float.MaxValue, 1, true);
+        }
+        user.AddCash(coins, TrackGotSource.PassLevel);
+        if (UserInfo.Current != null)
+            goldDelay = UserInfo.Current.goldPropertyView.AddDelayInfo(float.MaxValue, coins, true);
+
+        RewardPanelCtrl.Add(() => UILevelReward.Show(starDelay, goldDelay));
+        RewardPanelCtrl.Run(gm.GotoMapScene);
+    }
+
+    private void OnLose()
+    {
+        PlayStep = LevelPlayStep.Ended;
+        UpdateLevelLogInfo(LevelLogResult.Failed);
+        // A lost level costs a life.
+        Singleton<GameManager>.Instance.User.EnergyStatus.ReduceEnergy(1);
+        Singleton<GameManager>.Instance.GotoMapScene();
+    }
+
     public static void StopHint()
     {
-        throw new NotImplementedException();
+        if (Current != null)
+            Current.StopGuideActions();
     }
 
     public Element GetElementView(int row, int col)
@@ -67,94 +279,192 @@ public class LevelController : MonoBehaviour
         return currGridView.GetElement(cell.element);
     }
 
+    /// <summary>
+    /// The player may act only while playing on a settled board (and, with checkTutor, not
+    /// while a tutorial holds the board).
+    /// </summary>
     public bool IsOperatable(bool checkTutor)
     {
-        throw new NotImplementedException();
+        if (PlayStep != LevelPlayStep.Playing || level == null)
+            return false;
+        if (!Engine.Instance.isStable)
+            return false;
+        if (checkTutor && inTutor)
+            return false;
+        return true;
+    }
+
+    public bool IsBackBtnBlocked
+    {
+        get { return TimeCount < _backBtnBlockedUntil; }
     }
 
     public void BlockBackBtn(float seconds)
     {
-        throw new NotImplementedException();
+        _backBtnBlockedUntil = TimeCount + seconds;
     }
 
     public void OnTutorFinished(bool isMovesPlus)
     {
-        throw new NotImplementedException();
+        if (TutorReferenceCount > 0)
+            TutorReferenceCount--;
+        IsShowTutor = false;
+        CanUsePropWhenShowTutor = false;
+        MustUsePropWhenShowTutor = false;
+        if (isMovesPlus)
+            level.moves++;
     }
 
-    public void OnHideCongratulationTip()
-    {
-        throw new NotImplementedException();
-    }
-
+    /// <summary>
+    /// Plays the combo banner and returns how long it holds the next wave back.
+    /// </summary>
     public float ShowCombAnim(string animName)
     {
-        throw new NotImplementedException();
+        ComboAnim combo = AssetUtility.CreateComboAnim();
+        if (combo == null)
+            return 0f;
+        Singleton<UIManager>.Instance.AddToHolder(UIHolderType.Effect, combo.transform, false);
+        return combo.ShowEffect(animName);
     }
 
     public void ShowSwapHintAnim(SwapablePair pair)
     {
-        throw new NotImplementedException();
+        StopGuideActions();
+        if (pair == null)
+            return;
+        Vector2 direction = new Vector2(pair.passiveCell.col - pair.activeCell.col, pair.passiveCell.row - pair.activeCell.row);
+        Element active = currGridView.GetElement(pair.activeCell.element);
+        Element passive = currGridView.GetElement(pair.passiveCell.element);
+        if (active != null)
+        {
+            active.ShowHintAnim(direction);
+            _hintViews.Add(active);
+        }
+        if (passive != null)
+        {
+            passive.ShowHintAnim(-direction);
+            _hintViews.Add(passive);
+        }
+    }
+
+    public void ShowSelectAnim(CellModel cell)
+    {
+        if (_selectAnim == null)
+            _selectAnim = AssetUtility.CreateSelectAnim();
+        if (_selectAnim == null)
+            return;
+        _selectAnim.transform.SetParent(currGridView.transform, false);
+        _selectAnim.transform.localPosition = new Vector3(cell.col, cell.row, currGridView.GetZBetweenItemTopAndEffect());
+        _selectAnim.SetActive(true);
     }
 
     public void HideSelectAnim()
     {
-        throw new NotImplementedException();
+        if (_selectAnim != null)
+            _selectAnim.SetActive(false);
     }
 
     public void StopGuideActions()
     {
-        throw new NotImplementedException();
+        foreach (Element view in _hintViews)
+        {
+            if (view != null)
+                view.ShowIdleAnim();
+        }
+        _hintViews.Clear();
     }
 
+    /// <summary>
+    /// Shuffles the board when no swap is left and moves the shuffled views to their cells.
+    /// </summary>
     public void DoShuffle()
     {
-        throw new NotImplementedException();
+        levelLog.shuffleCount++;
+        List<CellModel> cells = Engine.Instance.Shuffle();
+        foreach (CellModel cell in cells)
+        {
+            Element view = currGridView.GetElement(cell.element);
+            if (view != null)
+                view.ResetPosition();
+        }
     }
 
+    /// <summary>
+    /// Drops the views of collections that the grid model no longer holds.
+    /// </summary>
     public void CleanCollection()
     {
-        throw new NotImplementedException();
+        currGridView.RemoveCleanedCollections(level.currentGrid.collections);
     }
 
+    /// <summary>
+    /// Cells whose plain element the end-of-level bonus may turn into a bomb, in random order.
+    /// </summary>
     public List<CellModel> GetAvailableJammingTimeCells()
     {
-        throw new NotImplementedException();
+        List<CellModel> result = new List<CellModel>();
+        GridModel grid = level.currentGrid;
+        GridRange range = grid.activeRange;
+        for (int row = range.minRow; row <= range.maxRow; row++)
+        {
+            for (int col = range.minCol; col <= range.maxCol; col++)
+            {
+                CellModel cell = grid.GetActiveCellAt(row, col);
+                if (cell != null && cell.HasElement() && cell.element.isMatchElement && !cell.element.isBomb && cell.element.color != ElementColor.None)
+                    result.Add(cell);
+            }
+        }
+        result.RandomShuffle();
+        return result;
     }
 
+    // The board shows no customers, so none has an animation to finish.
     public bool HasAnyCusotmerNotFinishSatisfiedAnim()
     {
-        throw new NotImplementedException();
+        return false;
     }
+
+    /// <summary>
+    /// The cascade count of the running round, which falling speed follows.
+    /// </summary>
+    public int CollapseTimes { get; private set; }
 
     public void UpdateElementMoveSpeedInfo(int collapseTimes)
     {
-        throw new NotImplementedException();
+        CollapseTimes = collapseTimes;
     }
 
     public void UpdateLevelLogInfo(LevelLogResult result)
     {
-        throw new NotImplementedException();
+        levelLog.result = result;
+        levelLog.currMoves = level.moves;
+        levelLog.moveStepLeft = level.moves;
+        levelLog.timePassed = (long)TimeCount;
+        levelLog.targetInfo = level.GetRemainTargetStr();
     }
 
     public void CheatWin()
     {
-        throw new NotImplementedException();
+        level.CheatWin();
+        if (Engine.Instance.isStable)
+            OnEngineStateChanged(EngineState.RoundEnded);
     }
 
     public void CheatRestart()
     {
-        throw new NotImplementedException();
+        Singleton<GameManager>.Instance.GotoLevelScene(conf.id);
     }
 
     public void CheatShowDirection()
     {
-        throw new NotImplementedException();
+        level.isShowDirection = !level.isShowDirection;
+        currGridView.RereshAllCells();
     }
 
     public void CheatShowJammingWin()
     {
-        throw new NotImplementedException();
+        level.CheatWin();
+        OnWin();
     }
 
     /// <summary>
@@ -162,9 +472,16 @@ public class LevelController : MonoBehaviour
     /// </summary>
     public class AlternateFlyMobPlatform
     {
+        private readonly List<ElementModel> _mobs = new List<ElementModel>();
+
+        public List<ElementModel> Mobs
+        {
+            get { return _mobs; }
+        }
+
         public void AddMob(ElementModel mob)
         {
-            throw new NotImplementedException();
+            _mobs.Add(mob);
         }
     }
 
@@ -173,9 +490,31 @@ public class LevelController : MonoBehaviour
     /// </summary>
     public class RewardPanelController
     {
+        private readonly Queue<Action> _panels = new Queue<Action>();
+        private Action _onAllFinished;
+
+        public void Add(Action showPanel)
+        {
+            _panels.Enqueue(showPanel);
+        }
+
+        public void Run(Action onAllFinished)
+        {
+            _onAllFinished = onAllFinished;
+            FinishOnePanel();
+        }
+
         public void FinishOnePanel()
         {
-            throw new NotImplementedException();
+            if (_panels.Count > 0)
+            {
+                _panels.Dequeue()();
+                return;
+            }
+            Action done = _onAllFinished;
+            _onAllFinished = null;
+            if (done != null)
+                done();
         }
     }
 }

@@ -1,6 +1,8 @@
-using System;
 using UnityEngine;
 
+/// <summary>
+/// The mail box window that MailManager opens in the scene UI's box holder.
+/// </summary>
 public class MailBoxUI : MonoBehaviour
 {
     public static MailBoxUI current { get; private set; }
@@ -10,8 +12,16 @@ public class MailBoxUI : MonoBehaviour
         current = this;
     }
 
+    void OnDestroy()
+    {
+        if (current == this)
+            current = null;
+    }
+
     public void OnClose()
     {
-        throw new NotImplementedException();
+        if (current == this)
+            current = null;
+        Destroy(gameObject);
     }
 }

@@ -186,9 +186,12 @@ public class MailManager : MonoBehaviour
         EventManager.ExecuteEvent(MailUpdateEvent);
     }
 
+    /// <summary>
+    /// The mail box is open to the player while the map shows its entry.
+    /// </summary>
     public bool IsUnLock()
     {
-        throw new NotImplementedException();
+        return HopUIMailBoxEntry.Current != null && HopUIMailBoxEntry.Current.IsShown;
     }
 
     /// <summary>

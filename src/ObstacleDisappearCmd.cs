@@ -1,7 +1,11 @@
-using System;
-
+/// <summary>
+/// Removes the view of an obstacle that the engine took off its cell (a bubble that breaks) and
+/// opens the cell.
+/// </summary>
 public class ObstacleDisappearCmd : BaseCommand
 {
+    private const float RECV_DELAY = 0.334f;
+
     private ObstacleModel _obstacle;
 
     public ObstacleDisappearCmd(ObstacleModel obstacle)
@@ -13,11 +17,26 @@ public class ObstacleDisappearCmd : BaseCommand
     public override void Start()
     {
         base.Start();
-        throw new NotImplementedException();
+        Grid grid = LevelController.Current.currGridView;
+        ItemView item;
+        Obstacle view = grid.items.TryGetValue(_obstacle, out item) ? item as Obstacle : null;
+        if (view != null)
+        {
+            if (_obstacle.type == ObstacleType.Bubble)
+            {
+                view.ShowDisappearAnim();
+            }
+            else
+            {
+                view.OnHPChange();
+            }
+        }
+        Engine.Instance.SetCellRecvDelayTime(_obstacle.range, RECV_DELAY);
     }
 
     public override void Update(float deltaTime)
     {
         base.Update(deltaTime);
+        Done();
     }
 }

@@ -1,5 +1,7 @@
-using System;
-
+/// <summary>
+/// A collection whose cells are all uncovered is collected: it counts toward its target and its
+/// view leaves the board.
+/// </summary>
 public class OnCollectionCleanedCmd : BaseCommand
 {
     private CollectionModel _collection;
@@ -13,11 +15,17 @@ public class OnCollectionCleanedCmd : BaseCommand
     public override void Start()
     {
         base.Start();
-        throw new NotImplementedException();
+        LevelModel level = LevelController.Current.level;
+        if (level.CheckThenGetRemainNumOfTarget(ItemType.Collection, (int)_collection.type) > 0)
+        {
+            level.TryAddElimItemToTargets(ItemType.Collection, (int)_collection.type);
+        }
+        LevelController.Current.currGridView.RemoveCollection(_collection.row + "_" + _collection.col);
     }
 
     public override void Update(float deltaTime)
     {
         base.Update(deltaTime);
+        Done();
     }
 }

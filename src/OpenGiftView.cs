@@ -24,4 +24,55 @@ public class OpenGiftView : PopupPanel
             this.starDelayInfo = starDelayInfo;
         }
     }
+
+    // Seconds the box takes to open before the awards land on the property views.
+    public float openTime = 1.5f;
+
+    private Data _data;
+    private float _timeLeft;
+
+    public Data GiftData
+    {
+        get { return _data; }
+    }
+
+    protected override void OnShowEffectStart()
+    {
+        base.OnShowEffectStart();
+        _data = _popupPanelAnimInfo.data as Data;
+        _timeLeft = openTime;
+    }
+
+    void Update()
+    {
+        if (_data == null || IsHide())
+            return;
+        _timeLeft -= Time.deltaTime;
+        if (_timeLeft <= 0)
+            Finish();
+    }
+
+    /// <summary>
+    /// A tap on the overlay lands the awards at once.
+    /// </summary>
+    public override void BoxOverlayClick()
+    {
+        if (_data != null && !IsHide())
+            Finish();
+    }
+
+    private void Finish()
+    {
+        UserInfo info = UserInfo.Current;
+        if (info != null)
+        {
+            if (_data.goldDelayInfo != null)
+                info.goldPropertyView.RemoveDelayInfo(_data.goldDelayInfo);
+            if (_data.energyDelayInfo != null)
+                info.energyPropertyView.RemoveDelayInfo(_data.energyDelayInfo);
+            if (_data.starDelayInfo != null)
+                info.starPropertyView.RemoveDelayInfo(_data.starDelayInfo);
+        }
+        PopupPanelManager.Current.HideBox(this);
+    }
 }

@@ -2,9 +2,10 @@ using UnityEngine;
 
 /// <summary>
 /// Base of every box that PopupPanelManager shows. Boxes show and hide at once (no animation):
-/// the effect hooks run in order and a hidden box is destroyed.
+/// the effect hooks run in order and a hidden box is destroyed. The back key reaches a shown box
+/// through CanEscape (EscapeTraverse).
 /// </summary>
-public class PopupPanel : MonoBehaviour
+public class PopupPanel : MonoBehaviour, IEscape
 {
     private enum State { Hidden, Showing, Shown, Hiding }
 

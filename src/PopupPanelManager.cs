@@ -10,6 +10,8 @@ public class PopupPanelManager : MonoBehaviour
     private const string AlertUrl = "Popup/Alert";
 
     private readonly List<PopupPanel> _panels = new List<PopupPanel>();
+    private readonly Dictionary<PopupPanel, Action> _onClose = new Dictionary<PopupPanel, Action>();
+    private ShowStartBoxReason _startBoxReason = ShowStartBoxReason.fromMapButton;
 
     void Awake()
     {
@@ -23,11 +25,6 @@ public class PopupPanelManager : MonoBehaviour
         DontDestroyOnLoad(gameObject);
     }
 
-    public ShowStartBoxReason GetShowStartBoxReason()
-    {
-        throw new NotImplementedException();
-    }
-
     /// <summary>
     /// Drops every box still shown, as on a scene change.
     /// </summary>
@@ -39,11 +36,14 @@ public class PopupPanelManager : MonoBehaviour
                 Destroy(panel.gameObject);
         }
         _panels.Clear();
+        _onClose.Clear();
     }
 
-    public void ShowBox(PopupPanelAnimInfo animInfo)
+    public PopupPanel ShowBox(PopupPanelAnimInfo animInfo)
     {
         GameObject go = Instantiate(Resources.Load<GameObject>(animInfo.url), transform);
+        // Named after its prefab, as the boxes are found under UI/Box.
+        go.name = animInfo.url.Substring(animInfo.url.LastIndexOf('/') + 1);
         // Boxes go to the scene UI's box holder, above the shared dimming overlay; without a scene
         // UI (the launcher) they stay under this manager.
         UIManager.Instance.AddToHolder(UIHolderType.Box, go.transform, false);
@@ -60,6 +60,20 @@ public class PopupPanelManager : MonoBehaviour
             panel = go.AddComponent(animInfo.popupPanelType) as PopupPanel;
         _panels.Add(panel);
         panel.ShowPopupPanel(animInfo);
+        return panel;
+    }
+
+    private PopupPanel Show(Type type, object data, string trackV4 = null, Action onClose = null)
+    {
+        PopupPanelAnimInfo animInfo = new PopupPanelAnimInfo();
+        animInfo.popupPanelType = type;
+        animInfo.url = "Popup/" + type.Name;
+        animInfo.data = data;
+        animInfo.trackV4 = trackV4;
+        PopupPanel panel = ShowBox(animInfo);
+        if (onClose != null)
+            _onClose[panel] = onClose;
+        return panel;
     }
 
     public void ShowAlert(PopupPanelType type, AlertInfo info, AlertType alertType)
@@ -76,68 +90,88 @@ public class PopupPanelManager : MonoBehaviour
     /// </summary>
     public void HideBox(PopupPanel box)
     {
-        if (box != null)
-            box.Hide();
+        if (box == null)
+            return;
+        box.Hide();
+        Action onClose;
+        if (_onClose.TryGetValue(box, out onClose))
+        {
+            _onClose.Remove(box);
+            onClose();
+        }
+    }
+
+    /// <summary>
+    /// Why the start box was last opened.
+    /// </summary>
+    public ShowStartBoxReason GetShowStartBoxReason()
+    {
+        return _startBoxReason;
     }
 
     public void OnPanelDestroyed(PopupPanel panel)
     {
         _panels.Remove(panel);
+        _onClose.Remove(panel);
     }
 
     public void ShowConfirmBox(ConfirmBoxInfo info)
     {
-        throw new NotImplementedException();
+        Show(typeof(ConfirmBox), info);
     }
 
     public void ShowStartBox(int level, PopupPanelWayType wayType, ShowStartBoxReason reason, Action onClose = null)
     {
-        throw new NotImplementedException();
+        // keepSameReason reopens the box (back from a box it led to) under the reason it had.
+        if (reason != ShowStartBoxReason.keepSameReason)
+            _startBoxReason = reason;
+        LevelStart.LevelId = level;
+        Show(typeof(LevelStart), level, null, onClose);
     }
 
     public void HideAddStarBox(AddStarBox box, PopupPanelCloseType closeType)
     {
-        throw new NotImplementedException();
+        HideBox(box);
     }
 
     public void HideBalloomPromptAddFive(BalloonCollectPromptAddFive box)
     {
-        throw new NotImplementedException();
+        HideBox(box);
     }
 
     public void ShowBalloonActivityMainUI(bool isAuto)
     {
-        throw new NotImplementedException();
+        Show(typeof(BalloonActivityMainUI), isAuto);
     }
 
     public void HideBalloonActivityMainUI(BalloonActivityMainUI box)
     {
-        throw new NotImplementedException();
+        HideBox(box);
     }
 
     public void ShowCharacterInfoBox(CharacterInfoBoxData data)
     {
-        throw new NotImplementedException();
+        Show(typeof(CharacterInfoPanel), data);
     }
 
     public void HideCharacterInfoBox(CharacterInfoPanel box)
     {
-        throw new NotImplementedException();
+        HideBox(box);
     }
 
     public void ShowCheatBox()
     {
-        throw new NotImplementedException();
+        Show(typeof(CheatPanel), null);
     }
 
     public void HideCheatBox(CheatPanel box)
     {
-        throw new NotImplementedException();
+        HideBox(box);
     }
 
     public void HideCongratulationTip(CongratulationTip box)
     {
-        throw new NotImplementedException();
+        HideBox(box);
     }
 
     public void ShowDailyBonus()
@@ -156,42 +190,42 @@ public class PopupPanelManager : MonoBehaviour
 
     public void ShowDiamondShopBox(DiamondShopBoxInfo info)
     {
-        throw new NotImplementedException();
+        Show(typeof(DiamondShopBox), info);
     }
 
     public void HideDiamondShopBox(DiamondShopBox box)
     {
-        throw new NotImplementedException();
+        HideBox(box);
     }
 
     public void ShowEasterDayActivityMainUI(bool isAuto)
     {
-        throw new NotImplementedException();
+        Show(typeof(EasterDayActivityMainUI), isAuto);
     }
 
     public void HideEasterDayActivityMainUI(EasterDayActivityMainUI box)
     {
-        throw new NotImplementedException();
+        HideBox(box);
     }
 
     public void ShowEasterDayMapEnegyUI()
     {
-        throw new NotImplementedException();
+        Show(typeof(EasterDayActivityMapEnegyUI), null);
     }
 
     public void HideEasterDayMapEnegyUI(EasterDayActivityMapEnegyUI box)
     {
-        throw new NotImplementedException();
+        HideBox(box);
     }
 
     public void ShowEnergyBox(EnergyBoxInfo info, PopupPanelWayType wayType)
     {
-        throw new NotImplementedException();
+        Show(typeof(EnergyBox), info);
     }
 
     public void HideEnergyBox(EnergyBox box, PopupPanelWayType wayType, PopupPanelCloseType closeType, string gotoType = null)
     {
-        throw new NotImplementedException();
+        HideBox(box);
     }
 
     public void ShowEvaluationBox()
@@ -210,12 +244,12 @@ public class PopupPanelManager : MonoBehaviour
 
     public void ShowRatingTransistionPopup()
     {
-        throw new NotImplementedException();
+        Show(typeof(RatingGameFeedbackBox), null);
     }
 
     public void HideRatingGameFeedbackBox(RatingGameFeedbackBox box)
     {
-        throw new NotImplementedException();
+        HideBox(box);
     }
 
     public void ShowFB1stLoginAwardBox()
@@ -234,77 +268,92 @@ public class PopupPanelManager : MonoBehaviour
 
     public void ShowFoodTruckActivityMainUI(bool? isAuto = null)
     {
-        throw new NotImplementedException();
+        // Opened by the activity (isAuto given) or from its entry (null).
+        Show(typeof(FoodTruckActivityMainUI), isAuto);
     }
 
     public void HideFoodTruckActivityMainUI(FoodTruckActivityMainUI box)
     {
-        throw new NotImplementedException();
+        HideBox(box);
     }
 
     public void ShowInputNameBox(string key)
     {
-        throw new NotImplementedException();
+        Show(typeof(InputNameBox), key);
     }
 
     public void ShowLanguageSettingBox()
     {
-        throw new NotImplementedException();
+        Show(typeof(LanguageSettingBox), null);
+    }
+
+    /// <summary>
+    /// The map's settings button.
+    /// </summary>
+    public void ShowSettingBox()
+    {
+        Show(typeof(SettingBox), null);
     }
 
     public void HideSettingBox(SettingBox box, PopupPanelCloseType closeType)
     {
-        throw new NotImplementedException();
+        HideBox(box);
     }
 
     public void ShowNetworkDisconnectivityBox()
     {
-        throw new NotImplementedException();
+        Show(typeof(NetworkDisconnectivityBox), null);
     }
 
     public void HideNetworkDisconnectivityBox(NetworkDisconnectivityBox box)
     {
-        throw new NotImplementedException();
+        HideBox(box);
     }
 
     public void ShowNoVideoAdsBox()
     {
-        throw new NotImplementedException();
+        // The box's own text says that no video is ready.
+        PopupPanelAnimInfo animInfo = new PopupPanelAnimInfo();
+        animInfo.popupPanelType = typeof(Alert);
+        animInfo.url = "Popup/NoVideoAdsBox";
+        ShowBox(animInfo);
     }
 
     public void ShowNotEnoughStorageBox()
     {
-        throw new NotImplementedException();
+        Show(typeof(NotEnoughStorageBox), null);
     }
 
     public void HideNotEnoughStorageBox(NotEnoughStorageBox box)
     {
-        throw new NotImplementedException();
+        HideBox(box);
     }
 
     public void HideNotiPromptBox(NoticeBox box, NoticeBoxInfo info, PopupPanelCloseType closeType)
     {
-        throw new NotImplementedException();
+        HideBox(box);
+        if (info != null && info.exitEvent != null)
+            info.exitEvent(info.parameter);
     }
 
     public void ShowOpenGiftView(OpenGiftView.Data data)
     {
-        throw new NotImplementedException();
+        Show(typeof(OpenGiftView), data);
     }
 
     public void ShowPropBuyBox(PropBuyInfo info, PopupPanelWayType wayType)
     {
-        throw new NotImplementedException();
+        Show(typeof(PropBuyBox), info);
     }
 
     public void HidePropBuyBox(PropBuyBox box, PropBuyInfo info, PopupPanelWayType wayType, PopupPanelCloseType closeType)
     {
-        throw new NotImplementedException();
+        HideBox(box);
     }
 
     public void ShowMorePropBuyBox(PropBuyInfo info, PopupPanelWayType wayType)
     {
-        throw new NotImplementedException();
+        Show(typeof(MorePropBuyPanel), info);
     }
 
     public void ShowPropClaimBox(PropClaimInfo info, PopupPanelWayType wayType)
@@ -333,56 +382,66 @@ public class PopupPanelManager : MonoBehaviour
     public void HidePurchasePromptBox(PurchasePromptBox box, PurchasePromptBoxInfo info)
     {
         HideBox(box);
+        if (info != null && info.exitEvent != null)
+            info.exitEvent(info.parameter);
+    }
+
+    /// <summary>
+    /// The back key with nothing left to close.
+    /// </summary>
+    public void ShowQuitGameConfirmBox()
+    {
+        Show(typeof(GameQuitComfirmBox), null);
     }
 
     public void HideQuitGameConfirmBox(GameQuitComfirmBox box, PopupPanelCloseType closeType)
     {
-        throw new NotImplementedException();
+        HideBox(box);
     }
 
     public void ShowResourcesDownloadBox()
     {
-        throw new NotImplementedException();
+        Show(typeof(ResourcesDownloadBox), null);
     }
 
     public void HideResourcesDownloadBox(ResourcesDownloadBox box)
     {
-        throw new NotImplementedException();
+        HideBox(box);
     }
 
     public void ShowRoomCompeleteBox(string info)
     {
-        throw new NotImplementedException();
+        Show(typeof(RoomCompeleteBox), info);
     }
 
     public void ShowSaleGiftBoxUI(DiamondPayItem payItem, string source)
     {
-        throw new NotImplementedException();
+        Show(typeof(CoinSaleGiftBoxPop), payItem, source);
     }
 
     public void ShowSaleFeatureGiftBoxUI(DiamondPayItem payItem, string source)
     {
-        throw new NotImplementedException();
+        Show(typeof(CoinSaleFeatureGiftBoxPop), payItem, source);
     }
 
     public void HideSaleGiftBoxUI(PopupPanel box, PopupPanelCloseType closeType)
     {
-        throw new NotImplementedException();
+        HideBox(box);
     }
 
     public void ShowSaveMoneyActivityBox(bool isAuto)
     {
-        throw new NotImplementedException();
+        Show(typeof(SaveMoneyActivityBox), isAuto);
     }
 
     public void HideSaveMoneyActivityBox(SaveMoneyActivityBox box)
     {
-        throw new NotImplementedException();
+        HideBox(box);
     }
 
     public void ShowSendMessageBox(SendMessageInfo info)
     {
-        throw new NotImplementedException();
+        Show(typeof(SendMessageBox), info);
     }
 
     public void ShowTaskUpdateUI()
@@ -401,16 +460,16 @@ public class PopupPanelManager : MonoBehaviour
 
     public void ShowTimeSpeedUpBox(string taskId, PopupPanelWayType wayType = PopupPanelWayType.Normal, Action onClose = null)
     {
-        throw new NotImplementedException();
+        Show(typeof(TimeSpeedUpBox), taskId, null, onClose);
     }
 
     public void HideTimeSpeedUpBox(TimeSpeedUpBox box, PopupPanelCloseType closeType)
     {
-        throw new NotImplementedException();
+        HideBox(box);
     }
 
     public void ShowUserSyncChooseBox(MTJSONObject serverJson)
     {
-        throw new NotImplementedException();
+        Show(typeof(UserSyncChooseBox), serverJson);
     }
 }

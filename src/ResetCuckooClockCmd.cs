@@ -1,6 +1,8 @@
-using System;
 using System.Collections.Generic;
 
+/// <summary>
+/// Cuckoo clocks left on their last hp for a whole round wind back up to full hp.
+/// </summary>
 public class ResetCuckooClockCmd : BaseCommand
 {
     private List<CellModel> _cells;
@@ -14,11 +16,26 @@ public class ResetCuckooClockCmd : BaseCommand
     public override void Start()
     {
         base.Start();
-        throw new NotImplementedException();
+        Grid grid = LevelController.Current.currGridView;
+        for (int i = 0; i < _cells.Count; i++)
+        {
+            ElementModel clock = _cells[i].element;
+            if (clock == null || clock.type != ElementType.CuckooClock || clock.isDead)
+            {
+                continue;
+            }
+            clock.hp = clock.maxHp;
+            Element view = grid.GetElement(clock);
+            if (view != null)
+            {
+                view.UpdateView();
+            }
+        }
     }
 
     public override void Update(float deltaTime)
     {
         base.Update(deltaTime);
+        Done();
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -6,8 +5,18 @@ using UnityEngine;
 /// </summary>
 public class SkinChoiceItem : MonoBehaviour
 {
+    public GameObject selectView;
+
+    public int choiceIndex;
+    public SkinItem skin;
+
+    public void SetSelected(bool selected)
+    {
+        selectView.SetActive(selected);
+    }
+
     public void OnClick()
     {
-        throw new NotImplementedException();
+        SkinCustomizePanel.Current.MoveToSkin(choiceIndex);
     }
 }

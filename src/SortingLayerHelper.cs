@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -6,8 +5,15 @@ using UnityEngine;
 /// </summary>
 public class SortingLayerHelper : MonoBehaviour
 {
+    public string sortingLayerName = "Default";
+    public int sortingOrder;
+
     public void Refresh()
     {
-        throw new NotImplementedException();
+        foreach (Renderer r in GetComponentsInChildren<Renderer>(true))
+        {
+            r.sortingLayerName = sortingLayerName;
+            r.sortingOrder = sortingOrder;
+        }
     }
 }

@@ -4,4 +4,5 @@ public enum UseCashSourceType
     EnergyBuy,
     PropBuy,
     BuildingSpeedUp,
+    SkinBuy,
 }

@@ -1,4 +1,5 @@
 public enum UseStarSourceType
 {
     Cheat,
+    Task,
 }

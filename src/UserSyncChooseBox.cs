@@ -1,9 +1,22 @@
-using System;
+using QuabeRex;
+using QuabeRex.Utils;
 
+/// <summary>
+/// Asks which data to keep when the server's copy of the user differs from this device's; the data
+/// is the server's JSON.
+/// </summary>
 public class UserSyncChooseBox : PopupPanel
 {
+    /// <summary>
+    /// Keeps this device's data: it is uploaded over the server's copy.
+    /// </summary>
     public void OnLocal()
     {
-        throw new NotImplementedException();
+        UserModel user = Singleton<GameManager>.Instance.User;
+        MTJSONObject serverJson = _popupPanelAnimInfo.data as MTJSONObject;
+        Tracker.Instance.TrackSyncChoose(false, user.SerializeToJson(UserDataSerializeType.ServerFull).ToString(),
+            serverJson == null ? string.Empty : serverJson.ToString());
+        Singleton<GameManager>.Instance.MarkUserDataSyncIsDirty();
+        PopupPanelManager.Current.HideBox(this);
     }
 }

@@ -2,4 +2,6 @@ public enum VideoAdsTrackSource
 {
     AddFive,
     BuildingSpeedUp,
+    LevelWinCoins,
+    Energy,
 }

@@ -1,8 +1,10 @@
 namespace LevelEditor
 {
     using System;
+    using System.Collections;
     using System.Collections.Generic;
     using UnityEngine;
+    using UnityEngine.UI;
 
     using QuabeRex.Utils;
 
@@ -24,7 +26,13 @@ namespace LevelEditor
 
         protected virtual void Awake()
         {
-            throw new NotImplementedException();
+            gameObject.name = PropertyName();
+        }
+
+        void Start()
+        {
+            _isStarted = true;
+            UpdateView();
         }
 
         public abstract string PropertyName();
@@ -37,62 +45,90 @@ namespace LevelEditor
 
         public virtual bool CopyFrom(LECellProperty other)
         {
-            throw new NotImplementedException();
+            if (_isStarted)
+            {
+                UpdateView();
+            }
+            return true;
         }
 
         public virtual bool Deserialize(MTJSONObject cellData)
         {
-            throw new NotImplementedException();
+            if (_isStarted)
+            {
+                UpdateView();
+            }
+            return true;
         }
 
         public virtual bool Serialize(MTJSONObject cellData)
         {
-            throw new NotImplementedException();
+            return true;
         }
 
         public virtual List<RectTransform> GetPropertyInfoView(bool includeTitle)
         {
-            throw new NotImplementedException();
+            List<RectTransform> viewList = new List<RectTransform>();
+            if (includeTitle)
+            {
+                GameObject titleObj = PropertyViewManager.CreateChild(PropertyViewManager.Current.transform, PropertyName() + "Title");
+                titleObj.AddComponent<Text>().text = PropertyName();
+                viewList.Add(titleObj.transform as RectTransform);
+            }
+            return viewList;
         }
 
         public virtual void OnAddToCell()
         {
-            throw new NotImplementedException();
+            if (_isStarted)
+            {
+                UpdateView();
+            }
         }
 
         public virtual void OnRemoveFromCell()
         {
-            throw new NotImplementedException();
         }
 
         public virtual void OnCellDirectionChanged(Direction direction)
         {
-            throw new NotImplementedException();
         }
 
         public virtual bool UpdateDirection(Direction direction, bool isOut, bool reset)
         {
-            throw new NotImplementedException();
+            return false;
         }
 
         public virtual bool CheckDependencies()
         {
-            throw new NotImplementedException();
+            return true;
         }
 
         public virtual void ValidateDependencies()
         {
-            throw new NotImplementedException();
         }
 
+        // Keeps the property on its layer of the cell (see LECellViewManager).
         protected virtual void UpdateView()
         {
-            throw new NotImplementedException();
+            if (!isUI && cellView != null && LECellViewManager.Current != null)
+            {
+                TransformUtil.SetPositionZ(transform, LECellViewManager.Current.GetPropertyZOrder(GetType()), true);
+            }
         }
 
         public void DelayUpdateView()
         {
-            throw new NotImplementedException();
+            if (gameObject.activeInHierarchy)
+            {
+                StartCoroutine(UpdateViewNextFrame());
+            }
+        }
+
+        private IEnumerator UpdateViewNextFrame()
+        {
+            yield return null;
+            UpdateView();
         }
 
         protected int GetFourDirectionIndex(Direction direction, int defaultIndex = 0)
@@ -113,22 +149,53 @@ namespace LevelEditor
 
         protected bool isTrigger(ElementType type)
         {
-            throw new NotImplementedException();
+            return type == ElementType.JamJar || type == ElementType.PopcornBucket || type == ElementType.BubbleNozzle;
         }
 
         protected void SetSprite(Sprite sprite)
         {
-            throw new NotImplementedException();
+            if (isUI)
+            {
+                Image image = GetComponent<Image>();
+                if (image == null)
+                {
+                    image = gameObject.AddComponent<Image>();
+                }
+                image.sprite = sprite;
+                image.enabled = sprite != null;
+            }
+            else
+            {
+                SpriteRenderer spRenderer = GetComponent<SpriteRenderer>();
+                if (spRenderer == null)
+                {
+                    spRenderer = gameObject.AddComponent<SpriteRenderer>();
+                }
+                spRenderer.sprite = sprite;
+            }
         }
 
         protected void AddIDFlag(int id, Transform parent, Vector3 localPosition, string flagName = "IDFlag")
         {
-            throw new NotImplementedException();
+            Transform flag = parent.Find(flagName);
+            if (flag == null)
+            {
+                GameObject flagObj = new GameObject(flagName);
+                flagObj.AddComponent<TextMesh>();
+                flag = flagObj.transform;
+                flag.SetParent(parent, false);
+            }
+            flag.localPosition = localPosition;
+            flag.GetComponent<TextMesh>().text = id.ToString();
         }
 
         protected void RemoveIDFlag(Transform parent, string flagName = "IDFlag")
         {
-            throw new NotImplementedException();
+            Transform flag = parent.Find(flagName);
+            if (flag != null)
+            {
+                Destroy(flag.gameObject);
+            }
         }
     }
 }

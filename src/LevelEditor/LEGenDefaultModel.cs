@@ -1,24 +1,9 @@
 namespace LevelEditor
 {
-    using System;
-
-    using QuabeRex.Utils;
-
-    public class LEGenDefaultModel
+    public class LEGenDefaultModel : LEGenConditionModel
     {
-        public void Clear()
+        public LEGenDefaultModel() : base(null)
         {
-            throw new NotImplementedException();
-        }
-
-        public void Deserialize(MTJSONObject data)
-        {
-            throw new NotImplementedException();
-        }
-
-        public MTJSONObject Serialize(MTJSONObject data = null)
-        {
-            throw new NotImplementedException();
         }
     }
 }

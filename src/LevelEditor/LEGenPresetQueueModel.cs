@@ -1,29 +1,9 @@
 namespace LevelEditor
 {
-    using System;
-
-    using QuabeRex.Utils;
-
-    public class LEGenPresetQueueModel
+    public class LEGenPresetQueueModel : LEGenConditionModel
     {
-        public int elementCount
+        public LEGenPresetQueueModel() : base("presetQueue")
         {
-            get { throw new NotImplementedException(); }
-        }
-
-        public void Clear()
-        {
-            throw new NotImplementedException();
-        }
-
-        public void Deserialize(MTJSONObject data)
-        {
-            throw new NotImplementedException();
-        }
-
-        public MTJSONObject Serialize(MTJSONObject data = null)
-        {
-            throw new NotImplementedException();
         }
     }
 }

@@ -1,29 +1,9 @@
 namespace LevelEditor
 {
-    using System;
-
-    using QuabeRex.Utils;
-
-    public class LEGenRoundModel
+    public class LEGenRoundModel : LEGenConditionModel
     {
-        public int elementCount
+        public LEGenRoundModel() : base(null)
         {
-            get { throw new NotImplementedException(); }
-        }
-
-        public void Clear()
-        {
-            throw new NotImplementedException();
-        }
-
-        public void Deserialize(MTJSONObject data)
-        {
-            throw new NotImplementedException();
-        }
-
-        public MTJSONObject Serialize(MTJSONObject data = null)
-        {
-            throw new NotImplementedException();
         }
     }
 }

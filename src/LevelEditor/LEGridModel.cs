@@ -354,7 +354,7 @@ namespace LevelEditor
 					{
 						// Assumes the list holds rowSpan * colSpan entries in row-major order.
 						MTJSONObject jsonCell = jsonOrignalCells[row * colSpan + col];
-						if (jsonCell == null)
+						if (jsonCell == null || jsonCell.isNull)
 						{
 							// Null entries become disabled cells, so the live grid is always a
 							// full rectangle after Init.

@@ -14,17 +14,25 @@ public static class SceneTable
     public static readonly string[] Lines =
     {
         "LauncherScene: Main Camera#MainCamera(Camera); *Global(EventSystem); Global/LoadingTips(LoadingTips); Global/ConnectingServerCanvas(ConnectingServerCanvas); Global/HopHelpshift(HopHelpshift); Cheat(Cheat); PopupPanelManager(PopupPanelManager); GameObjectPoolManager(GameObjectPoolManager); FPSHelper(FPSHelper); Timmer(Timmer); UnityPerformanceHelper(UnityPerformanceHelper); Launcher(Launcher)",
-        "MapScene: MapUI(Canvas); MapUI/UserInfo(UserInfo); CutsceneManager(CutsceneManager); EventCutsceneTrigger(EventCutsceneTrigger); Closeup(Closeup); EditorPressProgress(EditorPressProgress); HopEnvController(HopEnvController)",
+        "MapScene: MapUI(Canvas); MapUI/UserInfo(UserInfo); MapUI/MapUINormal(MapUINormal); MapUI/MapUINormal/Content/Home(Button, ButtonHome); MapUI/MapUIInfo/Content/MapUITask(MapUITask); MapUI/MapUIEditer(MapUIEditer); MapUI/MapUICharacterInfo(CanvasGroupFade, MapUICharacterInfo); MapUI/SkinCustomizePanel(SkinCustomizePanel); CutsceneManager(CutsceneManager); EventCutsceneTrigger(EventCutsceneTrigger); Closeup(Closeup); EditorPressProgress(EditorPressProgress); HopEnvController(HopEnvController)",
         "LoadingScene: Main Camera#MainCamera(Camera); LoadingScene(LoadingScene)",
-        "LevelScene: GridCamera#MainCamera(Camera, GridCamera, CameraShake); LevelUI(Canvas); LevelUI/LevelTopBar(LevelTopBar); LevelUI/SettingsBar(SettingsBar); EffectController(EffectController); AnimCurveManager(AnimCurveManager); LevelRobot(LevelRobot); LevelController(LevelController)",
-        "LevelEditorScene: Main Camera#MainCamera(Camera); LevelEditorController(LEAssets, OperationManager, PropertyViewManager, LECellViewManager, LevelEditorController)",
+        "LevelScene: GridCamera#MainCamera(Camera, GridCamera, CameraShake); LevelUI(Canvas); LevelUI/UserInfo(UserInfo); LevelUI/LevelTopBar(LevelTopBar); LevelUI/SettingsBar(SettingsBar); EffectController(EffectController); AnimCurveManager(AnimCurveManager); LevelRobot(LevelRobot); LevelController(LevelController)",
+        "LevelEditorScene: Main Camera#MainCamera(Camera); LevelEditorUI(Canvas); LevelEditorUI/UserInfo(UserInfo); LevelEditorController(LEAssets, OperationManager, PropertyViewManager, LECellViewManager, LevelEditorController)",
     };
 
-    // The prefabs whose components the scripts look up, one line each: a path prefix, then the root's components.
+    // The prefabs whose components the scripts look up, one line each: a path prefix, then the root's components, then
+    // "; Child/Path(A, B)" parts: named children (a blank one per path part) with their components.
     public static readonly string[] Prefabs =
     {
         "Assets/Art/AbResources/HopEnv/Charactors/: NavMeshAgent, Animator, MapCharactorObject",
+        "Assets/Art/AbResources/HopEnv/Areas/DoorwayPrefab/DoorwayPrefab.prefab: ; DoorwayDoor(MapEnviromentObject); DoorwayFlowers(MapEnviromentObject); DoorwayAutoDoor(Animator, MapAutoDoor); Doorway_P1(MapPoint); Doorway_P1/C1; Buildings/T_DoorwayRepairDoor(MapBuildingInfoObject); Buildings/T_DoorwayPlantFlowers(MapBuildingInfoObject); DoorwayAnimalArea(MapAnimalArea); DoorwayPond/Fish(SkeletonAnimation, MapFish)",
+        "Assets/Art/AbResources/HopEnv/Areas/EntrancePrefab/EntrancePrefab.prefab: ; EntranceFloor(MapEnviromentObject); EntranceCouch(MapEnviromentObject); EntrancePainting(MapEnviromentObject); Entrance_P1(MapPoint); Entrance_P1/C1; Entrance_P2(MapPoint); Entrance_P2/C1; Entrance_P2/C4; Indicators/EntranceCouch(MapCameraViewPoint, MapIndicatorObject); Indicators/EntranceCouch/EditorView/icon(SpriteRenderer); Indicators/EntranceCouch/NoticeView; Indicators/EntrancePainting(MapCameraViewPoint, MapIndicatorObject); Indicators/EntrancePainting/EditorView/icon(SpriteRenderer); Indicators/EntrancePainting/NoticeView; Buildings/T_EntranceCleanFloor(MapBuildingInfoObject); Buildings/T_EntranceCouch(MapBuildingInfoObject); Buildings/T_EntranceHangPainting(MapBuildingInfoObject); Buildings/T_EntranceFramePainting(MapBuildingInfoObject); Buildings/T_EntranceMeettheNeighbors(MapBuildingInfoObject)",
+        "Assets/Art/AbResources/HopEnv/Areas/BedroomPrefab/BedroomPrefab.prefab: ; BedroomWishtree(MapWishingTree); Bedroom_P1(MapPoint); Bedroom_P1/C9; Buildings/T_BedroomCleanWishtree(MapBuildingInfoObject)",
+        "Assets/Art/AbResources/HopEnv/Areas/BedroomPrefab/BedroomWishtree_: MapWishingTreeItem",
         "MTPurchaseManager/MTIPurchasePlatformItem: StoreBillingPlatform",
+        "Activity/EasterDay/Mapegg: MapEggManager",
+        "Assets/Art/AbResources/DailyEventFoodTruck/DailyEventFoodTruck.prefab: IcecreamCar",
+        "Level/Elements/: SkeletonAnimation",
     };
 
     private static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
@@ -42,6 +50,28 @@ public static class SceneTable
         Placeholder.PrefabBuilder = BuildPrefab;
     }
 
+    // A prefab line's parts: the root's components, then "Child/Path(A, B)" children (made by name) with theirs.
+    private static List<KeyValuePair<GameObject, string>> PrefabParts(GameObject prefab, string body)
+    {
+        List<KeyValuePair<GameObject, string>> parts = new List<KeyValuePair<GameObject, string>>();
+        string[] entries = body.Split(';');
+        for (int i = 0; i < entries.Length; i++)
+        {
+            string entry = entries[i].Trim();
+            GameObject target = prefab;
+            int open = entry.IndexOf('(');
+            if (i > 0)
+            {
+                target = prefab.transform.Find(open >= 0 ? entry.Substring(0, open).Trim() : entry).gameObject;
+                entry = open >= 0 ? entry.Substring(open + 1, entry.LastIndexOf(')') - open - 1) : string.Empty;
+            }
+            foreach (string c in entry.Split(','))
+                if (c.Trim().Length > 0)
+                    parts.Add(new KeyValuePair<GameObject, string>(target, c.Trim()));
+        }
+        return parts;
+    }
+
     private static void BuildPrefab(string path, GameObject prefab)
     {
         foreach (string line in Prefabs)
@@ -49,11 +79,11 @@ public static class SceneTable
             int colon = line.IndexOf(": ");
             if (!path.StartsWith(line.Substring(0, colon)))
                 continue;
-            foreach (string c in line.Substring(colon + 2).Split(','))
+            foreach (KeyValuePair<GameObject, string> c in PrefabParts(prefab, line.Substring(colon + 2)))
             {
-                Type type = FindType(c.Trim());
-                if (type != null && prefab.GetComponent(type) == null)
-                    prefab.AddComponent(type);
+                Type type = FindType(c.Value);
+                if (type != null && c.Key.GetComponent(type) == null)
+                    c.Key.AddComponent(type);
             }
         }
     }
@@ -110,6 +140,7 @@ public static class SceneTable
     // Runs before the components' Awake (the scene is built inside a batch).
     private static void SetSceneData(Component c)
     {
+        if (c is MapUIBase panel) panel.hopEnvStatus = (HopEnvStatus)Enum.Parse(typeof(HopEnvStatus), c.GetType().Name.Substring(5)); // MapUI<Status>, shown in that status
         if (c is GameObjectPoolManager pool)
         {
             // One (empty) pool list for each place but None, in PoolPlace order.

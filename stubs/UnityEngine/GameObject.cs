@@ -358,11 +358,12 @@ namespace UnityEngine
             {
                 if (!t.gameObject.activeInHierarchy)
                     continue;
-                T found = t.gameObject.GetComponent<T>();
-                if (found != null)
-                    return found;
+                T[] found = t.gameObject.GetComponents<T>();
+                if (found.Length > 0)
+                    return found[0];
             }
-            return default(T);
+            // As GetComponentInChildren: a placeholder with none up its parents gets a blank one of its own.
+            return _isPlaceholder ? GetComponent<T>() : default(T);
         }
 
         public Component GetComponentInParent(Type type)

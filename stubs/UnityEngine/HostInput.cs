@@ -13,10 +13,17 @@ namespace UnityEngine
         private static GameObject s_dragging;
         private static bool s_dragged;
         private static Vector2 s_position;
+        private static GameObject s_over;
 
         public static GameObject Pressed
         {
             get { return s_pressed; }
+        }
+
+        // The object the pointer was last put down or up on: it stays over it, as a mouse does (EventSystem asks).
+        public static GameObject Over
+        {
+            get { return s_over; }
         }
 
         // The first active object, in hierarchy order, whose name is `name`, or whose path ends with `name` when it
@@ -81,6 +88,7 @@ namespace UnityEngine
 
         public static void Down(GameObject go)
         {
+            s_over = go;
             s_position = ScreenPosition(go);
             SetPointer(true, TouchPhase.Began, Vector2.zero);
             PointerEventData data = NewData(Vector2.zero);
@@ -111,6 +119,7 @@ namespace UnityEngine
         // when the click handler over go is the pressed one.
         public static void Up(GameObject go)
         {
+            s_over = go;
             SetPointer(false, TouchPhase.Ended, Vector2.zero);
             PointerEventData data = NewData(Vector2.zero);
             GameObject pressed = s_pressed;
@@ -198,6 +207,7 @@ namespace UnityEngine
             s_dragging = null;
             s_dragged = false;
             s_position = Vector2.zero;
+            s_over = null;
         }
     }
 }

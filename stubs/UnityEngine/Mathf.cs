@@ -1,5 +1,6 @@
 // Stand-in for Unity's Mathf (UnityEngine): real float math helpers.
 using System;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -40,49 +41,10 @@ namespace UnityEngine
         public static float Max(float a, float b) { return a > b ? a : b; }
         public static int Max(int a, int b) { return a > b ? a : b; }
 
-        public static float Min(params float[] values)
-        {
-            if (values.Length == 0)
-                return 0f;
-            float m = values[0];
-            for (int i = 1; i < values.Length; i++)
-                if (values[i] < m)
-                    m = values[i];
-            return m;
-        }
-
-        public static int Min(params int[] values)
-        {
-            if (values.Length == 0)
-                return 0;
-            int m = values[0];
-            for (int i = 1; i < values.Length; i++)
-                if (values[i] < m)
-                    m = values[i];
-            return m;
-        }
-
-        public static float Max(params float[] values)
-        {
-            if (values.Length == 0)
-                return 0f;
-            float m = values[0];
-            for (int i = 1; i < values.Length; i++)
-                if (values[i] > m)
-                    m = values[i];
-            return m;
-        }
-
-        public static int Max(params int[] values)
-        {
-            if (values.Length == 0)
-                return 0;
-            int m = values[0];
-            for (int i = 1; i < values.Length; i++)
-                if (values[i] > m)
-                    m = values[i];
-            return m;
-        }
+        public static float Min(params float[] values) { return values.Length == 0 ? 0f : values.Min(); }
+        public static int Min(params int[] values) { return values.Length == 0 ? 0 : values.Min(); }
+        public static float Max(params float[] values) { return values.Length == 0 ? 0f : values.Max(); }
+        public static int Max(params int[] values) { return values.Length == 0 ? 0 : values.Max(); }
 
         public static float Clamp(float value, float min, float max)
         {

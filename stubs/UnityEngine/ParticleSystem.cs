@@ -158,12 +158,7 @@ namespace UnityEngine
 
         public void Play(bool withChildren)
         {
-            _isPlaying = true;
-            _isPaused = false;
-            if (withChildren)
-                foreach (ParticleSystem ps in GetComponentsInChildren<ParticleSystem>(true))
-                    if (ps != this)
-                        ps.Play(false);
+            SetState(true, false, withChildren);
         }
 
         public void Stop()
@@ -173,12 +168,7 @@ namespace UnityEngine
 
         public void Stop(bool withChildren)
         {
-            _isPlaying = false;
-            _isPaused = false;
-            if (withChildren)
-                foreach (ParticleSystem ps in GetComponentsInChildren<ParticleSystem>(true))
-                    if (ps != this)
-                        ps.Stop(false);
+            SetState(false, false, withChildren);
         }
 
         public void Pause()
@@ -188,8 +178,16 @@ namespace UnityEngine
 
         public void Pause(bool withChildren)
         {
-            _isPlaying = false;
-            _isPaused = true;
+            SetState(false, true, withChildren);
+        }
+
+        private void SetState(bool playing, bool paused, bool withChildren)
+        {
+            _isPlaying = playing;
+            _isPaused = paused;
+            if (withChildren)
+                foreach (ParticleSystem ps in GetComponentsInChildren<ParticleSystem>(true))
+                    ps.SetState(playing, paused, false);
         }
 
         public void Clear()

@@ -140,7 +140,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(flags))
                 {
-                    if (f.IsInitOnly || f.IsLiteral || (f.Attributes & FieldAttributes.NotSerialized) != 0)
+                    if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false))
                         continue;
                     if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)
                         continue;
@@ -161,6 +161,8 @@ namespace UnityEngine
                 return Array.CreateInstance(type.GetElementType(), 0);
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
                 return Activator.CreateInstance(type);
+            if (!typeof(Object).IsAssignableFrom(type) && type.IsClass && type.IsSerializable && !type.IsAbstract && !type.ContainsGenericParameters && type.GetConstructor(Type.EmptyTypes) != null)
+                return Activator.CreateInstance(type); // Unity deserializes a [Serializable] class field as an instance, never null
             if (!typeof(Object).IsAssignableFrom(type) || type.IsAbstract || type.ContainsGenericParameters)
                 return null;
             if ((type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) && owner.gameObject._placeholderDepth >= MaxDepth)

@@ -41,11 +41,6 @@ namespace UnityEngine
             get { return _bytes != null ? Encoding.UTF8.GetString(_bytes) : ""; }
         }
 
-        public Texture2D texture
-        {
-            get { throw new NotImplementedException(); }
-        }
-
         public override bool keepWaiting
         {
             get { return !isDone; }

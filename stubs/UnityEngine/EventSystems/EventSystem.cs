@@ -1,6 +1,7 @@
-// Stand-in for Unity's EventSystem (UnityEngine.EventSystems): the current one while enabled; no raycasting.
-using System;
+// Stand-in for Unity's EventSystem (UnityEngine.EventSystems): the current one while enabled; no raycasting: the host's
+// input (HostInput) says what the pointer is over.
 using System.Collections.Generic;
+using UnityEngine.UI;
 
 namespace UnityEngine.EventSystems
 {
@@ -36,12 +37,17 @@ namespace UnityEngine.EventSystems
 
         public bool IsPointerOverGameObject()
         {
-            throw new NotImplementedException();
+            return IsPointerOverGameObject(-1);
         }
 
+        // The host has one pointer: the mouse (-1) and touch 0. It is over a UI object while the object that it was
+        // last put down or up on is active and is a Graphic or Selectable or lies under a Canvas.
         public bool IsPointerOverGameObject(int pointerId)
         {
-            throw new NotImplementedException();
+            GameObject go = HostInput.Over;
+            if ((pointerId != -1 && pointerId != 0) || go == null || !go.activeInHierarchy)
+                return false;
+            return go.GetComponents<Graphic>().Length > 0 || go.GetComponents<Selectable>().Length > 0 || go.GetComponentsInParent<Canvas>().Length > 0;
         }
     }
 }

@@ -1,6 +1,4 @@
-// Stand-in for Unity's Text (UnityEngine.UI): keeps the string and its settings; lays out nothing.
-using System;
-
+// Stand-in for Unity's Text (UnityEngine.UI): keeps the string and its settings; measured by TextGenerator, drawn nowhere.
 namespace UnityEngine.UI
 {
     public class Text : MaskableGraphic
@@ -41,12 +39,16 @@ namespace UnityEngine.UI
 
         public virtual float preferredWidth
         {
-            get { throw new NotImplementedException(); }
+            get { return cachedTextGeneratorForLayout.GetPreferredWidth(text, GetGenerationSettings(Vector2.zero)) / pixelsPerUnit; }
         }
 
         public virtual float preferredHeight
         {
-            get { throw new NotImplementedException(); }
+            get
+            {
+                float width = rectTransform != null ? rectTransform.rect.width : 0f;
+                return cachedTextGeneratorForLayout.GetPreferredHeight(text, GetGenerationSettings(new Vector2(width, 0f))) / pixelsPerUnit;
+            }
         }
 
         public TextGenerationSettings GetGenerationSettings(Vector2 extents)

@@ -51,11 +51,7 @@ namespace Spine.Unity
         {
             if (valid && !overwrite) return;
             base.Initialize(overwrite);
-            state = new AnimationState(new AnimationStateData(skeleton.Data));
-            if (!string.IsNullOrEmpty(_animationName))
-            {
-                state.SetAnimation(0, _animationName, loop);
-            }
+            state = NewState(skeleton, _animationName, loop);
         }
 
         public void CheckEnable(bool autoCheck)

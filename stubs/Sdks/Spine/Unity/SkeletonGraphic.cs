@@ -49,20 +49,8 @@ namespace Spine.Unity
         public void Initialize(bool overwrite)
         {
             if (IsValid && !overwrite) return;
-            if (skeletonDataAsset == null)
-            {
-                skeletonDataAsset = new SkeletonDataAsset();
-            }
-            _skeleton = new Skeleton(skeletonDataAsset.GetSkeletonData(false));
-            if (!string.IsNullOrEmpty(initialSkinName))
-            {
-                _skeleton.SetSkin(initialSkinName);
-            }
-            _state = new AnimationState(new AnimationStateData(_skeleton.Data));
-            if (!string.IsNullOrEmpty(startingAnimation))
-            {
-                _state.SetAnimation(0, startingAnimation, startingLoop);
-            }
+            _skeleton = SkeletonRenderer.NewSkeleton(ref skeletonDataAsset, initialSkinName);
+            _state = SkeletonRenderer.NewState(_skeleton, startingAnimation, startingLoop);
         }
 
         public virtual void Update()

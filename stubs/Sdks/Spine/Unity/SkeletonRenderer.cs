@@ -31,16 +31,34 @@ namespace Spine.Unity
         public virtual void Initialize(bool overwrite)
         {
             if (valid && !overwrite) return;
-            if (skeletonDataAsset == null)
-            {
-                skeletonDataAsset = new SkeletonDataAsset();
-            }
-            skeleton = new Skeleton(skeletonDataAsset.GetSkeletonData(false));
-            if (!string.IsNullOrEmpty(initialSkinName))
-            {
-                skeleton.SetSkin(initialSkinName);
-            }
+            skeleton = NewSkeleton(ref skeletonDataAsset, initialSkinName);
             valid = true;
+        }
+
+        // What SkeletonRenderer and SkeletonGraphic build from their settings: the skeleton (a blank data asset when
+        // none is set) and its animation state, playing the starting animation if any.
+        internal static Skeleton NewSkeleton(ref SkeletonDataAsset dataAsset, string skinName)
+        {
+            if (dataAsset == null)
+            {
+                dataAsset = new SkeletonDataAsset();
+            }
+            Skeleton result = new Skeleton(dataAsset.GetSkeletonData(false));
+            if (!string.IsNullOrEmpty(skinName))
+            {
+                result.SetSkin(skinName);
+            }
+            return result;
+        }
+
+        internal static AnimationState NewState(Skeleton skeleton, string animationName, bool loop)
+        {
+            AnimationState result = new AnimationState(new AnimationStateData(skeleton.Data));
+            if (!string.IsNullOrEmpty(animationName))
+            {
+                result.SetAnimation(0, animationName, loop);
+            }
+            return result;
         }
 
         public virtual void LateUpdate()

@@ -1,0 +1,48 @@
+using QuabeRex;
+
+/// <summary>
+/// Lists the languages (LangConfig.ActiveLang); confirming a choice switches the texts and sends
+/// LanguageSettingComfirmBox_SURE, which closes the setting box too.
+/// </summary>
+public class LanguageSettingBox : PopupPanel
+{
+    public const string SureEvent = "LanguageSettingComfirmBox_SURE";
+
+    public string SelectedLangCode { get; private set; }
+
+    protected override void OnShowEffectStart()
+    {
+        base.OnShowEffectStart();
+        SelectedLangCode = LangConfig.Current.CurLangCode;
+    }
+
+    public void OnSelect(string langCode)
+    {
+        if (System.Array.IndexOf(LangConfig.ActiveLang, langCode) >= 0)
+            SelectedLangCode = langCode;
+    }
+
+    public void OnConfirm()
+    {
+        bool changed = SelectedLangCode != LangConfig.Current.CurLangCode;
+        PopupPanelManager.Current.HideBox(this);
+        if (changed)
+        {
+            LangConfig.Current.CurLangCode = SelectedLangCode;
+            EventManager.ExecuteEvent(SureEvent);
+        }
+    }
+
+    public void OnClose()
+    {
+        PopupPanelManager.Current.HideBox(this);
+    }
+
+    public override bool CanEscape()
+    {
+        if (!base.CanEscape())
+            return false;
+        OnClose();
+        return true;
+    }
+}
