@@ -79,6 +79,7 @@ public class ElimColorCmd : BaseCommand
             if (cell != null && cell.HasElement() && cell.element.isColorBomb)
             {
                 engine.EliminateCell(cell, ElimSource.ColorBomb, true);
+                engine.SetCellRecvDelayTime(cell, RECV_DELAY);
             }
             engine.EliminateMatches(_matchInfos);
         }

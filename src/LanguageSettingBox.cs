@@ -1,8 +1,9 @@
 using QuabeRex;
 
 /// <summary>
-/// Lists the languages (LangConfig.ActiveLang); confirming a choice switches the texts and sends
-/// LanguageSettingComfirmBox_SURE, which closes the setting box too.
+/// Lists the languages (LangConfig.ActiveLang); confirming a choice switches the texts, has every
+/// UITextLanguage label re-read its text, and sends LanguageSettingComfirmBox_SURE, which closes the
+/// setting box too.
 /// </summary>
 public class LanguageSettingBox : PopupPanel
 {
@@ -29,6 +30,7 @@ public class LanguageSettingBox : PopupPanel
         if (changed)
         {
             LangConfig.Current.CurLangCode = SelectedLangCode;
+            EventManager.ExecuteEvent(UITextLanguage.CHANGE_UI_LANG_CONTENT_EVENT);
             EventManager.ExecuteEvent(SureEvent);
         }
     }

@@ -60,6 +60,17 @@ public class MoveElementCmd : BaseCommand
     {
         base.Start();
         FollowReplacement();
+        if (_element.isDead)
+        {
+            // Eliminated before it could leave: the waiting cell opens again.
+            _element.isMoving = false;
+            if (_targetCell.element == null)
+            {
+                _targetCell.AllowToReceive();
+            }
+            Arrive(false);
+            return;
+        }
 
         GridModel grid = Engine.Instance.grid;
         CellModel fromCell = grid.GetCellAt(_element.row, _element.col);

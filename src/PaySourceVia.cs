@@ -5,5 +5,4 @@ public enum PaySourceVia
     GiftBox,
     SaveMoneyActivityBox,
     SpeedUp,
-    SkinBuy,
 }

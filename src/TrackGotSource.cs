@@ -16,5 +16,4 @@ public enum TrackGotSource
     BalloonActivity,
     EventEasterDayActivity,
     FoodTruckActivity,
-    SkinBuy,
 }

@@ -4,5 +4,4 @@ public enum UseCashSourceType
     EnergyBuy,
     PropBuy,
     BuildingSpeedUp,
-    SkinBuy,
 }

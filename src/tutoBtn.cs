@@ -79,10 +79,6 @@ public class tutoBtn : MonoBehaviour, IPointerDownHandler
         _maskType = maskType;
     }
 
-    public int MaskType
-    {
-        get { return _maskType; }
-    }
 
     public void SetHandVis(bool visible)
     {

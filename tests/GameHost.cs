@@ -39,11 +39,16 @@ public static class GameHost
         Application.persistentDataPath = persistent;
     }
 
-    // What a new process starts without: every object and the engine's state, and the game's plain-class
-    // instances held in a static field of their own type (the configs' and managers' Current).
+    // What a new process starts without: every object and the engine's state, the game's plain-class
+    // instances held in a static field of their own type (the configs' and managers' Current), and the
+    // handlers registered with the framework's event and binding registries.
     static void Reset()
     {
         EngineLoop.Reset();
+        foreach (Type registry in new[] { typeof(QuabeRex.EventManager), typeof(QuabeRex.ModelBinder) })
+            foreach (FieldInfo field in registry.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+                if (field.GetValue(null) is System.Collections.IDictionary handlers)
+                    handlers.Clear();
         foreach (Type type in typeof(GameConfig).Assembly.GetTypes())
             foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                 if (field.FieldType == type && !field.IsLiteral && !field.IsInitOnly && !type.IsValueType && !type.ContainsGenericParameters)

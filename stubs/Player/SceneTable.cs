@@ -1,7 +1,8 @@
 // Part of the host (the player): the scenes of the build, one line each, with the root objects and the components
 // that the scripts expect each scene to hold. "Name(A, B)" is a root object with components A and B (types found by
 // name in the game's and the stand-ins' assemblies; a missing one is logged), "Parent/Name(...)" a child,
-// "*Name" a root kept across loads (DontDestroyOnLoad), "Name#Tag" a tagged one. Objects are blank placeholders.
+// "*Name" a root kept across loads (DontDestroyOnLoad), "Name#Tag" a tagged one, "Button=Type.Method" a button wired
+// to a method, as the inspector does. Objects are blank placeholders.
 // Awake runs in table order once the whole scene exists, so a scene's managers come before the scripts that use them.
 using System;
 using System.Collections.Generic;
@@ -14,7 +15,7 @@ public static class SceneTable
     public static readonly string[] Lines =
     {
         "LauncherScene: Main Camera#MainCamera(Camera); *Global(EventSystem); Global/LoadingTips(LoadingTips); Global/ConnectingServerCanvas(ConnectingServerCanvas); Global/HopHelpshift(HopHelpshift); Cheat(Cheat); PopupPanelManager(PopupPanelManager); GameObjectPoolManager(GameObjectPoolManager); FPSHelper(FPSHelper); Timmer(Timmer); UnityPerformanceHelper(UnityPerformanceHelper); Launcher(Launcher)",
-        "MapScene: MapUI(Canvas); MapUI/UserInfo(UserInfo); MapUI/MapUINormal(MapUINormal); MapUI/MapUINormal/Content/Home(Button, ButtonHome); MapUI/MapUIInfo/Content/MapUITask(MapUITask); MapUI/MapUIEditer(MapUIEditer); MapUI/MapUICharacterInfo(CanvasGroupFade, MapUICharacterInfo); MapUI/SkinCustomizePanel(SkinCustomizePanel); CutsceneManager(CutsceneManager); EventCutsceneTrigger(EventCutsceneTrigger); Closeup(Closeup); EditorPressProgress(EditorPressProgress); HopEnvController(HopEnvController)",
+        "MapScene: MapUI(Canvas); MapUI/UserInfo(UserInfo); MapUI/MapUINormal(MapUINormal); MapUI/MapUINormal/Content/Home(ButtonHome, Button=ButtonHome.OnClick, Button=MapUINormal.OnHomeClick); MapUI/MapUINormal/Content/Play(Button=MapUINormal.OnPlayClick); MapUI/MapUINormal/Content/CharacterInfo(Button=MapUINormal.OnCharacterInfoClick); MapUI/MapUINormal/Content/Settings(Button=PopupPanelManager.ShowSettingBox); MapUI/MapUIInfo/Content/MapUITask(MapUITask); MapUI/MapUIEditer(MapUIEditer); MapUI/MapUICharacterInfo(CanvasGroupFade, MapUICharacterInfo); MapUI/SkinCustomizePanel(SkinCustomizePanel); CutsceneManager(CutsceneManager); EventCutsceneTrigger(EventCutsceneTrigger); Closeup(Closeup); EditorPressProgress(EditorPressProgress); HopEnvController(HopEnvController)",
         "LoadingScene: Main Camera#MainCamera(Camera); LoadingScene(LoadingScene)",
         "LevelScene: GridCamera#MainCamera(Camera, GridCamera, CameraShake); LevelUI(Canvas); LevelUI/UserInfo(UserInfo); LevelUI/LevelTopBar(LevelTopBar); LevelUI/SettingsBar(SettingsBar); EffectController(EffectController); AnimCurveManager(AnimCurveManager); LevelRobot(LevelRobot); LevelController(LevelController)",
         "LevelEditorScene: Main Camera#MainCamera(Camera); LevelEditorUI(Canvas); LevelEditorUI/UserInfo(UserInfo); LevelEditorController(LEAssets, OperationManager, PropertyViewManager, LECellViewManager, LevelEditorController)",
@@ -124,6 +125,14 @@ public static class SceneTable
                 string name = c.Trim();
                 if (name.Length == 0)
                     continue;
+                // "Button=Type.Method": the button's onClick as the inspector wires it, to Type on this object or above
+                // it, or else the live one.
+                int wired = name.IndexOf('=');
+                if (wired >= 0)
+                {
+                    WireClick(go.GetComponent<UnityEngine.UI.Button>(), name.Substring(wired + 1));
+                    continue;
+                }
                 Type type = FindType(name);
                 if (type == null)
                 {
@@ -136,11 +145,28 @@ public static class SceneTable
         }
     }
 
+    private static void WireClick(UnityEngine.UI.Button button, string handler)
+    {
+        int dot = handler.LastIndexOf('.');
+        Type type = FindType(handler.Substring(0, dot));
+        MethodInfo method = type.GetMethod(handler.Substring(dot + 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+        button.onClick.AddListener(() =>
+        {
+            Component target = null;
+            for (Transform t = button.transform; t != null && target == null; t = t.parent)
+                foreach (Component c in t.GetComponents<Component>())
+                    if (type.IsInstanceOfType(c))
+                        target = c;
+            method.Invoke(target != null ? target : UnityEngine.Object.FindObjectOfType(type), null);
+        });
+    }
+
     // What the scene file holds in serialized fields that the scripts read, then Unity's OnAfterDeserialize.
     // Runs before the components' Awake (the scene is built inside a batch).
     private static void SetSceneData(Component c)
     {
         if (c is MapUIBase panel) panel.hopEnvStatus = (HopEnvStatus)Enum.Parse(typeof(HopEnvStatus), c.GetType().Name.Substring(5)); // MapUI<Status>, shown in that status
+        if (c is MapUIEditer editer) { UIElementEffect back = editer.backButton; back.activeChange = true; back.activeChangeTarget = back.effectView.gameObject; back.showAction = back.gameObject.AddComponent<UIElementEffectFadeInAction>(); back.hideAction = back.gameObject.AddComponent<UIElementEffectFadeOutAction>(); back.activeChangeTarget.SetActive(false); } // its back button fades its content in and out
         if (c is GameObjectPoolManager pool)
         {
             // One (empty) pool list for each place but None, in PoolPlace order.
