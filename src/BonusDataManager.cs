@@ -1,6 +1,6 @@
-using System;
 using System.Collections.Generic;
 using QuabeRex.Utils;
+using UnityEngine;
 
 /// <summary>
 /// State of the bonus level.
@@ -25,6 +25,8 @@ public class BonusDataManager
     private Dictionary<BirdType, List<SystemAwardItem>> _birdRewards = new Dictionary<BirdType, List<SystemAwardItem>>();
     private Dictionary<BirdType, string> _birdCutscenes = new Dictionary<BirdType, string>();
     private Dictionary<BirdType, int> _birdWeights = new Dictionary<BirdType, int>();
+    private BirdType _birdType;
+    private BirdType? _cheatBirdType;
 
     /// <summary>
     /// Reads LevelEndBonus (a row per bird: Reward items and Cutscene) and BirdsWeights (a row per
@@ -75,23 +77,57 @@ public class BonusDataManager
     }
 
     /// <summary>
-    /// On the player's own map: puts the bonus level's bird, drawn by the birds' weights, in the
-    /// bonus animal area when the map has that area and a bonus level is configured.
+    /// On the player's own map, run once per map entry: back from a won bonus level, the player
+    /// gets the bird's LevelEndBonus reward and the bird flies off; otherwise the bonus level's
+    /// bird, drawn by the birds' weights, sits in the bonus animal area, and tapping it opens the
+    /// bonus level's start box.
     /// </summary>
     public void CheckBonusState()
     {
         MapManager map = MapManager.Current;
         if (map == null || !map.IsSelfMap() || BonusLevelStatus == null || BonusLevelStatus.Level <= 0)
             return;
+        bool won = BonusLevelStatus.IsLastPass;
+        if (won)
+        {
+            BonusLevelStatus.IsLastPass = false;
+            List<SystemAwardItem> rewards;
+            if (_birdRewards.TryGetValue(_birdType, out rewards))
+            {
+                foreach (SystemAwardItem item in rewards)
+                    GameManager.Instance.User.GetAward(item, TrackGotSource.PassLevel);
+            }
+            string cutscene;
+            if (_birdCutscenes.TryGetValue(_birdType, out cutscene) && CutsceneManager.Current != null)
+                CutsceneManager.Current.Play(cutscene, CutsceneStartType.Event);
+        }
         MapAnimalArea area = map.bonusLevelMapAnimalArea;
         if (area == null || !area.gameObject.activeInHierarchy)
             return;
         area.DestroyBonusBirds();
-        area.AddMapBird(RandomBird(), MapAnimalGenerateSource.BonusLevel);
+        if (won)
+        {
+            area.AddMapBird(_birdType, MapAnimalGenerateSource.BonusLevel);
+            area.BirdsFlyToSouth(MapAnimalGenerateSource.BonusLevel);
+            return;
+        }
+        _birdType = RandomBird();
+        MapBird bird = area.AddMapBird(_birdType, MapAnimalGenerateSource.BonusLevel);
+        if (bird != null)
+            EventTriggerListener.Get(bird.gameObject).onClick += OnBirdClick;
+    }
+
+    private void OnBirdClick(GameObject bird)
+    {
+        if (MapManager.Current.IsPause())
+            return;
+        PopupPanelManager.Current.ShowStartBox(BonusLevelStatus.Level, PopupPanelWayType.Normal, ShowStartBoxReason.fromMapButton);
     }
 
     private BirdType RandomBird()
     {
+        if (_cheatBirdType.HasValue)
+            return _cheatBirdType.Value;
         int total = 0;
         foreach (int weight in _birdWeights.Values)
             total += weight;
@@ -134,8 +170,12 @@ public class BonusDataManager
         return BonusLevelStatus.SerializeToJson(type);
     }
 
+    /// <summary>
+    /// Cheat: the bonus bird is this type from now on; the map's bird is replaced at once.
+    /// </summary>
     public void Cheat_ASSIGN_BIRD_TYPE(string birdType)
     {
-        throw new NotImplementedException();
+        _cheatBirdType = DataUtil.ParseEnum<BirdType>(birdType);
+        CheckBonusState();
     }
 }

@@ -44,6 +44,8 @@ public class CameraMoveCmd : BaseCommand
         _timeCount = 0;
         if (_points == null || _index >= _points.Length)
         {
+            if (GridCamera.current != null)
+                GridCamera.current.NotifyMoveComplete();
             Done();
             return;
         }

@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Moves a target by info's distances over info.duration after info.delay, then calls
-/// endCallBack. Setting isExecute to false stops it and calls interruptCallBack.
+/// endCallBack. Setting isExecute to false stops it and calls interruptCallBack. With
+/// info.autoDestroy its object is destroyed when it ends or is stopped.
 /// </summary>
 public class CurveTemplate : MonoBehaviour
 {
@@ -34,9 +35,12 @@ public class CurveTemplate : MonoBehaviour
                     _originalScale = target.localScale;
                 }
             }
-            else if (_timeCount < Length && interruptCallBack != null)
+            else
             {
-                interruptCallBack();
+                if (_timeCount < Length && interruptCallBack != null)
+                    interruptCallBack();
+                if (info.autoDestroy)
+                    Destroy(gameObject);
             }
         }
     }

@@ -16,7 +16,9 @@ public class CurveTemplateInfo
     public float scaleY = 1f;
     public int rotationZ;
     public bool loop;
-    public bool autoDestroy;
+    // A curve made from its prefab for one run removes itself when it ends or is stopped (callers drop it); one that
+    // sits on a lasting object (RewardBoxConfig's box) turns it off.
+    public bool autoDestroy = true;
 
     public void SetInfo(CurveTemplateInfo other)
     {

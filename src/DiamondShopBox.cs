@@ -768,6 +768,7 @@ public class DiamondShopBox : PopupPanel
         lastGiftTime = 0;
         CurrentGift = null;
         CurrentGiftItems.Clear();
+        GiftItmesStartTime.Clear();
     }
     #endregion
 }

@@ -33,6 +33,12 @@ public class FeatureGiftEntry : MapButtonEntry
         base.Awake();
         Instance = this;
         FeatureIapHistory = new Dictionary<string, long>();
+        EventManager.RegisterEvent<PurchaseResult>(MTPurchaseBillingHelper.PurchaseResultEvent, PurchaseResult);
+    }
+
+    private void OnDestroy()
+    {
+        EventManager.UnregisterEvent<PurchaseResult>(MTPurchaseBillingHelper.PurchaseResultEvent, PurchaseResult);
     }
 
     private float leftTime = 0;

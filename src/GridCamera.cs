@@ -23,6 +23,12 @@ public class GridCamera : MonoBehaviour
             current = null;
     }
 
+    public void NotifyMoveComplete()
+    {
+        if (MoveCompleteEvent != null)
+            MoveCompleteEvent(transform.localPosition);
+    }
+
     /// <summary>
     /// The cells the camera shows, from start (lowest row and column) to end.
     /// </summary>

@@ -187,6 +187,7 @@ public class HopEnvController : MonoBehaviour {
             OrderActionManager.RegisterAction(new OrderActionEvaluationBox());
             OrderActionManager.RegisterAction(new OrderActionVersonUpdateMailBox());
             OrderActionManager.RegisterAction(new OrderActionDailyBonus());
+            OrderActionManager.RegisterAction(new OrderActionFeatureGiftPanel());
             OrderActionManager.RegisterAction(new OrderActionGiftPanel());
 
             CheckAddAutoShowStartCallOnce();

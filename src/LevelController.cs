@@ -11,6 +11,9 @@ using QuabeRex.Utils;
 /// </summary>
 public class LevelController : MonoBehaviour
 {
+    // TutorManager's scene kind for level steps.
+    private const int TUTOR_LEVEL_SCENE = 1;
+
     public static LevelController Current { get; private set; }
 
     public static int _inLvTutorIndex { get; set; }
@@ -38,6 +41,7 @@ public class LevelController : MonoBehaviour
     public int TutorReferenceCount { get; set; }
 
     private Engine _engine;
+    private int _movesMade;
     private float _backBtnBlockedUntil;
     private GameObject _selectAnim;
     private readonly List<Element> _hintViews = new List<Element>();
@@ -55,10 +59,19 @@ public class LevelController : MonoBehaviour
     void Start()
     {
         BuildLevel();
+        StartTutor();
     }
 
     void OnDestroy()
     {
+        // A step left unfinished (the level quit) no longer covers the next scene or holds cells.
+        if (inTutor)
+        {
+            Singleton<TutorManager>.Instance.CtrlList.Clear();
+            GameObject tutoCanvas = Singleton<TutorManager>.Instance.GetTutoCanvas();
+            if (tutoCanvas != null)
+                tutoCanvas.SetActive(false);
+        }
         if (_engine != null)
             _engine.StateChangeEvent -= OnEngineStateChanged;
         if (level != null)
@@ -132,6 +145,24 @@ public class LevelController : MonoBehaviour
         PlayStep = LevelPlayStep.Playing;
     }
 
+    /// <summary>
+    /// The level's tutorial: its objects that steps may lift above the mask are registered under
+    /// "level" (GameManager.ExitScene unregisters them), then the step that opens this level is
+    /// checked with no move made yet.
+    /// </summary>
+    private void StartTutor()
+    {
+        _inLvTutorIndex = 0;
+        TutorObj tutorObj = new TutorObj("level");
+        if (LevelTopBar.Current != null)
+        {
+            tutorObj.AddObject("moves", LevelTopBar.Current.movesNum.gameObject);
+            tutorObj.AddObject("target", LevelTopBar.Current.requireHolder.gameObject);
+        }
+        Singleton<TutorManager>.Instance.Register("level", tutorObj);
+        Singleton<TutorManager>.Instance.CheckActive(TUTOR_LEVEL_SCENE, 0f, conf.id, 0, true);
+    }
+
     // Every level collects its targets; other modes follow from what the targets ask for.
     private static LevelModeInfo CreateMode(List<TargetModel> targets)
     {
@@ -169,6 +200,10 @@ public class LevelController : MonoBehaviour
     {
         if (from == null || to == null || !IsOperatable(true))
             return false;
+        // A swap step lets only its guided cells move.
+        TutorManager tutor = Singleton<TutorManager>.Instance;
+        if (!tutor.IsAllowMove(from) || !tutor.IsAllowMove(to))
+            return false;
         Vector2 direction = new Vector2(to.col - from.col, to.row - from.row);
         SwapablePair pair = Engine.Instance.TrySwapping(from, to);
         if (pair == null)
@@ -181,6 +216,7 @@ public class LevelController : MonoBehaviour
         StopGuideActions();
         HideSelectAnim();
         level.moves--;
+        _movesMade++;
         levelLog.currMoves = level.moves;
         Element activeView = currGridView.GetElement(pair.activeCell.element);
         Element passiveView = currGridView.GetElement(pair.passiveCell.element);
@@ -189,6 +225,9 @@ public class LevelController : MonoBehaviour
             activeView.ResetPosition();
         if (passiveView != null)
             passiveView.ResetPosition();
+        // The guided swap is made: the swap step is done.
+        if (tutor.CtrlList.Count > 0)
+            tutor.TutoDone();
         return true;
     }
 
@@ -202,8 +241,13 @@ public class LevelController : MonoBehaviour
                 OnWin();
             else if (level.moves <= 0)
                 OnLose();
-            else if (!Engine.Instance.CheckSwappable())
-                DoShuffle();
+            else
+            {
+                if (!Engine.Instance.CheckSwappable())
+                    DoShuffle();
+                // A step may open after this move.
+                Singleton<TutorManager>.Instance.CheckActive(TUTOR_LEVEL_SCENE, 0f, conf.id, _movesMade);
+            }
         }
         else if (PlayStep == LevelPlayStep.JammingTime && level.moves <= 0)
         {
@@ -281,7 +325,7 @@ public class LevelController : MonoBehaviour
 
     /// <summary>
     /// The player may act only while playing on a settled board (and, with checkTutor, not
-    /// while a tutorial holds the board).
+    /// while a tutorial step is shown; a swap step releases the board once its guide is up).
     /// </summary>
     public bool IsOperatable(bool checkTutor)
     {
@@ -289,7 +333,7 @@ public class LevelController : MonoBehaviour
             return false;
         if (!Engine.Instance.isStable)
             return false;
-        if (checkTutor && inTutor)
+        if (checkTutor && IsShowTutor)
             return false;
         return true;
     }
@@ -304,13 +348,16 @@ public class LevelController : MonoBehaviour
         _backBtnBlockedUntil = TimeCount + seconds;
     }
 
+    /// <summary>
+    /// The level's last tutorial layer is done (the layer itself released its hold on the
+    /// level): the board's mask holes close.
+    /// </summary>
     public void OnTutorFinished(bool isMovesPlus)
     {
-        if (TutorReferenceCount > 0)
-            TutorReferenceCount--;
         IsShowTutor = false;
         CanUsePropWhenShowTutor = false;
         MustUsePropWhenShowTutor = false;
+        gridMaskForUseProp.Hide();
         if (isMovesPlus)
             level.moves++;
     }

@@ -18,6 +18,13 @@ public class MapUIBase : MonoBehaviour {
         MTActionManager.StopAction(_hideAction);
     }
 
+    /// <summary>
+    /// A panel's close button: back to the Normal status.
+    /// </summary>
+    public void OnCloseClick() {
+        Hide(HopEnvStatus.Normal, string.Empty, CutsceneStartType.None);
+    }
+
     public virtual void Hide(HopEnvStatus status, string cutscene, CutsceneStartType type) {
         Hide(0, status, cutscene, type);
     }

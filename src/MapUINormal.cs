@@ -33,4 +33,9 @@ public class MapUINormal : MapUIBase
     {
         Hide(HopEnvStatus.Editer, string.Empty, CutsceneStartType.None);
     }
+
+    public void OnSocialClick()
+    {
+        Hide(HopEnvStatus.Social, string.Empty, CutsceneStartType.None);
+    }
 }

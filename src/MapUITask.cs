@@ -45,9 +45,4 @@ public class MapUITask : MapUIBase
         }
         commingSoon.SetActive(tasks.Count == 0);
     }
-
-    public void OnCloseClick()
-    {
-        Hide(HopEnvStatus.Normal, string.Empty, CutsceneStartType.None);
-    }
 }

@@ -147,10 +147,18 @@ public class MoveElementCmd : BaseCommand
         }
     }
 
+    /// <summary>
+    /// Later cascades of a round fall faster: 10% more top speed per cascade, up to 50%.
+    /// </summary>
+    private static float SpeedScale()
+    {
+        return 1f + 0.1f * Mathf.Clamp(LevelController.Current.CollapseTimes, 0, 5);
+    }
+
     private void MoveInfoStep(float deltaTime)
     {
         ElementModel.MoveInfo info = _element.moveInfo;
-        info.speed = Mathf.Min(MAX_SPEED, info.speed + ACCELERATION * deltaTime);
+        info.speed = Mathf.Min(MAX_SPEED * SpeedScale(), info.speed + ACCELERATION * deltaTime);
         info.distance += info.speed * deltaTime;
     }
 

@@ -5,4 +5,5 @@ public enum PaySourceVia
     GiftBox,
     SaveMoneyActivityBox,
     SpeedUp,
+    Map,
 }

@@ -193,6 +193,14 @@ public class PopupPanelManager : MonoBehaviour
         Show(typeof(DiamondShopBox), info);
     }
 
+    /// <summary>
+    /// The map's shop button: the shop with no box to go back to.
+    /// </summary>
+    public void ShowDiamondShopBox()
+    {
+        ShowDiamondShopBox(new DiamondShopBoxInfo(PaySourceVia.Map, null, null));
+    }
+
     public void HideDiamondShopBox(DiamondShopBox box)
     {
         HideBox(box);

@@ -1,5 +1,7 @@
 /// <summary>
-/// What has already happened in the current round. Start and End clear every flag.
+/// What has already happened in the current round. End clears every flag; Start clears only the
+/// cascade count, so flags set just before a round starts (swap made, prop used, clocks counted
+/// up) count for that round.
 /// </summary>
 public class RoundInfo
 {
@@ -32,7 +34,7 @@ public class RoundInfo
 
     public void Start()
     {
-        Reset();
+        collapseTimes = 0;
     }
 
     public void End()

@@ -58,6 +58,10 @@ namespace UnityEngine
             {
                 foreach (Component c in added)
                     EngineLoop.OnComponentAdded(c);
+                // A prefab asset's blanks are filled only so deep: the live copy's get theirs before any Awake.
+                foreach (Component c in added)
+                    if (c.gameObject._isPlaceholder && !c._placeholderFilled)
+                        Placeholder.Fill(c, 0);
             }
             finally
             {
@@ -108,8 +112,9 @@ namespace UnityEngine
             return dst;
         }
 
-        // Fields pointing into the copied hierarchy are pointed at the copies; arrays, lists and dictionaries
-        // are copied; a UnityEvent starts without the runtime listeners, as in Unity.
+        // Fields pointing into the copied hierarchy are pointed at the copies; arrays, lists, sets and
+        // dictionaries are copied (no copy shares one with its original); a UnityEvent starts without the
+        // runtime listeners, as in Unity.
         private static void RemapFields(Component c, Dictionary<Object, Object> map)
         {
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -152,6 +157,14 @@ namespace UnityEngine
                 IList copy = (IList)Activator.CreateInstance(type);
                 foreach (object e in (IList)value)
                     copy.Add(e is Object eo && map.TryGetValue(eo, out Object m) ? m : e);
+                return copy;
+            }
+            if (def == typeof(HashSet<>))
+            {
+                object copy = Activator.CreateInstance(type);
+                MethodInfo add = type.GetMethod("Add");
+                foreach (object e in (IEnumerable)value)
+                    add.Invoke(copy, new[] { e is Object eo && map.TryGetValue(eo, out Object m) ? m : e });
                 return copy;
             }
             if (def == typeof(Dictionary<,>))

@@ -205,6 +205,8 @@ namespace UnityEngine
                 return _transform;
             if (componentType == typeof(RectTransform) && _transform is RectTransform)
                 return _transform;
+            if (!(_transform is RectTransform) && NeedsRectTransform(componentType))
+                Bind(new RectTransform());
             Component c = (Component)Activator.CreateInstance(componentType, true);
             if (c is RectTransform rt && _transform != null)
             {
@@ -214,6 +216,20 @@ namespace UnityEngine
             Bind(c);
             EngineLoop.OnComponentAdded(c);
             return c;
+        }
+
+        // Unity's RequireComponent: the UI components (all but the EventSystem) and the scripts that ask for one live
+        // on a RectTransform.
+        private static bool NeedsRectTransform(Type type)
+        {
+            if (typeof(Canvas).IsAssignableFrom(type))
+                return true;
+            if (typeof(EventSystems.UIBehaviour).IsAssignableFrom(type) && !typeof(EventSystems.EventSystem).IsAssignableFrom(type))
+                return true;
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+                if (r.m_Type0 == typeof(RectTransform) || r.m_Type1 == typeof(RectTransform) || r.m_Type2 == typeof(RectTransform))
+                    return true;
+            return false;
         }
 
         internal void RemoveComponent(Component c)

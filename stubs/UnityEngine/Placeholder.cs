@@ -1,7 +1,8 @@
 // Part of the Unity stand-in (UnityEngine): blank placeholders for the prefabs, art and scene objects that are not
 // written. GetComponent<T>() on a placeholder GameObject adds a blank T, and a component added so gets blank
-// placeholders in its null serialized fields (public or [SerializeField]) of Unity object types, as a prefab would
-// have wired them, so that scripts run with blank art. Placeholder objects have a RectTransform (UI or not).
+// placeholders in its null serialized fields (public or [SerializeField], not [HideInInspector]) of Unity object
+// types, as a prefab would have wired them, so that scripts run with blank art. Placeholder objects have a
+// RectTransform (UI or not).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,15 +13,23 @@ namespace UnityEngine
 {
     public static class Placeholder
     {
-        // How many levels of fields are filled when a component is added (further ones fill on their own GetComponent).
+        // How many levels of fields are filled when a component is added to a prefab asset (its scripts never run;
+        // Instantiate fills its copies' further levels). A live object's blanks are filled to any depth (see MaxDepth).
         public static int FillDepth = 2;
 
         // Transform.Find on a placeholder gives a blank child of that name when it has none (a prefab's named parts).
         public static bool FindCreatesChildren = true;
 
-        // No blank objects are made for fields below this many levels of filled placeholders (a guard against scripts
-        // that fill one level more each time they wake).
+        // No blank objects are made for fields below this many levels of filled placeholders (a guard against types
+        // that hold each other in a loop, and scripts that fill one level more each time they wake).
         public static int MaxDepth = 8;
+
+        // What a prefab or art path in an asset bundle ends with (a Resources path has no extension, and may hold dots).
+        private static readonly HashSet<string> s_assetExtensions = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        {
+            ".prefab", ".png", ".jpg", ".jpeg", ".tga", ".psd", ".mat", ".asset", ".shader", ".controller", ".anim",
+            ".txt", ".json", ".bytes", ".ttf", ".otf", ".wav", ".mp3", ".ogg"
+        };
 
         // The host's part: gives a new blank prefab the components that the scripts expect that prefab to hold.
         public static Action<string, GameObject> PrefabBuilder;
@@ -54,7 +63,7 @@ namespace UnityEngine
             try
             {
                 Component c = go.AddComponent(type);
-                if (depth < FillDepth)
+                if (depth < FillDepth || !go._isAsset)
                     Fill(c, depth);
                 return c;
             }
@@ -72,7 +81,7 @@ namespace UnityEngine
             if (slash >= 0)
                 name = name.Substring(slash + 1);
             int dot = name.LastIndexOf('.');
-            if (dot > 0)
+            if (dot > 0 && s_assetExtensions.Contains(name.Substring(dot)))
                 name = name.Substring(0, dot);
 
             if (type == null || type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
@@ -129,7 +138,8 @@ namespace UnityEngine
             return o;
         }
 
-        // Fills the null serialized fields of a component added to a placeholder, once.
+        // Fills the null serialized fields of a component added to a placeholder, once; the blanks made for them are
+        // filled in turn (a prefab asset's only down to FillDepth levels).
         internal static void Fill(Component c, int depth)
         {
             if (c._placeholderFilled || c is Transform)
@@ -144,6 +154,8 @@ namespace UnityEngine
                         continue;
                     if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)
                         continue;
+                    if (f.IsDefined(typeof(HideInInspector), false) && typeof(Object).IsAssignableFrom(f.FieldType))
+                        continue; // no prefab wires a reference the inspector hides: the scripts set it
                     if (f.GetValue(c) != null)
                         continue;
                     object value = Blank(c, f.FieldType, f.Name, depth);

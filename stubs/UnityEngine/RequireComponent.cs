@@ -1,4 +1,5 @@
-// Stand-in for Unity's RequireComponent (UnityEngine): an editor/serialization marker with no effect here.
+// Stand-in for Unity's RequireComponent (UnityEngine): AddComponent honours it for RectTransform; other required types
+// are not added.
 using System;
 
 namespace UnityEngine

@@ -1,0 +1,182 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The boxes of the map: the generic ones, the shop, lives, gifts, mail, settings and rating.
+public class BoxTests
+{
+    // Job 4: offline, the connectivity check shows the disconnect box; an alert's OK runs its callback; the
+    // quit box lets the back key close it.
+    [Fact]
+    public void OfflineTheNetworkBoxShowsAndAlertAndQuitBoxesClose()
+    {
+        GameHost.Launch();
+
+        Assert.False(QuabeRex.Singleton<NetworkStatus>.Instance.IsConnectivityWithFailedNotice());
+        GameHost.Shown<NetworkDisconnectivityBox>().OnClose();
+        GameHost.Gone<NetworkDisconnectivityBox>();
+        bool ensured = false;
+        AlertInfo info = new AlertInfo();
+        info.content = "hello";
+        info.onEnsure = () => ensured = true;
+        PopupPanelManager.Current.ShowAlert(PopupPanelType.Default, info, AlertType.OK);
+        Alert alert = GameHost.Shown<Alert>();
+        Assert.Equal("hello", alert.GetComponentInChildren<Text>().text);
+        alert.OnEnsure();
+        GameHost.Gone<Alert>();
+        Assert.True(ensured);
+        PopupPanelManager.Current.ShowQuitGameConfirmBox();
+        Assert.True(GameHost.Shown<GameQuitComfirmBox>().CanEscape());
+        GameHost.Gone<GameQuitComfirmBox>();
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // Job 15: a coin pack in the shop goes to the billing check, which answers unpaid: the prompt shows the
+    // failure and no coins are granted.
+    [Fact]
+    public void ACoinPackBoughtInTheShopGrantsNothingWhenBillingAnswersUnpaid()
+    {
+        GameHost.Launch();
+        ShopWithOneTile();
+        int cash = GameManager.Instance.User.Cash;
+
+        PopupPanelManager.Current.ShowDiamondShopBox(new DiamondShopBoxInfo(PaySourceVia.EnergyBox, new EnergyBoxInfo(null), typeof(EnergyBox)));
+        GameHost.Shown<DiamondShopBox>().items[0].OnBuy();
+        EngineLoop.RunSeconds(3);
+
+        Assert.True(GameHost.Shown<PurchasePromptBox>().failedView.activeSelf);
+        Assert.Equal(cash, GameManager.Instance.User.Cash);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // The shop prefab's first coin tile, as the prefab holds it (a blank prefab has no tiles).
+    static void ShopWithOneTile()
+    {
+        GameObject prefab = (GameObject)Placeholder.Load("Popup/DiamondShopBox", typeof(GameObject));
+        DiamondShopBox shop = (DiamondShopBox)Placeholder.AddComponent(prefab, typeof(DiamondShopBox));
+        GameObject tile = new GameObject("shopItem");
+        tile.transform.SetParent(prefab.transform, false);
+        new GameObject("NumText").AddComponent<Text>().transform.SetParent(tile.transform.Find("Num"), false);
+        shop.items = new[] { (DiamondShopItem)Placeholder.AddComponent(tile, typeof(DiamondShopItem)) };
+    }
+
+    // Job 16: the sale gift box shows its pay item; buying it goes to the billing check, which answers unpaid:
+    // the box closes and the prompt shows the failure.
+    [Fact]
+    public void TheSaleGiftBoxClosesOnAnUnpaidPurchase()
+    {
+        GameHost.Launch();
+        int cash = GameManager.Instance.User.Cash;
+
+        PopupPanelManager.Current.ShowSaleGiftBoxUI(DiamondPayConfig.Current.diamondPayItems[0], "ClickBtn");
+        CoinSaleGiftBoxPop box = GameHost.Shown<CoinSaleGiftBoxPop>();
+        Assert.Equal("ClickBtn", box.sourse);
+        box.Purchase();
+        EngineLoop.RunSeconds(3);
+
+        GameHost.Gone<CoinSaleGiftBoxPop>();
+        Assert.True(GameHost.Shown<PurchasePromptBox>().failedView.activeSelf);
+        Assert.Equal(cash, GameManager.Instance.User.Cash);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // Jobs 17 and 19: with a life spent the lives box counts down and its video button is hidden (no ad is
+    // cached); buying with too few coins goes to the shop, whose close brings the lives box back.
+    [Fact]
+    public void BuyingLivesWithTooFewCoinsGoesToTheShopAndBack()
+    {
+        GameHost.Launch();
+        UserModel user = GameManager.Instance.User;
+        user.EnergyStatus.ReduceEnergy(1);
+        user.ReduceCash(user.Cash, UseCashSourceType.EnergyBuy, "-1");
+
+        PopupPanelManager.Current.ShowEnergyBox(new EnergyBoxInfo(null), PopupPanelWayType.Normal);
+        EnergyBox energy = GameHost.Shown<EnergyBox>();
+        Assert.True(energy.countdownView.activeSelf);
+        Assert.False(energy.GetComponentInChildren<AdsButtonEnergy>(true).gameObject.activeSelf);
+        energy.OnBuy();
+        GameHost.Gone<EnergyBox>();
+        GameHost.Shown<DiamondShopBox>().ClickClose();
+        GameHost.Gone<DiamondShopBox>();
+
+        GameHost.Shown<EnergyBox>();
+        Assert.Equal(CommonConfig.energyMax - 1, user.EnergyStatus.Energy);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // Job 18: the gift view holds the coins back from the counter until the box has opened.
+    [Fact]
+    public void TheOpenGiftViewLandsTheCoinsOnTheCounter()
+    {
+        GameHost.Launch();
+        UserModel user = GameManager.Instance.User;
+        user.AddCash(100, TrackGotSource.DailyBonus);
+        PropertyViewDelayInfo<int> gold = UserInfo.Current.goldPropertyView.AddDelayInfo(float.MaxValue, 100, false);
+
+        PopupPanelManager.Current.ShowOpenGiftView(new OpenGiftView.Data(new List<SystemAwardItem>(), UserInfo.Current.transform, gold, null));
+        EngineLoop.Run(5);
+        GameHost.Shown<OpenGiftView>();
+        Assert.Equal((user.Cash - 100).ToString(), HostInput.Find("goldPropertyView/text").GetComponent<Text>().text);
+        EngineLoop.RunSeconds(2);
+
+        Assert.Null(Object.FindObjectOfType<OpenGiftView>());
+        Assert.Equal(user.Cash.ToString(), HostInput.Find("goldPropertyView/text").GetComponent<Text>().text);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // Job 27: the version-update mail opens the mail box on a first start; once closed, the map's mail button
+    // opens it again.
+    [Fact]
+    public void TheMailBoxOpensOnAFirstStartAndFromTheMailButton()
+    {
+        GameHost.Launch();
+        Assert.NotNull(MailBoxUI.current);
+        MailBoxUI.current.OnClose();
+        EngineLoop.Run(5);
+        Assert.Null(Object.FindObjectOfType<MailBoxUI>());
+
+        GameHost.Click("MailBox");
+        Assert.NotNull(MailBoxUI.current);
+        MailBoxUI.current.OnClose();
+        EngineLoop.Run(2);
+
+        Assert.Null(MailBoxUI.current);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // Job 28: the map's settings button opens the settings box with the user's sound settings; the back key
+    // closes it.
+    [Fact]
+    public void TheSettingsButtonShowsTheSoundSettingsAndTheBackKeyClosesTheBox()
+    {
+        GameHost.Launch();
+        GameManager.Instance.User.MusicEnabled = false;
+
+        GameHost.Click("Settings");
+        SettingBox box = GameHost.Shown<SettingBox>();
+        Assert.False(box.musicToggle.isOn);
+        Assert.True(box.soundToggle.isOn);
+        Assert.True(UIBoxOverlay.HasBox());
+        Assert.True(EscapeTraverse.CanEscape());
+
+        GameHost.Gone<SettingBox>();
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // Job 30: rating from the settings box; a dislike leads to the feedback form, which closes.
+    [Fact]
+    public void ADislikeInTheRatingBoxLeadsToTheFeedbackForm()
+    {
+        GameHost.Launch();
+        GameHost.Click("Settings");
+
+        GameHost.Shown<SettingBox>().OnRate();
+        GameHost.Shown<EvaluationBox>().DisLike();
+        GameHost.Gone<EvaluationBox>();
+        GameHost.Shown<RatingGameFeedbackBox>().OnClose();
+
+        GameHost.Gone<RatingGameFeedbackBox>();
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+}

@@ -1,0 +1,138 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+// A level from the map: the start box, the loading screen, swaps by pointer input, and the level's end.
+public class LevelTests
+{
+    // From the map's play button through the start box's play button and the loading screen into level 1.
+    static LevelController PlayLevel1()
+    {
+        GameHost.Click("Play");
+        Assert.Equal(1, LevelStart.LevelId);
+        GameHost.Click("playButton");
+        Assert.True(EngineLoop.RunUntil(() => LevelController.Current != null && LevelController.Current.PlayStep == LevelPlayStep.Playing
+            && !LoadingTips.Instance.gameObject.activeSelf, 600));
+        Assert.Equal("LevelScene", SceneManager.GetActiveScene().name);
+        return LevelController.Current;
+    }
+
+    // Level 1's first move is guided: the tutorial lets only its two cells move, the first towards the second.
+    static void GuidedSwapByInput(LevelController lc)
+    {
+        List<CellModel> guided = QuabeRex.Singleton<TutorManager>.Instance.CtrlList;
+        Assert.Equal(2, guided.Count);
+        SwapByInput(lc, guided[0], guided[1]);
+    }
+
+    // Presses the element on a cell and drags it one cell to a neighbour.
+    static void SwapByInput(LevelController lc, CellModel from, CellModel to)
+    {
+        GameObject view = lc.currGridView.GetElement(from.element).gameObject;
+        float oneCell = HostInput.ScreenPosition(lc.GetElementView(0, 1).gameObject).x - HostInput.ScreenPosition(lc.GetElementView(0, 0).gameObject).x;
+        HostInput.Down(view);
+        HostInput.Drag(view, new Vector2(to.col - from.col, to.row - from.row) * oneCell);
+        HostInput.Up(view);
+    }
+
+    static bool BackOnTheMap()
+    {
+        return SceneManager.GetActiveScene().name == "MapScene" && GameManager.Instance.CurrSceneType == SceneType.MapScene;
+    }
+
+    // Jobs 2 and 6: level 1 is built behind the loading screen with its moves and target; the guided swap by
+    // input costs a move, ends the guide and the board settles full.
+    [Fact]
+    public void TheGuidedSwapInLevel1CostsAMoveAndTheBoardRefills()
+    {
+        GameHost.Launch();
+        LevelController lc = PlayLevel1();
+        Assert.Equal(49, lc.currGridView.items.Count);
+        Assert.Equal("20", LevelTopBar.Current.movesNum.text);
+        Assert.Equal("12", HostInput.Find("require0/numLabel").GetComponent<Text>().text);
+
+        GuidedSwapByInput(lc);
+        Assert.Equal(19, lc.level.moves);
+        Assert.True(EngineLoop.RunUntil(() => Engine.Instance.isStable, 300));
+        Assert.Empty(QuabeRex.Singleton<TutorManager>.Instance.CtrlList);
+
+        Assert.Equal("19", LevelTopBar.Current.movesNum.text);
+        Assert.Equal(49, lc.level.currentGrid.cells.SelectMany(r => r).Count(c => c != null && c.element != null));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // Job 8: a won level shows the congratulation and the reward; the reward's tap goes back to the map with
+    // a star, the coins and the next level.
+    [Fact]
+    public void AWonLevelRewardsAStarAndCoinsAndReturnsToTheMap()
+    {
+        GameHost.Launch();
+        UserModel user = GameManager.Instance.User;
+        int cash = user.Cash;
+        LevelController lc = PlayLevel1();
+        foreach (TargetModel target in lc.level.targets)
+            target.SetCheatWin();
+
+        GuidedSwapByInput(lc);
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<CongratulationTip>() != null, 300));
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<UILevelReward>() != null, 900));
+        int reward = LevelTopBar.Current.CoinReward;
+        Assert.True(reward >= LevelSetConfig.Current.PassLevelReward);
+        EngineLoop.RunSeconds(4);
+        GameHost.Click(Object.FindObjectOfType<UILevelReward>().gameObject);
+
+        Assert.True(EngineLoop.RunUntil(BackOnTheMap, 3000));
+        Assert.Equal(1, user.StarInfo.Star);
+        Assert.Equal(cash + reward, user.Cash);
+        Assert.Equal(2, user.LevelStatus.Level);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // Job 8: running out of moves costs a life and goes back to the map on the same level.
+    [Fact]
+    public void RunningOutOfMovesCostsALifeAndReturnsToTheMap()
+    {
+        GameHost.Launch();
+        UserModel user = GameManager.Instance.User;
+        LevelController lc = PlayLevel1();
+        lc.level.moves = 1;
+
+        GuidedSwapByInput(lc);
+
+        Assert.True(EngineLoop.RunUntil(BackOnTheMap, 900));
+        Assert.Equal(CommonConfig.energyMax - 1, user.EnergyStatus.Energy);
+        Assert.Equal(1, user.LevelStatus.Level);
+        Assert.False(user.LevelStatus.IsPass);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // Job 32: a new player's level 1 opens with the swap guide: another swap is refused, the guided one passes the
+    // tutorial, and after a restart level 1 opens without it.
+    [Fact]
+    public void TheSwapGuideRefusesOtherSwapsAndIsNotShownAgain()
+    {
+        GameHost.Launch();
+        LevelController lc = PlayLevel1();
+        List<CellModel> guided = QuabeRex.Singleton<TutorManager>.Instance.CtrlList;
+        SwapablePair other = Engine.Instance.GetAllSwapablePairs(lc.level.currentGrid.activeRange)
+            .First(p => !guided.Contains(p.activeCell) && !guided.Contains(p.passiveCell));
+
+        SwapByInput(lc, other.activeCell, other.passiveCell);
+        Assert.Equal(20, lc.level.moves);
+        GuidedSwapByInput(lc);
+        Assert.False(TutorManager.isTutorAct());
+        Assert.True(GameManager.Instance.User.IsTutorPassed(1));
+        Assert.True(EngineLoop.RunUntil(() => Engine.Instance.isStable, 300));
+        EngineLoop.Quit();
+        GameHost.Relaunch();
+        PlayLevel1();
+        EngineLoop.Run(30);
+
+        Assert.False(TutorManager.isTutorAct());
+        Assert.Empty(QuabeRex.Singleton<TutorManager>.Instance.CtrlList);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+}
