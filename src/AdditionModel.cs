@@ -113,7 +113,7 @@ public class AdditionModel: ItemModel
     public static class Factory
     {
         /// <summary>
-        /// Returns null for any type without a case here, Honey included.
+        /// Returns null for any type without a case here.
         /// </summary>
         public static AdditionModel Create(AdditionType type, int hp = 1, int rowSpan = 1, int colSpan = 1)
         {
@@ -123,6 +123,7 @@ public class AdditionModel: ItemModel
             {
                 case AdditionType.Tiles:
                 case AdditionType.IceLayer:
+                case AdditionType.Honey:
                     rst = new AdditionModel(type, hp, rowSpan, colSpan);
                     break;
                 case AdditionType.RedCarpet:

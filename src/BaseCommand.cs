@@ -31,6 +31,24 @@ public class BaseCommand
         _isDone = true;
     }
 
+    /// <summary>
+    /// A piece spent before its command runs (a bomb gone off, the pieces of a combo) is no longer
+    /// in any cell: its view shows the hit and, the piece being dead, leaves the grid view. A piece
+    /// still alive keeps its view.
+    /// </summary>
+    protected static void RemoveSpentView(ElementModel element)
+    {
+        if (element == null || !element.isDead)
+        {
+            return;
+        }
+        Element view = LevelController.Current.currGridView.GetElement(element);
+        if (view != null)
+        {
+            view.OnHPChange();
+        }
+    }
+
     public override string ToString()
     {
         return GetType().Name;

@@ -1,7 +1,7 @@
-using System;
-
 /// <summary>
-/// Collects a jelly into the lawnmower of the same colour.
+/// Collects a jelly into the lawnmower of the same colour. The lawnmower's hp is its capacity:
+/// each jelly takes one, and the last one it needs makes it ready to run (invincible, as the
+/// spoon's fill does).
 /// </summary>
 public class CollectJellyForLawnmower : BaseCommand
 {
@@ -18,6 +18,28 @@ public class CollectJellyForLawnmower : BaseCommand
     public override void Start()
     {
         base.Start();
-        throw new NotImplementedException();
+        if (_lawnmower.isDead || _lawnmower.isInvincible)
+        {
+            return;
+        }
+        if (_lawnmower.hp > 1)
+        {
+            _lawnmower.hp--;
+        }
+        else
+        {
+            _lawnmower.isInvincible = true;
+        }
+        Element view = LevelController.Current.currGridView.GetElement(_jelly);
+        if (view != null)
+        {
+            view.ShowMoveToLawnmowerAnim(_lawnmower.direction);
+        }
+    }
+
+    public override void Update(float deltaTime)
+    {
+        base.Update(deltaTime);
+        Done();
     }
 }

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// Runs the engine's commands: each waits its delay, then starts and is updated every frame until
-/// it is done. Commands added as second bombs wait until StartSecondBombCmds. Cells given a
+/// Runs the engine's commands: each waits its delay (none: it starts when added), then starts and is
+/// updated every frame until it is done. Commands added as second bombs wait until StartSecondBombCmds. Cells given a
 /// receive delay are opened again when their time runs out.
 /// </summary>
 public class Commander
@@ -43,6 +43,12 @@ public class Commander
         if (isSecondBomb)
         {
             _secondBombs.Add(entry);
+        }
+        else if (delay <= 0)
+        {
+            // Starts at once: the engine reads what a match's start eliminated (side hits) right after adding it.
+            _running.Add(command);
+            command.Start();
         }
         else
         {

@@ -277,8 +277,11 @@ public class ElementModel : ItemModel
     }
 
     /// <summary>
-    /// Flags of the plain pieces (jelly, marked jelly, bombs, fish) and the waffle blocker. Other
-    /// types keep every flag false here until their rules are written.
+    /// The flags that the engine reads, by type:
+    /// pieces swap, fall and match, and are hit by matches, bombs and fireworks;
+    /// defences stay put and are hit beside a match and by bombs and fireworks;
+    /// loose blockers do the same but fall; steady pieces are never hit.
+    /// Types left out (lawnmower, train carriage) are moved and hit only by their own commands.
     /// </summary>
     private void InitProperties()
     {
@@ -289,6 +292,19 @@ public class ElementModel : ItemModel
                 _isSwappable = _isMovable = _isMatchElement = _isElimByMatch = _isElimByBomb =
                     _isElimByFireWork = _isSupportMoveToLawnmower = true;
                 break;
+            case ElementType.Gift:
+            case ElementType.WaterPot:
+            case ElementType.Key:
+            case ElementType.Clock:
+            case ElementType.Climber:
+            case ElementType.FlyMob:
+                _isSwappable = _isMovable = _isMatchElement = _isElimByMatch = _isElimByBomb = _isElimByFireWork = true;
+                break;
+            case ElementType.ColorCopier:
+                // A side hit recolours it (Engine.EliminateCell).
+                _isSwappable = _isMovable = _isMatchElement = _isElimByMatch = _isElimByBomb = _isElimByFireWork =
+                    _isSideElimByMatch = true;
+                break;
             case ElementType.Bomb:
                 _isSwappable = _isMovable = _isElimByMatch = _isElimByBomb = _isElimByFireWork = true;
                 _isMatchElement = _subType != (int)BombType.Color;
@@ -296,11 +312,77 @@ public class ElementModel : ItemModel
             case ElementType.Fish:
                 _isSwappable = _isMovable = _isMatchElement = _isElimByMatch = _isElimByBomb = true;
                 break;
+            case ElementType.MusicNote:
+                // Carried out at the exits, never hit.
+                _isSwappable = _isMovable = _isExitable = true;
+                break;
+            case ElementType.CupCake:
+            case ElementType.HoneyJar:
+            case ElementType.AddStep:
+            case ElementType.TrainTicket:
+                _isMovable = _isSideElimByMatch = _isElimByBomb = _isElimByFireWork = true;
+                break;
             case ElementType.Waffle:
-                // A fixed blocker worn down by matches beside it and by bombs.
+            case ElementType.Table:
+            case ElementType.CuckooClock:
+            case ElementType.Door:
+            case ElementType.Statue:
+            case ElementType.Button:
+            case ElementType.Alternater:
+            case ElementType.FireWork:
+            case ElementType.Lamp:
+            case ElementType.Telephone:
+            case ElementType.MiceBox:
+            case ElementType.AntiqueBox:
+            case ElementType.Book:
+            case ElementType.Treasure:
+            case ElementType.RedCarpetRolls:
+            case ElementType.CottonCandy:
+            case ElementType.Mushroom:
+            case ElementType.JamJar:
+            case ElementType.PopcornBucket:
+            case ElementType.BubbleNozzle:
+            case ElementType.EndlessWell:
                 _isSideElimByMatch = _isElimByBomb = _isElimByFireWork = true;
                 break;
+            case ElementType.Umbrella:
+                // Collects the colours of the matches beside it; a bomb only shakes it.
+                _isSideElimByMatch = _isElimByFireWork = _allowMultiSideElim = true;
+                break;
+            case ElementType.Lock:
+                // Opened only by a match of its colour beside it.
+                _isSideElimByMatch = true;
+                break;
+            case ElementType.Stone:
+                // Cracked (below full hp) it also breaks beside a match; the engine sets that on its first hit.
+                _isElimByBomb = _isElimByFireWork = true;
+                _isSideElimByMatch = _hp < GameConfig.GetMaxHP(_type);
+                break;
+            case ElementType.CottonCandyCreator:
+            case ElementType.PowerSupply:
+            case ElementType.Lampe:
+            case ElementType.Fairy:
+            case ElementType.FairyDestination:
+            case ElementType.Lollipop:
+                _isSteady = true;
+                break;
         }
+        // The level editor sets no hp for these: they start full. An umbrella's hp is its colours.
+        if (_type == ElementType.Umbrella)
+        {
+            int colors = _subType > 3 ? 7 : _subType > 1 ? 6 : 5;
+            for (int i = 1; i <= colors; i++)
+            {
+                _umbrellaColorsToGet.Add((ElementColor)i);
+            }
+            _hp = colors;
+        }
+        else if (_type == ElementType.Lamp || _type == ElementType.CuckooClock)
+        {
+            _hp = GameConfig.GetMaxHP(_type);
+        }
+        // Closed alternaters take no hits, nor do telephones but the ringing one (GridModel.SortPieces frees the first).
+        _isInvincible = (_type == ElementType.Alternater && _subType == 0) || _type == ElementType.Telephone;
         _maxHp = System.Math.Max(GameConfig.GetMaxHP(_type, _subType), _hp);
     }
 
@@ -344,11 +426,13 @@ public class ElementModel : ItemModel
 
     public override bool CanUseProp(PropsType propType)
     {
-        if (propType == PropsType.Spoon && isElimByBomb && !isSteady && !_isInvincible && !isDead)
+        // UseSpoonCmd opens invincible ones first, and lawnmowers and train carriages take it their own way.
+        if (propType != PropsType.Spoon || isSteady || isDead)
         {
-            return true;
+            return false;
         }
-        return false;
+        return isElimByBomb || isElimByFireWork || isSideElimByMatch
+            || _type == ElementType.Lawnmower || _type == ElementType.TrainCarriage;
     }
 
     /// <summary>

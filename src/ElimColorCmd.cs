@@ -72,14 +72,18 @@ public class ElimColorCmd : BaseCommand
         CellModel cell = engine.grid.GetCellAt(_row, _col);
         OpenCells(_colorElement);
         OpenCells(_otherElement);
+        RemoveSpentView(_colorElement);
+        RemoveSpentView(_otherElement);
 
         if (_matchInfos != null)
         {
             // The colour bomb of a swap into a match is spent silently, then the matches run.
             if (cell != null && cell.HasElement() && cell.element.isColorBomb)
             {
+                ElementModel colorBomb = cell.element;
                 engine.EliminateCell(cell, ElimSource.ColorBomb, true);
                 engine.SetCellRecvDelayTime(cell, RECV_DELAY);
+                RemoveSpentView(colorBomb);
             }
             engine.EliminateMatches(_matchInfos);
         }

@@ -40,6 +40,8 @@ public class ElimColorColorCmd : BaseCommand
         Vector3 pos;
         OpenCells(_element1);
         OpenCells(_element2);
+        RemoveSpentView(_element1);
+        RemoveSpentView(_element2);
         EffectController effects = EffectController.Current;
         if (_matchInfo != null)
         {

@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// A square blast around a bomb: power 1 clears the 3x3 block, power n the (2n+1)-wide block
 /// without its corners. Borders inside and around the block take a hit. The bomb's own cell is
-/// hit only when the bomb is still alive there (a blast set on a target cell by a fish).
+/// hit only when the bomb is still alive there (a blast set on a target cell by a fish); a spent
+/// bomb's view leaves as the blast starts.
 /// </summary>
 public class ElimSquareCmd : BaseCommand
 {
@@ -57,6 +58,7 @@ public class ElimSquareCmd : BaseCommand
         _hasCenter = true;
         _hitCenter = !_element.isDead;
         Engine.Instance.SetCellRecvDelayTime(_element.range, RECV_DELAY);
+        RemoveSpentView(_element);
     }
 
     public override void Update(float deltaTime)

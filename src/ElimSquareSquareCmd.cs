@@ -17,6 +17,7 @@ public class ElimSquareSquareCmd : ElimSquareCmd
     {
         base.Start();
         Engine.Instance.SetCellRecvDelayTime(_element1.range, RECV_DELAY);
+        RemoveSpentView(_element1);
     }
 
     protected override bool includeCorner

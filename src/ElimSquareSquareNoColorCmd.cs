@@ -18,6 +18,7 @@ public class ElimSquareSquareNoColorCmd : ElimSquareCmd
     {
         base.Start();
         Engine.Instance.SetCellRecvDelayTime(_element1.range, RECV_DELAY);
+        RemoveSpentView(_element1);
     }
 
     protected override void PlayEffect()

@@ -37,6 +37,8 @@ public class ElimSquareStripedCmd : BaseCommand
         {
             Engine.Instance.SetCellRecvDelayTime(_element1.range, 0.334f);
             Engine.Instance.SetCellRecvDelayTime(_element2.range, 0.334f);
+            RemoveSpentView(_element1);
+            RemoveSpentView(_element2);
         }
         ElementColor color = _element2 != null ? _element2.color : ElementColor.MagicMirror;
         EffectController.Current.ShowCommonCombination(new UnityEngine.Vector3(_col, _row, 0));

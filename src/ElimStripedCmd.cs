@@ -6,7 +6,8 @@ using UnityEngine;
 /// The blast runs outward from its cell one cell every STEP_TIME in each direction; a cell that
 /// blocks striped bombs takes the hit and stops that direction. Borders crossed on the way take a
 /// hit. A magic-mirror bomb waits MAGIC_MIRROR_DELAY first. The cell of the bomb that set the
-/// blast off is not hit again; a blast put on a cell (cross prop, fish) hits it first.
+/// blast off is not hit again, and the spent bomb's view leaves when the blast starts; a blast put
+/// on a cell (cross prop, fish) hits it first.
 /// </summary>
 public class ElimStripedCmd : BaseCommand
 {
@@ -114,6 +115,7 @@ public class ElimStripedCmd : BaseCommand
     private void Blast()
     {
         _distance = 0;
+        RemoveSpentView(_element);
         EffectController effects = EffectController.Current;
         if (_bombType == BombType.Horizontal || _bombType == BombType.Cross)
         {

@@ -20,6 +20,8 @@ public class ElimStripedStripedCmd : BaseCommand
         base.Start();
         Engine.Instance.SetCellRecvDelayTime(_element1.range, 0.334f);
         Engine.Instance.SetCellRecvDelayTime(_element2.range, 0.334f);
+        RemoveSpentView(_element1);
+        RemoveSpentView(_element2);
         EffectController.Current.ShowCommonCombination(new UnityEngine.Vector3(_element2.col, _element2.row, 0));
         _blast = new ElimStripedCmd(_element2.row, _element2.col, BombType.Cross, _element2.color).WithoutCenter();
         _blast.Start();

@@ -381,6 +381,9 @@ public class Grid : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointerUp
         LevelController lc = LevelController.Current;
         _swapTried = false;
         _pressedCell = null;
+        // With a prop picked, the tap is the prop's.
+        if (lc != null && lc.TryUseSelectedProp(GetCellAtScreen(eventData.position)))
+            return;
         if (lc == null || !lc.IsOperatable(true))
             return;
         CellModel cell = GetCellAtScreen(eventData.position);

@@ -266,6 +266,8 @@ public class GridModel
             telephoneSorted.AddLast(telephones[i]);
         }
         telephoneCurrent = telephoneSorted.First;
+        if (telephoneCurrent != null)
+            telephoneCurrent.Value.isInvincible = false;
     }
 
     /// <summary>

@@ -7,7 +7,8 @@ using QuabeRex.Utils;
 /// <summary>
 /// Root of the level scene: owns the level model, the board view and the level's tutorial state.
 /// Start builds the level the loading scene chose (a level editor test config first), the engine
-/// and the board; each settled round then checks for a win or for moves running out.
+/// and the board; each settled round then checks for a win or for moves running out (the +5
+/// moves offer, then the level lost).
 /// </summary>
 public class LevelController : MonoBehaviour
 {
@@ -59,6 +60,7 @@ public class LevelController : MonoBehaviour
     void Start()
     {
         BuildLevel();
+        PlaceStartProps();
         StartTutor();
     }
 
@@ -240,7 +242,7 @@ public class LevelController : MonoBehaviour
             if (level.isComplete)
                 OnWin();
             else if (level.moves <= 0)
-                OnLose();
+                OnOutOfMoves();
             else
             {
                 if (!Engine.Instance.CheckSwappable())
@@ -300,7 +302,35 @@ public class LevelController : MonoBehaviour
         RewardPanelCtrl.Run(gm.GotoMapScene);
     }
 
-    private void OnLose()
+    /// <summary>
+    /// Moves ran out with targets left: play stops on the +5 moves offer, which either adds moves
+    /// (AddMovesAndPlay) or gives the level up (OnLose).
+    /// </summary>
+    private void OnOutOfMoves()
+    {
+        PlayStep = LevelPlayStep.Ended;
+        HideSelectAnim();
+        StopGuideActions();
+        PopupPanelAnimInfo info = new PopupPanelAnimInfo();
+        info.popupPanelType = typeof(AddFiveStep);
+        info.url = "Popup/AddFiveStep";
+        PopupPanelManager.Current.ShowBox(info);
+    }
+
+    /// <summary>
+    /// The +5 moves offer was taken: the moves are added and play goes on.
+    /// </summary>
+    public void AddMovesAndPlay(int moves)
+    {
+        levelLog.addFiveStep++;
+        level.moves += moves;
+        levelLog.currMoves = level.moves;
+        PlayStep = LevelPlayStep.Playing;
+        if (!Engine.Instance.CheckSwappable())
+            DoShuffle();
+    }
+
+    public void OnLose()
     {
         PlayStep = LevelPlayStep.Ended;
         UpdateLevelLogInfo(LevelLogResult.Failed);
@@ -335,6 +365,148 @@ public class LevelController : MonoBehaviour
             return false;
         if (checkTutor && IsShowTutor)
             return false;
+        return true;
+    }
+
+    /// <summary>
+    /// The start props chosen in the start box go on the board as the level opens, each on a random
+    /// plain element, and leave the player's stock.
+    /// </summary>
+    private void PlaceStartProps()
+    {
+        GameManager gm = Singleton<GameManager>.Instance;
+        Dictionary<StartPropType, int> selected = gm.SelectedStartPropDict;
+        if (selected == null || selected.Count == 0)
+            return;
+        List<CellModel> cells = GetAvailableJammingTimeCells();
+        int placed = 0;
+        foreach (StartPropType type in new List<StartPropType>(selected.Keys))
+        {
+            int num = selected[type];
+            for (int i = 0; i < num && placed < cells.Count; i++, placed++)
+            {
+                ElementModel element = CreateStartPropElement(type, cells[placed].element.color);
+                _engine.ReplaceElement(cells[placed].element, element);
+                Element view = currGridView.GetElement(element);
+                if (view != null && element.isBomb)
+                    view.ShowBombAnim();
+            }
+            if (num > 0)
+                levelLog.AddStartPropUsed(type, num);
+            gm.UseSelectedStartProp(type);
+        }
+        gm.ClearSelectedStartProp();
+    }
+
+    private static ElementModel CreateStartPropElement(StartPropType type, ElementColor color)
+    {
+        switch (type)
+        {
+            case StartPropType.ColorBomb:
+                return ElementModel.CreateBomb(BombType.Color, color);
+            case StartPropType.Stripe:
+                return ElementModel.CreateBomb(UnityEngine.Random.Range(0, 2) == 0 ? BombType.Horizontal : BombType.Vertical, color);
+            case StartPropType.Square:
+                return ElementModel.CreateBomb(BombType.Square, color);
+            default:
+                return ElementModel.CreateFireWork(0);
+        }
+    }
+
+    /// <summary>
+    /// The in-level prop picked on the level's prop buttons, used on the next tapped cell.
+    /// </summary>
+    public PropsType SelectedProp { get; private set; }
+
+    /// <summary>
+    /// Props may be used on a settled board while playing, and during a tutorial step only when
+    /// the step allows it.
+    /// </summary>
+    public bool CanUseProp()
+    {
+        return IsOperatable(false) && (!IsShowTutor || CanUsePropWhenShowTutor || MustUsePropWhenShowTutor);
+    }
+
+    /// <summary>
+    /// How many of an in-level prop the player may use: a locked prop only what is held beyond its
+    /// initial count (as the start box shows it).
+    /// </summary>
+    public static int GetUsablePropNum(PropsType type)
+    {
+        UserModel user = Singleton<GameManager>.Instance.User;
+        int num = user.GetProp(type, true);
+        if (!PropConfig.Current.IsPropUnlock(type, user.CurrMaxLevel))
+            num -= PropConfig.Current.GetPropInitNum(type);
+        return Mathf.Max(0, num);
+    }
+
+    /// <summary>
+    /// A prop button's tap: picks the prop (a second tap puts it back) and opens its cells on the
+    /// board's mask. +5 moves needs no cell and acts at once. With none held, an unlocked prop is
+    /// offered in the buy box.
+    /// </summary>
+    public void SelectProp(PropsType type)
+    {
+        if (!CanUseProp())
+            return;
+        if (SelectedProp == type)
+        {
+            CancelProp();
+            return;
+        }
+        CancelProp();
+        UserModel user = Singleton<GameManager>.Instance.User;
+        if (GetUsablePropNum(type) <= 0)
+        {
+            if (PropConfig.Current.IsPropUnlock(type, user.CurrMaxLevel))
+                PopupPanelManager.Current.ShowPropBuyBox(new PropBuyInfo((int)type, 2, typeof(LevelController)), PopupPanelWayType.Normal);
+            return;
+        }
+        if (type == PropsType.Add5Moves)
+        {
+            level.moves += AddFiveStep.ADD_MOVES;
+            levelLog.AddPropUsed(type, 1);
+            user.ReduceProp(type, 1, TrackGotSource.PassLevel);
+            return;
+        }
+        SelectedProp = type;
+        StopGuideActions();
+        HideSelectAnim();
+        List<GridPosition> cells = new List<GridPosition>();
+        GridModel grid = level.currentGrid;
+        GridRange range = grid.activeRange;
+        for (int row = range.minRow; row <= range.maxRow; row++)
+        {
+            for (int col = range.minCol; col <= range.maxCol; col++)
+            {
+                CellModel cell = grid.GetActiveCellAt(row, col);
+                if (cell != null && cell.CanUseProp(type))
+                    cells.Add(new GridPosition(row, col));
+            }
+        }
+        gridMaskForUseProp.Show(cells);
+    }
+
+    public void CancelProp()
+    {
+        SelectedProp = PropsType.None;
+        gridMaskForUseProp.Hide();
+    }
+
+    /// <summary>
+    /// A tapped cell while a prop is picked: the prop acts there if it can, and one leaves the
+    /// player's stock. Returns whether a prop was picked (the tap is then the prop's, not a swap's).
+    /// </summary>
+    public bool TryUseSelectedProp(CellModel cell)
+    {
+        PropsType type = SelectedProp;
+        if (type == PropsType.None)
+            return false;
+        if (cell == null || !CanUseProp() || !cell.CanUseProp(type))
+            return true;
+        CancelProp();
+        Engine.Instance.UseProps(type, cell);
+        Singleton<GameManager>.Instance.User.ReduceProp(type, 1, TrackGotSource.PassLevel);
         return true;
     }
 

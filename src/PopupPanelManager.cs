@@ -59,6 +59,8 @@ public class PopupPanelManager : MonoBehaviour
         if (panel == null)
             panel = go.AddComponent(animInfo.popupPanelType) as PopupPanel;
         _panels.Add(panel);
+        // A box whose prefab holds its script woke on Instantiate, under this manager: the overlay picks it now.
+        UIBoxOverlay.StaticUpdateView();
         panel.ShowPopupPanel(animInfo);
         return panel;
     }

@@ -103,6 +103,7 @@ public static class GameHost
     static void Reset()
     {
         EngineLoop.Reset();
+        UnityEngine.Random.InitState(0);
         OrderActionManager.ClearActions();
         TutorManager.CurrentSceneTutor = 0;
         foreach (Type registry in new[] { typeof(QuabeRex.EventManager), typeof(QuabeRex.ModelBinder) })

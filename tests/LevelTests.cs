@@ -13,7 +13,7 @@ public class LevelTests
     {
         GameHost.Click("Play");
         Assert.Equal(1, LevelStart.LevelId);
-        GameHost.Click("playButton");
+        GameHost.Click("LevelStart/Play");
         Assert.True(EngineLoop.RunUntil(() => LevelController.Current != null && LevelController.Current.PlayStep == LevelPlayStep.Playing
             && !LoadingTips.Instance.gameObject.activeSelf, 600));
         Assert.Equal("LevelScene", SceneManager.GetActiveScene().name);
@@ -91,16 +91,29 @@ public class LevelTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // Job 8: running out of moves costs a life and goes back to the map on the same level.
+    // Job 8: out of moves, five more are offered for coins and bought; out again, giving up costs a life and goes back
+    // to the map on the same level.
     [Fact]
-    public void RunningOutOfMovesCostsALifeAndReturnsToTheMap()
+    public void OutOfMovesFiveMoreAreBoughtWithCoinsAndGivingUpCostsALife()
     {
         GameHost.Launch();
         UserModel user = GameManager.Instance.User;
+        int cash = user.Cash;
         LevelController lc = PlayLevel1();
         lc.level.moves = 1;
 
         GuidedSwapByInput(lc);
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<AddFiveStep>() != null, 900));
+        Assert.Equal("90", GameHost.Shown<AddFiveStep>().costText.text);
+        GameHost.Click("buyButton");
+        Assert.Equal(5, lc.level.moves);
+        Assert.Equal(cash - 90, user.Cash);
+
+        lc.level.moves = 1;
+        SwapablePair pair = Engine.Instance.GetAllSwapablePairs(lc.level.currentGrid.activeRange).First();
+        SwapByInput(lc, pair.activeCell, pair.passiveCell);
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<AddFiveStep>() != null, 900));
+        GameHost.Click("closeButton");
 
         Assert.True(EngineLoop.RunUntil(BackOnTheMap, 900));
         Assert.Equal(CommonConfig.energyMax - 1, user.EnergyStatus.Energy);

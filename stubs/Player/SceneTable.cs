@@ -17,12 +17,15 @@ public static class SceneTable
         "LauncherScene: Main Camera#MainCamera(Camera); *Global(EventSystem); Global/LoadingTips(LoadingTips); Global/ConnectingServerCanvas(ConnectingServerCanvas); Global/HopHelpshift(HopHelpshift); Cheat(Cheat); PopupPanelManager(PopupPanelManager); GameObjectPoolManager(GameObjectPoolManager); FPSHelper(FPSHelper); Timmer(Timmer); UnityPerformanceHelper(UnityPerformanceHelper); Launcher(Launcher)",
         "MapScene: MapUI(Canvas); MapUI/UserInfo(UserInfo); MapUI/MapUINormal(MapUINormal); MapUI/MapUINormal/Content/Home(ButtonHome, Button=ButtonHome.OnClick, Button=MapUINormal.OnHomeClick); MapUI/MapUINormal/Content/Play(Button=MapUINormal.OnPlayClick); MapUI/MapUINormal/Content/CharacterInfo(Button=MapUINormal.OnCharacterInfoClick); MapUI/MapUINormal/Content/Settings(Button=PopupPanelManager.ShowSettingBox); MapUI/MapUINormal/Content/Shop(Button=PopupPanelManager.ShowDiamondShopBox); MapUI/MapUINormal/Content/Social(Button=MapUINormal.OnSocialClick); MapUI/MapUINormal/Content/MailBox(HopUIMailBoxEntry, MapMailBoxTips); MapUI/MapUIInfo/Content/MapUITask(MapUITask); MapUI/MapUIEditer(MapUIEditer); MapUI/MapUICharacterInfo(CanvasGroupFade, MapUICharacterInfo); MapUI/SkinCustomizePanel(SkinCustomizePanel); MapUI/MapUISocial/Close(Button=MapUISocial.OnCloseClick); MapUI/MapUISocial(CanvasGroupFade, MapUISocial); MapUI/MapUIVisit/Back(Button=HopEnvController.FinishedVisit); MapUI/MapUIVisit(MapUIVisit); CutsceneManager(CutsceneManager); EventCutsceneTrigger(EventCutsceneTrigger); Closeup(Closeup); EditorPressProgress(EditorPressProgress); TutorialManager(TutorialManager); HopEnvController(HopEnvController); MapUI/MapButtonEntryContainer(MapButtonEntryContainer); MapUI/MapButtonEntryContainer/DailyBonus/Content(Button=HopUIDailyBonusEntry.OnClick); MapUI/MapButtonEntryContainer/DailyBonus(HopUIDailyBonusEntry); MapUI/MapButtonEntryContainer/DiamondGift/Content(Button=HopUIDiamondGiftEntry.OnClick); MapUI/MapButtonEntryContainer/DiamondGift(HopUIDiamondGiftEntry); MapUI/MapButtonEntryContainer/FeatureGift/Content(Button=FeatureGiftEntry.OnClick); MapUI/MapButtonEntryContainer/FeatureGift(FeatureGiftEntry); MapUI/MapButtonEntryContainer/FoodTruck/Content(Button=FoodTruckActivityEntry.OnClick); MapUI/MapButtonEntryContainer/FoodTruck(FoodTruckActivityEntry); MapUI/MapButtonEntryContainer/PiggyBank/Content(Button=SaveMoneyActivityEntry.OnClick); MapUI/MapButtonEntryContainer/PiggyBank(SaveMoneyActivityEntry); MapUI/MapButtonEntryContainer/Balloon/Content(HighLightButton, Button=BalloonActivityEntry.OnClick); MapUI/MapButtonEntryContainer/Balloon(BalloonActivityEntry); MapUI/MapButtonEntryContainer/Easter/Content(Button=EasterDayActivityEntry.OnClick); MapUI/MapButtonEntryContainer/Easter/Content/EggCounter(EasterDayActivityEntryEggCounter); MapUI/MapButtonEntryContainer/Easter(EasterDayActivityEntry)",
         "LoadingScene: Main Camera#MainCamera(Camera); LoadingScene(LoadingScene)",
-        "LevelScene: GridCamera#MainCamera(Camera, GridCamera, CameraShake); LevelUI(Canvas); LevelUI/UserInfo(UserInfo); LevelUI/LevelTopBar(LevelTopBar); LevelUI/SettingsBar(SettingsBar); EffectController(EffectController); AnimCurveManager(AnimCurveManager); LevelRobot(LevelRobot); LevelController(LevelController)",
+        "LevelScene: GridCamera#MainCamera(Camera, GridCamera, CameraShake); LevelUI(Canvas); LevelUI/UserInfo(UserInfo); LevelUI/LevelTopBar(LevelTopBar); LevelUI/SettingsBar(SettingsBar); LevelUI/Props/Spoon(LevelPropButton, Button=LevelPropButton.OnClick); LevelUI/Props/ColorBomb(LevelPropButton, Button=LevelPropButton.OnClick); LevelUI/Props/Cross(LevelPropButton, Button=LevelPropButton.OnClick); LevelUI/Props/Add5Moves(LevelPropButton, Button=LevelPropButton.OnClick); EffectController(EffectController); AnimCurveManager(AnimCurveManager); LevelRobot(LevelRobot); LevelController(LevelController)",
         "LevelEditorScene: Main Camera#MainCamera(Camera); LevelEditorUI(Canvas); LevelEditorUI/UserInfo(UserInfo); LevelEditorController(LEAssets, OperationManager, PropertyViewManager, LECellViewManager, LevelEditorController)",
     };
 
     // The prefabs whose components the scripts look up, one line each: a path prefix, then the root's components, then
-    // "; Child/Path(A, B)" parts: named children (a blank one per path part) with their components.
+    // "; Child/Path(A, B)" parts: named children (a blank one per path part) with their components. As in scene lines,
+    // "Button=Type.Method" wires the part's button to a method of the Type on it or above it (the box), or else of the
+    // live one; "Toggle=Type.Method" a toggle's change; "Type.field" sets that field of the Type above to the part,
+    // as the inspector wires a reference (the buttons that the box's script wires itself).
     public static readonly string[] Prefabs =
     {
         "Assets/Art/AbResources/HopEnv/Charactors/: NavMeshAgent, Animator, MapCharactorObject",
@@ -31,14 +34,50 @@ public static class SceneTable
         "Assets/Art/AbResources/HopEnv/Areas/BedroomPrefab/BedroomPrefab.prefab: ; BedroomWishtree(MapWishingTree); Bedroom_P1(MapPoint); Bedroom_P1/C9; Buildings/T_BedroomCleanWishtree(MapBuildingInfoObject)",
         "Assets/Art/AbResources/HopEnv/Areas/BedroomPrefab/BedroomWishtree_: MapWishingTreeItem",
         "MTPurchaseManager/MTIPurchasePlatformItem: StoreBillingPlatform",
-        "Popup/FoodTruckActivityMainUI: FoodTruckActivityMainUI; GiftBoxes/GiftBox0; GiftBoxes/GiftBox1; GiftBoxes/GiftBox2; GiftBoxes/GiftBox3; GiftBoxes/GiftBox4; GiftBoxes/GiftBox5; GiftBoxes/GiftBox6; GiftBoxes/GiftBox7",
-        "Popup/EasterDayActivityMainUI: EasterDayActivityMainUI; Eggs/Egg1(SkeletonGraphic); Eggs/Egg2(SkeletonGraphic); Eggs/Egg3(SkeletonGraphic); Eggs/Egg4(SkeletonGraphic); Eggs/Egg5(SkeletonGraphic)",
-        "Popup/HopUIDailyBonus: HopUIDailyBonus; Cells/Day1(HopUIDailyBonusCell); Cells/Day2(HopUIDailyBonusCell); Cells/Day3(HopUIDailyBonusCell); Cells/Day4(HopUIDailyBonusCell); Cells/Day5(HopUIDailyBonusCell)",
-        "Popup/DiamondShopBox: DiamondShopBox; Items/Item1(DiamondShopItem); Items/Item2(DiamondShopItem); Items/Item3(DiamondShopItem); Items/Item4(DiamondShopItem); Items/Item5(DiamondShopItem); Items/Item6(DiamondShopItem)",
+        "Popup/FoodTruckActivityMainUI: FoodTruckActivityMainUI; GiftBoxes/GiftBox0; GiftBoxes/GiftBox1; GiftBoxes/GiftBox2; GiftBoxes/GiftBox3; GiftBoxes/GiftBox4; GiftBoxes/GiftBox5; GiftBoxes/GiftBox6; GiftBoxes/GiftBox7; Play(Button=FoodTruckActivityMainUI.PlayLevel); Close(Button=FoodTruckActivityMainUI.ClosePanel)",
+        "Popup/EasterDayActivityMainUI: EasterDayActivityMainUI; Eggs/Egg1(SkeletonGraphic); Eggs/Egg2(SkeletonGraphic); Eggs/Egg3(SkeletonGraphic); Eggs/Egg4(SkeletonGraphic); Eggs/Egg5(SkeletonGraphic); Play(Button=EasterDayActivityMainUI.PlayLevel); Close(Button=EasterDayActivityMainUI.ClosePanel)",
+        "Popup/HopUIDailyBonus: HopUIDailyBonus; Cells/Day1(HopUIDailyBonusCell); Cells/Day2(HopUIDailyBonusCell); Cells/Day3(HopUIDailyBonusCell); Cells/Day4(HopUIDailyBonusCell); Cells/Day5(HopUIDailyBonusCell); Claim(Button=HopUIDailyBonus.Claim); Close(Button=HopUIDailyBonus.ClosePanel)",
+        "Popup/DiamondShopBox: DiamondShopBox; Items/Item1(DiamondShopItem); Items/Item2(DiamondShopItem); Items/Item3(DiamondShopItem); Items/Item4(DiamondShopItem); Items/Item5(DiamondShopItem); Items/Item6(DiamondShopItem); More(Button=DiamondShopBox.UnFold, DiamondShopBox.MoreBtn); Items/Item1/Buy(UIButtonStatusHandle, Button=DiamondShopItem.OnBuy); Items/Item2/Buy(UIButtonStatusHandle, Button=DiamondShopItem.OnBuy); Items/Item3/Buy(UIButtonStatusHandle, Button=DiamondShopItem.OnBuy); Items/Item4/Buy(UIButtonStatusHandle, Button=DiamondShopItem.OnBuy); Items/Item5/Buy(UIButtonStatusHandle, Button=DiamondShopItem.OnBuy); Items/Item6/Buy(UIButtonStatusHandle, Button=DiamondShopItem.OnBuy); Close(Button=DiamondShopBox.ClickClose)",
         "Popup/StarAwards: UILevelReward; CoinReward/Coin/LabelCoinReward(Text)",
+        "Popup/LevelStart: LevelStart; Play(LevelStart.playButton); Close(LevelStart.closeButton); Props/ColorBomb(Prop, Button=Prop.OnClick); Props/Stripe(Prop, Button=Prop.OnClick); Props/Square(Prop, Button=Prop.OnClick); Props/Fire(Prop, Button=Prop.OnClick)",
+        "Popup/AddStarBox: AddStarBox; Play(Button=AddStarBox.OnLevelButtonClick); Close(Button=AddStarBox.OnClose)",
+        "Popup/Alert: Alert; OK(Button=Alert.OnEnsure); Cancel(Button=Alert.OnCancel); Close(Button=Alert.OnClose)",
+        "Popup/NoVideoAdsBox: Alert; OK(Button=Alert.OnEnsure); Close(Button=Alert.OnClose)",
+        "Popup/ConfirmBox: ConfirmBox; OK(Button=ConfirmBox.OnEnsure); Cancel(Button=ConfirmBox.OnCancel); Close(Button=ConfirmBox.OnClose)",
+        "Popup/BalloonActivityMainUI: BalloonActivityMainUI; Play(Button=BalloonActivityMainUI.PlayLevel); Info(Button=BalloonActivityMainUI.ShowDescUI); Rank(Button=BalloonActivityMainUI.ShowRankUI); Close(Button=BalloonActivityMainUI.ClosePanel)",
+        "Popup/BalloonCollectPromptAddFive: BalloonCollectPromptAddFive; Play(Button=BalloonCollectPromptAddFive.KeepPlaying); Close(Button=BalloonCollectPromptAddFive.OnClose)",
+        "Popup/CharacterInfoPanel: CharacterInfoPanel; Close(Button=CharacterInfoPanel.OnClose)",
+        "Popup/CheatPanel: CheatPanel; Close(Button=CheatPanel.OnClose)",
+        "Popup/CoinSaleGiftBoxPop: CoinSaleGiftBoxPop; Buttons(CoinSaleGiftBoxPop.ButtonContent); Buttons/Buy(Button=CoinSaleGiftBoxPop.Purchase); Close(Button=CoinSaleGiftBoxPop.Close)",
+        "Popup/CoinSaleFeatureGiftBoxPop: CoinSaleFeatureGiftBoxPop; Buttons(CoinSaleFeatureGiftBoxPop.ButtonContent); Buttons/Buy(Button=CoinSaleFeatureGiftBoxPop.Purchase); Close(Button=CoinSaleFeatureGiftBoxPop.Close)",
+        "Popup/EnergyBox: EnergyBox; Full(EnergyBox.fullView); Full/Send(Button=EnergyBox.OnSendFriends, EnergyBox.fullSendButton); Countdown(EnergyBox.countdownView); Countdown/Buy(Button=EnergyBox.OnBuy); Countdown/Ask(Button=EnergyBox.OnAskFriends, EnergyBox.countdownAskButton); Close(Button=EnergyBox.OnClose)",
+        "Popup/EvaluationBox: EvaluationBox; Like(Button=EvaluationBox.Like); DisLike(Button=EvaluationBox.DisLike); Close(Button=EvaluationBox.OnClose)",
+        "Popup/FacebookConnectedBox: FacebookConnectedBox; OK(Button=FacebookConnectedBox.OnOk); Close(Button=FacebookConnectedBox.OnClose)",
+        "Popup/GameQuitComfirmBox: GameQuitComfirmBox; Continue(Button=GameQuitComfirmBox.OnContinueClick); Quit(Button=GameQuitComfirmBox.OnQuitClick)",
+        "Popup/InputNameBox: InputNameBox; OK(Button=InputNameBox.OnClick)",
+        "Popup/LanguageSettingBox: LanguageSettingBox; Languages/en(Button=LanguageSettingBox.OnSelect:en); Languages/fr(Button=LanguageSettingBox.OnSelect:fr); Languages/es(Button=LanguageSettingBox.OnSelect:es); Languages/ja(Button=LanguageSettingBox.OnSelect:ja); Languages/ko(Button=LanguageSettingBox.OnSelect:ko); Languages/pt(Button=LanguageSettingBox.OnSelect:pt); Languages/ru(Button=LanguageSettingBox.OnSelect:ru); Languages/de(Button=LanguageSettingBox.OnSelect:de); Languages/it(Button=LanguageSettingBox.OnSelect:it); Languages/zh(Button=LanguageSettingBox.OnSelect:zh); Languages/ar(Button=LanguageSettingBox.OnSelect:ar); Languages/tr(Button=LanguageSettingBox.OnSelect:tr); OK(Button=LanguageSettingBox.OnConfirm); Close(Button=LanguageSettingBox.OnClose)",
+        "Popup/NetworkDisconnectivityBox: NetworkDisconnectivityBox; Close(Button=NetworkDisconnectivityBox.OnClose)",
+        "Popup/NotEnoughStorageBox: NotEnoughStorageBox; Close(Button=NotEnoughStorageBox.OnClose)",
+        "Popup/NoticeBox: NoticeBox; OK(Button=NoticeBox.OnConfirm); NotNow(Button=NoticeBox.OnNotNow)",
+        "Popup/PropBuyBox: PropBuyBox; Buy(Button=PropBuyBox.OnBuyItem); Close(Button=PropBuyBox.OnClose)",
+        "Popup/PropClaimBox: PropClaimBox; Claim(Button=PropClaimBox.OnClaim); Close(Button=PropClaimBox.OnClose)",
+        "Popup/PurchasePromptBox: PurchasePromptBox; Succeeded(PurchasePromptBox.succView); Succeeded/Continue(Button=PurchasePromptBox.OnContinue, PurchasePromptBox.succButton); Failed(PurchasePromptBox.failedView); Failed/Continue(Button=PurchasePromptBox.OnContinue)",
+        "Popup/RatingGameFeedbackBox: RatingGameFeedbackBox; OK(Button=RatingGameFeedbackBox.OnConfirm); Close(Button=RatingGameFeedbackBox.OnClose)",
+        "Popup/ResourcesDownloadBox: ResourcesDownloadBox; Download(ResourcesDownloadBox.downloadInfoView); Download/Start(Button=ResourcesDownloadBox.OnStart, ResourcesDownloadBox.downloadStartButton); Download/Pause(Button=ResourcesDownloadBox.OnPause, ResourcesDownloadBox.downloadPauseButton); Disconnected(ResourcesDownloadBox.disconnectView); Close(Button=ResourcesDownloadBox.OnClose)",
+        "Popup/SaveMoneyActivityBox: SaveMoneyActivityBox; Normal/Buy(HighLightButton, Button=SaveMoneyActivityBox.Buy, SaveMoneyActivityBox._buyNormal); Blue/Buy(HighLightButton, Button=SaveMoneyActivityBox.Buy, SaveMoneyActivityBox._buyBlue); Close(Button=SaveMoneyActivityBox.Close)",
+        "Popup/SendMessageBox: SendMessageBox; Close(Button=SendMessageBox.OnClose)",
+        "Popup/SettingBox: SettingBox; Music(Toggle=SettingBox.OnMusic, SettingBox.musicToggle); Sound(Toggle=SettingBox.OnSound, SettingBox.soundToggle); Language(Button=SettingBox.OnLanguage); Rate(Button=SettingBox.OnRate, SettingBox.rateButton); Support(Button=SettingBox.OnSupport); Achievement(Button=SettingBox.OnAchievement, SettingBox.achievementButton); Connect(Button=SettingBox.ConnectFaceBook, SettingBox.facebookDisconnectedButton); Disconnect(Button=SettingBox.DisConnectFaceBook, SettingBox.facebookConnectedButton); UserId(Button=SettingBox.OnUserInfo); Close(Button=SettingBox.OnClose)",
+        "Popup/TaskUpdateShow: TaskUpdateShow; OK(Button=TaskUpdateShow.ConfirmUpdate, TaskUpdateShow.btn_ok)",
+        "Popup/TimeSpeedUpBox: TimeSpeedUpBox; Building(TimeSpeedUpBox.buildingView); Building/SpeedUp(Button=TimeSpeedUpBox.OnSpeedUp); Finished(TimeSpeedUpBox.finishedView); Close(Button=TimeSpeedUpBox.OnClose)",
+        "Popup/UserSyncChooseBox: UserSyncChooseBox; Local(Button=UserSyncChooseBox.OnLocal)",
+        "UI/MailBox/MailBoxUI: MailBoxUI; Close(Button=MailBoxUI.OnClose)",
         "Activity/EasterDay/Mapegg: MapEggManager",
         "Assets/Art/AbResources/DailyEventFoodTruck/DailyEventFoodTruck.prefab: IcecreamCar",
         "Level/Elements/: SkeletonAnimation",
+        "Level/Additions/: SkeletonAnimation",
+        "Level/Elements/SpineAlarmClock: ; Number(AlarmClockNumber)",
+        "Effects/Particle/Umbrella/Umbrella_strike_: ; Feather/Trail; Feather/Burst",
+        "Level/Elements/SpineUmbrella: ; Center",
     };
 
     private static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
@@ -86,12 +125,17 @@ public static class SceneTable
             if (!path.StartsWith(line.Substring(0, colon)))
                 continue;
             List<KeyValuePair<GameObject, string>> parts = PrefabParts(prefab, line.Substring(colon + 2));
+            List<KeyValuePair<GameObject, string>> wired = new List<KeyValuePair<GameObject, string>>();
             foreach (KeyValuePair<GameObject, string> c in parts)
             {
-                Type type = FindType(c.Value);
-                if (type != null && c.Key.GetComponent(type) == null)
-                    c.Key.AddComponent(type);
+                Type type = c.Value.IndexOf('=') < 0 ? FindType(c.Value) : null;
+                if (type == null)
+                    wired.Add(c);
+                else if (c.Key.GetComponents(type).Length == 0)
+                    c.Key.AddComponent(type); // its blanks are filled in the live copies, after the wiring below
             }
+            foreach (KeyValuePair<GameObject, string> c in wired)
+                Wire(c.Key, c.Value);
             WireArrays(prefab, parts);
             SetPrefabData(prefab);
         }
@@ -154,6 +198,7 @@ public static class SceneTable
     private static void Build(string scene, string body)
     {
         Dictionary<string, GameObject> made = new Dictionary<string, GameObject>();
+        List<KeyValuePair<GameObject, string>> wired = new List<KeyValuePair<GameObject, string>>();
         foreach (string part in body.Split(';'))
         {
             string entry = part.Trim();
@@ -187,12 +232,10 @@ public static class SceneTable
                 string name = c.Trim();
                 if (name.Length == 0)
                     continue;
-                // "Button=Type.Method": the button's onClick as the inspector wires it, to Type on this object or above
-                // it, or else the live one.
-                int wired = name.IndexOf('=');
-                if (wired >= 0)
+                // "Button=Type.Method": wired once the whole scene exists (see Wire).
+                if (name.IndexOf('=') >= 0)
                 {
-                    WireClick(go.GetComponent<UnityEngine.UI.Button>(), name.Substring(wired + 1));
+                    wired.Add(new KeyValuePair<GameObject, string>(go, name));
                     continue;
                 }
                 Type type = FindType(name);
@@ -205,28 +248,78 @@ public static class SceneTable
                 SetSceneData(added);
             }
         }
+        foreach (KeyValuePair<GameObject, string> w in wired)
+            Wire(w.Key, w.Value);
     }
 
-    private static void WireClick(UnityEngine.UI.Button button, string handler)
+    // An inspector wiring of a scene or prefab part: "Button=Type.Method" (the button's onClick), "Toggle=Type.Method"
+    // (the toggle's change, given the new value if the method takes it), both to the Type on the part or above it, or
+    // else to the live one when clicked; "Button=Type.Method:value" calls it with that fixed argument; "Type.field":
+    // that field of the Type above holds the part (or its component of the field's type).
+    private static void Wire(GameObject go, string entry)
     {
+        int equals = entry.IndexOf('=');
+        string handler = equals >= 0 ? entry.Substring(equals + 1).Trim() : entry;
         int dot = handler.LastIndexOf('.');
-        Type type = FindType(handler.Substring(0, dot));
-        MethodInfo method = type.GetMethod(handler.Substring(dot + 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-        button.onClick.AddListener(() =>
+        Type type = dot > 0 ? FindType(handler.Substring(0, dot)) : null;
+        if (type == null)
         {
-            Component target = null;
-            for (Transform t = button.transform; t != null && target == null; t = t.parent)
-                foreach (Component c in t.GetComponents<Component>())
-                    if (type.IsInstanceOfType(c))
-                        target = c;
-            method.Invoke(target != null ? target : UnityEngine.Object.FindObjectOfType(type), null);
-        });
+            Debug.LogError("SceneTable: " + go.name + ": no component type for '" + entry + "'");
+            return;
+        }
+        string member = handler.Substring(dot + 1);
+        string argument = null;
+        int colon = member.IndexOf(':');
+        if (colon >= 0)
+        {
+            argument = member.Substring(colon + 1);
+            member = member.Substring(0, colon);
+        }
+        Component target = null;
+        for (Transform t = go.transform; t != null && target == null; t = t.parent)
+            foreach (Component c in t.gameObject.GetComponents<Component>())
+                if (type.IsInstanceOfType(c))
+                    target = c;
+        const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        if (equals < 0)
+        {
+            FieldInfo field = type.GetField(member, flags);
+            field.SetValue(target, field.FieldType == typeof(GameObject) ? (object)go : go.GetComponent(field.FieldType));
+            return;
+        }
+        UnityEngine.Events.UnityEventBase ev;
+        MethodInfo method;
+        object[] arguments = null;
+        if (argument != null)
+        {
+            ev = go.GetComponent<UnityEngine.UI.Button>().onClick;
+            method = Array.Find(type.GetMethods(flags), m => m.Name == member && m.GetParameters().Length == 1);
+            if (method != null)
+                arguments = new[] { Convert.ChangeType(argument, method.GetParameters()[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) };
+        }
+        else if (entry.Substring(0, equals).Trim() == "Toggle")
+        {
+            ev = go.GetComponent<UnityEngine.UI.Toggle>().onValueChanged;
+            method = type.GetMethod(member, flags, null, new[] { typeof(bool) }, null) ?? type.GetMethod(member, flags, null, Type.EmptyTypes, null);
+        }
+        else
+        {
+            ev = go.GetComponent<UnityEngine.UI.Button>().onClick;
+            method = type.GetMethod(member, flags, null, Type.EmptyTypes, null);
+        }
+        if (method == null)
+        {
+            Debug.LogError("SceneTable: " + go.name + ": no method '" + handler + "'");
+            return;
+        }
+        ev.HostAddPersistentCall(target, type, method, arguments);
     }
 
     // What the scene file holds in serialized fields that the scripts read, then Unity's OnAfterDeserialize.
     // Runs before the components' Awake (the scene is built inside a batch).
     private static void SetSceneData(Component c)
     {
+        if (c is LevelPropButton propButton) propButton.type = (PropsType)Enum.Parse(typeof(PropsType), c.name); // each prop button offers the prop it is named after
         if (c is MapUIBase panel) panel.hopEnvStatus = (HopEnvStatus)Enum.Parse(typeof(HopEnvStatus), c.GetType().Name.Substring(5)); // MapUI<Status>, shown in that status
         if (c is MapUIEditer editer) { UIElementEffect back = editer.backButton; back.activeChange = true; back.activeChangeTarget = back.effectView.gameObject; back.showAction = back.gameObject.AddComponent<UIElementEffectFadeInAction>(); back.hideAction = back.gameObject.AddComponent<UIElementEffectFadeOutAction>(); back.activeChangeTarget.SetActive(false); } // its back button fades its content in and out
         if (c is HopEnvController hop) { hop.mapCamera.camera.tag = "MainCamera"; hop.uiRoot.worldCamera = hop.mapCamera.camera; } // the map's camera is the scene's, and draws its UI canvas
@@ -244,10 +337,9 @@ public static class SceneTable
             social.itemPrefab.transform.SetParent(social.itemHolder, false);
             if (social.itemPrefab.box != null)
                 UnityEngine.Object.DestroyImmediate(social.itemPrefab.box.gameObject);
-            // Its OnDestroy unhooks from the visit item's tutorial part, and the stand-in destroys a panel's children
-            // before it: that item (a blank) sits beside the panel, destroyed after it.
-            social.visitNeighbour.SetParent(social.transform.parent, false);
-            social.visitNeighbour.SetAsFirstSibling();
+            // The visit-neighbour item (its button on it) sits on the items' holder, laid out after the friends.
+            social.visitNeighbour.SetParent(social.itemHolder, false);
+            social.visitNeighbourButton.transform.SetParent(social.visitNeighbour, false);
         }
         if (c is GameObjectPoolManager pool)
         {

@@ -113,8 +113,8 @@ namespace UnityEngine
         }
 
         // Fields pointing into the copied hierarchy are pointed at the copies; arrays, lists, sets and
-        // dictionaries are copied (no copy shares one with its original); a UnityEvent starts without the
-        // runtime listeners, as in Unity.
+        // dictionaries are copied (no copy shares one with its original); a UnityEvent keeps its inspector-wired calls
+        // (pointed at the copies) and starts without the runtime listeners, as in Unity.
         private static void RemapFields(Component c, Dictionary<Object, Object> map)
         {
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -138,8 +138,8 @@ namespace UnityEngine
                 return null;
             if (value is Object o)
                 return map.TryGetValue(o, out Object mapped) ? mapped : value;
-            if (value is Events.UnityEventBase)
-                return Activator.CreateInstance(value.GetType());
+            if (value is Events.UnityEventBase ev)
+                return ev.CopyPersistent(t => map.TryGetValue(t, out Object m) ? m : t);
             Type type = value.GetType();
             if (value is Array arr)
             {

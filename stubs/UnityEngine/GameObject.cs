@@ -455,13 +455,46 @@ namespace UnityEngine
             return null;
         }
 
+        // Unity destroys a hierarchy as a whole: OnDisable, then OnDestroy (children before their parent), of every
+        // script in it while all of it is still valid; only then is all of it marked destroyed.
         internal override void DestroyNow()
         {
             if (_destroyed)
                 return;
             EngineLoop.OnGameObjectDestroying(this);
-            for (int i = _transform.childCount - 1; i >= 0; i--)
-                _transform.GetChild(i).gameObject.DestroyNow();
+            List<GameObject> hierarchy = Hierarchy();
+            for (int i = hierarchy.Count - 1; i >= 0; i--)
+            {
+                GameObject go = hierarchy[i];
+                foreach (Component c in go._components.ToArray())
+                    if (!(c is Transform) && !c._destroyed && !go._destroyed)
+                        EngineLoop.OnComponentDestroyed(c);
+            }
+            // Again, with what the callbacks parented under it meanwhile.
+            hierarchy = Hierarchy();
+            for (int i = hierarchy.Count - 1; i >= 0; i--)
+                hierarchy[i].MarkDestroyed();
+        }
+
+        // This object and all below it, parents before their children.
+        private List<GameObject> Hierarchy()
+        {
+            List<GameObject> all = new List<GameObject>();
+            all.Add(this);
+            for (int i = 0; i < all.Count; i++)
+            {
+                Transform t = all[i]._transform;
+                for (int j = 0; j < t.childCount; j++)
+                    if (!t.GetChild(j).gameObject._destroyed)
+                        all.Add(t.GetChild(j).gameObject);
+            }
+            return all;
+        }
+
+        private void MarkDestroyed()
+        {
+            if (_destroyed)
+                return;
             foreach (Component c in _components.ToArray())
             {
                 if (c is Transform)

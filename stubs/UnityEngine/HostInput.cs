@@ -26,8 +26,9 @@ namespace UnityEngine
             get { return s_over; }
         }
 
-        // The first active object, in hierarchy order, whose name is `name`, or whose path ends with `name` when it
-        // holds '/'; a "#n" suffix picks the n-th match (from 1).
+        // The active object whose name is `name`, or whose path ends with `name` when it holds '/': of several, the
+        // last in hierarchy order, drawn on top as a pointer meets it (the button of the box shown last, not one
+        // under it); a "#n" suffix picks the n-th match from the top (from 1).
         public static GameObject Find(string name)
         {
             int index = 1;
@@ -37,10 +38,11 @@ namespace UnityEngine
                 index = n;
                 name = name.Substring(0, hash);
             }
-            foreach (GameObject go in ActiveObjects())
+            List<GameObject> all = ActiveObjects();
+            for (int i = all.Count - 1; i >= 0; i--)
             {
-                if (Matches(go, name) && --index == 0)
-                    return go;
+                if (Matches(all[i], name) && --index == 0)
+                    return all[i];
             }
             return null;
         }

@@ -173,8 +173,10 @@ namespace UnityEngine
                 return Array.CreateInstance(type.GetElementType(), 0);
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
                 return Activator.CreateInstance(type);
-            if (!typeof(Object).IsAssignableFrom(type) && type.IsClass && type.IsSerializable && !type.IsAbstract && !type.ContainsGenericParameters && type.GetConstructor(Type.EmptyTypes) != null)
-                return Activator.CreateInstance(type); // Unity deserializes a [Serializable] class field as an instance, never null
+            // Unity deserializes a [Serializable] class field as an instance, never null (without a constructor if it
+            // has no parameterless one).
+            if (!typeof(Object).IsAssignableFrom(type) && type.IsClass && type.IsSerializable && !type.IsAbstract && !type.ContainsGenericParameters && !typeof(Delegate).IsAssignableFrom(type))
+                return type.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(type) : RuntimeHelpers.GetUninitializedObject(type);
             if (!typeof(Object).IsAssignableFrom(type) || type.IsAbstract || type.ContainsGenericParameters)
                 return null;
             if ((type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) && owner.gameObject._placeholderDepth >= MaxDepth)

@@ -11,6 +11,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            InvokePersistent(null);
             foreach (Delegate d in Snapshot())
                 ((UnityAction)d)();
         }
@@ -24,6 +25,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
+            InvokePersistent(new object[] { arg0 });
             foreach (Delegate d in Snapshot())
                 ((UnityAction<T0>)d)(arg0);
         }
@@ -37,6 +39,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0, T1 arg1)
         {
+            InvokePersistent(new object[] { arg0, arg1 });
             foreach (Delegate d in Snapshot())
                 ((UnityAction<T0, T1>)d)(arg0, arg1);
         }
