@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -47,6 +48,40 @@ public class BoxTests
 
         Assert.True(GameHost.Shown<PurchasePromptBox>().failedView.activeSelf);
         Assert.Equal(cash, GameManager.Instance.User.Cash);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // Job 15, the billing check: a purchase that the store answers paid waits for the game's billing server; offline
+    // it ends in the server-error prompt with nothing granted; a server answering paid (a file on this machine) grants
+    // the pack's coins.
+    [Fact]
+    public void APaidCoinPackIsGrantedOnlyWhenTheBillingServerConfirmsIt()
+    {
+        GameHost.Launch();
+        UserModel user = GameManager.Instance.User;
+        int cash = user.Cash;
+
+        GameHost.Click("Shop");
+        StoreBillingPlatform.AnswerNextPurchasePaid(new Dictionary<string, string> { { "channel", "GooglePlay" }, { "purchaseToken", "token-1" } });
+        GameHost.Shown<DiamondShopBox>().items[0].OnBuy();
+        EngineLoop.RunSeconds(35);
+        Assert.Equal("serverError", GameHost.Shown<PurchasePromptBox>().failedTitle.langKeyTail);
+        Assert.Equal(cash, user.Cash);
+        GameHost.Shown<PurchasePromptBox>().OnContinue();
+        EngineLoop.RunSeconds(3);
+        Assert.False(user.HasPurchased());
+
+        string answer = Path.Combine(Application.persistentDataPath, "billing.json");
+        File.WriteAllText(answer, "{\"code\":0}");
+        PurchaseBillingHelper.Instance.baseUrl = "file://" + answer;
+        GameHost.Click("Shop");
+        StoreBillingPlatform.AnswerNextPurchasePaid(new Dictionary<string, string> { { "channel", "GooglePlay" }, { "purchaseToken", "token-2" } });
+        GameHost.Shown<DiamondShopBox>().items[0].OnBuy();
+        EngineLoop.Run(5);
+
+        Assert.True(GameHost.Shown<PurchasePromptBox>().succView.activeSelf);
+        Assert.Equal(cash + 100, user.Cash);
+        Assert.True(user.HasPurchased());
         Assert.Empty(EngineLoop.Exceptions);
     }
 

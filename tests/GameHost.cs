@@ -98,14 +98,16 @@ public static class GameHost
     }
 
     // What a new process starts without: every object and the engine's state, the map's popup queue, the tutorial
-    // step a scene has settled on, the game's plain-class instances held in a static field of their own type (the
-    // configs' and managers' Current), and the handlers registered with the framework's event and binding registries.
+    // step a scene has settled on, the level editor's test level, the game's plain-class instances held in a static
+    // field of their own type (the configs' and managers' Current), and the handlers registered with the framework's
+    // event and binding registries.
     static void Reset()
     {
         EngineLoop.Reset();
         UnityEngine.Random.InitState(0);
         OrderActionManager.ClearActions();
         TutorManager.CurrentSceneTutor = 0;
+        LevelEditor.LevelEditorController.testLevelConf = null;
         foreach (Type registry in new[] { typeof(QuabeRex.EventManager), typeof(QuabeRex.ModelBinder) })
             foreach (FieldInfo field in registry.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
                 if (field.GetValue(null) is System.Collections.IDictionary handlers)

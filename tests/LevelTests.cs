@@ -44,7 +44,7 @@ public class LevelTests
     }
 
     // Jobs 2 and 6: level 1 is built behind the loading screen with its moves and target; the guided swap by
-    // input costs a move, ends the guide and the board settles full.
+    // input costs a move, ends the guide and the board settles full, a view on every cell and no other.
     [Fact]
     public void TheGuidedSwapInLevel1CostsAMoveAndTheBoardRefills()
     {
@@ -60,7 +60,11 @@ public class LevelTests
         Assert.Empty(QuabeRex.Singleton<TutorManager>.Instance.CtrlList);
 
         Assert.Equal("19", LevelTopBar.Current.movesNum.text);
-        Assert.Equal(49, lc.level.currentGrid.cells.SelectMany(r => r).Count(c => c != null && c.element != null));
+        List<ElementModel> onBoard = lc.level.currentGrid.cells.SelectMany(r => r)
+            .Where(c => c != null && c.element != null).Select(c => c.element).ToList();
+        Assert.Equal(49, onBoard.Count);
+        Assert.All(onBoard, e => Assert.NotNull(lc.currGridView.GetElement(e)));
+        Assert.Equal(49, lc.currGridView.items.Count);
         Assert.Empty(EngineLoop.Exceptions);
     }
 
@@ -122,6 +126,29 @@ public class LevelTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
+    // Job 8, short of coins: the offer's buy opens the coin shop over it; closing the shop leaves the offer up and the
+    // level still out of moves.
+    [Fact]
+    public void OutOfMovesWithoutCoinsTheOffersBuyOpensTheShopOverIt()
+    {
+        GameHost.Launch();
+        UserModel user = GameManager.Instance.User;
+        user.ReduceCash(user.Cash, UseCashSourceType.Cheat);
+        LevelController lc = PlayLevel1();
+        lc.level.moves = 1;
+
+        GuidedSwapByInput(lc);
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<AddFiveStep>() != null, 900));
+        GameHost.Click("buyButton");
+        GameHost.Shown<DiamondShopBox>().ClickClose();
+        GameHost.Gone<DiamondShopBox>();
+
+        GameHost.Shown<AddFiveStep>();
+        Assert.Equal(0, lc.level.moves);
+        Assert.Equal(LevelPlayStep.Ended, lc.PlayStep);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
     // Job 32: a new player's level 1 opens with the swap guide: another swap is refused, the guided one passes the
     // tutorial, and after a restart level 1 opens without it.
     [Fact]
@@ -146,6 +173,42 @@ public class LevelTests
 
         Assert.False(TutorManager.isTutorAct());
         Assert.Empty(QuabeRex.Singleton<TutorManager>.Instance.CtrlList);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // Job 9: the map's bonus bird (a flamingo, as the cheat assigns it) opens bonus level 100001; winning it gives no
+    // star but the level's coins and the flamingo's reward (100 coins and a striped candy), and the bird flies off.
+    [Fact]
+    public void TheBonusBirdOpensItsLevelAndWinningItPaysTheBirdsReward()
+    {
+        GameHost.Launch();
+        UserModel user = GameManager.Instance.User;
+        BonusDataManager.Instance.Cheat_ASSIGN_BIRD_TYPE("Flamingo");
+        EngineLoop.Run(2);
+        MapBird bird = Object.FindObjectsOfType<MapBird>().Single(b => b.MapAnimalGenerateSource == MapAnimalGenerateSource.BonusLevel);
+        int stars = user.StarInfo.Star, cash = user.Cash, stripes = user.GetStartProp(StartPropType.Stripe, false);
+
+        GameHost.Click(bird.gameObject);
+        Assert.Equal(100001, LevelStart.LevelId);
+        GameHost.Click("LevelStart/Play");
+        Assert.True(EngineLoop.RunUntil(() => LevelController.Current != null && LevelController.Current.PlayStep == LevelPlayStep.Playing
+            && !LoadingTips.Instance.gameObject.activeSelf, 900));
+        LevelController lc = LevelController.Current;
+        Assert.Equal(100001, lc.conf.id);
+        foreach (TargetModel target in lc.level.targets)
+            target.SetCheatWin();
+        SwapablePair pair = Engine.Instance.GetAllSwapablePairs(lc.level.currentGrid.activeRange).First();
+        SwapByInput(lc, pair.activeCell, pair.passiveCell);
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<UILevelReward>() != null, 1500));
+        int coins = LevelTopBar.Current.CoinReward;
+        EngineLoop.RunSeconds(4);
+        GameHost.Click(Object.FindObjectOfType<UILevelReward>().gameObject);
+        Assert.True(EngineLoop.RunUntil(BackOnTheMap, 6000));
+
+        Assert.True(EngineLoop.RunUntil(() => user.Cash == cash + coins + 100, 600));
+        Assert.Equal(stars, user.StarInfo.Star);
+        Assert.Equal(stripes + 1, user.GetStartProp(StartPropType.Stripe, false));
+        Assert.True(EngineLoop.RunUntil(() => !Object.FindObjectsOfType<MapBird>().Any(b => b.MapAnimalGenerateSource == MapAnimalGenerateSource.BonusLevel), 3000));
         Assert.Empty(EngineLoop.Exceptions);
     }
 }

@@ -54,6 +54,33 @@ public class StartTests
         Assert.Equal(CommonConfig.initCash + 123, GameManager.Instance.User.Cash);
     }
 
+    // Job 5: offline, the sync of a change fails and leaves it marked unsynced; a pause saves it, and the next start
+    // reads it back with the mark.
+    [Fact]
+    public void OfflineTheSyncFailsAndThePauseSavesTheChangeMarkedUnsynced()
+    {
+        GameHost.Start();
+        Launch();
+        UserModel user = GameManager.Instance.User;
+        int failed = 0;
+        Application.logMessageReceived += (message, stack, type) => { if (message.Contains("GameServerHelper: save failed")) failed++; };
+        user.AddCash(77, TrackGotSource.PassLevel);
+
+        GameManager.Instance.MarkUserDataSyncIsDirty();
+        EngineLoop.RunSeconds(5);
+        Assert.Equal(1, failed);
+        Assert.True(user.SyncIsDirty);
+        File.Delete(UserDb);
+        EngineLoop.Pause(true);
+        Assert.True(File.Exists(UserDb));
+        GameHost.Restart();
+        Launch();
+
+        Assert.Equal(CommonConfig.initCash + 77, GameManager.Instance.User.Cash);
+        Assert.True(GameManager.Instance.User.SyncIsDirty);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
     [Fact]
     public void AUserDbThatDoesNotDecryptShowsTheAlertAndStartsFromDefaults()
     {

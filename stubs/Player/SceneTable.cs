@@ -55,7 +55,7 @@ public static class SceneTable
         "Popup/FacebookConnectedBox: FacebookConnectedBox; OK(Button=FacebookConnectedBox.OnOk); Close(Button=FacebookConnectedBox.OnClose)",
         "Popup/GameQuitComfirmBox: GameQuitComfirmBox; Continue(Button=GameQuitComfirmBox.OnContinueClick); Quit(Button=GameQuitComfirmBox.OnQuitClick)",
         "Popup/InputNameBox: InputNameBox; OK(Button=InputNameBox.OnClick)",
-        "Popup/LanguageSettingBox: LanguageSettingBox; Languages/en(Button=LanguageSettingBox.OnSelect:en); Languages/fr(Button=LanguageSettingBox.OnSelect:fr); Languages/es(Button=LanguageSettingBox.OnSelect:es); Languages/ja(Button=LanguageSettingBox.OnSelect:ja); Languages/ko(Button=LanguageSettingBox.OnSelect:ko); Languages/pt(Button=LanguageSettingBox.OnSelect:pt); Languages/ru(Button=LanguageSettingBox.OnSelect:ru); Languages/de(Button=LanguageSettingBox.OnSelect:de); Languages/it(Button=LanguageSettingBox.OnSelect:it); Languages/zh(Button=LanguageSettingBox.OnSelect:zh); Languages/ar(Button=LanguageSettingBox.OnSelect:ar); Languages/tr(Button=LanguageSettingBox.OnSelect:tr); OK(Button=LanguageSettingBox.OnConfirm); Close(Button=LanguageSettingBox.OnClose)",
+        "Popup/LanguageSettingBox: LanguageSettingBox; Languages/en(Button=LanguageSettingBox.OnSelect:en); Languages/ar(Button=LanguageSettingBox.OnSelect:ar); OK(Button=LanguageSettingBox.OnConfirm); Close(Button=LanguageSettingBox.OnClose)",
         "Popup/NetworkDisconnectivityBox: NetworkDisconnectivityBox; Close(Button=NetworkDisconnectivityBox.OnClose)",
         "Popup/NotEnoughStorageBox: NotEnoughStorageBox; Close(Button=NotEnoughStorageBox.OnClose)",
         "Popup/NoticeBox: NoticeBox; OK(Button=NoticeBox.OnConfirm); NotNow(Button=NoticeBox.OnNotNow)",

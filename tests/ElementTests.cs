@@ -1,0 +1,115 @@
+using System.Collections.Generic;
+using System.Text;
+using QuabeRex.Utils;
+using UnityEngine;
+using Xunit;
+
+// The special pieces' rules, on a 6x6 test level played through the real engine from the map, as the level editor's
+// test play starts one (GameManager.TestLevelSeed).
+public class ElementTests
+{
+    const int N = 6;
+
+    // The board: "row,col" -> an element's JSON; every other cell a jelly coloured so that no match stands ready (along
+    // a row two colours alternate, down a column four follow each other). Row 0 is the bottom; the top row makes jellies.
+    static LevelController Play(Dictionary<string, string> pieces)
+    {
+        GameHost.Launch();
+        StringBuilder cells = new StringBuilder();
+        for (int r = 0; r < N; r++)
+            for (int c = 0; c < N; c++)
+            {
+                string e;
+                if (!pieces.TryGetValue(r + "," + c, out e))
+                    e = "{\"type\":1,\"color\":" + ((r + 2 * c) % 4 + 1) + "}";
+                cells.Append((cells.Length > 0 ? "," : "") + "{\"element\":" + e + (r == N - 1 ? ",\"generatorId\":1" : "") + "}");
+            }
+        string level = "{\"id\":9001,\"moves\":30,\"targets\":[{\"type\":3,\"subType\":1,\"color\":1,\"num\":99}],\"seeds\":[{\"id\":0,"
+            + "\"grids\":[{\"id\":0,\"startRow\":0,\"startCol\":0,\"rowSpan\":" + N + ",\"colSpan\":" + N + ",\"cells\":[" + cells + "]}],"
+            + "\"generators\":[{\"id\":1,\"elements\":[{\"type\":1,\"weight\":1}]}],\"levelGenerator\":{\"colorWeight\":[1,1,1,1,0,0,0,0,0,0,0]}}]}";
+        GameManager.Instance.TestLevelSeed(9001, 0, MTJSON.Deserialize(level));
+        Assert.True(EngineLoop.RunUntil(() => LevelController.Current != null && LevelController.Current.PlayStep == LevelPlayStep.Playing
+            && Engine.Instance.isStable, 600));
+        return LevelController.Current;
+    }
+
+    // Yellow (4) stands at (1,1) and (1,3); (2,2) is made yellow, so swapping (2,2) down makes a row of three yellows on
+    // row 1, beside the piece at (0,2).
+    static Dictionary<string, string> YellowRowOver(string bottomPiece)
+    {
+        return new Dictionary<string, string> { { "2,2", "{\"type\":1,\"color\":4}" }, { "0,2", bottomPiece } };
+    }
+
+    static CellModel Cell(LevelController lc, int r, int c)
+    {
+        return lc.level.currentGrid.GetCellAt(r, c);
+    }
+
+    static void SwapTheYellowDown(LevelController lc)
+    {
+        Assert.True(lc.TrySwap(Cell(lc, 2, 2), Cell(lc, 1, 2)));
+        Assert.True(EngineLoop.RunUntil(() => Engine.Instance.isStable, 900));
+        Assert.Equal(29, lc.level.moves);
+    }
+
+    // A fixed piece loses one hp to a match beside it (a lamp starts full, whatever hp the level gives; a table on its
+    // last hp breaks and leaves its cell), and a trigger piece counts down instead.
+    [Theory]
+    [InlineData(ElementType.Waffle, 2, 1, 0)]
+    [InlineData(ElementType.Lamp, 1, 1, 0)]
+    [InlineData(ElementType.Table, 1, 1, 0)]
+    [InlineData(ElementType.JamJar, 3, 0, 1)]
+    public void AMatchBesideWearsADefenceDown(ElementType type, int hp, int worn, int countedDown)
+    {
+        LevelController lc = Play(YellowRowOver("{\"type\":" + (int)type + ",\"hp\":" + hp + "}"));
+        ElementModel piece = Cell(lc, 0, 2).element;
+        Assert.True(!piece.isMovable && !piece.isSwappable && !piece.isMatchElement && piece.isSideElimByMatch);
+        int before = piece.hp, cd = piece.triggerCD;
+
+        SwapTheYellowDown(lc);
+
+        Assert.Equal(before - worn, piece.hp);
+        Assert.Equal(cd - countedDown, piece.triggerCD);
+        Assert.Equal(piece.hp == 0, piece.isDead);
+        Assert.Equal(!piece.isDead, ReferenceEquals(piece, Cell(lc, 0, 2).element));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // A key matched in the row opens the board's door, wherever it stands.
+    [Fact]
+    public void AMatchedKeyOpensTheDoor()
+    {
+        Dictionary<string, string> pieces = YellowRowOver("{\"type\":1,\"color\":1}");
+        pieces["1,1"] = "{\"type\":34,\"color\":4}";
+        pieces["4,4"] = "{\"type\":33,\"hp\":4}";
+        LevelController lc = Play(pieces);
+        ElementModel door = Cell(lc, 4, 4).element;
+        Assert.Single(lc.currGridView.model.doorsSorted);
+
+        SwapTheYellowDown(lc);
+
+        Assert.True(door.isDead);
+        Assert.Empty(lc.currGridView.model.doorsSorted);
+        Assert.NotEqual(ElementType.Door, Cell(lc, 4, 4).element.type);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // A honey jar beside a match breaks and spreads honey over the cells around it.
+    [Fact]
+    public void AHoneyJarBreaksAndSplashesHoney()
+    {
+        LevelController lc = Play(YellowRowOver("{\"type\":5}"));
+        ElementModel jar = Cell(lc, 0, 2).element;
+
+        SwapTheYellowDown(lc);
+
+        Assert.True(jar.isDead);
+        int honey = 0;
+        for (int r = 0; r <= 1; r++)
+            for (int c = 1; c <= 3; c++)
+                if (Cell(lc, r, c).addition != null && Cell(lc, r, c).addition.type == AdditionType.Honey)
+                    honey++;
+        Assert.Equal(6, honey);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+}
