@@ -69,7 +69,11 @@ public class ClickFeedbackConfig
         }
     }
 
-    private static List<string> ReadStrings(MTJSONObject node)
+    /// <summary>
+    /// A list of strings, or a single string read as a one-item list; FeedbackConfig reads its
+    /// cutscenes so too.
+    /// </summary>
+    public static List<string> ReadStrings(MTJSONObject node)
     {
         List<string> result = new List<string>();
         if (node == null)

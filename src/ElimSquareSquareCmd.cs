@@ -7,7 +7,15 @@ public class ElimSquareSquareCmd : ElimSquareCmd
     private ElementModel _element2;
 
     public ElimSquareSquareCmd(ElementModel element1, ElementModel element2)
-        : base(element2, 2)
+        : this(element1, element2, 2)
+    {
+    }
+
+    /// <summary>
+    /// A blast of this power around the second bomb; the first one's view leaves as it starts.
+    /// </summary>
+    protected ElimSquareSquareCmd(ElementModel element1, ElementModel element2, int power)
+        : base(element2, power)
     {
         _element1 = element1;
         _element2 = element2;

@@ -2,23 +2,16 @@
 /// Two square or two cross bombs swapped together (HOP_TYPE 0): a power-3 blast around the second
 /// one, the 7-wide block without its corners.
 /// </summary>
-public class ElimSquareSquareNoColorCmd : ElimSquareCmd
+public class ElimSquareSquareNoColorCmd : ElimSquareSquareCmd
 {
-    private ElementModel _element1;
-    private ElementModel _element2;
-
     public ElimSquareSquareNoColorCmd(ElementModel element1, ElementModel element2)
-        : base(element2, 3)
+        : base(element1, element2, 3)
     {
-        _element1 = element1;
-        _element2 = element2;
     }
 
-    public override void Start()
+    protected override bool includeCorner
     {
-        base.Start();
-        Engine.Instance.SetCellRecvDelayTime(_element1.range, RECV_DELAY);
-        RemoveSpentView(_element1);
+        get { return false; }
     }
 
     protected override void PlayEffect()

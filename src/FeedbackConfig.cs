@@ -101,21 +101,6 @@ public class FeedbackConfig
 
     private static List<string> ReadCutscenes(MTJSONObject row)
     {
-        List<string> result = new List<string>();
-        MTJSONObject node = row.Get(KeyEnterMapFeedbackConfigEnum.cutscene.ToString());
-        if (node == null)
-            return result;
-        if (node.isList)
-        {
-            for (int i = 0; i < node.count; i++)
-            {
-                result.Add(node.Get(i).s);
-            }
-        }
-        else if (!string.IsNullOrEmpty(node.s))
-        {
-            result.Add(node.s);
-        }
-        return result;
+        return ClickFeedbackConfig.ReadStrings(row.Get(KeyEnterMapFeedbackConfigEnum.cutscene.ToString()));
     }
 }

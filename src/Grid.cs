@@ -105,6 +105,16 @@ public class Grid : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointerUp
         return null;
     }
 
+    public Obstacle GetObstacle(ObstacleModel obstacle)
+    {
+        ItemView view;
+        if (obstacle != null && items.TryGetValue(obstacle, out view))
+        {
+            return view as Obstacle;
+        }
+        return null;
+    }
+
     public void AddItem(ItemView item)
     {
         items[item.model] = item;

@@ -17,9 +17,7 @@ public class ObstacleDisappearCmd : BaseCommand
     public override void Start()
     {
         base.Start();
-        Grid grid = LevelController.Current.currGridView;
-        ItemView item;
-        Obstacle view = grid.items.TryGetValue(_obstacle, out item) ? item as Obstacle : null;
+        Obstacle view = LevelController.Current.currGridView.GetObstacle(_obstacle);
         if (view != null)
         {
             if (_obstacle.type == ObstacleType.Bubble)

@@ -178,11 +178,7 @@ public class PopupPanelManager : MonoBehaviour
 
     public void ShowDailyBonus()
     {
-        PopupPanelAnimInfo animInfo = new PopupPanelAnimInfo();
-        animInfo.popupPanelType = typeof(HopUIDailyBonus);
-        animInfo.url = "Popup/HopUIDailyBonus";
-        animInfo.data = null;
-        ShowBox(animInfo);
+        Show(typeof(HopUIDailyBonus), null);
     }
 
     public void HideDailyBonus(HopUIDailyBonus box, PopupPanelCloseType closeType)
@@ -240,11 +236,7 @@ public class PopupPanelManager : MonoBehaviour
 
     public void ShowEvaluationBox()
     {
-        PopupPanelAnimInfo animInfo = new PopupPanelAnimInfo();
-        animInfo.popupPanelType = typeof(EvaluationBox);
-        animInfo.url = "Popup/EvaluationBox";
-        animInfo.data = null;
-        ShowBox(animInfo);
+        Show(typeof(EvaluationBox), null);
     }
 
     public void HideEvaluationBox(EvaluationBox box)
@@ -264,11 +256,7 @@ public class PopupPanelManager : MonoBehaviour
 
     public void ShowFB1stLoginAwardBox()
     {
-        PopupPanelAnimInfo animInfo = new PopupPanelAnimInfo();
-        animInfo.popupPanelType = typeof(FacebookConnectedBox);
-        animInfo.url = "Popup/FacebookConnectedBox";
-        animInfo.data = null;
-        ShowBox(animInfo);
+        Show(typeof(FacebookConnectedBox), null);
     }
 
     public void HideFacebookConnectedBox(FacebookConnectedBox box)
@@ -368,11 +356,7 @@ public class PopupPanelManager : MonoBehaviour
 
     public void ShowPropClaimBox(PropClaimInfo info, PopupPanelWayType wayType)
     {
-        PopupPanelAnimInfo animInfo = new PopupPanelAnimInfo();
-        animInfo.popupPanelType = typeof(PropClaimBox);
-        animInfo.url = "Popup/PropClaimBox";
-        animInfo.data = info;
-        ShowBox(animInfo);
+        Show(typeof(PropClaimBox), info);
     }
 
     public void HidePropClaimBox(PropClaimBox box, PropClaimInfo info, PopupPanelWayType wayType, PopupPanelCloseType closeType)
@@ -382,11 +366,7 @@ public class PopupPanelManager : MonoBehaviour
 
     public void ShowPurchasePromptBox(PurchasePromptBoxInfo info)
     {
-        PopupPanelAnimInfo animInfo = new PopupPanelAnimInfo();
-        animInfo.popupPanelType = typeof(PurchasePromptBox);
-        animInfo.url = "Popup/PurchasePromptBox";
-        animInfo.data = info;
-        ShowBox(animInfo);
+        Show(typeof(PurchasePromptBox), info);
     }
 
     public void HidePurchasePromptBox(PurchasePromptBox box, PurchasePromptBoxInfo info)
@@ -456,11 +436,7 @@ public class PopupPanelManager : MonoBehaviour
 
     public void ShowTaskUpdateUI()
     {
-        PopupPanelAnimInfo animInfo = new PopupPanelAnimInfo();
-        animInfo.popupPanelType = typeof(TaskUpdateShow);
-        animInfo.url = "Popup/TaskUpdateShow";
-        animInfo.data = null;
-        ShowBox(animInfo);
+        Show(typeof(TaskUpdateShow), null);
     }
 
     public void HideTaskUpdateUI(TaskUpdateShow box, PopupPanelCloseType closeType)

@@ -140,23 +140,41 @@ public class BoxTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // Job 18: the gift view holds the coins back from the counter until the box has opened.
+    // Job 18: a day after the install, a player at the enable level finds the daily bonus button on the map (the
+    // order action slides it in); its box's Claim grants day 1's 20 coins, which land on the counter once the gift
+    // view has opened; the box closes, the button slides out, and another start the same day doesn't show it.
     [Fact]
-    public void TheOpenGiftViewLandsTheCoinsOnTheCounter()
+    public void TheDailyBonusClaimedFromTheMapButtonGrantsTheDaysCoinsOncePerDay()
     {
         GameHost.Launch();
         UserModel user = GameManager.Instance.User;
-        user.AddCash(100, TrackGotSource.DailyBonus);
-        PropertyViewDelayInfo<int> gold = UserInfo.Current.goldPropertyView.AddDelayInfo(float.MaxValue, 100, false);
+        Assert.Equal(MapButtonEntry.State.None, HopUIDailyBonusEntry.Instance.state);
+        user.InstallTime -= CommonConfig.dailyBonusTimeFirstDayMinutes * 60 + 60;
+        user.LevelStatus.Reset(CommonConfig.dailyBonuesEnableLevel);
+        EngineLoop.Quit();
 
-        PopupPanelManager.Current.ShowOpenGiftView(new OpenGiftView.Data(new List<SystemAwardItem>(), UserInfo.Current.transform, gold, null));
-        EngineLoop.Run(5);
+        GameHost.Relaunch();
+        user = GameManager.Instance.User;
+        int cash = user.Cash;
+        Assert.Equal(MapButtonEntry.State.Stay, HopUIDailyBonusEntry.Instance.state);
+        GameHost.Click("DailyBonus/Content");
+        GameHost.Shown<HopUIDailyBonus>();
+        GameHost.Click("Claim");
+        GameHost.Gone<HopUIDailyBonus>();
         GameHost.Shown<OpenGiftView>();
-        Assert.Equal((user.Cash - 100).ToString(), HostInput.Find("goldPropertyView/text").GetComponent<Text>().text);
+        Assert.Equal(cash + 20, user.Cash);
+        Assert.Equal(2, user.dailybonus.dayIndex);
+        Assert.Equal(cash.ToString(), HostInput.Find("goldPropertyView/text").GetComponent<Text>().text);
         EngineLoop.RunSeconds(2);
-
         Assert.Null(Object.FindObjectOfType<OpenGiftView>());
-        Assert.Equal(user.Cash.ToString(), HostInput.Find("goldPropertyView/text").GetComponent<Text>().text);
+        Assert.Equal((cash + 20).ToString(), HostInput.Find("goldPropertyView/text").GetComponent<Text>().text);
+        Assert.Equal(MapButtonEntry.State.Hide, HopUIDailyBonusEntry.Instance.state);
+        EngineLoop.Quit();
+
+        GameHost.Relaunch();
+
+        Assert.Equal(MapButtonEntry.State.None, HopUIDailyBonusEntry.Instance.state);
+        Assert.Equal(cash + 20, GameManager.Instance.User.Cash);
         Assert.Empty(EngineLoop.Exceptions);
     }
 

@@ -80,6 +80,10 @@ public static class SceneTable
         "Level/Elements/SpineUmbrella: ; Center",
     };
 
+    // The components that the scripts add themselves at runtime: the pool manager's pools, and the PooledObj it puts on
+    // the copies of a prefab that has none. A blank prefab or object holds neither (see Placeholder.AddedAtRuntime).
+    public static readonly Type[] AddedAtRuntime = { typeof(GameObjectPool), typeof(PooledObj) };
+
     private static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
 
     // Registers every scene of the table with the stand-in's SceneManager.
@@ -93,6 +97,7 @@ public static class SceneTable
             SceneManager.HostRegisterScene(scene, () => Build(scene, body));
         }
         Placeholder.PrefabBuilder = BuildPrefab;
+        Placeholder.AddedAtRuntime = AddedAtRuntime;
     }
 
     // A prefab line's parts: the root's components, then "Child/Path(A, B)" children (made by name) with theirs.

@@ -271,7 +271,8 @@ namespace UnityEngine
 
         private bool CanAddBlank(Type type)
         {
-            return !_destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters;
+            return !_destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters
+                && !Placeholder.AddedAtRuntime.Contains(type);
         }
 
         public Component GetComponent(string type)

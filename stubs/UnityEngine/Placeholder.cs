@@ -34,6 +34,10 @@ namespace UnityEngine
         // The host's part: gives a new blank prefab the components that the scripts expect that prefab to hold.
         public static Action<string, GameObject> PrefabBuilder;
 
+        // The host's part: component types that the scripts add themselves at runtime and no prefab holds. A
+        // placeholder gives no blank one: GetComponent finds none, and a serialized field of that type stays null.
+        public static ICollection<Type> AddedAtRuntime = new Type[0];
+
         private static readonly Dictionary<string, Object> s_cache = new Dictionary<string, Object>();
 
         public static bool IsPlaceholder(GameObject go)
@@ -177,7 +181,7 @@ namespace UnityEngine
             // has no parameterless one).
             if (!typeof(Object).IsAssignableFrom(type) && type.IsClass && type.IsSerializable && !type.IsAbstract && !type.ContainsGenericParameters && !typeof(Delegate).IsAssignableFrom(type))
                 return type.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(type) : RuntimeHelpers.GetUninitializedObject(type);
-            if (!typeof(Object).IsAssignableFrom(type) || type.IsAbstract || type.ContainsGenericParameters)
+            if (!typeof(Object).IsAssignableFrom(type) || type.IsAbstract || type.ContainsGenericParameters || AddedAtRuntime.Contains(type))
                 return null;
             if ((type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) && owner.gameObject._placeholderDepth >= MaxDepth)
                 return null;
