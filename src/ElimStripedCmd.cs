@@ -33,6 +33,9 @@ public class ElimStripedCmd : BaseCommand
         : base()
     {
         _element = element;
+        // A bomb spent by the swap's own match has set its blast off already: nothing is left to blast.
+        if (element == null)
+            return;
         _row = element.row;
         _col = element.col;
         _bombType = (BombType)element.subType;

@@ -164,6 +164,11 @@ public class FeatureGiftEntry : MapButtonEntry
         PopupPanelManager.Current.ShowSaleFeatureGiftBoxUI(payment, source);
     }
 
+    public override void OnClick()
+    {
+        ShowBox(GetPayment(), "ClickBtn");
+    }
+
     /// <summary>
     /// -1 means never bought; callers test for &lt; 0 and &gt; 0.
     /// </summary>
