@@ -17,42 +17,12 @@ public class GameConfigTests
     }
 
     [Fact]
-    public void LoadedConfigsInitFromThePackedData()
+    public void TheLaunchLoadsThePackedConfigsAndEveryInitReadsThem()
     {
-        GameConfig gc = LoadConfigs();
-        // The order of GameManager.OnConfigsLoaded.
-        CommonConfig.Instance.Init();
-        LevelSetConfig.Current.Init();
-        gc.ParseLevels(gc.GetConfig("levels"));
-        IAPConfig.Current.Init();
-        DiamondPayConfig.Current.Init();
-        SrDataConfig.Instance.Init();
-        LangConfig.Current.Init();
-        PropConfig.Current.Init();
-        HopDailyBonusConfig.Current.Init();
-        TaskConfig.Current.Init();
-        TalkConfig.Current.Init();
-        SkinConfig.Current.Init();
-        MapPointConfig.Current.Init();
-        ClickFeedbackConfig.Current.Init();
-        CloseupConfig.Current.Init();
-        CharactorConfig.Current.Init(false);
-        CharactorMoveAnimConfig.Current.Init();
-        MapObjectConfig.Current.Init();
-        EventConfig.Current.Init();
-        LevelSupplyConfig.Current.Init();
-        ObjectNameConfig.Current.Init();
-        WishingTreeConfig.Current.Init();
-        FeedbackConfig.Current.Init();
-        VideoAdsConfig.Init();
-        AreaConfig.Current.Init(false);
-        LocalMailsConfig.Instance.Init(false);
-        AddMovesConfig.Instance.Init();
-        CharacterInfoConfig.Current.Init();
-        BonusDataManager.Instance.Init();
-        SwearWordsConfig.Current.Init();
-        AnimSoundConfig.Instance.Init();
-        BalloonActivityConfig.Current.Init();
+        // GameManager.Launch: GameConfig.Load, then on LoadComplete OnConfigsLoaded runs every config's Init.
+        GameHost.Launch();
+        GameConfig gc = GameConfig.Instance;
+        Assert.Empty(EngineLoop.Exceptions);
 
         Assert.Equal(500, CommonConfig.initCash);
         Assert.Equal(5, CommonConfig.energyMax);

@@ -6,16 +6,6 @@ using Xunit;
 
 public class StartTests
 {
-    // The program's start as the player runs it: LauncherScene, then frames until the map is up.
-    static void Launch()
-    {
-        SceneTable.Register();
-        SceneManager.LoadSceneNow("LauncherScene", LoadSceneMode.Single);
-        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MapScene"
-            && GameManager.Instance.CurrSceneType == SceneType.MapScene && HopEnvController.Current != null, 300));
-        EngineLoop.Run(30);
-    }
-
     static string UserDb
     {
         get { return Path.Combine(Application.persistentDataPath, "user.db"); }
@@ -24,9 +14,7 @@ public class StartTests
     [Fact]
     public void ANewPlayerReachesTheMapWithTheConfiguredCoinsAndLivesAndQuittingSaves()
     {
-        GameHost.Start();
-
-        Launch();
+        GameHost.Launch();
 
         Assert.Empty(EngineLoop.Exceptions);
         Assert.True(GameManager.Instance.NewInstallUser);
@@ -42,13 +30,11 @@ public class StartTests
     [Fact]
     public void ASecondStartReadsTheSavedCoinsBack()
     {
-        GameHost.Start();
-        Launch();
+        GameHost.Launch();
         GameManager.Instance.User.AddCash(123, TrackGotSource.PassLevel);
         EngineLoop.Quit();
 
-        GameHost.Restart();
-        Launch();
+        GameHost.Relaunch();
 
         Assert.False(GameManager.Instance.NewInstallUser);
         Assert.Equal(CommonConfig.initCash + 123, GameManager.Instance.User.Cash);
@@ -59,8 +45,7 @@ public class StartTests
     [Fact]
     public void OfflineTheSyncFailsAndThePauseSavesTheChangeMarkedUnsynced()
     {
-        GameHost.Start();
-        Launch();
+        GameHost.Launch();
         UserModel user = GameManager.Instance.User;
         int failed = 0;
         Application.logMessageReceived += (message, stack, type) => { if (message.Contains("GameServerHelper: save failed")) failed++; };
@@ -73,8 +58,7 @@ public class StartTests
         File.Delete(UserDb);
         EngineLoop.Pause(true);
         Assert.True(File.Exists(UserDb));
-        GameHost.Restart();
-        Launch();
+        GameHost.Relaunch();
 
         Assert.Equal(CommonConfig.initCash + 77, GameManager.Instance.User.Cash);
         Assert.True(GameManager.Instance.User.SyncIsDirty);
