@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -6,6 +7,14 @@ using UnityEngine;
 public class MailBoxUI : MonoBehaviour
 {
     public static MailBoxUI current { get; private set; }
+
+    /// <summary>
+    /// The mails held, the active one first.
+    /// </summary>
+    public List<MailData> Mails
+    {
+        get { return MailManager.current.GetMails(); }
+    }
 
     void Awake()
     {
@@ -16,6 +25,24 @@ public class MailBoxUI : MonoBehaviour
     {
         if (current == this)
             current = null;
+    }
+
+    /// <summary>
+    /// Grants the first mail's attachment ("Type-SubType-Num") and removes the mail.
+    /// </summary>
+    public void OnClaim()
+    {
+        List<MailData> mails = Mails;
+        if (mails.Count == 0)
+            return;
+        MailData data = mails[0];
+        MailManager.current.RemoveMail(data);
+        if (!string.IsNullOrEmpty(data.Attachment))
+        {
+            SystemAwardItem item = new SystemAwardItem(data.Attachment, TrackGotSource.Mail);
+            GameManager.Instance.User.GetAward(item, item.trackSource);
+        }
+        GameManager.Instance.SaveData();
     }
 
     public void OnClose()

@@ -122,6 +122,30 @@ public class MailManager : MonoBehaviour
     }
 
     /// <summary>
+    /// The mails held, the active one first.
+    /// </summary>
+    public List<MailData> GetMails()
+    {
+        List<MailData> mails = new List<MailData>(_mails);
+        MailData active = GetMailData(ActiveItemId);
+        if (active != null)
+        {
+            mails.Remove(active);
+            mails.Insert(0, active);
+        }
+        return mails;
+    }
+
+    public void RemoveMail(MailData data)
+    {
+        if (!_mails.Remove(data))
+            return;
+        if (ActiveItemId == data.ID)
+            ActiveItemId = null;
+        EventManager.ExecuteEvent(MailUpdateEvent);
+    }
+
+    /// <summary>
     /// Asks the game server for the player's mails, once a day unless forced. Without an answer
     /// (offline) the mails held stay as they are.
     /// </summary>

@@ -16,4 +16,5 @@ public enum TrackGotSource
     BalloonActivity,
     EventEasterDayActivity,
     FoodTruckActivity,
+    Mail,
 }

@@ -179,18 +179,30 @@ public class BoxTests
     }
 
     // Job 27: the version-update mail opens the mail box on a first start; once closed, the map's mail button
-    // opens it again.
+    // opens it again, the balloon mail first; its Claim grants its 50 coins once and removes it.
     [Fact]
     public void TheMailBoxOpensOnAFirstStartAndFromTheMailButton()
     {
         GameHost.Launch();
         Assert.NotNull(MailBoxUI.current);
+        Assert.Equal(CommonConfig.GameVersion, MailBoxUI.current.Mails[0].ID);
         MailBoxUI.current.OnClose();
         EngineLoop.Run(5);
         Assert.Null(Object.FindObjectOfType<MailBoxUI>());
 
+        MailManager.CheatMail("Localmail_Balloon");
+        MailManager.current.SetActiveItem("Localmail_Balloon");
+        int count = MailManager.current.MailCount;
+        int cash = GameManager.Instance.User.Cash;
         GameHost.Click("MailBox");
         Assert.NotNull(MailBoxUI.current);
+        Assert.Equal("Localmail_Balloon", MailBoxUI.current.Mails[0].ID);
+        GameHost.Click(MailBoxUI.current.transform.Find("Claim").gameObject);
+        Assert.Equal(cash + 50, GameManager.Instance.User.Cash);
+        Assert.Equal(count - 1, MailManager.current.MailCount);
+        Assert.Null(MailManager.current.GetMailData("Localmail_Balloon"));
+        GameHost.Click(MailBoxUI.current.transform.Find("Claim").gameObject);
+        Assert.Equal(cash + 50, GameManager.Instance.User.Cash);
         MailBoxUI.current.OnClose();
         EngineLoop.Run(2);
 
