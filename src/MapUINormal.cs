@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The map's HUD in the Normal status: its buttons open the task list, the character list and the
-/// skin editor, or the next level's start box.
+/// The map's HUD in the Normal status: its buttons open the task list, the character list, the
+/// social panel, or the next level's start box.
 /// </summary>
 public class MapUINormal : MapUIBase
 {
@@ -27,11 +27,6 @@ public class MapUINormal : MapUIBase
     public void OnCharacterInfoClick()
     {
         Hide(HopEnvStatus.CharacterInfo, string.Empty, CutsceneStartType.None);
-    }
-
-    public void OnEditerClick()
-    {
-        Hide(HopEnvStatus.Editer, string.Empty, CutsceneStartType.None);
     }
 
     public void OnSocialClick()
