@@ -19,11 +19,6 @@ public class AI
         }
     }
 
-    public LevelGenerateWeightModel levelGenerate
-    {
-        get { return _levelGenerate; }
-    }
-
     public void SetLevelGenerate(LevelGenerateWeightModel model)
     {
         _levelGenerate = model;

@@ -17,7 +17,6 @@ public class AddFiveStep : PopupPanel
     public Button closeButton;
     public Transform requireHolder;
     public Require requireTemplate;
-    public AdsButtonColdDownAdd5 adsButton;
 
     private AddMovesData _data;
 

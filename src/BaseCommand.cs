@@ -12,11 +12,6 @@ public class BaseCommand
         get { return _isDone; }
     }
 
-    public bool isStarted
-    {
-        get { return _isStarted; }
-    }
-
     public virtual void Start()
     {
         _isStarted = true;

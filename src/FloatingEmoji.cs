@@ -45,14 +45,6 @@ public class FloatingEmoji : MonoBehaviour
             Destroy(gameObject);
     }
 
-    /// <summary>
-    /// Shown: its delay is over and it isn't hidden.
-    /// </summary>
-    public bool IsShowing
-    {
-        get { return !_hided && _delay <= 0; }
-    }
-
     public bool IsHided()
     {
         return _hided;

@@ -25,11 +25,6 @@ public class LoadingTips : MonoBehaviour
     private Action _onFaded;
     private float _fadeLeft;
 
-    public float ShownProgress
-    {
-        get { return _shownProgress; }
-    }
-
     void Awake()
     {
         Instance = this;

@@ -10,11 +10,6 @@ public class MiceHelper
     private readonly List<MouseModel> _touched = new List<MouseModel>();
     private readonly List<MouseModel> _wild = new List<MouseModel>();
 
-    public List<MouseModel> WildMice
-    {
-        get { return _wild; }
-    }
-
     public void MouseTouched(MouseModel mouse, bool isBySpoon)
     {
         foreach (MouseModel touched in _touched)

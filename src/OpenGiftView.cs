@@ -31,11 +31,6 @@ public class OpenGiftView : PopupPanel
     private Data _data;
     private float _timeLeft;
 
-    public Data GiftData
-    {
-        get { return _data; }
-    }
-
     protected override void OnShowEffectStart()
     {
         base.OnShowEffectStart();

@@ -13,8 +13,6 @@ namespace UnityEngine
         private readonly Dictionary<int, float> _stateTime = new Dictionary<int, float>();
 
         public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
         public static int StringToHash(string name)
         {
@@ -91,12 +89,6 @@ namespace UnityEngine
 
         public void Update(float deltaTime)
         {
-        }
-
-        public void Rebind()
-        {
-            _stateHash.Clear();
-            _stateTime.Clear();
         }
 
         public void SetBool(string name, bool value) { _params[Hash(name)] = value; }

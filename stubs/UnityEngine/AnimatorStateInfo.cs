@@ -12,24 +12,16 @@ namespace UnityEngine
         internal bool m_Loop;
 
         public int fullPathHash { get { return m_FullPath; } }
-        public int nameHash { get { return m_Path; } }
         public int shortNameHash { get { return m_Name; } }
         public float normalizedTime { get { return m_NormalizedTime; } }
         public float length { get { return m_Length; } }
         public float speed { get { return m_Speed; } }
-        public float speedMultiplier { get { return 1f; } }
-        public int tagHash { get { return 0; } }
         public bool loop { get { return m_Loop; } }
 
         public bool IsName(string name)
         {
             int hash = Animator.StringToHash(name);
             return hash == m_FullPath || hash == m_Name || hash == m_Path;
-        }
-
-        public bool IsTag(string tag)
-        {
-            return false;
         }
     }
 }

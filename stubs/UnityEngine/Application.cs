@@ -17,7 +17,6 @@ namespace UnityEngine
 
         public static bool isPlaying { get; set; } = true;
         public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return true; } }
         public static bool isQuitting { get; internal set; }
 
         // Set by Quit(); the engine loop quits at the end of the frame.
@@ -27,11 +26,6 @@ namespace UnityEngine
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.NotReachable;
         public static string identifier { get; set; } = "com.example.program";
         public static string version { get; set; } = "1.0.0";
-        public static string productName { get; set; } = "Program";
-        public static string companyName { get; set; } = "";
-        public static string unityVersion { get { return "2017.4.0f1"; } }
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
 
         public static string dataPath
         {
@@ -62,11 +56,6 @@ namespace UnityEngine
                     Directory.CreateDirectory(value);
                 PlayerPrefs.Reload();
             }
-        }
-
-        public static string temporaryCachePath
-        {
-            get { return Path.Combine(persistentDataPath, "Cache"); }
         }
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type)

@@ -16,7 +16,6 @@ namespace UnityEngine
             public MonoBehaviour owner;
             public string name;
             public float due;
-            public float repeat;
             public Action action;
         }
 
@@ -144,17 +143,16 @@ namespace UnityEngine
 
         internal static void Schedule(float delay, Action action)
         {
-            s_timers.Add(new Timer { due = Time.time + delay, repeat = -1f, action = action });
+            s_timers.Add(new Timer { due = Time.time + delay, action = action });
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string methodName, float delay, float repeatRate)
+        internal static void AddInvoke(MonoBehaviour owner, string methodName, float delay)
         {
             s_timers.Add(new Timer
             {
                 owner = owner,
                 name = methodName,
                 due = Time.time + delay,
-                repeat = repeatRate,
                 action = () => GameObject.CallByName(owner, methodName, null)
             });
         }
@@ -180,10 +178,7 @@ namespace UnityEngine
                     s_timers.Remove(t);
                     continue;
                 }
-                if (t.repeat > 0f)
-                    t.due += t.repeat;
-                else
-                    s_timers.Remove(t);
+                s_timers.Remove(t);
                 try
                 {
                     t.action();

@@ -156,26 +156,12 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
         public static GameObject FindGameObjectWithTag(string tag)
         {
             foreach (GameObject go in AllGameObjects())
                 if (go.activeInHierarchy && go._tag == tag)
                     return go;
             return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> result = new List<GameObject>();
-            foreach (GameObject go in AllGameObjects())
-                if (go.activeInHierarchy && go._tag == tag)
-                    result.Add(go);
-            return result.ToArray();
         }
 
         internal void Bind(Component c)

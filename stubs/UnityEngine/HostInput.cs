@@ -15,11 +15,6 @@ namespace UnityEngine
         private static Vector2 s_position;
         private static GameObject s_over;
 
-        public static GameObject Pressed
-        {
-            get { return s_pressed; }
-        }
-
         // The object the pointer was last put down or up on: it stays over it, as a mouse does (EventSystem asks).
         public static GameObject Over
         {

@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         private static readonly HashSet<KeyCode> s_keys = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> s_keysDown = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> s_keysUp = new HashSet<KeyCode>();
         private static readonly bool[] s_mouse = new bool[3];
         private static readonly bool[] s_mouseDown = new bool[3];
         private static readonly bool[] s_mouseUp = new bool[3];
@@ -17,17 +16,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; set; }
         public static bool mousePresent { get; set; } = true;
         public static bool touchSupported { get; set; }
-        public static bool multiTouchEnabled { get; set; } = true;
-
-        public static bool anyKey
-        {
-            get { return s_keys.Count > 0 || s_mouse[0] || s_mouse[1] || s_mouse[2]; }
-        }
-
-        public static bool anyKeyDown
-        {
-            get { return s_keysDown.Count > 0 || s_mouseDown[0] || s_mouseDown[1] || s_mouseDown[2]; }
-        }
 
         public static int touchCount
         {
@@ -46,19 +34,12 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) { return s_keys.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_keysDown.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return s_keysUp.Contains(key); }
-        public static bool GetMouseButton(int button) { return button >= 0 && button < 3 && s_mouse[button]; }
         public static bool GetMouseButtonDown(int button) { return button >= 0 && button < 3 && s_mouseDown[button]; }
         public static bool GetMouseButtonUp(int button) { return button >= 0 && button < 3 && s_mouseUp[button]; }
 
         public static float GetAxis(string axisName)
         {
             return s_axes.TryGetValue(axisName, out float v) ? v : 0f;
-        }
-
-        public static float GetAxisRaw(string axisName)
-        {
-            return GetAxis(axisName);
         }
 
         // Host side: the player and tests deliver input with these; the Down/Up flags last one frame.
@@ -77,13 +58,8 @@ namespace UnityEngine
         {
             if (pressed && s_keys.Add(key))
                 s_keysDown.Add(key);
-            else if (!pressed && s_keys.Remove(key))
-                s_keysUp.Add(key);
-        }
-
-        public static void HostSetAxis(string axisName, float value)
-        {
-            s_axes[axisName] = value;
+            else if (!pressed)
+                s_keys.Remove(key);
         }
 
         public static void HostSetTouches(Touch[] touches)
@@ -116,7 +92,6 @@ namespace UnityEngine
             }
             s_touches = held.ToArray();
             s_keysDown.Clear();
-            s_keysUp.Clear();
             for (int i = 0; i < 3; i++)
             {
                 s_mouseDown[i] = false;

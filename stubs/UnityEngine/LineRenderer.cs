@@ -8,8 +8,6 @@ namespace UnityEngine
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
         public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
-        public bool useWorldSpace { get; set; } = true;
 
         public int positionCount
         {
@@ -31,16 +29,6 @@ namespace UnityEngine
         public void SetPosition(int index, Vector3 position)
         {
             _positions[index] = position;
-        }
-
-        public Vector3 GetPosition(int index)
-        {
-            return _positions[index];
-        }
-
-        public void SetPositions(Vector3[] positions)
-        {
-            _positions = (Vector3[])positions.Clone();
         }
     }
 }

@@ -33,16 +33,8 @@ namespace UnityEngine
         public int GetInt(string name) { return _props.TryGetValue(name, out object v) && v is int i ? i : 0; }
         public void SetColor(string name, Color value) { _props[name] = value; }
         public Color GetColor(string name) { return _props.TryGetValue(name, out object v) && v is Color c ? c : Color.white; }
-        public void SetVector(string name, Vector4 value) { _props[name] = value; }
-        public Vector4 GetVector(string name) { return _props.TryGetValue(name, out object v) && v is Vector4 c ? c : Vector4.zero; }
-        public void SetTexture(string name, Texture value) { _props[name] = value; }
-        public Texture GetTexture(string name) { return _props.TryGetValue(name, out object v) ? v as Texture : null; }
         public void SetTextureOffset(string name, Vector2 value) { _props[name + "_ST_offset"] = value; }
-        public Vector2 GetTextureOffset(string name) { return _props.TryGetValue(name + "_ST_offset", out object v) && v is Vector2 c ? c : Vector2.zero; }
         public void SetTextureScale(string name, Vector2 value) { _props[name + "_ST_scale"] = value; }
-        public Vector2 GetTextureScale(string name) { return _props.TryGetValue(name + "_ST_scale", out object v) && v is Vector2 c ? c : Vector2.one; }
         public bool HasProperty(string name) { return _props.ContainsKey(name); }
-        public void EnableKeyword(string keyword) { _props["kw:" + keyword] = true; }
-        public void DisableKeyword(string keyword) { _props.Remove("kw:" + keyword); }
     }
 }

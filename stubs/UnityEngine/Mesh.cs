@@ -9,11 +9,6 @@ namespace UnityEngine
         public Color[] colors { get; set; } = new Color[0];
         public Vector3[] normals { get; set; } = new Vector3[0];
 
-        public int vertexCount
-        {
-            get { return vertices.Length; }
-        }
-
         public void Clear()
         {
             Clear(true);
@@ -26,14 +21,6 @@ namespace UnityEngine
             triangles = new int[0];
             colors = new Color[0];
             normals = new Vector3[0];
-        }
-
-        public void RecalculateBounds()
-        {
-        }
-
-        public void RecalculateNormals()
-        {
         }
     }
 }

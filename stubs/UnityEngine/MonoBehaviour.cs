@@ -12,8 +12,6 @@ namespace UnityEngine
         internal bool _started;
         internal bool _enableCalled;
 
-        public bool useGUILayout { get; set; } = true;
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null)
@@ -56,12 +54,7 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time)
         {
-            EngineLoop.AddInvoke(this, methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            EngineLoop.AddInvoke(this, methodName, time, repeatRate);
+            EngineLoop.AddInvoke(this, methodName, time);
         }
 
         public void CancelInvoke()

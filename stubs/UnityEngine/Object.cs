@@ -20,11 +20,6 @@ namespace UnityEngine
             set { _name = value; }
         }
 
-        public int GetInstanceID()
-        {
-            return _instanceId;
-        }
-
         internal Object ShallowCopy()
         {
             Object copy = (Object)MemberwiseClone();

@@ -77,12 +77,6 @@ namespace UnityEngine
                 get { return _owner.loop; }
                 set { _owner.loop = value; }
             }
-
-            public float simulationSpeed
-            {
-                get { return _owner.playbackSpeed; }
-                set { _owner.playbackSpeed = value; }
-            }
         }
 
         public struct EmissionModule
@@ -111,9 +105,7 @@ namespace UnityEngine
         public float startSpeed { get; set; } = 5f;
         public float startLifetime { get; set; } = 5f;
         public float gravityModifier { get; set; }
-        public float playbackSpeed { get; set; } = 1f;
         public bool loop { get; set; } = true;
-        public bool playOnAwake { get; set; } = true;
 
         public Color startColor
         {
@@ -136,19 +128,9 @@ namespace UnityEngine
             get { return _isPlaying; }
         }
 
-        public bool isPaused
-        {
-            get { return _isPaused; }
-        }
-
         public bool isStopped
         {
             get { return !_isPlaying && !_isPaused; }
-        }
-
-        public int particleCount
-        {
-            get { return 0; }
         }
 
         public void Play()
@@ -196,14 +178,6 @@ namespace UnityEngine
         }
 
         public void Clear(bool withChildren)
-        {
-        }
-
-        public void Simulate(float t)
-        {
-        }
-
-        public void Emit(int count)
         {
         }
     }

@@ -40,11 +40,6 @@ namespace UnityEngine
 
         private static readonly Dictionary<string, Object> s_cache = new Dictionary<string, Object>();
 
-        public static bool IsPlaceholder(GameObject go)
-        {
-            return !ReferenceEquals(go, null) && go._isPlaceholder;
-        }
-
         // A placeholder GameObject: live in the current scene, or a prefab asset (outside any scene, never awoken).
         public static GameObject CreateGameObject(string name, bool asset)
         {

@@ -40,12 +40,6 @@ namespace UnityEngine
             set { material = value != null && value.Length > 0 ? value[0] : null; }
         }
 
-        public Material[] sharedMaterials
-        {
-            get { return new[] { sharedMaterial }; }
-            set { sharedMaterial = value != null && value.Length > 0 ? value[0] : null; }
-        }
-
         public virtual Bounds bounds
         {
             get { return new Bounds(transform.position, Vector3.zero); }

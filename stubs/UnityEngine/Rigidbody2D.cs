@@ -5,12 +5,5 @@ namespace UnityEngine
     {
         public Vector2 velocity { get; set; }
         public float mass { get; set; } = 1f;
-        public float gravityScale { get; set; } = 1f;
-        public bool isKinematic { get; set; }
-
-        public void AddForce(Vector2 force)
-        {
-            velocity += force / mass * Time.fixedDeltaTime;
-        }
     }
 }

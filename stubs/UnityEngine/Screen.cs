@@ -7,8 +7,6 @@ namespace UnityEngine
         public static int height { get; set; } = 1334;
         public static float dpi { get; set; } = 326f;
         public static bool fullScreen { get; set; } = true;
-        public static int sleepTimeout { get; set; }
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
 
         public static Resolution currentResolution
         {

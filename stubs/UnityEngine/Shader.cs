@@ -7,10 +7,5 @@ namespace UnityEngine
         {
             return new Shader { name = name };
         }
-
-        public static int PropertyToID(string name)
-        {
-            return name.GetHashCode();
-        }
     }
 }

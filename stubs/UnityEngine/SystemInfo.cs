@@ -4,12 +4,10 @@ namespace UnityEngine
     public static class SystemInfo
     {
         public static string deviceModel { get; set; } = "StandIn";
-        public static string deviceName { get; set; } = "StandIn";
         public static string deviceUniqueIdentifier { get; set; } = "00000000-0000-0000-0000-000000000000";
         public static string operatingSystem { get; set; } = "iOS 11.0";
         public static int systemMemorySize { get; set; } = 2048;
         public static int graphicsMemorySize { get; set; } = 512;
-        public static int processorCount { get; set; } = 4;
 
         public static bool SupportsTextureFormat(TextureFormat format)
         {

@@ -21,28 +21,11 @@ namespace UnityEngine
 
         public TextureFormat format { get; private set; }
 
-        public Color GetPixel(int x, int y)
-        {
-            if (x < 0 || y < 0 || x >= width || y >= height)
-                return Color.clear;
-            return _pixels[y * width + x];
-        }
-
         public void SetPixel(int x, int y, Color color)
         {
             if (x < 0 || y < 0 || x >= width || y >= height)
                 return;
             _pixels[y * width + x] = color;
-        }
-
-        public Color[] GetPixels()
-        {
-            return (Color[])_pixels.Clone();
-        }
-
-        public void SetPixels(Color[] colors)
-        {
-            Array.Copy(colors, _pixels, Math.Min(colors.Length, _pixels.Length));
         }
 
         public void ReadPixels(Rect source, int destX, int destY)

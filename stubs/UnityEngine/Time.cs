@@ -13,7 +13,6 @@ namespace UnityEngine
         public static float timeSinceLevelLoad { get; internal set; }
         public static int frameCount { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float maximumDeltaTime { get; set; } = 0.333333343f;
 
         internal static void ResetForHost()
         {
@@ -34,11 +33,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime
         {
             get { return fixedStep; }
-        }
-
-        public static float smoothDeltaTime
-        {
-            get { return deltaTime; }
         }
 
         public static float timeScale

@@ -123,8 +123,6 @@ namespace UnityEngine
             get { return _children.Count; }
         }
 
-        public bool hasChanged { get; set; }
-
         public Transform GetChild(int index)
         {
             if (index < 0 || index >= _children.Count)
@@ -180,23 +178,12 @@ namespace UnityEngine
             }
         }
 
-        public void DetachChildren()
-        {
-            foreach (Transform c in _children.ToArray())
-                c.SetParent(null, true);
-        }
-
         public bool IsChildOf(Transform p)
         {
             for (Transform t = this; t != null; t = t._parent)
                 if (t == p)
                     return true;
             return false;
-        }
-
-        public int GetSiblingIndex()
-        {
-            return _parent != null ? _parent._children.IndexOf(this) : 0;
         }
 
         public void SetSiblingIndex(int index)
@@ -254,11 +241,6 @@ namespace UnityEngine
             return t;
         }
 
-        public Transform FindChild(string n)
-        {
-            return Find(n);
-        }
-
         public Vector3 TransformPoint(Vector3 p)
         {
             Vector3 local = _localPosition + _localRotation * Vector3.Scale(_localScale, p);
@@ -285,21 +267,6 @@ namespace UnityEngine
         public Vector3 TransformDirection(Vector3 d)
         {
             return rotation * d;
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 d)
-        {
-            return Quaternion.Inverse(rotation) * d;
-        }
-
-        public Vector3 TransformVector(Vector3 v)
-        {
-            return TransformPoint(v) - TransformPoint(Vector3.zero);
-        }
-
-        public Vector3 InverseTransformVector(Vector3 v)
-        {
-            return InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero);
         }
 
         public void Translate(Vector3 translation)
@@ -342,13 +309,6 @@ namespace UnityEngine
         public void Rotate(Vector3 axis, float angle)
         {
             _localRotation = _localRotation * Quaternion.AngleAxis(angle, axis);
-        }
-
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
         }
 
         public void LookAt(Transform target)

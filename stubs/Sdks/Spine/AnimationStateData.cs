@@ -5,7 +5,6 @@ namespace Spine
 {
     public class AnimationStateData
     {
-        private readonly Dictionary<string, float> _mixes = new Dictionary<string, float>();
 
         public AnimationStateData(SkeletonData skeletonData)
         {
@@ -18,13 +17,6 @@ namespace Spine
 
         public void SetMix(string fromName, string toName, float duration)
         {
-            _mixes[fromName + "\n" + toName] = duration;
-        }
-
-        public float GetMix(string fromName, string toName)
-        {
-            float mix;
-            return _mixes.TryGetValue(fromName + "\n" + toName, out mix) ? mix : DefaultMix;
         }
     }
 }

@@ -8,16 +8,11 @@ namespace UnityEngine.AI
         private bool _hasPath;
 
         public float speed { get; set; } = 3.5f;
-        public float angularSpeed { get; set; } = 120f;
         public float acceleration { get; set; } = 8f;
         public float stoppingDistance { get; set; }
-        public bool autoBraking { get; set; } = true;
-        public bool updateRotation { get; set; } = true;
-        public bool updatePosition { get; set; } = true;
         public bool isStopped { get; set; }
         public Vector3 velocity { get; set; }
         public bool pathPending { get { return false; } }
-        public bool hasPath { get { return _hasPath; } }
 
         public bool isOnNavMesh
         {
@@ -50,17 +45,6 @@ namespace UnityEngine.AI
         {
             _destination = target;
             _hasPath = true;
-            return true;
-        }
-
-        public void ResetPath()
-        {
-            _hasPath = false;
-        }
-
-        public bool Warp(Vector3 newPosition)
-        {
-            transform.position = newPosition;
             return true;
         }
     }

@@ -25,11 +25,6 @@ namespace UnityEngine.Events
         protected readonly List<Delegate> _listeners = new List<Delegate>();
         internal readonly List<PersistentCall> _persistentCalls = new List<PersistentCall>();
 
-        public int GetListenerCount()
-        {
-            return _listeners.Count;
-        }
-
         public void RemoveAllListeners()
         {
             _listeners.Clear();

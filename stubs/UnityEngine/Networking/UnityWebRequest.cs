@@ -7,9 +7,7 @@ namespace UnityEngine.Networking
     public class UnityWebRequest : IDisposable
     {
         public const string kHttpVerbGET = "GET";
-        public const string kHttpVerbPOST = "POST";
 
-        private readonly Dictionary<string, string> _headers = new Dictionary<string, string>();
 
         public UnityWebRequest()
         {
@@ -40,16 +38,6 @@ namespace UnityEngine.Networking
             get { return error != null; }
         }
 
-        public bool isNetworkError
-        {
-            get { return error != null && responseCode == 0; }
-        }
-
-        public bool isHttpError
-        {
-            get { return responseCode >= 400; }
-        }
-
         public static UnityWebRequest Get(string uri)
         {
             return new UnityWebRequest(uri, kHttpVerbGET) { downloadHandler = new DownloadHandlerBuffer() };
@@ -57,12 +45,6 @@ namespace UnityEngine.Networking
 
         public void SetRequestHeader(string name, string value)
         {
-            _headers[name] = value;
-        }
-
-        public string GetRequestHeader(string name)
-        {
-            return _headers.TryGetValue(name, out string v) ? v : null;
         }
 
         public UnityWebRequestAsyncOperation Send()

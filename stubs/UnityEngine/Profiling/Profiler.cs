@@ -12,27 +12,9 @@ namespace UnityEngine.Profiling
             return (uint)Math.Min(GC.GetTotalMemory(false), uint.MaxValue);
         }
 
-        public static long GetTotalAllocatedMemoryLong()
-        {
-            return GC.GetTotalMemory(false);
-        }
-
-        public static uint GetTotalReservedMemory()
-        {
-            return (uint)Math.Min(GC.GetGCMemoryInfo().HeapSizeBytes, uint.MaxValue);
-        }
-
         public static long GetTotalReservedMemoryLong()
         {
             return GC.GetGCMemoryInfo().HeapSizeBytes;
-        }
-
-        public static void BeginSample(string name)
-        {
-        }
-
-        public static void EndSample()
-        {
         }
     }
 }

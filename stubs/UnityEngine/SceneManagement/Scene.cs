@@ -22,28 +22,9 @@ namespace UnityEngine.SceneManagement
             get { return _name != null && SceneManager.IsLoaded(_name); }
         }
 
-        public int buildIndex
-        {
-            get { return SceneManager.BuildIndexOf(_name); }
-        }
-
-        public int rootCount
-        {
-            get { return GetRootGameObjects().Length; }
-        }
-
         public bool IsValid()
         {
             return _name != null;
-        }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            List<GameObject> roots = new List<GameObject>();
-            foreach (GameObject go in GameObject.AllGameObjects())
-                if (go.transform.parent == null && go._sceneName == _name)
-                    roots.Add(go);
-            return roots.ToArray();
         }
 
         public static bool operator ==(Scene lhs, Scene rhs) { return lhs._name == rhs._name; }

@@ -18,7 +18,6 @@ namespace UnityEngine.SceneManagement
             public int frame;
         }
 
-        private static readonly List<string> s_buildScenes = new List<string>();
         private static readonly Dictionary<string, Action> s_builders = new Dictionary<string, Action>();
         private static readonly List<string> s_loaded = new List<string>();
         private static readonly List<Pending> s_pending = new List<Pending>();
@@ -35,8 +34,6 @@ namespace UnityEngine.SceneManagement
         // that Awake/OnEnable run after all of them exist).
         public static void HostRegisterScene(string name, Action build)
         {
-            if (!s_builders.ContainsKey(name))
-                s_buildScenes.Add(name);
             s_builders[name] = build;
         }
 
@@ -68,19 +65,9 @@ namespace UnityEngine.SceneManagement
             return s_loaded.Contains(name);
         }
 
-        internal static int BuildIndexOf(string name)
-        {
-            return name != null ? s_buildScenes.IndexOf(name) : -1;
-        }
-
         public static int sceneCount
         {
             get { return s_loaded.Count; }
-        }
-
-        public static int sceneCountInBuildSettings
-        {
-            get { return s_buildScenes.Count; }
         }
 
         public static Scene GetActiveScene()

@@ -48,13 +48,5 @@ namespace UnityEngine.UI
         {
             isFocused = true;
         }
-
-        public void DeactivateInputField()
-        {
-            if (!isFocused)
-                return;
-            isFocused = false;
-            onEndEdit.Invoke(_text);
-        }
     }
 }
