@@ -265,7 +265,9 @@ public class BalloonActivityUserModel : ActivityUserModel
     public long lastGotBombTime;
     public List<SystemAwardItem> periodOneAwardsCache = new List<SystemAwardItem>();
     public List<SystemAwardItem> periodTwoAwardsCache = new List<SystemAwardItem>();
-    public const int PERIOD_0 = 0, PERIOD_1 = 1, PERIOD_2 = 2;
+    public const int PERIOD_0 = 0;
+    public const int PERIOD_1 = 1;
+    public const int PERIOD_2 = 2;
     public int period;
     public int bombCache;
     public bool hasGotBaseAwards;

@@ -71,7 +71,7 @@ public class HopUIDailyBonus : PopupPanel
 	
 	public void Claim()
 	{
-		// Read and tracked before dailybonus.Claim(), so config and tracking refer to the day
+		// Read and tracked before dailybonus.Claim(awardItems), so config and tracking refer to the day
 		// being claimed.
 		HopDailyBonusConfigItem config = HopDailyBonusConfig.Current.GetAwardAtDay(Singleton<GameManager>.Instance.User.dailybonus.dayIndex);
 		List<SystemAwardItem> awardItems = config.awailableItems;

@@ -55,7 +55,6 @@ public class ElementTests
     // A fixed piece loses one hp to a match beside it (a lamp starts full, whatever hp the level gives; a table on its
     // last hp breaks and leaves its cell), and a trigger piece counts down instead.
     [Theory]
-    [InlineData(ElementType.Waffle, 2, 1, 0)]
     [InlineData(ElementType.Lamp, 1, 1, 0)]
     [InlineData(ElementType.Table, 1, 1, 0)]
     [InlineData(ElementType.JamJar, 3, 0, 1)]

@@ -37,7 +37,8 @@ public class MapTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // Job 11: the first task pays its star, finishes, activates the next one and shows the mended door.
+    // Jobs 11 and 29: the first task pays its star, finishes, activates the next one and shows the mended door; its
+    // achievement unlocks locally, and nothing is reported while not signed in.
     [Fact]
     public void TheFirstTaskPaysItsStarAndMendsTheDoor()
     {
@@ -45,6 +46,7 @@ public class MapTests
         UserModel user = GameManager.Instance.User;
         MapEnviromentObject door = MapManager.Current.GetMapEnviromentObject("DoorwayDoor");
         Assert.Equal(-1, door.CurrentSkinIndex);
+        Assert.False(UnitySocial.Instance.HasCompletedAchievementId("CgkI86v1r4MBEAIQBw"));
         user.StarInfo.AddStar(1, TrackGotSource.PassLevel);
 
         Assert.Equal("T_DoorwayRepairDoor", StartNextTask());
@@ -55,6 +57,9 @@ public class MapTests
         Assert.Equal(0, door.CurrentSkinIndex);
         Assert.True(door.CurrSkin.activeSelf);
         Assert.Equal(HopEnvStatus.Normal, HopEnvController.Current.Status);
+        Assert.True(UnitySocial.Instance.HasCompletedAchievementId("CgkI86v1r4MBEAIQBw"));
+        Assert.False(UnitySocial.Instance.HasCompletedAchievementId("CgkI86v1r4MBEAIQBg"));
+        Assert.False(Social.localUser.authenticated);
         Assert.Empty(EngineLoop.Exceptions);
     }
 

@@ -45,24 +45,6 @@ public class MetaTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // Job 29: finishing the first task unlocks its achievement locally; nothing is reported while not signed in.
-    [Fact]
-    public void TheFirstTaskUnlocksItsAchievement()
-    {
-        GameHost.Launch();
-        Assert.False(UnitySocial.Instance.HasCompletedAchievementId("CgkI86v1r4MBEAIQBw"));
-
-        GameManager.Instance.User.StarInfo.AddStar(1, TrackGotSource.PassLevel);
-        GameHost.Click("Home");
-        UnityEngine.Object.FindObjectsOfType<MapUITaskItem>().First(i => i.gameObject.activeInHierarchy).OnButtonClick();
-        EngineLoop.Run(5);
-
-        Assert.True(UnitySocial.Instance.HasCompletedAchievementId("CgkI86v1r4MBEAIQBw"));
-        Assert.False(UnitySocial.Instance.HasCompletedAchievementId("CgkI86v1r4MBEAIQBg"));
-        Assert.False(Social.localUser.authenticated);
-        Assert.Empty(EngineLoop.Exceptions);
-    }
-
     // Job 31: notifications are scheduled at login, on a life spent and on a task build.
     [Fact]
     public void NotificationsAreScheduledOnALifeSpentATaskBuildAndLogin()

@@ -27,19 +27,6 @@ public class StartTests
         Assert.True(File.Exists(UserDb));
     }
 
-    [Fact]
-    public void ASecondStartReadsTheSavedCoinsBack()
-    {
-        GameHost.Launch();
-        GameManager.Instance.User.AddCash(123, TrackGotSource.PassLevel);
-        EngineLoop.Quit();
-
-        GameHost.Relaunch();
-
-        Assert.False(GameManager.Instance.NewInstallUser);
-        Assert.Equal(CommonConfig.initCash + 123, GameManager.Instance.User.Cash);
-    }
-
     // Job 5: offline, the sync of a change fails and leaves it marked unsynced; a pause saves it, and the next start
     // reads it back with the mark.
     [Fact]
@@ -60,6 +47,7 @@ public class StartTests
         Assert.True(File.Exists(UserDb));
         GameHost.Relaunch();
 
+        Assert.False(GameManager.Instance.NewInstallUser);
         Assert.Equal(CommonConfig.initCash + 77, GameManager.Instance.User.Cash);
         Assert.True(GameManager.Instance.User.SyncIsDirty);
         Assert.Empty(EngineLoop.Exceptions);
