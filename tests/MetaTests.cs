@@ -124,7 +124,8 @@ public class MetaTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // Job 35: without the cheat authorization the cheat overlay stays closed; behind it, the panel's buttons act.
+    // Job 35: without the cheat authorization the cheat overlay stays closed; behind it, the overlay's button opens the
+    // panel, whose command buttons act.
     [Fact]
     public void TheCheatPanelStaysClosedWithoutAuthorizationAndActsBehindIt()
     {
@@ -132,14 +133,15 @@ public class MetaTests
         Assert.False(GameManager.Instance.IsCheat);
         Cheat.Current.ShowView = true;
         Assert.False(Cheat.Current.gameObject.activeSelf);
-        Assert.Null(UnityEngine.Object.FindObjectOfType<CheatPanel>());
+        Assert.Null(HostInput.Find("Cheat/CheatPanel"));
 
-        CheatPanel panel = (CheatPanel)Placeholder.AddComponent(new GameObject("CheatPanel"), typeof(CheatPanel));
-        panel.userTimeText.placeholder = new GameObject("placeholder").AddComponent<Text>();
-        EngineLoop.Run(2);
+        BehindTheCheck();
+        GameHost.Click("Cheat/CheatPanel");
+        CheatPanel panel = UnityEngine.Object.FindObjectOfType<CheatPanel>();
+        Assert.True(panel.gameObject.activeInHierarchy);
         int cash = GameManager.Instance.User.Cash;
-        Press(panel, "+10000 Cash");
-        Press(panel, "SPEED_UP");
+        GameHost.Click(Command("+10000 Cash"));
+        GameHost.Click(Command("SPEED_UP"));
 
         Assert.StartsWith("Time:", panel.timeText.text);
         Assert.Equal(cash + 10000, GameManager.Instance.User.Cash);
@@ -147,14 +149,19 @@ public class MetaTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // A panel button as the panel makes it: a button whose child's text is the command.
-    static void Press(CheatPanel panel, string label)
+    // The state that the cheat authorization sets when a grant checks out (none does here), then the overlay's
+    // refresh, as the game's start does after reading the grant.
+    internal static void BehindTheCheck()
     {
-        GameObject button = new GameObject("button");
-        GameObject text = new GameObject("text");
-        text.transform.SetParent(button.transform);
-        text.AddComponent<Text>().text = label;
-        panel.onButtonClick(button);
+        typeof(ValsaZo).GetField("_authorized", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .SetValue(ValsaZo.Instance, true);
+        Cheat.Current.UpdateActive();
+    }
+
+    // The cheat panel's button of that command, by its label.
+    static GameObject Command(string label)
+    {
+        return HostInput.ActiveObjects().Single(go => go.name == "Command(Clone)" && go.GetComponentInChildren<Text>().text == label);
     }
 
     // Job 37: the simple HTTP server lists persistentDataPath, serves a file, takes an upload and answers 404

@@ -49,6 +49,12 @@ namespace LevelEditor
             return template;
         }
 
+        // A palette button's pick: strokes paint an element of that type (by its ElementType name).
+        public void SelectElementBrush(string elementType)
+        {
+            SelectBrush<LEElement>().SetData((ElementType)Enum.Parse(typeof(ElementType), elementType));
+        }
+
         // Strokes add or delete cells.
         public void SelectCellBrush()
         {

@@ -6,7 +6,8 @@ namespace QuabeRex
 {
 	/// <summary>
 	/// The cheat authorization. This build holds no key to check a grant with, so nothing
-	/// authorizes: Authorized stays false and listeners are never told of a change.
+	/// authorizes: _authorized (what a checked grant would set) stays false and listeners are
+	/// never told of a change.
 	/// </summary>
 	public class ValsaZo : MonoBehaviour
 	{
@@ -21,9 +22,11 @@ namespace QuabeRex
 
 		public string UserId { get; set; }
 
+		private bool _authorized;
+
 		public bool Authorized
 		{
-			get { return false; }
+			get { return _authorized; }
 		}
 
 		void Awake()

@@ -14,11 +14,11 @@ public static class SceneTable
 {
     public static readonly string[] Lines =
     {
-        "LauncherScene: Main Camera#MainCamera(Camera); *Global(EventSystem); Global/LoadingTips(LoadingTips); Global/ConnectingServerCanvas(ConnectingServerCanvas); Global/HopHelpshift(HopHelpshift); Cheat(Cheat); PopupPanelManager(PopupPanelManager); GameObjectPoolManager(GameObjectPoolManager); FPSHelper(FPSHelper); Timmer(Timmer); UnityPerformanceHelper(UnityPerformanceHelper); Launcher(Launcher)",
+        "LauncherScene: Main Camera#MainCamera(Camera); *Global(EventSystem); Global/LoadingTips(LoadingTips); Global/ConnectingServerCanvas(ConnectingServerCanvas); Global/HopHelpshift(HopHelpshift); Cheat(Cheat); PopupPanelManager(PopupPanelManager); GameObjectPoolManager(GameObjectPoolManager); FPSHelper(FPSHelper); Timmer(Timmer); UnityPerformanceHelper(UnityPerformanceHelper); Launcher(Launcher); Cheat/CheatPanel(Button=Cheat.OnButtonCheatClick); Cheat/LevelEditor(Button=Cheat.OnButtonLevelEditorClick)",
         "MapScene: MapUI(Canvas); MapUI/UserInfo(UserInfo); MapUI/MapUINormal(MapUINormal); MapUI/MapUINormal/Content/Home(ButtonHome, Button=ButtonHome.OnClick, Button=MapUINormal.OnHomeClick); MapUI/MapUINormal/Content/Play(Button=MapUINormal.OnPlayClick); MapUI/MapUINormal/Content/CharacterInfo(Button=MapUINormal.OnCharacterInfoClick); MapUI/MapUINormal/Content/Settings(Button=PopupPanelManager.ShowSettingBox); MapUI/MapUINormal/Content/Shop(Button=PopupPanelManager.ShowDiamondShopBox); MapUI/MapUINormal/Content/Social(Button=MapUINormal.OnSocialClick); MapUI/MapUINormal/Content/MailBox(HopUIMailBoxEntry, MapMailBoxTips); MapUI/MapUIInfo/Content/MapUITask(MapUITask); MapUI/MapUIInfo/Content/MapUITask/Close(Button=MapUITask.OnCloseClick); MapUI/MapUIEditer(MapUIEditer); MapUI/MapUICharacterInfo(CanvasGroupFade, MapUICharacterInfo); MapUI/MapUICharacterInfo/Close(Button=MapUICharacterInfo.OnCloseClick); MapUI/SkinCustomizePanel(SkinCustomizePanel); MapUI/MapUISocial/Close(Button=MapUISocial.OnCloseClick); MapUI/MapUISocial(CanvasGroupFade, MapUISocial); MapUI/MapUIVisit/Back(Button=HopEnvController.FinishedVisit); MapUI/MapUIVisit(MapUIVisit); CutsceneManager(CutsceneManager); EventCutsceneTrigger(EventCutsceneTrigger); Closeup(Closeup); EditorPressProgress(EditorPressProgress); TutorialManager(TutorialManager); HopEnvController(HopEnvController); MapUI/MapButtonEntryContainer(MapButtonEntryContainer); MapUI/MapButtonEntryContainer/DailyBonus/Content(Button=HopUIDailyBonusEntry.OnClick); MapUI/MapButtonEntryContainer/DailyBonus(HopUIDailyBonusEntry); MapUI/MapButtonEntryContainer/DiamondGift/Content(Button=HopUIDiamondGiftEntry.OnClick); MapUI/MapButtonEntryContainer/DiamondGift(HopUIDiamondGiftEntry); MapUI/MapButtonEntryContainer/FeatureGift/Content(Button=FeatureGiftEntry.OnClick); MapUI/MapButtonEntryContainer/FeatureGift(FeatureGiftEntry); MapUI/MapButtonEntryContainer/FoodTruck/Content(Button=FoodTruckActivityEntry.OnClick); MapUI/MapButtonEntryContainer/FoodTruck(FoodTruckActivityEntry); MapUI/MapButtonEntryContainer/PiggyBank/Content(Button=SaveMoneyActivityEntry.OnClick); MapUI/MapButtonEntryContainer/PiggyBank(SaveMoneyActivityEntry); MapUI/MapButtonEntryContainer/Balloon/Content(HighLightButton, Button=BalloonActivityEntry.OnClick); MapUI/MapButtonEntryContainer/Balloon(BalloonActivityEntry); MapUI/MapButtonEntryContainer/Easter/Content(Button=EasterDayActivityEntry.OnClick); MapUI/MapButtonEntryContainer/Easter/Content/EggCounter(EasterDayActivityEntryEggCounter); MapUI/MapButtonEntryContainer/Easter(EasterDayActivityEntry)",
         "LoadingScene: Main Camera#MainCamera(Camera); LoadingScene(LoadingScene)",
         "LevelScene: GridCamera#MainCamera(Camera, GridCamera, CameraShake); LevelUI(Canvas); LevelUI/UserInfo(UserInfo); LevelUI/LevelTopBar(LevelTopBar); LevelUI/SettingsBar(SettingsBar); LevelUI/Props/Spoon(LevelPropButton, Button=LevelPropButton.OnClick); LevelUI/Props/ColorBomb(LevelPropButton, Button=LevelPropButton.OnClick); LevelUI/Props/Cross(LevelPropButton, Button=LevelPropButton.OnClick); LevelUI/Props/Add5Moves(LevelPropButton, Button=LevelPropButton.OnClick); EffectController(EffectController); AnimCurveManager(AnimCurveManager); LevelRobot(LevelRobot); LevelController(LevelController)",
-        "LevelEditorScene: Main Camera#MainCamera(Camera); LevelEditorUI(Canvas); LevelEditorUI/UserInfo(UserInfo); LevelEditorController(LEAssets, OperationManager, PropertyViewManager, LECellViewManager, LevelEditorController)",
+        "LevelEditorScene: Main Camera#MainCamera(Camera); LevelEditorUI(Canvas); LevelEditorUI/UserInfo(UserInfo); LevelEditorController(LEAssets, OperationManager, PropertyViewManager, LECellViewManager, LevelEditorController); LevelEditorUI/Palette/Cells(Button=OperationManager.SelectCellBrush); LevelEditorUI/Palette/Jelly(Button=OperationManager.SelectElementBrush:Jelly); LevelEditorUI/Palette/CupCake(Button=OperationManager.SelectElementBrush:CupCake); LevelEditorUI/Save(Button=LevelEditorController.SaveLevel); LevelEditorUI/Test(Button=LevelEditorController.TestLevel)",
     };
 
     // The prefabs whose components the scripts look up, one line each: a path prefix, then the root's components, then
@@ -48,7 +48,8 @@ public static class SceneTable
         "Popup/BalloonCollectPromptAddFive: BalloonCollectPromptAddFive; Play(Button=BalloonCollectPromptAddFive.KeepPlaying); Close(Button=BalloonCollectPromptAddFive.OnClose)",
         "Popup/CharacterInfoPanel: CharacterInfoPanel; Close(Button=CharacterInfoPanel.OnClose)",
         "CharacterInfoHead/HeadPrefab: CharacterInfoHeadIcon, Button=CharacterInfoHeadIcon.OnClick",
-        "Popup/CheatPanel: CheatPanel; Close(Button=CheatPanel.OnClose)",
+        "Popup/CheatPanel: CheatPanel; Close(Button=CheatPanel.OnClose); Commands(CheatPanel.bg); Command(Button=CheatPanel.onButtonClick:self, CheatPanel._cheatButton); Command/Label(Text); UserTime(InputField, CheatPanel.userTimeText); UserTime/Placeholder(Text, InputField._placeholder)",
+        "ErrorBox: ErrorBox; Close(Button=ErrorBox.Hide)",
         "Popup/CoinSaleGiftBoxPop: CoinSaleGiftBoxPop; Buttons(CoinSaleGiftBoxPop.ButtonContent); Buttons/Buy(Button=CoinSaleGiftBoxPop.Purchase); Close(Button=CoinSaleGiftBoxPop.Close)",
         "Popup/CoinSaleFeatureGiftBoxPop: CoinSaleFeatureGiftBoxPop; Buttons(CoinSaleFeatureGiftBoxPop.ButtonContent); Buttons/Buy(Button=CoinSaleFeatureGiftBoxPop.Purchase); Close(Button=CoinSaleFeatureGiftBoxPop.Close)",
         "Popup/EnergyBox: EnergyBox; Full(EnergyBox.fullView); Full/Send(Button=EnergyBox.OnSendFriends, EnergyBox.fullSendButton); Countdown(EnergyBox.countdownView); Countdown/Buy(Button=EnergyBox.OnBuy); Countdown/Ask(Button=EnergyBox.OnAskFriends, EnergyBox.countdownAskButton); Close(Button=EnergyBox.OnClose)",
@@ -169,6 +170,8 @@ public static class SceneTable
                 truck.giftBoxIcons[i].SetActive(false);
             }
         }
+        if (prefab.GetComponents<CheatPanel>().Length > 0) // its command button is a hidden template, copied for each command
+            prefab.transform.Find("Command").gameObject.SetActive(false);
         foreach (UILevelReward reward in prefab.GetComponents<UILevelReward>()) // the coin counter's group, hidden once the coins fly
             reward.LabelCoinReward = reward.transform.Find("CoinReward/Coin/LabelCoinReward").GetComponent<UnityEngine.UI.Text>();
         foreach (MapBirdPoint point in prefab.GetComponentsInChildren<MapBirdPoint>(true))
@@ -260,7 +263,7 @@ public static class SceneTable
 
     // An inspector wiring of a scene or prefab part: "Button=Type.Method" (the button's onClick), "Toggle=Type.Method"
     // (the toggle's change, given the new value if the method takes it), both to the Type on the part or above it, or
-    // else to the live one when clicked; "Button=Type.Method:value" calls it with that fixed argument; "Type.field":
+    // else to the live one when clicked; "Button=Type.Method:value" calls it with that fixed argument (":self" the part itself); "Type.field":
     // that field of the Type above holds the part (or its component of the field's type).
     private static void Wire(GameObject go, string entry)
     {
@@ -301,7 +304,7 @@ public static class SceneTable
             ev = go.GetComponent<UnityEngine.UI.Button>().onClick;
             method = Array.Find(type.GetMethods(flags), m => m.Name == member && m.GetParameters().Length == 1);
             if (method != null)
-                arguments = new[] { Convert.ChangeType(argument, method.GetParameters()[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) };
+                arguments = new[] { argument == "self" ? go : Convert.ChangeType(argument, method.GetParameters()[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) };
         }
         else if (entry.Substring(0, equals).Trim() == "Toggle")
         {

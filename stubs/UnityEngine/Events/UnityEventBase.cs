@@ -36,13 +36,13 @@ namespace UnityEngine.Events
             _persistentCalls.Add(new PersistentCall { target = target, targetType = targetType, method = method, arguments = arguments });
         }
 
-        // A copy for Instantiate: the persistent calls, with targets inside the copied hierarchy pointed at the copies;
+        // A copy for Instantiate: the persistent calls, with targets (and object arguments) inside the copied hierarchy pointed at the copies;
         // no runtime listeners, as in Unity.
         internal UnityEventBase CopyPersistent(Func<Object, Object> remap)
         {
             UnityEventBase copy = (UnityEventBase)Activator.CreateInstance(GetType());
             foreach (PersistentCall call in _persistentCalls)
-                copy._persistentCalls.Add(new PersistentCall { target = ReferenceEquals(call.target, null) ? null : remap(call.target), targetType = call.targetType, method = call.method, arguments = call.arguments });
+                copy._persistentCalls.Add(new PersistentCall { target = ReferenceEquals(call.target, null) ? null : remap(call.target), targetType = call.targetType, method = call.method, arguments = call.arguments == null ? null : Array.ConvertAll(call.arguments, a => a is Object o ? remap(o) : a) });
             return copy;
         }
 
