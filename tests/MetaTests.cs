@@ -221,27 +221,137 @@ public class MetaTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // Job 39: each developer test behaviour runs its Start, Update and input paths.
+    // Job 39: each developer test behaviour does what it shows, from the frame loop's messages (Update, OnGUI), the
+    // pointer's OnMouse* messages and clicks, keys, and presses of its OnGUI buttons.
     [Fact]
-    public void TheDeveloperTestBehavioursRun()
+    public void TheDeveloperTestBehavioursDoWhatTheyShow()
     {
         GameHost.Launch();
-        Type[] types = { typeof(AnimationTest), typeof(BesizePathTest), typeof(TestMouseEvent), typeof(TestSerializable),
-            typeof(TestUIButton), typeof(TrailTest), typeof(TrailTest2), typeof(testFloorAnim), typeof(SkeletonAnimationTest),
-            typeof(SkeletonGraphicTest), typeof(CurveTaget), typeof(DetectLeaks) };
-        foreach (Type t in types)
-            Placeholder.AddComponent(new GameObject(t.Name), t);
-        EngineLoop.Run(5);
+        List<string> logs = new List<string>();
+        Application.logMessageReceived += (text, stack, type) => logs.Add(text);
 
-        GameHost.Click(new GameObject("tap"));
+        AnimationTest anim = Add<AnimationTest>();
+        anim.aniCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1000f, 1f));
+        EngineLoop.Run(2);
+        Assert.True(anim.transform.localPosition.y > 0f);
+        Assert.Equal(anim.aniCurve.Evaluate(Time.time) * 500f, anim.transform.localPosition.y, 3);
+
+        // A left click flies the Bezier target and the trail to the clicked point; TrailTest2 draws nothing.
+        BesizePathTest bezier = Add<BesizePathTest>();
+        TrailTest trail = Add<TrailTest>();
+        TrailTest2 trail2 = Add<TrailTest2>();
+        Transform trail2Trail = (Transform)typeof(TrailTest2).GetField("trail", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(trail2);
+        GameObject point = new GameObject("point");
+        point.transform.position = new Vector3(3f, 2f, 0f);
+        EngineLoop.Run(1);
+        GameHost.Click(point);
+        Assert.True(Vector3.Distance(new Vector3(3f, 2f, 0f), bezier.endTF.position) < 0.01f);
+        EngineLoop.RunSeconds(1f);
+        Transform trailTrail = (Transform)typeof(TrailTest).GetField("trail", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(trail);
+        Assert.True(Vector3.Distance(new Vector3(3f, 2f, 0f), bezier.targetTF.position) < 0.01f);
+        Assert.True(Vector3.Distance(new Vector3(3f, 2f, 0f), trailTrail.localPosition) < 0.01f);
+        Assert.NotEqual(Quaternion.identity, trailTrail.localRotation);
+        Assert.Equal(Vector3.zero, trail2Trail.localPosition);
+
+        // OnMouseUpAsButton: only a release over the collider the press began on.
+        TestMouseEvent mouse = Add<TestMouseEvent>();
+        mouse.gameObject.AddComponent<BoxCollider2D>();
+        EngineLoop.Run(1);
+        HostInput.Down(mouse.gameObject);
+        HostInput.Up(point);
+        Assert.DoesNotContain("mouse click: TestMouseEvent", logs);
+        GameHost.Click(mouse.gameObject);
+        Assert.Single(logs, "mouse click: TestMouseEvent");
+
+        // The swap types of combo pairs, then four delayed calls, one a second.
+        Add<TestSerializable>();
+        EngineLoop.Run(1);
+        Assert.Contains(">>>1: None, Normal, Striped_Normal, Dye, Dye", logs);
+        Assert.Contains(">>>2: Square_Normal, Square_Normal, Square_Striped, Dye, Dye", logs);
+        EngineLoop.RunSeconds(4.5f);
+        Assert.Equal(new[] { "i is  0", "i is  1", "i is  2", "i is  3" }, logs.Where(l => l.StartsWith("i is")));
+
+        // The button's click plays the blank ice layer on the Spine animation under its object.
+        TestUIButton uiButton = Add<TestUIButton>();
+        GameObject iceLayer = new GameObject("ice");
+        iceLayer.transform.SetParent(uiButton.obj.transform);
+        Spine.Unity.SkeletonAnimation ice = iceLayer.AddComponent<Spine.Unity.SkeletonAnimation>();
+        uiButton.gameObject.AddComponent<Button>().onClick.AddListener(uiButton.OnClick);
+        EngineLoop.Run(1);
+        GameHost.Click(uiButton.gameObject);
+        Assert.Equal("IceLayer1_blank", ice.AnimationName);
+
+        // Key A lays the floor blocks in square shells (3 rows: 1 + 3 + 5), key B colours them red one by one.
+        testFloorAnim floor = Add<testFloorAnim>();
+        floor.RowNum = 3;
+        floor.LineNum = 2;
+        EngineLoop.Run(1);
         foreach (KeyCode key in new[] { KeyCode.A, KeyCode.B })
         {
             HostInput.Key(key, true);
             EngineLoop.Run(1);
             HostInput.Key(key, false);
         }
-        EngineLoop.Run(30);
+        Assert.Equal(9, floor.floorBlocks.Count);
+        Assert.Equal(Color.red, floor.floorBlocks[0].GetComponent<SpriteRenderer>().color);
+        Assert.NotEqual(Color.red, floor.floorBlocks[5].GetComponent<SpriteRenderer>().color);
+        EngineLoop.RunSeconds(1f);
+        Assert.All(floor.floorBlocks, b => Assert.Equal(Color.red, b.GetComponent<SpriteRenderer>().color));
 
+        // The Spine test overlays: a button per skin and animation; ClearTracks empties the track, Anim_<name> plays it.
+        GameObject spine = new GameObject("spine");
+        Spine.Unity.SkeletonAnimation skeleton = spine.AddComponent<Spine.Unity.SkeletonAnimation>();
+        skeleton.AnimationName = "idle";
+        spine.AddComponent<SkeletonAnimationTest>();
+        EngineLoop.Run(2);
+        Assert.Contains("[Skin_default]", HostInput.GuiControls);
+        PressGui("ClearTracks");
+        Assert.Null(skeleton.AnimationState.GetCurrent(0));
+        PressGui("Anim_idle");
+        Assert.Equal("idle", skeleton.AnimationState.GetCurrent(0).Animation.Name);
+        UnityEngine.Object.Destroy(spine);
+        GameObject graphicObject = new GameObject("graphic");
+        Spine.Unity.SkeletonGraphic graphic = graphicObject.AddComponent<Spine.Unity.SkeletonGraphic>();
+        graphic.AnimationState.SetAnimation(0, "walk", true);
+        graphicObject.AddComponent<SkeletonGraphicTest>();
+        EngineLoop.Run(2);
+        PressGui("ClearTracks");
+        Assert.Null(graphic.AnimationState.GetCurrent(0));
+        PressGui("Anim_Clear_walk");
+        Assert.Equal("walk", graphic.AnimationState.GetCurrent(0).Animation.Name);
+        UnityEngine.Object.Destroy(graphicObject);
+
+        // Play launches a copy of the flying prefab under a new parent in the holder, on the first path, mirrored.
+        CurveTaget curve = Add<CurveTaget>();
+        curve.perfabs.AddComponent<iTweenEvent>();
+        curve.tar.transform.position = new Vector3(2f, 1f, 0f);
+        EngineLoop.Run(1);
+        PressGui("Play");
+        Assert.Equal(1, curve.holder.transform.childCount);
+        iTweenEvent flight = curve.holder.transform.GetChild(0).GetComponentInChildren<iTweenEvent>();
+        Assert.True(flight.IsPlaying);
+        Assert.Equal("flying_path1", flight.Values["path"]);
+        Assert.Equal(new Vector3(-2f, -1f, 0f), flight.TargetPos);
+        Assert.True(flight.Reflect);
+        UnityEngine.Object.Destroy(curve.gameObject);
+
+        // The count of live objects by type, most first.
+        Add<DetectLeaks>();
+        EngineLoop.Run(2);
+        Assert.Contains("DetectLeaks: 1", HostInput.GuiControls);
+        Assert.StartsWith("UnityEngine.GameObject: ", HostInput.GuiControls[0]);
         Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    static T Add<T>() where T : Component
+    {
+        return (T)Placeholder.AddComponent(new GameObject(typeof(T).Name), typeof(T));
+    }
+
+    // An OnGUI button pressed by its label, as the player does, then a frame for its OnGUI to answer.
+    static void PressGui(string label)
+    {
+        Assert.True(HostInput.PressGui(label), "no OnGUI button " + label);
+        EngineLoop.Run(1);
     }
 }

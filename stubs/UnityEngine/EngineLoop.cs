@@ -1,6 +1,6 @@
 // Part of the Unity stand-in (UnityEngine): the host's frame loop that tests and the player call.
-// Each frame: scene loads, Start, FixedUpdate, Update, Invoke timers, coroutines, LateUpdate, end-of-frame coroutines,
-// then Destroy. The scripts' messages (Awake, OnEnable, Start, Update, ...) are called by reflection, as the engine does;
+// Each frame: scene loads, Start, FixedUpdate, Update, Invoke timers, coroutines, LateUpdate, OnGUI (the immediate-mode
+// GUI, see HostInput), end-of-frame coroutines, then Destroy. The scripts' messages (Awake, OnEnable, Start, Update, ...) are called by reflection, as the engine does;
 // an exception thrown by one is logged through Debug.LogException and the loop goes on.
 using System;
 using System.Collections;
@@ -52,6 +52,8 @@ namespace UnityEngine
             RunTimers();
             RunCoroutines(false);
             Dispatch("LateUpdate");
+            Dispatch("OnGUI");
+            HostInput.EndGui();
             RunCoroutines(true);
             Object.FlushPendingDestroys();
             Input.EndFrame();
@@ -335,6 +337,14 @@ namespace UnityEngine
                 if (mb._started && !mb._destroyed && mb.isActiveAndEnabled)
                     Send(mb, message);
             s_behaviours.RemoveAll(b => b._destroyed);
+        }
+
+        // A message to the active scripts on one object (the pointer's OnMouse* messages).
+        internal static void SendTo(GameObject go, string message)
+        {
+            foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+                if (mb._awoken && mb.isActiveAndEnabled)
+                    Send(mb, message);
         }
 
         private static void Broadcast(string message, object arg)

@@ -1,4 +1,5 @@
-// Stand-in for Unity's GUI (UnityEngine): the immediate-mode GUI gets no input here, so no button is pressed.
+// Stand-in for Unity's GUI (UnityEngine): the immediate-mode GUI draws nothing; a button answers true in the frame
+// after the host presses its label (HostInput.PressGui).
 namespace UnityEngine
 {
     public static class GUI
@@ -12,7 +13,7 @@ namespace UnityEngine
 
         public static bool Button(Rect position, string text)
         {
-            return false;
+            return HostInput.GuiButton(text);
         }
     }
 }

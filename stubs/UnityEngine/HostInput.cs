@@ -1,6 +1,7 @@
 // Part of the Unity stand-in (UnityEngine): the host's pointer and key input, delivered as Unity's EventSystem does
 // (IPointerDown/Up/Click and drag handlers on the object or its nearest parent that has one, e.g. Button.onClick,
-// EventTriggerListener) and as state for scripts that poll Input (mouse button 0, one touch, keys).
+// EventTriggerListener), as the OnMouse* messages to the scripts on an object with a collider, as state for scripts that
+// poll Input (mouse button 0, one touch, keys), and as a press of an immediate-mode GUI button (GUI.Button) by its label.
 // Each call acts now; the caller runs frames in between (see the player).
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
@@ -14,6 +15,16 @@ namespace UnityEngine
         private static bool s_dragged;
         private static Vector2 s_position;
         private static GameObject s_over;
+        private static GameObject s_mouseDown;
+        private static List<string> s_guiDrawing = new List<string>();
+        private static List<string> s_guiDrawn = new List<string>();
+        private static string s_guiPress;
+
+        // What the scripts' OnGUI drew in the last frame: labels, and buttons as "[label]".
+        public static IList<string> GuiControls
+        {
+            get { return s_guiDrawn; }
+        }
 
         // The object the pointer was last put down or up on: it stays over it, as a mouse does (EventSystem asks).
         public static GameObject Over
@@ -85,7 +96,10 @@ namespace UnityEngine
 
         public static void Down(GameObject go)
         {
-            s_over = go;
+            MouseOver(go);
+            s_mouseDown = HasCollider(go) ? go : null;
+            if (s_mouseDown != null)
+                EngineLoop.SendTo(go, "OnMouseDown");
             s_position = ScreenPosition(go);
             SetPointer(true, TouchPhase.Began, Vector2.zero);
             PointerEventData data = NewData(Vector2.zero);
@@ -107,6 +121,8 @@ namespace UnityEngine
             }
             s_dragged = true;
             s_position += delta;
+            if (s_mouseDown != null)
+                EngineLoop.SendTo(s_mouseDown, "OnMouseDrag");
             SetPointer(true, TouchPhase.Moved, delta);
             PointerEventData data = NewData(delta);
             Execute<IDragHandler>(s_dragging, h => h.OnDrag(data));
@@ -116,7 +132,13 @@ namespace UnityEngine
         // when the click handler over go is the pressed one.
         public static void Up(GameObject go)
         {
-            s_over = go;
+            MouseOver(go);
+            GameObject mouseDown = s_mouseDown;
+            s_mouseDown = null;
+            if (mouseDown != null)
+                EngineLoop.SendTo(mouseDown, "OnMouseUp");
+            if (mouseDown != null && mouseDown == go)
+                EngineLoop.SendTo(go, "OnMouseUpAsButton");
             SetPointer(false, TouchPhase.Ended, Vector2.zero);
             PointerEventData data = NewData(Vector2.zero);
             GameObject pressed = s_pressed;
@@ -134,6 +156,54 @@ namespace UnityEngine
                 Execute<IPointerClickHandler>(pressed, h => h.OnPointerClick(data));
             }
             s_dragged = false;
+        }
+
+        // The pointer moves onto go: OnMouseExit on the collider it leaves, OnMouseEnter on the one it meets.
+        private static void MouseOver(GameObject go)
+        {
+            if (s_over != go && s_over != null && HasCollider(s_over))
+                EngineLoop.SendTo(s_over, "OnMouseExit");
+            if (s_over != go && go != null && HasCollider(go))
+                EngineLoop.SendTo(go, "OnMouseEnter");
+            s_over = go;
+        }
+
+        // Unity sends the OnMouse* messages to an object that the pointer's ray hits: one with a collider.
+        private static bool HasCollider(GameObject go)
+        {
+            return go.GetComponents<Collider>().Length + go.GetComponents<Collider2D>().Length > 0;
+        }
+
+        // Presses the OnGUI button of that label drawn in the last frame: in the next frame's OnGUI it answers true
+        // (the first one drawn with the label). False when no such button was drawn.
+        public static bool PressGui(string label)
+        {
+            if (!s_guiDrawn.Contains("[" + label + "]"))
+                return false;
+            s_guiPress = label;
+            return true;
+        }
+
+        internal static bool GuiButton(string text)
+        {
+            s_guiDrawing.Add("[" + text + "]");
+            if (text != s_guiPress)
+                return false;
+            s_guiPress = null;
+            return true;
+        }
+
+        internal static void GuiLabel(string text)
+        {
+            s_guiDrawing.Add(text);
+        }
+
+        // The end of a frame's OnGUI pass: what it drew is kept for the screen, an unanswered press is dropped.
+        internal static void EndGui()
+        {
+            s_guiDrawn = s_guiDrawing;
+            s_guiDrawing = new List<string>();
+            s_guiPress = null;
         }
 
         public static void Key(KeyCode key, bool pressed)
@@ -205,6 +275,10 @@ namespace UnityEngine
             s_dragged = false;
             s_position = Vector2.zero;
             s_over = null;
+            s_mouseDown = null;
+            s_guiDrawing = new List<string>();
+            s_guiDrawn = new List<string>();
+            s_guiPress = null;
         }
     }
 }
