@@ -147,6 +147,11 @@ public class MetaTests
         Assert.Equal(cash + 10000, GameManager.Instance.User.Cash);
         Assert.Equal(2f, Time.timeScale);
         Assert.Empty(EngineLoop.Exceptions);
+
+        // Behind the check an exception shows in the error box: an editor version that is no number.
+        GameHost.Click(Command("Set Editor Version"));
+        Assert.IsType<FormatException>(Assert.Single(EngineLoop.Exceptions));
+        Assert.StartsWith("FormatException:", ErrorBox.current.textError.text);
     }
 
     // The state that the cheat authorization sets when a grant checks out (none does here), then the overlay's
