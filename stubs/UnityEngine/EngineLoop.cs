@@ -48,6 +48,7 @@ namespace UnityEngine
                 s_fixedTime -= Time.fixedDeltaTime;
                 Dispatch("FixedUpdate");
             }
+            HostInput.MouseFrame();
             Dispatch("Update");
             RunTimers();
             RunCoroutines(false);

@@ -121,8 +121,6 @@ namespace UnityEngine
             }
             s_dragged = true;
             s_position += delta;
-            if (s_mouseDown != null)
-                EngineLoop.SendTo(s_mouseDown, "OnMouseDrag");
             SetPointer(true, TouchPhase.Moved, delta);
             PointerEventData data = NewData(delta);
             Execute<IDragHandler>(s_dragging, h => h.OnDrag(data));
@@ -166,6 +164,15 @@ namespace UnityEngine
             if (s_over != go && go != null && HasCollider(go))
                 EngineLoop.SendTo(go, "OnMouseEnter");
             s_over = go;
+        }
+
+        // Each frame, before Update: OnMouseOver on the collider under the pointer, OnMouseDrag on the one pressed.
+        internal static void MouseFrame()
+        {
+            if (s_over && HasCollider(s_over))
+                EngineLoop.SendTo(s_over, "OnMouseOver");
+            if (s_mouseDown)
+                EngineLoop.SendTo(s_mouseDown, "OnMouseDrag");
         }
 
         // Unity sends the OnMouse* messages to an object that the pointer's ray hits: one with a collider.
