@@ -1,11 +1,9 @@
 /// <summary>
-/// Holds the level's generation weights for the automatic player.
+/// The automatic player: it is told of a level's generation weights, which the engine reads from the level model.
 /// </summary>
 public class AI
 {
     private static AI s_instance;
-
-    private LevelGenerateWeightModel _levelGenerate;
 
     public static AI Instance
     {
@@ -21,6 +19,5 @@ public class AI
 
     public void SetLevelGenerate(LevelGenerateWeightModel model)
     {
-        _levelGenerate = model;
     }
 }

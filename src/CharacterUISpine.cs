@@ -8,11 +8,8 @@ public class CharacterUISpine : MonoBehaviour
 {
     public SkeletonGraphic skeletonGraphic;
 
-    public string SkeletonName { get; private set; }
-
     public void UpdateView(string skeletonName, string animName, bool loop)
     {
-        SkeletonName = skeletonName;
         skeletonGraphic.AnimationState.SetAnimation(0, animName, loop);
     }
 }

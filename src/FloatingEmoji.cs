@@ -8,9 +8,6 @@ public class FloatingEmoji : MonoBehaviour
 {
     private const string PrefabPath = "Map/FloatingEmoji";
 
-    public FloatEmojiType EmojiType { get; private set; }
-    public bool Loop { get; private set; }
-
     private float _delay;
     private float _timeLeft;
     private bool _hided = true;
@@ -30,8 +27,6 @@ public class FloatingEmoji : MonoBehaviour
 
     public void Show(FloatEmojiType type, float showTime, Vector3 offset, float delay, bool loop)
     {
-        EmojiType = type;
-        Loop = loop;
         transform.localPosition = offset;
         _delay = delay;
         _timeLeft = showTime;

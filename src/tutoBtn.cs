@@ -28,7 +28,6 @@ public class tutoBtn : MonoBehaviour, IPointerDownHandler
     public Action onBottomPanelClick;
 
     private TutorLayer _layer;
-    private int _maskType;
     private bool _handMoving;
     private Vector3 _handFrom;
     private Vector3 _handTo;
@@ -73,10 +72,9 @@ public class tutoBtn : MonoBehaviour, IPointerDownHandler
         MaskLayer.SetActive(visible);
     }
 
-    // The step's isMask value (0: no mask).
+    // The step's isMask value (0: no mask): each value's mask is the prefab's art.
     public void SetMaskSize(int maskType)
     {
-        _maskType = maskType;
     }
 
 

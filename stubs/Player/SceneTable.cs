@@ -72,6 +72,7 @@ public static class SceneTable
         "Popup/TaskUpdateShow: TaskUpdateShow; OK(Button=TaskUpdateShow.ConfirmUpdate, TaskUpdateShow.btn_ok)",
         "Popup/TimeSpeedUpBox: TimeSpeedUpBox; Building(TimeSpeedUpBox.buildingView); Building/SpeedUp(Button=TimeSpeedUpBox.OnSpeedUp); Finished(TimeSpeedUpBox.finishedView); Close(Button=TimeSpeedUpBox.OnClose)",
         "Popup/UserSyncChooseBox: UserSyncChooseBox; Local(Button=UserSyncChooseBox.OnLocal)",
+        "Tutor/TutorCanvas: tutoBtn; BottomPanel(tutoBtn._bottomPanel, Button=tutoBtn.OnBottomPanelClick)",
         "UI/MailBox/MailBoxUI: MailBoxUI; Claim(Button=MailBoxUI.OnClaim); Close(Button=MailBoxUI.OnClose)",
         "Activity/EasterDay/Mapegg: MapEggManager; Egg_e_1/Collider; Egg_e_2/Collider; Egg_e_3/Collider; Egg_e_4/Collider; Egg_h_1/Collider; Egg_h_2/Collider; Egg_h_3/Collider",
         "Assets/Art/AbResources/DailyEventFoodTruck/DailyEventFoodTruck.prefab: IcecreamCar",
