@@ -39,12 +39,10 @@ public class SoundManager : MonoBehaviour
 
     public static SoundManager Instance { get; private set; }
 
-    /// <summary>
-    /// The background music chosen last, and whether it is playing (music on, not stopped).
-    /// </summary>
-    public string CurrentMusic { get; private set; }
-    public bool IsMusicPlaying { get; private set; }
-    public string LastSound { get; private set; }
+    // Music loops on its own source; effects play once each on the other. Clips are loaded by name.
+    private const string ClipFolder = "Sound/";
+    private AudioSource _music;
+    private AudioSource _effects;
 
     // Music and sound follow the current user's settings; both are on before a user exists.
     private static bool MusicEnabled
@@ -59,6 +57,9 @@ public class SoundManager : MonoBehaviour
 
     void Awake()
     {
+        _music = gameObject.AddComponent<AudioSource>();
+        _music.loop = true;
+        _effects = gameObject.AddComponent<AudioSource>();
         ModelBinder.BindProp(ModelPropKey.UserMusic.ToString(), OnMusicEnabledChanged);
     }
 
@@ -67,15 +68,24 @@ public class SoundManager : MonoBehaviour
         ModelBinder.UnbindProp(ModelPropKey.UserMusic.ToString(), OnMusicEnabledChanged);
     }
 
+    // Music switched off stops the current music; switched on, it plays again.
     private void OnMusicEnabledChanged(object enabled)
     {
-        IsMusicPlaying = CurrentMusic != null && (bool)enabled;
+        if ((bool)enabled)
+            ResumeBGMusic();
+        else
+            _music.Stop();
     }
 
+    // The music already playing goes on; another one replaces it, and plays if music is on.
     private void PlayMusic(string musicName)
     {
-        CurrentMusic = musicName;
-        IsMusicPlaying = MusicEnabled;
+        AudioClip clip = Resources.Load<AudioClip>(ClipFolder + musicName);
+        if (_music.clip == clip && _music.isPlaying)
+            return;
+        _music.Stop();
+        _music.clip = clip;
+        ResumeBGMusic();
     }
 
     /// <summary>
@@ -116,13 +126,13 @@ public class SoundManager : MonoBehaviour
     }
 
     /// <summary>
-    /// No audio is played: the last effect is recorded, while sound is on.
+    /// Plays the effect once, over any other, while sound is on.
     /// </summary>
     public void PlaySound(string soundName)
     {
         if (string.IsNullOrEmpty(soundName) || !SoundEnabled)
             return;
-        LastSound = soundName;
+        _effects.PlayOneShot(Resources.Load<AudioClip>(ClipFolder + soundName));
     }
 
     /// <summary>
@@ -321,8 +331,8 @@ public class SoundManager : MonoBehaviour
 
     public void MusicExit()
     {
-        IsMusicPlaying = false;
-        CurrentMusic = null;
+        _music.Stop();
+        _music.clip = null;
     }
 
     public void PlayLevelStartMelody()
@@ -372,7 +382,8 @@ public class SoundManager : MonoBehaviour
 
     public void ResumeBGMusic()
     {
-        IsMusicPlaying = CurrentMusic != null && MusicEnabled;
+        if (_music.clip != null && MusicEnabled && !_music.isPlaying)
+            _music.Play();
     }
 
     public void SpendCoins()
@@ -397,7 +408,7 @@ public class SoundManager : MonoBehaviour
 
     public void StopBGMusic()
     {
-        IsMusicPlaying = false;
+        _music.Stop();
     }
 
     public void UsePropColorBomb()

@@ -100,13 +100,34 @@ public class MetaTests
         GameHost.Gone<LanguageSettingBox>();
         GameHost.Gone<SettingBox>();
 
-        Assert.Equal("{0} ساعة", go.GetComponent<Text>().text);
+        Assert.Equal("\uFE94\uFECB\uFE8E\uFEB3 {0}", go.GetComponent<Text>().text); // ساعة joined, in visual order
         Assert.Equal("hello", SwearWordsConfig.Current.SwearWordsFilter_beta("hello"));
         Assert.Equal("Player", SwearWordsConfig.Current.SwearWordsFilter_beta("you idiot"));
         Assert.Empty(EngineLoop.Exceptions);
         EngineLoop.Quit();
         GameHost.Relaunch();
         Assert.Equal("ar", LangConfig.Current.CurLangCode);
+        // The lives' label "ممتلئ" (full) on the map, its letters joined, laid out right to left.
+        Assert.Equal("\uFE8A\uFEE0\uFE98\uFEE4\uFEE3", UserInfo.Current.energyPropertyView.heartCoolDown.text);
+    }
+
+    // Music switched off in the settings stops the map's music; switched on, it plays again.
+    [Fact]
+    public void MusicSwitchedOffInTheSettingsStopsTheMapMusicAndOnRestartsIt()
+    {
+        GameHost.Launch();
+        AudioSource music = SoundManager.Instance.GetComponents<AudioSource>().Single(a => a.loop);
+        Assert.True(music.isPlaying);
+        Assert.Equal("MapBGM", music.clip.name);
+
+        GameHost.Click("Settings");
+        GameHost.Click("Music");
+        Assert.False(GameManager.Instance.User.MusicEnabled);
+        Assert.False(music.isPlaying);
+        GameHost.Click("Music");
+        Assert.True(music.isPlaying);
+        Assert.Equal("MapBGM", music.clip.name);
+        Assert.Empty(EngineLoop.Exceptions);
     }
 
     // Job 34: the Adjust login milestone of the second day is sent once, on a start the day after the install.

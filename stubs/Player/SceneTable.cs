@@ -349,6 +349,7 @@ public static class SceneTable
             social.visitNeighbour.SetParent(social.itemHolder, false);
             social.visitNeighbourButton.transform.SetParent(social.visitNeighbour, false);
         }
+        if (c is UserInfo info) info.energyPropertyView.heartCoolDown.gameObject.AddComponent<UITextAutoUpdateArabic>(); // the lives' countdown label lays out its Arabic text
         if (c is GameObjectPoolManager pool)
         {
             // One (empty) pool list for each place but None, in PoolPlace order.
