@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
+using Facebook.Unity;
 using QuabeRex;
 using UnityEngine;
 
 /// <summary>
-/// Client of the Facebook SDK: login, friends, requests and pictures. No Facebook SDK is in this
-/// build, so a login attempt ends not logged in: the login state change is still announced, so
-/// the waiting UI closes.
+/// Client of the Facebook SDK: login, friends, requests and pictures. A login's end is announced
+/// whether or not it succeeded, so the waiting UI closes.
 /// </summary>
 public class FacebookHelper : MonoBehaviour
 {
@@ -55,20 +55,26 @@ public class FacebookHelper : MonoBehaviour
     }
 
     /// <summary>
-    /// Takes the login state for the current user: with no SDK session, nobody is logged in.
+    /// Takes the login state for the current user from the SDK's session.
     /// </summary>
     public void InitUserInfo()
     {
-        IsLoggedIn = false;
-        CurrFacebookId = string.Empty;
+        IsLoggedIn = FB.IsLoggedIn;
+        CurrFacebookId = IsLoggedIn ? AccessToken.CurrentAccessToken.UserId : string.Empty;
         fbIdList = null;
     }
 
     public void LogIn(SocialTrackSource source, bool fromSocialPanel = false)
     {
         Tracker.Instance.StartFbLogin(source, FBLoginTrackAction.BeginLogin);
-        MTDebug.Log("FacebookHelper: login is not available");
-        IsLoggedIn = false;
+        FB.LogInWithReadPermissions(new List<string> { "public_profile", "user_friends" }, OnLogIn);
+    }
+
+    private void OnLogIn(ILoginResult result)
+    {
+        if (!FB.IsLoggedIn)
+            MTDebug.Log("FacebookHelper: not logged in" + (result.Cancelled ? " (cancelled)" : ": " + result.Error));
+        InitUserInfo();
         ModelBinder.OnPropChanged(ModelPropKey.FacebookLoginLogout.ToString(), IsLoggedIn);
     }
 
@@ -77,6 +83,7 @@ public class FacebookHelper : MonoBehaviour
         if (!IsLoggedIn)
             return;
         Tracker.Instance.FacebookLogout(CurrFacebookId, source);
+        FB.LogOut();
         IsLoggedIn = false;
         CurrFacebookId = string.Empty;
         fbIdList = null;
@@ -91,17 +98,21 @@ public class FacebookHelper : MonoBehaviour
     }
 
     /// <summary>
-    /// Sends an app request to the friends; false when it could not be sent.
+    /// Sends an app request (the action's key as its data) to the friends; false when it was not
+    /// sent.
     /// </summary>
     public void RequestFriends(List<string> friendIds, string key, Action<bool> onResult)
     {
-        if (onResult != null)
-            onResult(false);
+        FB.AppRequest(key, friendIds, data: key, callback: result =>
+        {
+            if (onResult != null)
+                onResult(!result.Cancelled && string.IsNullOrEmpty(result.Error));
+        });
     }
 
     public void TrackPay(float price, string currency)
     {
-        MTDebug.Log("FacebookHelper: pay " + price + " " + currency);
+        FB.LogPurchase(price, currency);
     }
 
     public void CheckDownloadPicture()

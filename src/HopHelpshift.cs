@@ -1,8 +1,9 @@
+using Helpshift;
 using UnityEngine;
 
 /// <summary>
-/// Client of the Helpshift support SDK. No support SDK is linked in this build: the requests are
-/// logged, and reading the conversation clears the unread flag.
+/// Client of the Helpshift support SDK: the conversation with support and the FAQs. Support's
+/// unread replies are counted at start; reading the conversation clears the unread flag.
 /// </summary>
 public class HopHelpshift : MonoBehaviour
 {
@@ -15,6 +16,11 @@ public class HopHelpshift : MonoBehaviour
         Instance = this;
     }
 
+    void Start()
+    {
+        hasNewMessage = HelpshiftSdk.getInstance().getNotificationCount(false) > 0;
+    }
+
     void OnDestroy()
     {
         if (Instance == this)
@@ -24,11 +30,11 @@ public class HopHelpshift : MonoBehaviour
     public void ShowConversation()
     {
         hasNewMessage = false;
-        MTDebug.Log("HopHelpshift: ShowConversation (no support SDK)");
+        HelpshiftSdk.getInstance().showConversation();
     }
 
     public void ShowFAQs()
     {
-        MTDebug.Log("HopHelpshift: ShowFAQs (no support SDK)");
+        HelpshiftSdk.getInstance().showFAQs();
     }
 }

@@ -1,8 +1,8 @@
 using System;
 
 /// <summary>
-/// Rewarded video ads. No ad network is joined yet, so no ad is ever cached and a show request
-/// answers unwatched.
+/// Rewarded video ads, from the AppLovin network: an ad is cached when the network has one ready;
+/// a show request answers whether the ad was watched to its end.
 /// </summary>
 public class HopVideoAds
 {
@@ -23,12 +23,11 @@ public class HopVideoAds
 
     public bool IsCached()
     {
-        return false;
+        return AppLovin.IsIncentInterstitialReady();
     }
 
     public void Show(Action<bool> onFinished, string placement)
     {
-        if (onFinished != null)
-            onFinished(false);
+        AppLovin.ShowRewardedInterstitial(placement, onFinished);
     }
 }
