@@ -471,10 +471,9 @@ public class EasterDayActivityController : IActivityController
 
 	private void OnCutsceneFinished(Cutscene cutscene, CutsceneStartType startType)
 	{
-		EventManager.UnregisterEvent<Cutscene, CutsceneStartType>(CutsceneManager.CutsceneFinishEvent, OnCutsceneFinished);
-
 		if (cutscene.name == _CUTSCENE_OPEN)
 		{
+			EventManager.UnregisterEvent<Cutscene, CutsceneStartType>(CutsceneManager.CutsceneFinishEvent, OnCutsceneFinished);
 			_userModel.isOpenCutsceneFinished = true;
 			_isPlayingCutScene = false;
 			UpdateBtnStatus();
@@ -485,6 +484,7 @@ public class EasterDayActivityController : IActivityController
 		}
 		else if (cutscene.name == _CUTSCENE_CLOSE)
 		{
+			EventManager.UnregisterEvent<Cutscene, CutsceneStartType>(CutsceneManager.CutsceneFinishEvent, OnCutsceneFinished);
 			_isPlayingCutScene = false;
 			UpdateBtnStatus();
 		}

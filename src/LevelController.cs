@@ -62,6 +62,7 @@ public class LevelController : MonoBehaviour
         BuildLevel();
         PlaceStartProps();
         StartTutor();
+        Tracker.Instance.TrackLevelStart(mode, level.seedId);
     }
 
     void OnDestroy()
@@ -280,6 +281,11 @@ public class LevelController : MonoBehaviour
         GameManager gm = Singleton<GameManager>.Instance;
         UserModel user = gm.User;
         LevelStatus status = gm.CurrLevelStatus;
+        // The level's analytics; the Adjust event goes only with a level's first pass.
+        Tracker.Instance.TrackLevelEnd(levelLog);
+        Tracker.Instance.TrackLevelDetail(levelLog);
+        if (status != null && !status.IsPass && gm.AdjustHelper != null)
+            gm.AdjustHelper.FirstPassLevel(conf.id);
         if (status != null)
             status.IsPass = true;
 
@@ -297,6 +303,14 @@ public class LevelController : MonoBehaviour
         user.AddCash(coins, TrackGotSource.PassLevel);
         if (UserInfo.Current != null)
             goldDelay = UserInfo.Current.goldPropertyView.AddDelayInfo(float.MaxValue, coins, true);
+
+        // The events take the win (an egg, a food, the balloons' bombs) and the coins (the piggy bank) before the
+        // reward panel shows them; the event whose panel rides in it is told it is shown.
+        ActivityManager activities = Singleton<ActivityManager>.Instance;
+        activities.OnLevelWin();
+        activities.OnLevelComplete();
+        EventManager.ExecuteEvent<int>("LEVEL_WIN_GOT_COIN", coins);
+        activities.ShowLevelRewawrd();
 
         RewardPanelCtrl.Add(() => UILevelReward.Show(starDelay, goldDelay));
         RewardPanelCtrl.Run(gm.GotoMapScene);
@@ -334,6 +348,9 @@ public class LevelController : MonoBehaviour
     {
         PlayStep = LevelPlayStep.Ended;
         UpdateLevelLogInfo(LevelLogResult.Failed);
+        Tracker.Instance.TrackLevelEnd(levelLog);
+        Tracker.Instance.TrackLevelDetail(levelLog);
+        Singleton<ActivityManager>.Instance.OnLevelComplete();
         // A lost level costs a life.
         Singleton<GameManager>.Instance.User.EnergyStatus.ReduceEnergy(1);
         Singleton<GameManager>.Instance.GotoMapScene();

@@ -75,6 +75,8 @@ public class LevelStart : PopupPanel
     public void OnPlay()
     {
         GameManager gm = Singleton<GameManager>.Instance;
+        // The start box's answer: 1 played, 0 closed.
+        Tracker.Instance.TrackShowPlay(1);
         PopupPanelManager.Current.HideBox(this);
         if (gm.User.EnergyStatus.Energy <= 0)
         {
@@ -86,6 +88,7 @@ public class LevelStart : PopupPanel
 
     public void OnClose()
     {
+        Tracker.Instance.TrackShowPlay(0);
         Singleton<GameManager>.Instance.ClearSelectedStartProp();
         PopupPanelManager.Current.HideBox(this);
     }

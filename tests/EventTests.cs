@@ -1,5 +1,8 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading.Tasks;
 using QuabeRex;
 using QuabeRex.Utils;
 using UnityEngine;
@@ -63,6 +66,43 @@ public class EventTests
         }
     }
 
+    static bool BackOnTheMap()
+    {
+        return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "MapScene" && GameManager.Instance.CurrSceneType == SceneType.MapScene;
+    }
+
+    // The next level, from the map's play button, won: its targets are set complete before one swap (the guided one
+    // where the level guides it); the reward is tapped through back to the map, whose boxes are closed. Returns the
+    // coins won.
+    static int WinTheNextLevel()
+    {
+        GameHost.Click("Play");
+        GameHost.Click("LevelStart/Play");
+        Assert.True(EngineLoop.RunUntil(() => LevelController.Current != null && LevelController.Current.PlayStep == LevelPlayStep.Playing
+            && !LoadingTips.Instance.gameObject.activeSelf, 600));
+        LevelController lc = LevelController.Current;
+        foreach (TargetModel target in lc.level.targets)
+            target.SetCheatWin();
+        List<CellModel> guided = Singleton<TutorManager>.Instance.CtrlList;
+        SwapablePair pair = Engine.Instance.GetAllSwapablePairs(lc.level.currentGrid.activeRange).First();
+        Assert.True(guided.Count == 2 ? lc.TrySwap(guided[0], guided[1]) : lc.TrySwap(pair.activeCell, pair.passiveCell));
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<UILevelReward>() != null, 1500));
+        int coins = LevelTopBar.Current.CoinReward;
+        for (int i = 0; i < 300 && !BackOnTheMap(); i++)
+        {
+            UILevelReward reward = Object.FindObjectOfType<UILevelReward>();
+            if (reward != null)
+                GameHost.Click(reward.gameObject);
+            EngineLoop.RunSeconds(1);
+        }
+        Assert.True(BackOnTheMap());
+        EngineLoop.RunSeconds(2);
+        foreach (PopupPanel p in Object.FindObjectsOfType<PopupPanel>())
+            PopupPanelManager.Current.HideBox(p);
+        EngineLoop.RunSeconds(1);
+        return coins;
+    }
+
     static void PlayOpensTheNextLevelsStartBox(System.Action play)
     {
         play();
@@ -92,32 +132,36 @@ public class EventTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // Job 21: eggs found on the map fill the set of five, which gives unlimited lives in their own panel; the
-    // entry opens the event's panel, whose play button opens the next level's start box.
+    // Job 21: a won level adds an egg (0/5 to 1/5 on the entry), as eggs found on the map do; the fifth, from a won
+    // level, gives unlimited lives; the entry opens the event's panel, whose play button opens the next level's start box.
     [Fact]
-    public void FiveEasterEggsGiveUnlimitedLives()
+    public void EggsFromWonLevelsAndTheMapFillTheSetOfFiveWhichGivesUnlimitedLives()
     {
         StartWith("EasterDay");
         Assert.NotNull(MapEggManager.instance);
         var model = ActivityManager.Instance.GetController(ActivityType.EasterDay).GetUserModel<EasterDayActivityUserModel>();
+        Assert.Equal(0, model.eggsCount);
 
-        for (int i = 0; i < 4; i++)
+        WinTheNextLevel();
+        Assert.Equal(1, model.eggsCount);
+        Assert.Equal("<color=#009933>1</color>/5", HostInput.Find("Easter/Content/EggCounter/text").GetComponent<Text>().text);
+        for (int i = 0; i < 3; i++)
             EventManager.ExecuteEvent(EasterDayActivityController.FoundAnEggInMapEvent, Vector3.zero, "1");
         EngineLoop.RunSeconds(3);
         Assert.Equal(4, model.eggsCount);
-        EventManager.ExecuteEvent(EasterDayActivityController.FoundAnEggInMapEvent, Vector3.zero, "2");
-        EngineLoop.RunSeconds(3);
+        foreach (PopupPanel p in Object.FindObjectsOfType<PopupPanel>())
+            PopupPanelManager.Current.HideBox(p);
+        EngineLoop.RunSeconds(1);
+        WinTheNextLevel();
 
         Assert.Equal(0, model.eggsCount);
         Assert.True(GameManager.Instance.User.EnergyStatus.IsUnLimitEnergy);
-        GameHost.Shown<EasterDayActivityMapEnegyUI>().ClosePanel();
-        EngineLoop.RunSeconds(1);
         GameHost.Click("Easter/Content");
         PlayOpensTheNextLevelsStartBox(GameHost.Shown<EasterDayActivityMainUI>().PlayLevel);
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // Job 22: the food truck stands on the map; each level won adds a food; the entry opens the panel, whose
+    // Job 22: the food truck stands on the map; a level won adds a food; the entry opens the panel, whose
     // play button opens the next level's start box.
     [Fact]
     public void EachLevelWonAddsAFoodToTheFoodTruck()
@@ -126,11 +170,9 @@ public class EventTests
         var c = ActivityManager.Instance.GetController<FoodTruckActivityController>(ActivityType.DailyEvent_FoodTruck_A);
         Assert.NotNull(IcecreamCar.instance);
 
-        ActivityManager.Instance.OnLevelWin();
-        ActivityManager.Instance.OnLevelWin();
+        WinTheNextLevel();
 
-        Assert.Equal(2, c.GetUserModel<FoodTruckActivityUserModel>().foodCount);
-        Assert.True(c.ShowLevelReward());
+        Assert.Equal(1, c.GetUserModel<FoodTruckActivityUserModel>().foodCount);
         GameHost.Click("FoodTruck/Content");
         PlayOpensTheNextLevelsStartBox(GameHost.Shown<FoodTruckActivityMainUI>().PlayLevel);
         Assert.Empty(EngineLoop.Exceptions);
@@ -143,10 +185,11 @@ public class EventTests
     {
         StartWith("DailyEvent_SaveMoney");
         var c = ActivityManager.Instance.GetController<SaveMoneyActivityController>(ActivityType.DailyEvent_SaveMoney);
-        int cash = GameManager.Instance.User.Cash;
 
-        EventManager.ExecuteEvent<int>("LEVEL_WIN_GOT_COIN", 350);
-        Assert.Equal(3500, c.GetUserModel<SaveMoneyActivityUserModel>().money);
+        int coins = WinTheNextLevel();
+        Assert.True(coins > 0);
+        Assert.Equal(coins * SaveMoneyActivityController.REWARD_TIMES, c.GetUserModel<SaveMoneyActivityUserModel>().money);
+        int cash = GameManager.Instance.User.Cash;
         GameHost.Click("PiggyBank/Content");
         GameHost.Shown<SaveMoneyActivityBox>().Buy();
         EngineLoop.RunSeconds(5);
@@ -158,7 +201,8 @@ public class EventTests
     }
 
     // Job 24: the balloon event waits for its bots' names from the server; once they arrive it starts, its
-    // entry shows and opens the panel with its description and ranking; play opens the next level's start box.
+    // entry shows; a won level's bombs move the player up the ranking that the panel shows; play opens the next
+    // level's start box.
     [Fact]
     public void TheBalloonEventStartsWhenItsBotsArrive()
     {
@@ -182,13 +226,78 @@ public class EventTests
         EngineLoop.RunSeconds(1);
 
         Assert.Equal(ActivityStatus.Started, c.GetActivityStatus());
+        var model = c.GetUserModel<BalloonActivityUserModel>();
+        model.RefreshRankList();
+        int rank = model.selfRankListItemData.rank;
+        WinTheNextLevel();
+        Assert.True(model.bombCount > 0);
         GameHost.Click("Balloon/Content");
         BalloonActivityMainUI ui = GameHost.Shown<BalloonActivityMainUI>();
         ui.ShowDescUI();
         EngineLoop.Run(30);
         ui.ShowRankUI();
         EngineLoop.Run(30);
+        Assert.True(model.selfRankListItemData.rank < rank);
         PlayOpensTheNextLevelsStartBox(ui.PlayLevel);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // The level's flow reaches the tracker: the start box's play, the level's start, and its end and detail with the
+    // level's log, each posted to the tracker's server (here a listener on this machine).
+    [Fact]
+    public void AWonLevelsStartEndAndDetailAreSentToTheTracker()
+    {
+        GameHost.Launch();
+        HttpListener server = new HttpListener();
+        int port = 0;
+        for (int p = 18700; port == 0 && p < 18800; p++)
+        {
+            try
+            {
+                server = new HttpListener();
+                server.Prefixes.Add("http://127.0.0.1:" + p + "/");
+                server.Start();
+                port = p;
+            }
+            catch (HttpListenerException)
+            {
+                server.Close();
+            }
+        }
+        List<string> posted = new List<string>();
+        Task.Run(() =>
+        {
+            while (server.IsListening)
+            {
+                HttpListenerContext context;
+                try { context = server.GetContext(); } catch (HttpListenerException) { return; }
+                using (StreamReader body = new StreamReader(context.Request.InputStream))
+                    lock (posted)
+                        posted.Add(body.ReadToEnd());
+                context.Response.StatusCode = 200;
+                context.Response.Close();
+            }
+        });
+        Tracker.Instance.baseUrl = "http://127.0.0.1:" + port + "/track.do";
+        try
+        {
+            WinTheNextLevel();
+        }
+        finally
+        {
+            server.Close();
+        }
+
+        List<MTJSONObject> items;
+        lock (posted)
+            items = posted.SelectMany(json => MTJSON.Deserialize(json)["items"].list).ToList();
+        Assert.Contains(items, i => i["action"].s == "play" && i["v1"].s == "1");
+        MTJSONObject start = items.Single(i => i["action"].s == "levelStart");
+        MTJSONObject end = items.Single(i => i["action"].s == "levelEnd");
+        Assert.Equal(1, end["level"].i);
+        Assert.Equal(((int)LevelLogResult.Succ).ToString(), end["v4"].s);
+        Assert.Single(items, i => i["action"].s == "levelDetail");
+        Assert.True(items.IndexOf(start) < items.IndexOf(end));
         Assert.Empty(EngineLoop.Exceptions);
     }
 }

@@ -35,9 +35,9 @@ public static class SceneTable
         "Assets/Art/AbResources/HopEnv/Areas/BedroomPrefab/BedroomWishtree_: MapWishingTreeItem",
         "MTPurchaseManager/MTIPurchasePlatformItem: StoreBillingPlatform",
         "Popup/FoodTruckActivityMainUI: FoodTruckActivityMainUI; GiftBoxes/GiftBox0; GiftBoxes/GiftBox1; GiftBoxes/GiftBox2; GiftBoxes/GiftBox3; GiftBoxes/GiftBox4; GiftBoxes/GiftBox5; GiftBoxes/GiftBox6; GiftBoxes/GiftBox7; Play(Button=FoodTruckActivityMainUI.PlayLevel); Close(Button=FoodTruckActivityMainUI.ClosePanel)",
-        "Popup/EasterDayActivityMainUI: EasterDayActivityMainUI; Eggs/Egg1(SkeletonGraphic); Eggs/Egg2(SkeletonGraphic); Eggs/Egg3(SkeletonGraphic); Eggs/Egg4(SkeletonGraphic); Eggs/Egg5(SkeletonGraphic); Play(Button=EasterDayActivityMainUI.PlayLevel); Close(Button=EasterDayActivityMainUI.ClosePanel)",
+        "Popup/EasterDayActivityMainUI: EasterDayActivityMainUI; Eggs/Egg1(SkeletonGraphic); Eggs/Egg2(SkeletonGraphic); Eggs/Egg3(SkeletonGraphic); Eggs/Egg4(SkeletonGraphic); Eggs/Egg5(SkeletonGraphic); Play(Button=EasterDayActivityMainUI.PlayLevel); Close(Button=EasterDayActivityMainUI.ClosePanel); progressBar(ProgressBar, EasterDayActivityMainUI.progressBar)",
         "Popup/HopUIDailyBonus: HopUIDailyBonus; Cells/Day1(HopUIDailyBonusCell); Cells/Day2(HopUIDailyBonusCell); Cells/Day3(HopUIDailyBonusCell); Cells/Day4(HopUIDailyBonusCell); Cells/Day5(HopUIDailyBonusCell); Claim(Button=HopUIDailyBonus.Claim); Close(Button=HopUIDailyBonus.ClosePanel)",
-        "Popup/DiamondShopBox: DiamondShopBox; Items/Item1(DiamondShopItem); Items/Item2(DiamondShopItem); Items/Item3(DiamondShopItem); Items/Item4(DiamondShopItem); Items/Item5(DiamondShopItem); Items/Item6(DiamondShopItem); More(Button=DiamondShopBox.UnFold, DiamondShopBox.MoreBtn); Items/Item1/Buy(UIButtonStatusHandle, Button=DiamondShopItem.OnBuy); Items/Item2/Buy(UIButtonStatusHandle, Button=DiamondShopItem.OnBuy); Items/Item3/Buy(UIButtonStatusHandle, Button=DiamondShopItem.OnBuy); Items/Item4/Buy(UIButtonStatusHandle, Button=DiamondShopItem.OnBuy); Items/Item5/Buy(UIButtonStatusHandle, Button=DiamondShopItem.OnBuy); Items/Item6/Buy(UIButtonStatusHandle, Button=DiamondShopItem.OnBuy); Close(Button=DiamondShopBox.ClickClose)",
+        "Popup/DiamondShopBox: DiamondShopBox; Items/Item1(DiamondShopItem); Items/Item2(DiamondShopItem); Items/Item3(DiamondShopItem); Items/Item4(DiamondShopItem); Items/Item5(DiamondShopItem); Items/Item6(DiamondShopItem); More(Button=DiamondShopBox.UnFold, DiamondShopBox.MoreBtn); Items/Item1/Buy(UIButtonStatusHandle, Button=DiamondShopItem.OnBuy); Items/Item2/Buy(UIButtonStatusHandle, Button=DiamondShopItem.OnBuy); Items/Item3/Buy(UIButtonStatusHandle, Button=DiamondShopItem.OnBuy); Items/Item4/Buy(UIButtonStatusHandle, Button=DiamondShopItem.OnBuy); Items/Item5/Buy(UIButtonStatusHandle, Button=DiamondShopItem.OnBuy); Items/Item6/Buy(UIButtonStatusHandle, Button=DiamondShopItem.OnBuy); Close(Button=DiamondShopBox.ClickClose); Rect_Normail(RectTransform, DiamondShopBox.Rect_Normail); Rect_Normail/savingPotItem(DiamondShopItemSavePot); Rect_Normail/savingPotItem_0",
         "Popup/StarAwards: UILevelReward; CoinReward/Coin/LabelCoinReward(Text)",
         "Popup/LevelStart: LevelStart; Play(LevelStart.playButton); Close(LevelStart.closeButton); Props/ColorBomb(Prop, Button=Prop.OnClick); Props/Stripe(Prop, Button=Prop.OnClick); Props/Square(Prop, Button=Prop.OnClick); Props/Fire(Prop, Button=Prop.OnClick)",
         "Popup/AddStarBox: AddStarBox; Play(Button=AddStarBox.OnLevelButtonClick); Close(Button=AddStarBox.OnClose)",
@@ -74,6 +74,8 @@ public static class SceneTable
         "UI/MailBox/MailBoxUI: MailBoxUI; Claim(Button=MailBoxUI.OnClaim); Close(Button=MailBoxUI.OnClose)",
         "Activity/EasterDay/Mapegg: MapEggManager; Egg_e_1/Collider; Egg_e_2/Collider; Egg_e_3/Collider; Egg_e_4/Collider; Egg_h_1/Collider; Egg_h_2/Collider; Egg_h_3/Collider",
         "Assets/Art/AbResources/DailyEventFoodTruck/DailyEventFoodTruck.prefab: IcecreamCar",
+        "Assets/Art/AbResources/Activity/DailyEventBalloon/DailyEventBalloon_Map.prefab: FireBalloon",
+        "Activity/EasterDay/LvRewardsEggInfo: ; EggInfo(EasterDayActivityLvRewardUI); EggInfo/Eggs/Egg1(SkeletonGraphic); EggInfo/Eggs/Egg2(SkeletonGraphic); EggInfo/Eggs/Egg3(SkeletonGraphic); EggInfo/Eggs/Egg4(SkeletonGraphic); EggInfo/Eggs/Egg5(SkeletonGraphic)",
         "Level/Elements/: SkeletonAnimation",
         "Level/Additions/: SkeletonAnimation",
         "Level/Elements/SpineAlarmClock: ; Number(AlarmClockNumber)",
@@ -168,6 +170,25 @@ public static class SceneTable
                 truck.giftBoxIcons[i] = boxes.GetChild(i).gameObject;
                 truck.giftBoxIcons[i].SetActive(false);
             }
+        }
+        foreach (IcecreamCar car in prefab.GetComponents<IcecreamCar>()) // what the truck's and the balloon's bubbles say
+            car.sBubbleContex = new[] { "DailyEvent_FoodTruck_Bubble1", "DailyEvent_FoodTruck_Bubble2" };
+        foreach (FireBalloon balloon in prefab.GetComponents<FireBalloon>())
+            balloon.sBubbleContex = new[] { "DailyEvent_Balloon_Bubble1", "DailyEvent_Balloon_Bubble2" };
+        foreach (EasterDayActivityLvRewardUI eggInfo in prefab.GetComponentsInChildren<EasterDayActivityLvRewardUI>(true)) // its five egg slots
+            eggInfo._eggs = eggInfo.transform.Find("Eggs").GetComponentsInChildren<Spine.Unity.SkeletonGraphic>(true);
+        foreach (EasterDayActivityMainUI easter in prefab.GetComponents<EasterDayActivityMainUI>()) // its bar counts the five eggs
+            easter.progressBar.maxValue = EasterDayActivityController.MAX_EGG;
+        foreach (DiamondShopItemSavePot pot in prefab.GetComponentsInChildren<DiamondShopItemSavePot>(true))
+        {
+            // The pig's still animation for each state, and what its bubble says before and after the minimum.
+            pot.SpineName1 = SaveMoneyActivityBox.PIG_ANIM_STILL_1;
+            pot.SpineName2 = SaveMoneyActivityBox.PIG_ANIM_STILL_2;
+            pot.SpineName3 = SaveMoneyActivityBox.PIG_ANIM_STILL_3;
+            pot.SpineName4 = SaveMoneyActivityBox.PIG_ANIM_STILL_4;
+            pot.SpineName5 = SaveMoneyActivityBox.PIG_ANIM_STILL_5;
+            pot.Context1 = "DailyEvent_SaveMoney_Content1";
+            pot.Context2 = "DailyEvent_SaveMoney_Content2";
         }
         foreach (UILevelReward reward in prefab.GetComponents<UILevelReward>()) // the coin counter's group, hidden once the coins fly
             reward.LabelCoinReward = reward.transform.Find("CoinReward/Coin/LabelCoinReward").GetComponent<UnityEngine.UI.Text>();
@@ -334,6 +355,7 @@ public static class SceneTable
         if (c is MapButtonEntryContainer column) { column.inCurveAction = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(0.6f, 0f)); column.upCurveAction = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f)); } // slide from the start x to the target (the first 60% is read), move up from 0 to 1
         if (c is MapButtonEntry entry) while (entry.transform.childCount > 1) entry.transform.GetChild(1).SetParent(entry.transform.GetChild(0), false); // its parts (label, icon, counter) sit in its content, the first child
         if (c is EasterDayActivityEntry easter) { UnityEngine.Object.DestroyImmediate(easter.counter.gameObject); easter.counter = easter.transform.Find("Content/EggCounter").GetComponent<EasterDayActivityEntryEggCounter>(); } // its egg counter is the one in its content
+        if (c is EasterDayActivityEntry eggBar) eggBar.counter.progressBar.maxValue = EasterDayActivityController.MAX_EGG; // its counter's bar counts the five eggs
         if (c is BalloonActivityEntry balloon) { UnityEngine.Object.DestroyImmediate(balloon.content.gameObject); balloon.content = (RectTransform)balloon.transform.GetChild(0); } // its content is the first child (its button)
         if (c is MapUISocial social)
         {

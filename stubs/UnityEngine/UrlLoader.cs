@@ -1,13 +1,16 @@
-// Part of the Unity stand-in (UnityEngine): what WWW and UnityWebRequest fetch. file:// URLs are read for real;
-// any other host fails as on a device offline.
+// Part of the Unity stand-in (UnityEngine): what WWW and UnityWebRequest fetch. file:// URLs are read for real, an
+// http:// URL on this machine (loopback) is requested for real (a POST with its data and headers); any other host
+// fails as on a device offline.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Net.Http;
 
 namespace UnityEngine
 {
     internal static class UrlLoader
     {
-        public static void Fetch(string url, out byte[] data, out string error, out long responseCode)
+        public static void Fetch(string url, out byte[] data, out string error, out long responseCode, byte[] postData = null, Dictionary<string, string> headers = null)
         {
             data = null;
             error = null;
@@ -28,6 +31,32 @@ namespace UnityEngine
                 else
                 {
                     error = "Couldn't open file " + path;
+                }
+                return;
+            }
+            if (Uri.TryCreate(url, UriKind.Absolute, out Uri uri) && uri.Scheme == Uri.UriSchemeHttp && uri.IsLoopback)
+            {
+                using (HttpClient client = new HttpClient())
+                using (HttpRequestMessage request = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, uri))
+                {
+                    if (postData != null)
+                        request.Content = new ByteArrayContent(postData);
+                    if (headers != null)
+                        foreach (KeyValuePair<string, string> h in headers)
+                            if (!request.Headers.TryAddWithoutValidation(h.Key, h.Value) && request.Content != null)
+                                request.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+                    try
+                    {
+                        HttpResponseMessage response = client.Send(request);
+                        responseCode = (long)response.StatusCode;
+                        data = response.Content.ReadAsByteArrayAsync().Result;
+                        if (!response.IsSuccessStatusCode)
+                            error = responseCode + " " + response.ReasonPhrase;
+                    }
+                    catch (HttpRequestException e)
+                    {
+                        error = e.Message;
+                    }
                 }
                 return;
             }

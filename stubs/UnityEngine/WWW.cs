@@ -20,7 +20,7 @@ namespace UnityEngine
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
-            UrlLoader.Fetch(url, out _bytes, out string err, out long code);
+            UrlLoader.Fetch(url, out _bytes, out string err, out long code, postData, headers);
             error = err;
             responseHeaders = new Dictionary<string, string>();
         }
