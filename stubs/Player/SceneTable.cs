@@ -356,6 +356,7 @@ public static class SceneTable
         if (c is MapButtonEntry entry) while (entry.transform.childCount > 1) entry.transform.GetChild(1).SetParent(entry.transform.GetChild(0), false); // its parts (label, icon, counter) sit in its content, the first child
         if (c is EasterDayActivityEntry easter) { UnityEngine.Object.DestroyImmediate(easter.counter.gameObject); easter.counter = easter.transform.Find("Content/EggCounter").GetComponent<EasterDayActivityEntryEggCounter>(); } // its egg counter is the one in its content
         if (c is EasterDayActivityEntry eggBar) eggBar.counter.progressBar.maxValue = EasterDayActivityController.MAX_EGG; // its counter's bar counts the five eggs
+        if (c is UserInfo userInfo) { EnergyPropertyView lives = userInfo.energyPropertyView; GameObject hearts = Placeholder.CreateGameObject("hearts", false); hearts.transform.SetParent(lives.transform, false); lives.icon.SetParent(hearts.transform, false); lives.heartNum.transform.SetParent(hearts.transform, false); } // the heart and its count sit in a group that unlimited lives hide, beside the unlimited icon and the timer
         if (c is BalloonActivityEntry balloon) { UnityEngine.Object.DestroyImmediate(balloon.content.gameObject); balloon.content = (RectTransform)balloon.transform.GetChild(0); } // its content is the first child (its button)
         if (c is MapUISocial social)
         {
