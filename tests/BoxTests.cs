@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -33,17 +34,20 @@ public class BoxTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // Job 15: a coin pack in the shop goes to the billing check, which answers unpaid: the prompt shows the
+    // Job 15: the shop shows each coin pack at its price (the store's product list never comes, so the price
+    // configured for it); a pack bought goes to the billing check, which answers unpaid: the prompt shows the
     // failure and no coins are granted.
     [Fact]
-    public void ACoinPackBoughtInTheShopGrantsNothingWhenBillingAnswersUnpaid()
+    public void TheShopShowsThePacksPricesAndABoughtPackGrantsNothingWhenBillingAnswersUnpaid()
     {
         GameHost.Launch();
-        ShopWithOneTile();
         int cash = GameManager.Instance.User.Cash;
 
-        PopupPanelManager.Current.ShowDiamondShopBox(new DiamondShopBoxInfo(PaySourceVia.EnergyBox, new EnergyBoxInfo(null), typeof(EnergyBox)));
-        GameHost.Shown<DiamondShopBox>().items[0].OnBuy();
+        GameHost.Click("Shop");
+        DiamondShopBox shop = GameHost.Shown<DiamondShopBox>();
+        Assert.Equal(new[] { "0.99 USD", "4.99 USD", "9.99 USD", "19.99 USD", "49.99 USD" },
+            shop.items.Where(i => i.gameObject.activeSelf).Select(i => i.price.text));
+        GameHost.Click(shop.items[0].transform.Find("Buy").gameObject);
         EngineLoop.RunSeconds(3);
 
         Assert.True(GameHost.Shown<PurchasePromptBox>().failedView.activeSelf);
@@ -85,19 +89,8 @@ public class BoxTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // The shop prefab's first coin tile, as the prefab holds it (a blank prefab has no tiles).
-    static void ShopWithOneTile()
-    {
-        GameObject prefab = (GameObject)Placeholder.Load("Popup/DiamondShopBox", typeof(GameObject));
-        DiamondShopBox shop = (DiamondShopBox)Placeholder.AddComponent(prefab, typeof(DiamondShopBox));
-        GameObject tile = new GameObject("shopItem");
-        tile.transform.SetParent(prefab.transform, false);
-        new GameObject("NumText").AddComponent<Text>().transform.SetParent(tile.transform.Find("Num"), false);
-        shop.items = new[] { (DiamondShopItem)Placeholder.AddComponent(tile, typeof(DiamondShopItem)) };
-    }
-
-    // Job 16: the sale gift box shows its pay item; buying it goes to the billing check, which answers unpaid:
-    // the box closes and the prompt shows the failure.
+    // Job 16: the sale gift box shows its pay item at its pack's configured price; buying it goes to the billing
+    // check, which answers unpaid: the box closes and the prompt shows the failure.
     [Fact]
     public void TheSaleGiftBoxClosesOnAnUnpaidPurchase()
     {
@@ -107,6 +100,7 @@ public class BoxTests
         PopupPanelManager.Current.ShowSaleGiftBoxUI(DiamondPayConfig.Current.diamondPayItems[0], "ClickBtn");
         CoinSaleGiftBoxPop box = GameHost.Shown<CoinSaleGiftBoxPop>();
         Assert.Equal("ClickBtn", box.sourse);
+        Assert.Equal((IAPConfig.Current.GetIAPItemByID(DiamondPayConfig.Current.diamondPayItems[0].iapId).defaultPrice / 100).ToString("0.00") + " USD", box.Price1.text);
         box.Purchase();
         EngineLoop.RunSeconds(3);
 
