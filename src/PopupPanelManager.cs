@@ -224,13 +224,39 @@ public class PopupPanelManager : MonoBehaviour
         HideBox(box);
     }
 
+    /// <summary>
+    /// Back from the box it led to (Recover), the lives box that went there comes back, on top,
+    /// rather than a second one; otherwise a new one shows.
+    /// </summary>
     public void ShowEnergyBox(EnergyBoxInfo info, PopupPanelWayType wayType)
     {
-        Show(typeof(EnergyBox), info);
+        EnergyBox box = wayType == PopupPanelWayType.Recover ? _panels.Find(p => p != null && p is EnergyBox) as EnergyBox : null;
+        if (box == null)
+        {
+            Show(typeof(EnergyBox), info);
+            return;
+        }
+        PopupPanelAnimInfo animInfo = new PopupPanelAnimInfo();
+        animInfo.popupPanelType = typeof(EnergyBox);
+        animInfo.url = "Popup/EnergyBox";
+        animInfo.data = info;
+        box.transform.SetAsLastSibling();
+        box.ShowPopupPanel(animInfo);
+        UIBoxOverlay.StaticUpdateView();
     }
 
+    /// <summary>
+    /// Going to another box (Recover, Goto), the lives box is only put aside until that box leads
+    /// back; any other close hides it for good.
+    /// </summary>
     public void HideEnergyBox(EnergyBox box, PopupPanelWayType wayType, PopupPanelCloseType closeType, string gotoType = null)
     {
+        if (wayType == PopupPanelWayType.Recover && closeType == PopupPanelCloseType.Goto)
+        {
+            box.gameObject.SetActive(false);
+            UIBoxOverlay.StaticUpdateView();
+            return;
+        }
         HideBox(box);
     }
 

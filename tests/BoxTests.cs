@@ -134,6 +134,30 @@ public class BoxTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
+    // Job 19: with no life left and too few coins to buy them, the player asks friends from the lives box; closing
+    // the friends box brings the lives box back, one of it, which then closes. Blocked: the friends box throws with
+    // no friends (SendMessageBox, the game-server issue); only that exception fails it.
+    [Fact(Skip = "SendMessageBox throws a NullReferenceException without friends (game-server issue 8)")]
+    public void AskingFriendsForLivesAndClosingComesBackToOneLivesBox()
+    {
+        GameHost.Launch();
+        UserModel user = GameManager.Instance.User;
+        user.EnergyStatus.ReduceEnergy(CommonConfig.energyMax);
+        user.ReduceCash(user.Cash, UseCashSourceType.EnergyBuy, "-1");
+
+        GameHost.Click("Play");
+        GameHost.Click("LevelStart/Play");
+        GameHost.Shown<EnergyBox>();
+        GameHost.Click("Countdown/Ask");
+        GameHost.Click("SendMessageBox/Close");
+        GameHost.Gone<SendMessageBox>();
+
+        Assert.Single(Object.FindObjectsOfType<EnergyBox>());
+        GameHost.Click(GameHost.Shown<EnergyBox>().transform.Find("Close").gameObject);
+        GameHost.Gone<EnergyBox>();
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
     // Job 18: a day after the install, a player at the enable level finds the daily bonus button on the map (the
     // order action slides it in); its box's Claim grants day 1's 20 coins, which land on the counter once the gift
     // view has opened; the box closes, the button slides out, and another start the same day doesn't show it.
