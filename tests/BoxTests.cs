@@ -158,6 +158,36 @@ public class BoxTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
+    // Jobs 8 and 17, the ad buttons: the out-of-moves offer and the level reward each hold theirs, which their own
+    // check hides while no ad is ready (as here), so the player is offered no ad.
+    [Fact]
+    public void TheOutOfMovesOfferAndTheLevelRewardHideTheirAdButtonsWithNoAdReady()
+    {
+        GameHost.Launch();
+        GameHost.Click("Play");
+        GameHost.Click("LevelStart/Play");
+        Assert.True(EngineLoop.RunUntil(() => LevelController.Current != null && LevelController.Current.PlayStep == LevelPlayStep.Playing, 600));
+        LevelController lc = LevelController.Current;
+        List<CellModel> guided = QuabeRex.Singleton<TutorManager>.Instance.CtrlList;
+        lc.level.moves = 1;
+        lc.TrySwap(guided[0], guided[1]);
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<AddFiveStep>() != null, 900));
+        AdsButton offerAd = GameHost.Shown<AddFiveStep>().GetComponentInChildren<AdsButtonColdDownAdd5>(true);
+        Assert.NotNull(offerAd);
+        Assert.False(offerAd.gameObject.activeSelf);
+        GameHost.Click("buyButton");
+
+        foreach (TargetModel target in lc.level.targets)
+            target.SetCheatWin();
+        SwapablePair pair = Engine.Instance.GetAllSwapablePairs(lc.level.currentGrid.activeRange).First();
+        lc.TrySwap(pair.activeCell, pair.passiveCell);
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<UILevelReward>() != null, 1500));
+        AdsButton rewardAd = GameHost.Shown<UILevelReward>().GetComponentInChildren<AdsButtonColdDownDoubleLevelWinCoins>(true);
+        Assert.NotNull(rewardAd);
+        Assert.False(rewardAd.gameObject.activeSelf);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
     // Job 18: a day after the install, a player at the enable level finds the daily bonus button on the map (the
     // order action slides it in); its box's Claim grants day 1's 20 coins, which land on the counter once the gift
     // view has opened; the box closes, the button slides out, and another start the same day doesn't show it.
