@@ -231,6 +231,7 @@ public class EventTests
         int rank = model.selfRankListItemData.rank;
         WinTheNextLevel();
         Assert.True(model.bombCount > 0);
+        EngineLoop.RunSeconds(12); // the map's balloon says its lines
         GameHost.Click("Balloon/Content");
         BalloonActivityMainUI ui = GameHost.Shown<BalloonActivityMainUI>();
         ui.ShowDescUI();
