@@ -178,8 +178,8 @@ public class EventTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // Job 23: coins won in levels fill the piggy bank ten-fold; breaking it from its box goes to the billing
-    // check, which answers unpaid, so nothing is granted and the event goes on.
+    // Job 23: coins won in levels fill the piggy bank ten-fold, which the shop's piggy tile shows; breaking it from
+    // its box goes to the billing check, which answers unpaid, so nothing is granted and the event goes on.
     [Fact]
     public void ThePiggyBankFillsTenFoldAndAnUnpaidBreakGrantsNothing()
     {
@@ -189,6 +189,12 @@ public class EventTests
         int coins = WinTheNextLevel();
         Assert.True(coins > 0);
         Assert.Equal(coins * SaveMoneyActivityController.REWARD_TIMES, c.GetUserModel<SaveMoneyActivityUserModel>().money);
+        GameHost.Click("Shop");
+        DiamondShopBox shop = GameHost.Shown<DiamondShopBox>();
+        Assert.Equal(StringUtil.FormatNum(c.GetMoney(), 6), shop.GetComponentInChildren<DiamondShopItemSavePot>().transform.Find("Num/NumText").GetComponent<Text>().text);
+        EngineLoop.RunSeconds(2);
+        shop.ClickClose();
+        EngineLoop.RunSeconds(1);
         int cash = GameManager.Instance.User.Cash;
         GameHost.Click("PiggyBank/Content");
         GameHost.Shown<SaveMoneyActivityBox>().Buy();
