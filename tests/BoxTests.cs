@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -33,17 +34,20 @@ public class BoxTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // Job 15: a coin pack in the shop goes to the billing check, which answers unpaid: the prompt shows the
+    // Job 15: the shop shows each coin pack at its price (the store's product list never comes, so the price
+    // configured for it); a pack bought goes to the billing check, which answers unpaid: the prompt shows the
     // failure and no coins are granted.
     [Fact]
-    public void ACoinPackBoughtInTheShopGrantsNothingWhenBillingAnswersUnpaid()
+    public void TheShopShowsThePacksPricesAndABoughtPackGrantsNothingWhenBillingAnswersUnpaid()
     {
         GameHost.Launch();
-        ShopWithOneTile();
         int cash = GameManager.Instance.User.Cash;
 
-        PopupPanelManager.Current.ShowDiamondShopBox(new DiamondShopBoxInfo(PaySourceVia.EnergyBox, new EnergyBoxInfo(null), typeof(EnergyBox)));
-        GameHost.Shown<DiamondShopBox>().items[0].OnBuy();
+        GameHost.Click("Shop");
+        DiamondShopBox shop = GameHost.Shown<DiamondShopBox>();
+        Assert.Equal(new[] { "0.99 USD", "4.99 USD", "9.99 USD", "19.99 USD", "49.99 USD" },
+            shop.items.Where(i => i.gameObject.activeSelf).Select(i => i.price.text));
+        GameHost.Click(shop.items[0].transform.Find("Buy").gameObject);
         EngineLoop.RunSeconds(3);
 
         Assert.True(GameHost.Shown<PurchasePromptBox>().failedView.activeSelf);
@@ -85,19 +89,8 @@ public class BoxTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // The shop prefab's first coin tile, as the prefab holds it (a blank prefab has no tiles).
-    static void ShopWithOneTile()
-    {
-        GameObject prefab = (GameObject)Placeholder.Load("Popup/DiamondShopBox", typeof(GameObject));
-        DiamondShopBox shop = (DiamondShopBox)Placeholder.AddComponent(prefab, typeof(DiamondShopBox));
-        GameObject tile = new GameObject("shopItem");
-        tile.transform.SetParent(prefab.transform, false);
-        new GameObject("NumText").AddComponent<Text>().transform.SetParent(tile.transform.Find("Num"), false);
-        shop.items = new[] { (DiamondShopItem)Placeholder.AddComponent(tile, typeof(DiamondShopItem)) };
-    }
-
-    // Job 16: the sale gift box shows its pay item; buying it goes to the billing check, which answers unpaid:
-    // the box closes and the prompt shows the failure.
+    // Job 16: the sale gift box shows its pay item at its pack's configured price; buying it goes to the billing
+    // check, which answers unpaid: the box closes and the prompt shows the failure.
     [Fact]
     public void TheSaleGiftBoxClosesOnAnUnpaidPurchase()
     {
@@ -107,6 +100,7 @@ public class BoxTests
         PopupPanelManager.Current.ShowSaleGiftBoxUI(DiamondPayConfig.Current.diamondPayItems[0], "ClickBtn");
         CoinSaleGiftBoxPop box = GameHost.Shown<CoinSaleGiftBoxPop>();
         Assert.Equal("ClickBtn", box.sourse);
+        Assert.Equal((IAPConfig.Current.GetIAPItemByID(DiamondPayConfig.Current.diamondPayItems[0].iapId).defaultPrice / 100).ToString("0.00") + " USD", box.Price1.text);
         box.Purchase();
         EngineLoop.RunSeconds(3);
 
@@ -137,6 +131,60 @@ public class BoxTests
 
         GameHost.Shown<EnergyBox>();
         Assert.Equal(CommonConfig.energyMax - 1, user.EnergyStatus.Energy);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // Job 19: with no life left and too few coins to buy them, the player asks friends from the lives box; closing
+    // the friends box brings the lives box back, one of it, which then closes. Blocked: the friends box throws with
+    // no friends (SendMessageBox, the game-server issue); only that exception fails it.
+    [Fact(Skip = "SendMessageBox throws a NullReferenceException without friends (game-server issue 8)")]
+    public void AskingFriendsForLivesAndClosingComesBackToOneLivesBox()
+    {
+        GameHost.Launch();
+        UserModel user = GameManager.Instance.User;
+        user.EnergyStatus.ReduceEnergy(CommonConfig.energyMax);
+        user.ReduceCash(user.Cash, UseCashSourceType.EnergyBuy, "-1");
+
+        GameHost.Click("Play");
+        GameHost.Click("LevelStart/Play");
+        GameHost.Shown<EnergyBox>();
+        GameHost.Click("Countdown/Ask");
+        GameHost.Click("SendMessageBox/Close");
+        GameHost.Gone<SendMessageBox>();
+
+        Assert.Single(Object.FindObjectsOfType<EnergyBox>());
+        GameHost.Click(GameHost.Shown<EnergyBox>().transform.Find("Close").gameObject);
+        GameHost.Gone<EnergyBox>();
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // Jobs 8 and 17, the ad buttons: the out-of-moves offer and the level reward each hold theirs, which their own
+    // check hides while no ad is ready (as here), so the player is offered no ad.
+    [Fact]
+    public void TheOutOfMovesOfferAndTheLevelRewardHideTheirAdButtonsWithNoAdReady()
+    {
+        GameHost.Launch();
+        GameHost.Click("Play");
+        GameHost.Click("LevelStart/Play");
+        Assert.True(EngineLoop.RunUntil(() => LevelController.Current != null && LevelController.Current.PlayStep == LevelPlayStep.Playing, 600));
+        LevelController lc = LevelController.Current;
+        List<CellModel> guided = QuabeRex.Singleton<TutorManager>.Instance.CtrlList;
+        lc.level.moves = 1;
+        lc.TrySwap(guided[0], guided[1]);
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<AddFiveStep>() != null, 900));
+        AdsButton offerAd = GameHost.Shown<AddFiveStep>().GetComponentInChildren<AdsButtonColdDownAdd5>(true);
+        Assert.NotNull(offerAd);
+        Assert.False(offerAd.gameObject.activeSelf);
+        GameHost.Click("buyButton");
+
+        foreach (TargetModel target in lc.level.targets)
+            target.SetCheatWin();
+        SwapablePair pair = Engine.Instance.GetAllSwapablePairs(lc.level.currentGrid.activeRange).First();
+        lc.TrySwap(pair.activeCell, pair.passiveCell);
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<UILevelReward>() != null, 1500));
+        AdsButton rewardAd = GameHost.Shown<UILevelReward>().GetComponentInChildren<AdsButtonColdDownDoubleLevelWinCoins>(true);
+        Assert.NotNull(rewardAd);
+        Assert.False(rewardAd.gameObject.activeSelf);
         Assert.Empty(EngineLoop.Exceptions);
     }
 
