@@ -214,7 +214,8 @@ public class FriendModel
     }
 
     /// <summary>
-    /// MM means any friend not from Facebook. Unknown types return false.
+    /// MM means any friend not from Facebook; a friend can be visited once it has a map (MaxRoom). Unknown types
+    /// return false.
     /// </summary>
     public bool isFriendType(FriendType friendType)
     {
@@ -226,6 +227,9 @@ public class FriendModel
                 return this.IsFbFriend;
             case FriendType.MM:
                 return !this.IsFbFriend;
+            case FriendType.CanVisited:
+            case FriendType.CanVisitAndVisited:
+                return !string.IsNullOrEmpty(this.MaxRoom);
             default:
                 return false;
         }

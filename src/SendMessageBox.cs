@@ -26,7 +26,7 @@ public class SendMessageBox : PopupPanel
         _info = _popupPanelAnimInfo.data as SendMessageInfo;
         _infos.Clear();
         itemTemplate.gameObject.SetActive(false);
-        List<FriendModel> friends = Singleton<GameManager>.Instance.User.GetFriendsByType(_info.actionType);
+        List<FriendModel> friends = Singleton<GameManager>.Instance.User.GetFriendsByType(_info.actionType) ?? new List<FriendModel>();
         for (int i = 0; i < friends.Count; i++)
         {
             SendMessageItem item = Instantiate(itemTemplate, itemHolder);
@@ -45,6 +45,25 @@ public class SendMessageBox : PopupPanel
     {
         bool any = _infos.Exists(i => i.selected);
         sendButton.SetStatus(any ? UIButtonStatus.enable : UIButtonStatus.disenable);
+    }
+
+    /// <summary>
+    /// The send button: asks the selected friends for the item, or sends it to them, then goes back.
+    /// </summary>
+    public void OnSend()
+    {
+        List<string> ids = _infos.FindAll(i => i.selected).ConvertAll(i => i.friendModel.Id);
+        if (ids.Count == 0)
+            return;
+        SysteItemType type;
+        object subType;
+        UserModel.GetTypeBySystemId(_info.systemId, out type, out subType);
+        UserModel user = Singleton<GameManager>.Instance.User;
+        if (_info.actionType == FriendActionType.Ask)
+            user.AskGift(ids, type, subType, SocialTrackSource.SocialPanel, null);
+        else
+            user.SendGift(ids, type, subType, SocialTrackSource.SocialPanel, null);
+        OnClose();
     }
 
     public void OnClose()

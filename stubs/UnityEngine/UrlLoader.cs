@@ -1,13 +1,24 @@
 // Part of the Unity stand-in (UnityEngine): what WWW and UnityWebRequest fetch. file:// URLs are read for real;
-// any other host fails as on a device offline.
+// any other host fails as on a device offline, unless the host (stubs/Player --server, tests) has set Handler.
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
 {
-    internal static class UrlLoader
+    public static class UrlLoader
     {
-        public static void Fetch(string url, out byte[] data, out string error, out long responseCode)
+        // Answers a request in-process (the game-server stand-in); a responseCode of 0 leaves it offline.
+        public delegate byte[] RequestHandler(string url, byte[] postData, Dictionary<string, string> headers, Dictionary<string, string> responseHeaders, out long responseCode);
+
+        public static RequestHandler Handler;
+
+        internal static void Fetch(string url, out byte[] data, out string error, out long responseCode)
+        {
+            Fetch(url, null, null, null, out data, out error, out responseCode);
+        }
+
+        internal static void Fetch(string url, byte[] postData, Dictionary<string, string> headers, Dictionary<string, string> responseHeaders, out byte[] data, out string error, out long responseCode)
         {
             data = null;
             error = null;
@@ -36,6 +47,17 @@ namespace UnityEngine
                 data = File.ReadAllBytes(url);
                 responseCode = 200;
                 return;
+            }
+            if (Handler != null)
+            {
+                data = Handler(url, postData, headers, responseHeaders ?? new Dictionary<string, string>(), out responseCode);
+                if (responseCode >= 400)
+                {
+                    error = responseCode + " " + url;
+                    data = null;
+                }
+                if (responseCode != 0)
+                    return;
             }
             error = "Cannot resolve destination host";
         }

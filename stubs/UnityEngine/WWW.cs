@@ -1,4 +1,4 @@
-// Stand-in for Unity's WWW (UnityEngine): a download that completes at once (file:// read, other hosts fail).
+// Stand-in for Unity's WWW (UnityEngine): a download that completes at once (file:// read, other hosts fail unless UrlLoader.Handler answers).
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -20,9 +20,9 @@ namespace UnityEngine
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
-            UrlLoader.Fetch(url, out _bytes, out string err, out long code);
-            error = err;
             responseHeaders = new Dictionary<string, string>();
+            UrlLoader.Fetch(url, postData, headers, responseHeaders, out _bytes, out string err, out long code);
+            error = err;
         }
 
         public string url { get; private set; }

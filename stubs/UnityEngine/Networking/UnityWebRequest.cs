@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityWebRequest (UnityEngine.Networking): completes when sent (file:// read, other hosts fail).
+// Stand-in for Unity's UnityWebRequest (UnityEngine.Networking): completes when sent (file:// read, other hosts fail unless UrlLoader.Handler answers).
 using System;
 using System.Collections.Generic;
 

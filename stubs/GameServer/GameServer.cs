@@ -1,0 +1,260 @@
+// Stand-in for the game's own server: the commands GameServerHelper (and MailManager) post to urlCommon, the time
+// service under urlGeneral, and the asset host (GameConfig.ServerAssetsUrl) served from a folder. It answers from a
+// world file (world.json beside it: friends and their maps, events on offer, the balloon event's bots, mails,
+// wishing-tree taps), re-read when it changes, and from what the game has sent it (saves, gifts sent, asked and
+// accepted, feedback, time offsets). Reached in-process through the engine stand-in's UrlLoader.Handler, which the
+// Player (--server, --assets DIR) and tests set with Attach; nothing else is reached.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json.Nodes;
+using UnityEngine;
+
+public class GameServer
+{
+    private readonly string _worldFile;
+    private JsonObject _world;
+    private DateTime _worldTime;
+
+    // What the game has sent, by player uid.
+    public readonly Dictionary<string, string> Saves = new Dictionary<string, string>();
+    public readonly Dictionary<string, HashSet<string>> GiftsSent = new Dictionary<string, HashSet<string>>();
+    public readonly Dictionary<string, HashSet<string>> GiftsAsked = new Dictionary<string, HashSet<string>>();
+    public readonly List<string> GiftsAccepted = new List<string>();
+    public readonly List<string> Feedback = new List<string>();
+    private readonly Dictionary<string, long> _timeOffsets = new Dictionary<string, long>();
+
+    public GameServer(string worldFile)
+    {
+        _worldFile = worldFile;
+    }
+
+    // The file beside this project in the repository holding Assets/.
+    public static string DefaultWorldFile(string assetsPath)
+    {
+        return Path.Combine(Path.GetDirectoryName(assetsPath.TrimEnd('/', '\\')), "stubs", "GameServer", "world.json");
+    }
+
+    // Hands the game's hosts to the server (null: they stay offline) and the asset host to assetsDir (null: offline).
+    public static void Attach(GameServer server, string assetsDir)
+    {
+        UrlLoader.Handler = (string url, byte[] body, Dictionary<string, string> headers, Dictionary<string, string> responseHeaders, out long code) =>
+        {
+            code = 0;
+            GameServerHelper helper = GameServerHelper.Instance;
+            if (server != null && helper != null)
+            {
+                if (url == helper.urlCommon)
+                    return server.Command(body, headers, responseHeaders, helper.signKey, out code);
+                if (url.StartsWith(helper.urlGeneral + "/", StringComparison.Ordinal))
+                    return server.TimeService(url.Substring(helper.urlGeneral.Length), out code);
+            }
+            if (assetsDir != null && url.StartsWith(GameConfig.ServerAssetsUrl, StringComparison.Ordinal))
+            {
+                string path = Path.Combine(assetsDir, Uri.UnescapeDataString(url.Substring(GameConfig.ServerAssetsUrl.Length)));
+                code = File.Exists(path) ? 200 : 404;
+                return code == 200 ? File.ReadAllBytes(path) : null;
+            }
+            return null;
+        };
+    }
+
+    private JsonObject World
+    {
+        get
+        {
+            DateTime time = File.GetLastWriteTimeUtc(_worldFile);
+            if (_world == null || time != _worldTime)
+            {
+                _world = JsonNode.Parse(File.ReadAllText(_worldFile)).AsObject();
+                _worldTime = time;
+            }
+            return _world;
+        }
+    }
+
+    private static long Now
+    {
+        get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
+    }
+
+    private static string Md5(string text)
+    {
+        return Convert.ToHexString(MD5.HashData(new UTF8Encoding(false).GetBytes(text))).ToLowerInvariant();
+    }
+
+    // A signed JSON message in, a signed JSON reply out: "ret" 0 and the command's fields, or "ret" 1 for a
+    // message whose sign doesn't match or an unknown command.
+    private byte[] Command(byte[] body, Dictionary<string, string> headers, Dictionary<string, string> responseHeaders, string signKey, out long code)
+    {
+        code = 200;
+        string message = body != null ? Encoding.UTF8.GetString(body) : string.Empty;
+        string sign = null;
+        if (headers != null)
+            headers.TryGetValue("sign", out sign);
+        JsonObject reply = new JsonObject { ["ret"] = 1 };
+        if (sign == Md5(message + signKey))
+        {
+            JsonObject request = JsonNode.Parse(message).AsObject();
+            string cmd = (string)request["cmd"];
+            JsonObject answer = Answer(cmd, request);
+            Debug.Log("[GameServer] " + cmd + (answer == null ? ": unknown command" : ""));
+            if (answer != null)
+                reply = answer;
+        }
+        string text = reply.ToJsonString();
+        responseHeaders["sign"] = Md5(text + signKey);
+        return Encoding.UTF8.GetBytes(text);
+    }
+
+    private static HashSet<string> Of(Dictionary<string, HashSet<string>> sets, string uid)
+    {
+        if (!sets.TryGetValue(uid, out HashSet<string> set))
+            sets[uid] = set = new HashSet<string>();
+        return set;
+    }
+
+    private static JsonArray Strings(IEnumerable<string> values)
+    {
+        return new JsonArray(values.Select(v => (JsonNode)v).ToArray());
+    }
+
+    private JsonObject Answer(string cmd, JsonObject request)
+    {
+        string uid = (string)request["uid"] ?? string.Empty;
+        JsonObject world = World;
+        JsonObject reply = new JsonObject { ["ret"] = 0 };
+        switch (cmd)
+        {
+            case "save":
+                Saves[uid] = (string)request["data"];
+                break;
+            case "getIfSrUsesr":
+                reply["srVersion"] = string.Empty;
+                break;
+            case "getFriendList":
+                reply["friends"] = new JsonArray(world["friends"].AsArray().Select(f => (JsonNode)new JsonObject
+                {
+                    ["uid"] = f["uid"]?.DeepClone(), ["name"] = f["name"]?.DeepClone(), ["fbId"] = f["fbId"]?.DeepClone(),
+                    ["fbName"] = f["fbName"]?.DeepClone(), ["level"] = f["level"]?.DeepClone(),
+                    ["avatarId"] = f["avatarId"]?.DeepClone(), ["maxRoom"] = f["maxRoom"]?.DeepClone(),
+                }).ToArray());
+                goto case "getFrequentlyUpdateData";
+            case "getFrequentlyUpdateData":
+                reply["giftSended"] = Strings(Of(GiftsSent, uid));
+                reply["giftAsked"] = Strings(Of(GiftsAsked, uid));
+                break;
+            case "getWishingTreeTaps":
+                reply["taps"] = world["wishingTreeTaps"]?.DeepClone() ?? 0;
+                break;
+            case "visit":
+            {
+                string vid = (string)request["vid"];
+                JsonNode friend = world["friends"].AsArray().FirstOrDefault(f => (string)f["uid"] == vid);
+                if (friend == null)
+                    return new JsonObject { ["ret"] = 2 };
+                JsonObject data = (friend["map"]?.DeepClone() as JsonObject) ?? new JsonObject();
+                data["vid"] = vid;
+                data["vfbId"] = friend["fbId"]?.DeepClone();
+                data["vfbName"] = friend["fbName"]?.DeepClone();
+                reply["data"] = data;
+                break;
+            }
+            case "sendGift":
+                Of(GiftsSent, uid).UnionWith(request["friends"].AsArray().Select(f => (string)f));
+                break;
+            case "askGift":
+                Of(GiftsAsked, uid).UnionWith(request["friends"].AsArray().Select(f => (string)f));
+                break;
+            case "acceptGift":
+                GiftsAccepted.Add((string)request["id"] + " " + (string)request["type"]);
+                break;
+            case "uploadFeedback":
+                Feedback.Add((string)request["content"]);
+                break;
+            case "getEventCRobotsInfo":
+            {
+                int count = (int)request["count"];
+                reply["robots"] = new JsonArray(world["robots"].AsArray().Take(count)
+                    .Select(name => (JsonNode)new JsonObject { ["name"] = name.DeepClone(), ["fbID"] = string.Empty }).ToArray());
+                break;
+            }
+            case "getVaildActivityIDs":
+                reply["activityIDs"] = new JsonArray(Offered(world).Select(e => (JsonNode)new JsonObject
+                {
+                    ["activityID"] = e["activityID"].DeepClone(), ["type"] = e["type"].DeepClone(),
+                }).ToArray());
+                break;
+            case "getActivityInfo":
+            {
+                HashSet<int> ids = new HashSet<int>(JsonNode.Parse((string)request["activityIDs"]).AsArray().Select(i => (int)i));
+                reply["activities"] = new JsonArray(Offered(world).Where(e => ids.Contains((int)e["activityID"])).Select(e =>
+                {
+                    JsonObject a = e.DeepClone().AsObject();
+                    a["startAt"] = Now + (long)e["start"];
+                    a["endAt"] = Now + (long)e["end"];
+                    a.Remove("start");
+                    a.Remove("end");
+                    return (JsonNode)a;
+                }).ToArray());
+                reply["serverTime"] = Now;
+                break;
+            }
+            case "getMailList":
+                reply["mails"] = world["mails"]?.DeepClone() ?? new JsonArray();
+                break;
+            default:
+                return null;
+        }
+        return reply;
+    }
+
+    // The events whose window, relative to now, holds now.
+    private static IEnumerable<JsonNode> Offered(JsonObject world)
+    {
+        return world["events"].AsArray().Where(e => (long)e["start"] <= 0 && (long)e["end"] > 0);
+    }
+
+    // The time service: a plain number of seconds, this machine's clock plus the offset a player has set.
+    private byte[] TimeService(string path, out long code)
+    {
+        code = 200;
+        int query = path.IndexOf('?');
+        Dictionary<string, string> args = new Dictionary<string, string>();
+        if (query >= 0)
+        {
+            foreach (string pair in path.Substring(query + 1).Split('&'))
+            {
+                int eq = pair.IndexOf('=');
+                if (eq > 0)
+                    args[pair.Substring(0, eq)] = Uri.UnescapeDataString(pair.Substring(eq + 1));
+            }
+            path = path.Substring(0, query);
+        }
+        string uid;
+        args.TryGetValue("uid", out uid);
+        uid = uid ?? string.Empty;
+        switch (path)
+        {
+            case "/time/real":
+                break;
+            case "/time/user/offset":
+                _timeOffsets[uid] = long.Parse(args["offset"]);
+                break;
+            case "/time/user/reset":
+                _timeOffsets.Remove(uid);
+                break;
+            case "/time/user":
+                break;
+            default:
+                code = 404;
+                return null;
+        }
+        long offset;
+        _timeOffsets.TryGetValue(uid, out offset);
+        return Encoding.UTF8.GetBytes((Now + (path == "/time/real" ? 0 : offset)).ToString());
+    }
+}
