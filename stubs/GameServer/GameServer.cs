@@ -20,10 +20,10 @@ public class GameServer
     private DateTime _worldTime;
 
     // What the game has sent, by player uid.
-    public readonly Dictionary<string, string> Saves = new Dictionary<string, string>();
+    private readonly Dictionary<string, string> _saves = new Dictionary<string, string>();
     public readonly Dictionary<string, HashSet<string>> GiftsSent = new Dictionary<string, HashSet<string>>();
     public readonly Dictionary<string, HashSet<string>> GiftsAsked = new Dictionary<string, HashSet<string>>();
-    public readonly List<string> GiftsAccepted = new List<string>();
+    private readonly List<string> _giftsAccepted = new List<string>();
     public readonly List<string> Feedback = new List<string>();
     private readonly Dictionary<string, long> _timeOffsets = new Dictionary<string, long>();
 
@@ -130,7 +130,7 @@ public class GameServer
         switch (cmd)
         {
             case "save":
-                Saves[uid] = (string)request["data"];
+                _saves[uid] = (string)request["data"];
                 break;
             case "getIfSrUsesr":
                 reply["srVersion"] = string.Empty;
@@ -164,16 +164,19 @@ public class GameServer
                 break;
             }
             case "sendGift":
-                Of(GiftsSent, uid).UnionWith(request["friends"].AsArray().Select(f => (string)f));
-                break;
             case "askGift":
-                Of(GiftsAsked, uid).UnionWith(request["friends"].AsArray().Select(f => (string)f));
+            {
+                string[] friends = request["friends"].AsArray().Select(f => (string)f).ToArray();
+                Of(cmd == "sendGift" ? GiftsSent : GiftsAsked, uid).UnionWith(friends);
+                Debug.Log("[GameServer] " + cmd + " to " + string.Join(", ", friends));
                 break;
+            }
             case "acceptGift":
-                GiftsAccepted.Add((string)request["id"] + " " + (string)request["type"]);
+                _giftsAccepted.Add((string)request["id"] + " " + (string)request["type"]);
                 break;
             case "uploadFeedback":
                 Feedback.Add((string)request["content"]);
+                Debug.Log("[GameServer] feedback: " + (string)request["content"]);
                 break;
             case "getEventCRobotsInfo":
             {

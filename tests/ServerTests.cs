@@ -1,0 +1,147 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The jobs that start from the game server's answers, launched with the server stand-in (stubs/GameServer) as the
+// Player's --server hands it the game's hosts, from a copy of its world file.
+public class ServerTests : IDisposable
+{
+    readonly string _world = Path.Combine(Path.GetTempPath(), "program-world-" + Guid.NewGuid().ToString("N") + ".json");
+    readonly GameServer _server;
+
+    public ServerTests()
+    {
+        File.Copy(GameServer.DefaultWorldFile(GameHost.AssetsPath), _world);
+        _server = new GameServer(_world);
+        GameServer.Attach(_server, null);
+    }
+
+    public void Dispose()
+    {
+        UrlLoader.Handler = null;
+        File.Delete(_world);
+    }
+
+    void EditWorld(Action<JsonObject> edit)
+    {
+        JsonObject world = JsonNode.Parse(File.ReadAllText(_world)).AsObject();
+        edit(world);
+        File.WriteAllText(_world, world.ToJsonString());
+    }
+
+    // The boxes the start opens (the server's mail, an event's panel) closed.
+    static void CloseBoxes()
+    {
+        foreach (PopupPanel p in UnityEngine.Object.FindObjectsOfType<PopupPanel>())
+            PopupPanelManager.Current.HideBox(p);
+        EngineLoop.RunSeconds(1);
+    }
+
+    // Job: an event on the server's list is opened at the start; once the list no longer holds it, the next start
+    // closes it.
+    [Fact]
+    public void AnEventOfferedByTheServerClosesWhenTakenOffItsList()
+    {
+        GameHost.Launch();
+        Assert.Equal(ActivityStatus.Started, ActivityManager.Instance.GetActivityStatus(ActivityType.DailyEvent_FoodTruck_A));
+        Assert.NotNull(IcecreamCar.instance);
+
+        EngineLoop.Quit();
+        EditWorld(w => w["events"].AsArray().RemoveAt(1));
+        GameHost.Relaunch();
+
+        Assert.Equal(ActivityStatus.Closed, ActivityManager.Instance.GetActivityStatus(ActivityType.DailyEvent_FoodTruck_A));
+        Assert.Equal(ActivityStatus.Started, ActivityManager.Instance.GetActivityStatus(ActivityType.DailyEvent_Balloon));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // Job: the balloon event starts with the bots the server names, and its panel's ranking lists them.
+    [Fact]
+    public void TheBalloonEventStartsWithTheServersBotsInItsRanking()
+    {
+        GameHost.Launch();
+        var c = ActivityManager.Instance.GetController<BalloonActivityController>(ActivityType.DailyEvent_Balloon);
+        Assert.Equal(ActivityStatus.Started, c.GetActivityStatus());
+        EngineLoop.RunSeconds(3);
+        BalloonActivityMainUI ui = GameHost.Shown<BalloonActivityMainUI>();
+        ui.ShowRankUI();
+        EngineLoop.Run(30);
+
+        string[] bots = JsonNode.Parse(File.ReadAllText(_world))["robots"].AsArray().Select(r => (string)r).ToArray();
+        string[] ranked = ui.GetComponentsInChildren<BalloonActivityRankUIItem>().Select(i => i.userName.text).ToArray();
+        Assert.Contains(ranked, bots.Contains);
+    }
+
+    // Job: the social panel lists the server's two friends; a visit opens the friend's map and Back returns to the
+    // player's own.
+    [Fact]
+    public void TheSocialPanelListsTwoFriendsAndAVisitOpensAFriendsMap()
+    {
+        EditWorld(w => w["events"] = new JsonArray());
+        GameHost.Launch();
+        CloseBoxes();
+        GameHost.Click("Social");
+        EngineLoop.RunSeconds(1);
+
+        MapUISocialItem[] items = UnityEngine.Object.FindObjectsOfType<MapUISocialItem>().Where(i => i.gameObject.activeInHierarchy).ToArray();
+        Assert.Equal(new[] { "Anna", "Ben" }, items.Select(i => i.fullName.text).OrderBy(n => n));
+        GameHost.Click(items.First(i => i.fullName.text == "Anna").visitButton.gameObject);
+        EngineLoop.RunSeconds(3);
+
+        Assert.Equal(HopEnvStatus.Visit, HopEnvController.Current.Status);
+        Assert.Equal("friend-anna", HopEnvController.Current.VisitId);
+        Assert.NotSame(GameManager.Instance.User, MapManager.Current.User);
+        GameHost.Click("MapUIVisit/Back");
+        EngineLoop.RunSeconds(3);
+        Assert.NotEqual(HopEnvStatus.Visit, HopEnvController.Current.Status);
+        Assert.Same(GameManager.Instance.User, MapManager.Current.User);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // Job: with a life missing, the lives box's Ask lists the friends, and Send asks them on the server.
+    [Fact]
+    public void ALifeIsAskedOfTheFriends()
+    {
+        EditWorld(w => w["events"] = new JsonArray());
+        GameHost.Launch();
+        CloseBoxes();
+        UserModel user = GameManager.Instance.User;
+        user.EnergyStatus.ReduceEnergy(1);
+        PopupPanelManager.Current.ShowEnergyBox(new EnergyBoxInfo(null), PopupPanelWayType.Normal);
+        GameHost.Shown<EnergyBox>();
+        GameHost.Click("Countdown/Ask");
+
+        SendMessageBox box = GameHost.Shown<SendMessageBox>();
+        Assert.Equal(2, box.Infos.Count);
+        GameHost.Click(box.sendButton.gameObject);
+        EngineLoop.RunSeconds(1);
+
+        Assert.Equal(new[] { "friend-anna", "friend-ben" }, _server.GiftsAsked[user.devId].OrderBy(f => f));
+        Assert.True(user.GetFriendModel("friend-anna").GiftAsked);
+        GameHost.Shown<EnergyBox>();
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // Job: a text written in the feedback box (Settings, Rate, dislike) is uploaded to the server.
+    [Fact]
+    public void AFeedbackTextIsUploaded()
+    {
+        EditWorld(w => w["events"] = new JsonArray());
+        GameHost.Launch();
+        CloseBoxes();
+        GameHost.Click("Settings");
+        GameHost.Click("Rate");
+        GameHost.Click("DisLike");
+        EngineLoop.RunSeconds(1);
+        GameHost.Shown<RatingGameFeedbackBox>()._input.text = "The tiles are too small";
+        GameHost.Click("RatingGameFeedbackBox/OK");
+        EngineLoop.RunSeconds(1);
+
+        Assert.Equal(new[] { "The tiles are too small" }, _server.Feedback);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+}
