@@ -126,6 +126,24 @@ public class ServerTests : IDisposable
         Assert.Empty(EngineLoop.Exceptions);
     }
 
+    // With no friends the Ask list opens empty, and its send button asks nobody.
+    [Fact]
+    public void WithNoFriendsTheAskListIsEmpty()
+    {
+        EditWorld(w => { w["events"] = new JsonArray(); w["friends"] = new JsonArray(); });
+        GameHost.Launch();
+        CloseBoxes();
+        GameManager.Instance.User.EnergyStatus.ReduceEnergy(1);
+        PopupPanelManager.Current.ShowEnergyBox(new EnergyBoxInfo(null), PopupPanelWayType.Normal);
+        GameHost.Click("Countdown/Ask");
+
+        SendMessageBox box = GameHost.Shown<SendMessageBox>();
+        Assert.Empty(box.Infos);
+        GameHost.Click(box.sendButton.gameObject);
+        Assert.Empty(_server.GiftsAsked[GameManager.Instance.User.devId]);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
     // Job: a text written in the feedback box (Settings, Rate, dislike) is uploaded to the server.
     [Fact]
     public void AFeedbackTextIsUploaded()
