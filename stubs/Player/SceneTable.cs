@@ -74,6 +74,7 @@ public static class SceneTable
         "UI/MailBox/MailBoxUI: MailBoxUI; Claim(Button=MailBoxUI.OnClaim); Close(Button=MailBoxUI.OnClose)",
         "Activity/EasterDay/Mapegg: MapEggManager; Egg_e_1/Collider; Egg_e_2/Collider; Egg_e_3/Collider; Egg_e_4/Collider; Egg_h_1/Collider; Egg_h_2/Collider; Egg_h_3/Collider",
         "Assets/Art/AbResources/DailyEventFoodTruck/DailyEventFoodTruck.prefab: IcecreamCar",
+        "Assets/Art/AbResources/Activity/DailyEventBalloon/DailyEventBalloon_Map.prefab: FireBalloon",
         "Level/Elements/: SkeletonAnimation",
         "Level/Additions/: SkeletonAnimation",
         "Level/Elements/SpineAlarmClock: ; Number(AlarmClockNumber)",
@@ -169,6 +170,8 @@ public static class SceneTable
                 truck.giftBoxIcons[i].SetActive(false);
             }
         }
+        foreach (FireBalloon balloon in prefab.GetComponents<FireBalloon>()) // what the map's balloon says
+            balloon.sBubbleContex = new[] { "balloon.map.speak" };
         foreach (UILevelReward reward in prefab.GetComponents<UILevelReward>()) // the coin counter's group, hidden once the coins fly
             reward.LabelCoinReward = reward.transform.Find("CoinReward/Coin/LabelCoinReward").GetComponent<UnityEngine.UI.Text>();
         foreach (MapBirdPoint point in prefab.GetComponentsInChildren<MapBirdPoint>(true))
