@@ -102,6 +102,30 @@ public class ServerTests : IDisposable
         Assert.Empty(EngineLoop.Exceptions);
     }
 
+    // Job: on a friend's map, a skin style that the player (who has reached that area) lacks shows its marker once
+    // the visit's panel is up; tapping it unlocks the style for the player.
+    [Fact]
+    public void ASkinFoundOnAVisitIsUnlockedForThePlayer()
+    {
+        EditWorld(w => w["events"] = new JsonArray());
+        GameHost.Launch();
+        CloseBoxes();
+        UserModel user = GameManager.Instance.User;
+        foreach (string task in new[] { "T_DoorwayRepairDoor", "T_DoorwayPlantFlowers", "T_EntranceCleanFloor", "T_EntranceCouch" })
+            user.GetTaskInfo(task).SetStatus(TaskStatus.Finish, false);
+        Assert.DoesNotContain(2, user.GetSkinStatus("EntranceCouch").UnlockSkins);
+
+        HopEnvController.Current.StartVisit("friend-anna");
+        EngineLoop.RunSeconds(3);
+        MapIndicatorObject marker = MapManager.Current.Indicators["EntranceCouch"];
+        Assert.True(marker.transform.Find("Content/NoticeView").gameObject.activeInHierarchy);
+        GameHost.Click(marker.gameObject);
+
+        Assert.Contains(2, user.GetSkinStatus("EntranceCouch").UnlockSkins);
+        Assert.False(MapManager.Current.User.IsNoticeSkin("EntranceCouch"));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
     // Job: with a life missing, the lives box's Ask lists the friends, and Send asks them on the server.
     [Fact]
     public void ALifeIsAskedOfTheFriends()
