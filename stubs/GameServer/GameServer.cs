@@ -21,7 +21,7 @@ public class GameServer
 
     // What the game has sent, by player uid.
     private readonly Dictionary<string, string> _saves = new Dictionary<string, string>();
-    public readonly Dictionary<string, HashSet<string>> GiftsSent = new Dictionary<string, HashSet<string>>();
+    private readonly Dictionary<string, HashSet<string>> _giftsSent = new Dictionary<string, HashSet<string>>();
     public readonly Dictionary<string, HashSet<string>> GiftsAsked = new Dictionary<string, HashSet<string>>();
     private readonly List<string> _giftsAccepted = new List<string>();
     public readonly List<string> Feedback = new List<string>();
@@ -144,7 +144,7 @@ public class GameServer
                 }).ToArray());
                 goto case "getFrequentlyUpdateData";
             case "getFrequentlyUpdateData":
-                reply["giftSended"] = Strings(Of(GiftsSent, uid));
+                reply["giftSended"] = Strings(Of(_giftsSent, uid));
                 reply["giftAsked"] = Strings(Of(GiftsAsked, uid));
                 break;
             case "getWishingTreeTaps":
@@ -167,7 +167,7 @@ public class GameServer
             case "askGift":
             {
                 string[] friends = request["friends"].AsArray().Select(f => (string)f).ToArray();
-                Of(cmd == "sendGift" ? GiftsSent : GiftsAsked, uid).UnionWith(friends);
+                Of(cmd == "sendGift" ? _giftsSent : GiftsAsked, uid).UnionWith(friends);
                 Debug.Log("[GameServer] " + cmd + " to " + string.Join(", ", friends));
                 break;
             }
