@@ -137,7 +137,7 @@ public class BoxTests
     // Job 19: with no life left and too few coins to buy them, the player asks friends from the lives box; closing
     // the friends box brings the lives box back, one of it, which then closes. Blocked: the friends box throws with
     // no friends (SendMessageBox, the game-server issue); only that exception fails it.
-    [Fact(Skip = "SendMessageBox throws a NullReferenceException without friends (game-server issue 8)")]
+    [Fact]
     public void AskingFriendsForLivesAndClosingComesBackToOneLivesBox()
     {
         GameHost.Launch();
