@@ -25,6 +25,18 @@ public class PopupPanelManager : MonoBehaviour
         DontDestroyOnLoad(gameObject);
     }
 
+    void Update()
+    {
+        // The back key: the top box that can escape closes; with none, the quit box asks. Nothing
+        // while a level's tutorial holds the key.
+        if (!Input.GetKeyDown(KeyCode.Escape))
+            return;
+        if (LevelController.Current != null && LevelController.Current.IsBackBtnBlocked)
+            return;
+        if (!EscapeTraverse.CanEscape())
+            ShowQuitGameConfirmBox();
+    }
+
     /// <summary>
     /// Drops every box still shown, as on a scene change.
     /// </summary>

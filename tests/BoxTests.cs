@@ -7,16 +7,30 @@ using Xunit;
 // The boxes of the map: the generic ones, the shop, lives, gifts, mail, settings and rating.
 public class BoxTests
 {
-    // Job 4: offline, the connectivity check shows the disconnect box; an alert's OK runs its callback; the
-    // quit box lets the back key close it.
+    // The back key, pressed for a frame.
+    public static void Back()
+    {
+        HostInput.Key(KeyCode.Escape, true);
+        EngineLoop.Step();
+        HostInput.Key(KeyCode.Escape, false);
+    }
+
+    // Job 4: offline, the connectivity check shows the disconnect box; an alert's OK runs its callback; the back
+    // key closes the top box, and on the bare map shows the quit box, which the back key (Continue) closes.
     [Fact]
     public void OfflineTheNetworkBoxShowsAndAlertAndQuitBoxesClose()
     {
         GameHost.Launch();
 
         Assert.False(QuabeRex.Singleton<NetworkStatus>.Instance.IsConnectivityWithFailedNotice());
-        GameHost.Shown<NetworkDisconnectivityBox>().OnClose();
+        GameHost.Shown<NetworkDisconnectivityBox>();
+        PopupPanelManager.Current.ShowSettingBox();
+        Back();
+        GameHost.Gone<SettingBox>();
+        GameHost.Shown<NetworkDisconnectivityBox>();
+        Back();
         GameHost.Gone<NetworkDisconnectivityBox>();
+        Assert.Null(Object.FindObjectOfType<GameQuitComfirmBox>());
         bool ensured = false;
         AlertInfo info = new AlertInfo();
         info.content = "hello";
@@ -27,8 +41,12 @@ public class BoxTests
         alert.OnEnsure();
         GameHost.Gone<Alert>();
         Assert.True(ensured);
-        PopupPanelManager.Current.ShowQuitGameConfirmBox();
-        Assert.True(GameHost.Shown<GameQuitComfirmBox>().CanEscape());
+        Back();
+        GameHost.Shown<GameQuitComfirmBox>();
+        Back();
+        GameHost.Gone<GameQuitComfirmBox>();
+        Back();
+        GameHost.Click("GameQuitComfirmBox/Continue");
         GameHost.Gone<GameQuitComfirmBox>();
         Assert.Empty(EngineLoop.Exceptions);
     }

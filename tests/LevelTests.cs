@@ -65,6 +65,14 @@ public class LevelTests
         Assert.Equal(49, onBoard.Count);
         Assert.All(onBoard, e => Assert.NotNull(lc.currGridView.GetElement(e)));
         Assert.Equal(49, lc.currGridView.items.Count);
+        // The ended guide holds the back key for a moment; then the key asks to quit.
+        Assert.True(lc.IsBackBtnBlocked);
+        BoxTests.Back();
+        GameHost.Gone<GameQuitComfirmBox>();
+        EngineLoop.RunSeconds(2);
+        BoxTests.Back();
+        EngineLoop.Run(2);
+        Assert.NotNull(Object.FindObjectOfType<GameQuitComfirmBox>());
         Assert.Empty(EngineLoop.Exceptions);
     }
 
