@@ -9,6 +9,9 @@ using UnityEngine.UI;
 public class Alert : PopupPanel
 {
     [SerializeField] private Text _content;
+    [SerializeField] private GameObject _okButton;
+    [SerializeField] private GameObject _cancelButton;
+    [SerializeField] private GameObject _closeButton;
 
     protected AlertInfo _alertInfo;
 
@@ -20,6 +23,16 @@ public class Alert : PopupPanel
         {
             _content.text = _alertInfo.content;
         }
+    }
+
+    /// <summary>
+    /// Close: the close button only; OK: the OK button only; CloseOK: both.
+    /// </summary>
+    public void ShowButtons(AlertType alertType)
+    {
+        _okButton.SetActive(alertType != AlertType.Close);
+        _cancelButton.SetActive(false);
+        _closeButton.SetActive(alertType != AlertType.OK);
     }
 
     public void OnEnsure()

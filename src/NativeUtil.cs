@@ -3,16 +3,23 @@ using QuabeRex;
 using UnityEngine;
 
 /// <summary>
-/// Device queries answered by the native platform layer. The player runs as an iPhone: the device
-/// id is the vendor id (IDFV), and the Android-only ids are empty.
+/// Device queries answered by the native platform layer. The game runs on Android: the device id
+/// is Google's advertising id (AAID); the ids that only the device's Java side knows are empty
+/// where it gives none.
 /// </summary>
 public static class NativeUtil
 {
+    /// <summary>
+    /// Null without an advertising id: the tracker then keeps an id of its own.
+    /// </summary>
     public static DeviceID GetDeviceIdentifier()
     {
+        string aaid = GetGoogleAdvertisingId();
+        if (string.IsNullOrEmpty(aaid))
+            return null;
         DeviceID id = new DeviceID();
-        id.type = DeviceIDType.IDFV;
-        id.id = SystemInfo.deviceUniqueIdentifier;
+        id.type = DeviceIDType.AAID;
+        id.id = aaid;
         return id;
     }
 

@@ -11,6 +11,7 @@ public class PopupPanelManager : MonoBehaviour
 
     private readonly List<PopupPanel> _panels = new List<PopupPanel>();
     private readonly Dictionary<PopupPanel, Action> _onClose = new Dictionary<PopupPanel, Action>();
+    private readonly Dictionary<PopupPanelType, PopupPanel> _alerts = new Dictionary<PopupPanelType, PopupPanel>();
     private ShowStartBoxReason _startBoxReason = ShowStartBoxReason.fromMapButton;
 
     void Awake()
@@ -38,17 +39,19 @@ public class PopupPanelManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Drops every box still shown, as on a scene change.
+    /// Drops the boxes of the scene left, as on a scene change. A box shown where no scene UI was
+    /// (the launcher's alerts) waits under this manager for the next scene's UI (UIManager.SetCanvas).
     /// </summary>
     public void Reset()
     {
         foreach (PopupPanel panel in _panels.ToArray())
         {
+            if (panel != null && panel.transform.parent == transform)
+                continue;
             if (panel != null)
                 Destroy(panel.gameObject);
+            OnPanelDestroyed(panel);
         }
-        _panels.Clear();
-        _onClose.Clear();
     }
 
     public PopupPanel ShowBox(PopupPanelAnimInfo animInfo)
@@ -90,13 +93,21 @@ public class PopupPanelManager : MonoBehaviour
         return panel;
     }
 
+    /// <summary>
+    /// An alert of a type other than Default shows once while it is up.
+    /// </summary>
     public void ShowAlert(PopupPanelType type, AlertInfo info, AlertType alertType)
     {
+        PopupPanel shown;
+        if (type != PopupPanelType.Default && _alerts.TryGetValue(type, out shown) && shown != null && !shown.IsHide())
+            return;
         PopupPanelAnimInfo animInfo = new PopupPanelAnimInfo();
         animInfo.popupPanelType = typeof(Alert);
         animInfo.url = AlertUrl;
         animInfo.data = info;
-        ShowBox(animInfo);
+        Alert alert = (Alert)ShowBox(animInfo);
+        alert.ShowButtons(alertType);
+        _alerts[type] = alert;
     }
 
     /// <summary>

@@ -38,6 +38,15 @@ public class UIManager : Singleton<UIManager>
                 AttachToHolder((UICacheInfo)cached);
             }
         }
+        // Boxes that waited for a scene UI (shown in the launcher) come on top of this one.
+        if (PopupPanelManager.Current != null)
+        {
+            foreach (PopupPanel box in PopupPanelManager.Current.GetComponentsInChildren<PopupPanel>())
+            {
+                AddToHolder(UIHolderType.Box, box.transform, false);
+            }
+            UIBoxOverlay.StaticUpdateView();
+        }
     }
 
     public Transform GetHolderByType(UIHolderType type)

@@ -15,7 +15,8 @@ public class BoxTests
         HostInput.Key(KeyCode.Escape, false);
     }
 
-    // Job 4: offline, the connectivity check shows the disconnect box; an alert's OK runs its callback; the back
+    // Job 4: offline, the connectivity check shows the disconnect box; a close-only alert shows once and its Close
+    // runs its callback; the back
     // key closes the top box, and on the bare map shows the quit box, which the back key (Continue) closes.
     [Fact]
     public void OfflineTheNetworkBoxShowsAndAlertAndQuitBoxesClose()
@@ -31,16 +32,20 @@ public class BoxTests
         Back();
         GameHost.Gone<NetworkDisconnectivityBox>();
         Assert.Null(Object.FindObjectOfType<GameQuitComfirmBox>());
-        bool ensured = false;
+        bool closed = false;
         AlertInfo info = new AlertInfo();
         info.content = "hello";
-        info.onEnsure = () => ensured = true;
-        PopupPanelManager.Current.ShowAlert(PopupPanelType.Default, info, AlertType.OK);
+        info.onClose = () => closed = true;
+        PopupPanelManager.Current.ShowAlert(PopupPanelType.Alert_UserId, info, AlertType.Close);
+        PopupPanelManager.Current.ShowAlert(PopupPanelType.Alert_UserId, info, AlertType.Close);
         Alert alert = GameHost.Shown<Alert>();
+        Assert.Single(Object.FindObjectsOfType<Alert>());
         Assert.Equal("hello", alert.GetComponentInChildren<Text>().text);
-        alert.OnEnsure();
+        Assert.Null(HostInput.Find("Alert/OK"));
+        Assert.Null(HostInput.Find("Alert/Cancel"));
+        GameHost.Click("Alert/Close");
         GameHost.Gone<Alert>();
-        Assert.True(ensured);
+        Assert.True(closed);
         Back();
         GameHost.Shown<GameQuitComfirmBox>();
         Back();

@@ -65,17 +65,22 @@ public class StartTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
+    // The launcher's alert waits for the map's UI and stays there until its OK.
     [Fact]
-    public void AUserDbThatDoesNotDecryptShowsTheAlertAndStartsFromDefaults()
+    public void AUserDbThatDoesNotDecryptShowsTheAlertOnTheMapAndStartsFromDefaults()
     {
         GameHost.Start();
         File.WriteAllBytes(UserDb, new byte[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12 });
-        SceneTable.Register();
-        SceneManager.LoadSceneNow("LauncherScene", LoadSceneMode.Single);
+        GameHost.FromTheLauncherToTheMap();
+        EngineLoop.RunSeconds(5);
 
-        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<Alert>() != null, 300));
         Assert.Equal(LangConfig.Current.GetLangByKey("common.userDataException"),
-            Object.FindObjectOfType<Alert>().GetComponentInChildren<Text>().text);
+            GameHost.Shown<Alert>().GetComponentInChildren<Text>().text);
         Assert.Equal(CommonConfig.initCash, GameManager.Instance.User.Cash);
+        Assert.Null(HostInput.Find("Alert/Cancel"));
+        Assert.Null(HostInput.Find("Alert/Close"));
+        GameHost.Click("Alert/OK");
+        GameHost.Gone<Alert>();
+        Assert.Empty(EngineLoop.Exceptions);
     }
 }

@@ -41,7 +41,7 @@ public static class SceneTable
         "Popup/StarAwards: UILevelReward; CoinReward/Coin/LabelCoinReward(Text)",
         "Popup/LevelStart: LevelStart; Play(LevelStart.playButton); Close(LevelStart.closeButton); Props/ColorBomb(Prop, Button=Prop.OnClick); Props/Stripe(Prop, Button=Prop.OnClick); Props/Square(Prop, Button=Prop.OnClick); Props/Fire(Prop, Button=Prop.OnClick)",
         "Popup/AddStarBox: AddStarBox; Play(Button=AddStarBox.OnLevelButtonClick); Close(Button=AddStarBox.OnClose)",
-        "Popup/Alert: Alert; OK(Button=Alert.OnEnsure); Cancel(Button=Alert.OnCancel); Close(Button=Alert.OnClose)",
+        "Popup/Alert: Alert; OK(Button=Alert.OnEnsure, Alert._okButton); Cancel(Button=Alert.OnCancel, Alert._cancelButton); Close(Button=Alert.OnClose, Alert._closeButton)",
         "Popup/NoVideoAdsBox: Alert; OK(Button=Alert.OnEnsure); Close(Button=Alert.OnClose)",
         "Popup/ConfirmBox: ConfirmBox; OK(Button=ConfirmBox.OnEnsure); Cancel(Button=ConfirmBox.OnCancel); Close(Button=ConfirmBox.OnClose)",
         "Popup/BalloonActivityMainUI: BalloonActivityMainUI; Play(Button=BalloonActivityMainUI.PlayLevel); Info(Button=BalloonActivityMainUI.ShowDescUI); Rank(Button=BalloonActivityMainUI.ShowRankUI); Close(Button=BalloonActivityMainUI.ClosePanel)",
