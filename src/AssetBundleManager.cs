@@ -14,7 +14,9 @@ using UnityEngine.Networking;
 /// is saved as localAssetsPath/policy-bundle and fetched from serverUrl + policy-bundle; it is
 /// missing until a download passes its MD5 check. Missing bundles are queued by name or by one of
 /// their asset paths and downloaded while StartDownloadMissingAssets is in force, the latest
-/// SetMissingAssetsHighestPriority first. Assets load from Resources: this build loads no bundles.
+/// SetMissingAssetsHighestPriority first. An asset that a bundle holds loads from its downloaded
+/// bundle (none until then); the bundle stays loaded under the tag it was asked with (the asset's
+/// path by default) until UnloadAssetsByTag. Other assets load from Resources.
 /// </summary>
 public class AssetBundleManager : Singleton<AssetBundleManager>
 {
@@ -31,6 +33,8 @@ public class AssetBundleManager : Singleton<AssetBundleManager>
     private readonly List<AssetInfo> _missingQueue = new List<AssetInfo>();
     private readonly Dictionary<AssetInfo, int> _priorities = new Dictionary<AssetInfo, int>();
     private readonly List<AssetDownloader> _downloaders = new List<AssetDownloader>();
+    private readonly Dictionary<AssetInfo, AssetBundle> _loadedBundles = new Dictionary<AssetInfo, AssetBundle>();
+    private readonly Dictionary<string, List<AssetInfo>> _tags = new Dictionary<string, List<AssetInfo>>();
     private int _priorityCount;
     private int _lastBytesDownloaded = -1;
 
@@ -88,6 +92,8 @@ public class AssetBundleManager : Singleton<AssetBundleManager>
     {
         _bundles.Clear();
         _assetBundles.Clear();
+        _loadedBundles.Clear();
+        _tags.Clear();
         if (manifest == null || !manifest.isDict)
             return;
         foreach (KeyValuePair<string, MTJSONObject> pair in manifest.dict)
@@ -113,7 +119,7 @@ public class AssetBundleManager : Singleton<AssetBundleManager>
 
     public bool IsBundleAsset(string assetPath)
     {
-        return false;
+        return assetPath != null && _assetBundles.ContainsKey(assetPath);
     }
 
     /// <summary>
@@ -123,11 +129,47 @@ public class AssetBundleManager : Singleton<AssetBundleManager>
     {
         if (string.IsNullOrEmpty(assetPath))
             return null;
-        return Resources.Load<T>(assetPath);
+        AssetInfo info;
+        if (!_assetBundles.TryGetValue(assetPath, out info))
+            return Resources.Load<T>(assetPath);
+        AssetBundle bundle;
+        if (!_loadedBundles.TryGetValue(info, out bundle))
+        {
+            bundle = info.exists ? AssetBundle.LoadFromFile(info.localFile) : null;
+            if (bundle == null)
+                return null;
+            _loadedBundles[info] = bundle;
+        }
+        tag = tag ?? assetPath;
+        List<AssetInfo> tagged;
+        if (!_tags.TryGetValue(tag, out tagged))
+            _tags[tag] = tagged = new List<AssetInfo>();
+        if (!tagged.Contains(info))
+            tagged.Add(info);
+        return bundle.LoadAsset<T>(assetPath);
     }
 
+    /// <summary>
+    /// Unloads the bundles loaded under the tag that no other tag still holds.
+    /// </summary>
     public void UnloadAssetsByTag(string tag, bool unloadAllLoadedObjects)
     {
+        List<AssetInfo> tagged;
+        if (tag == null || !_tags.TryGetValue(tag, out tagged))
+            return;
+        _tags.Remove(tag);
+        foreach (AssetInfo info in tagged)
+        {
+            bool held = false;
+            foreach (List<AssetInfo> other in _tags.Values)
+                held |= other.Contains(info);
+            AssetBundle bundle;
+            if (!held && _loadedBundles.TryGetValue(info, out bundle))
+            {
+                bundle.Unload(unloadAllLoadedObjects);
+                _loadedBundles.Remove(info);
+            }
+        }
     }
 
     /// <summary>

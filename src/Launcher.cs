@@ -1,10 +1,12 @@
+using System;
 using System.Collections;
+using QuabeRex;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// The first scene's script: launches the GameManager (configs, user), loads MapScene beside the
-/// launcher and hands over to GameManager.GotoMapScene.
+/// The first scene's script: launches the GameManager (configs, user), downloads the first areas'
+/// bundles, loads MapScene beside the launcher and hands over to GameManager.GotoMapScene.
 /// </summary>
 public class Launcher : MonoBehaviour
 {
@@ -24,11 +26,6 @@ public class Launcher : MonoBehaviour
 
 	IEnumerator Start()
 	{
-		// The launcher's own resources ship with the build; missing map bundles are fetched by the
-		// AssetBundleManager after launch.
-		Step = LauncherLoadingStep.DownloadResouce;
-		yield return null;
-
 		Step = LauncherLoadingStep.GameManagerLaunch;
 		GameManager gameManager = GameManager.Instance;
 		// Saved user data is read back through the mail manager, so it must exist before InitUser.
@@ -37,6 +34,38 @@ public class Launcher : MonoBehaviour
 		gameManager.Launch();
 		while (!gameManager.isLaunched)
 			yield return null;
+
+		// The user's first areas' bundles (the AssetBundleManager's manifest names them) download
+		// before the map in any network state; once they are done or fail, downloading goes on only
+		// as the network allows (HasDownloadSmallNecessaryAssetBundle), so a failure offline is not
+		// retried at once.
+		Step = LauncherLoadingStep.DownloadResouce;
+		AssetBundleManager bundles = AssetBundleManager.Instance;
+		gameManager.UpdateMapResouceAssetsDownloader(gameManager.User, 1);
+		bool failed = false;
+		Action<AssetDownloader.ErrorType> onFailed = (error) =>
+		{
+			failed = true;
+			gameManager.HasDownloadSmallNecessaryAssetBundle = true;
+		};
+		EventManager.RegisterEvent<AssetDownloader.ErrorType>("AssetBundleManager.DownloadMissingAssetsFailed", onFailed);
+		while (!failed && !bundles.IsMissingAssetsDownloadComplete())
+			yield return null;
+		EventManager.UnregisterEvent<AssetDownloader.ErrorType>("AssetBundleManager.DownloadMissingAssetsFailed", onFailed);
+		gameManager.HasDownloadSmallNecessaryAssetBundle = true;
+
+		// The map opens on its first area (MapManager.Init looks up its character): while that area's
+		// bundles are missing, the download box shows and the launcher waits, the area kept queued.
+		AreaItem firstArea = AreaConfig.Current.items[0];
+		if (firstArea.HasUnlockMissingAsset())
+		{
+			PopupPanelManager.Current.ShowResourcesDownloadBox();
+			while (firstArea.HasUnlockMissingAsset())
+			{
+				firstArea.DownLoadMissingAsset();
+				yield return null;
+			}
+		}
 
 		Step = LauncherLoadingStep.LoadMapScene;
 		AsyncOperation load = SceneManager.LoadSceneAsync(SceneType.MapScene.ToString(), LoadSceneMode.Additive);

@@ -2,26 +2,14 @@ using System;
 using System.IO;
 using System.Security.Cryptography;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
-// Job 3, the asset bundles: the areas' bundles download from the assets server (a file:// folder here) and are saved
-// only when their MD5 matches the server's manifest.
+// Job 3, the asset bundles: the launcher downloads the first areas' bundles from the assets server (a file:// folder
+// here) before the map; they are saved only when their MD5 matches the server's manifest, and loaded from.
 public class AssetTests
 {
-    // The assets server answers: a folder holding each bundle and the manifest (bundle name -> size, MD5 and, for an
-    // area's bundle, its assets), then the manager's start against it.
-    static void Serve(string manifest, params (string name, byte[] data)[] bundles)
-    {
-        string policy = GameConfig.CurrABPolicy();
-        string server = Path.Combine(Path.GetTempPath(), "assets-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(server);
-        foreach (var b in bundles)
-            File.WriteAllBytes(Path.Combine(server, policy + "-" + b.name), b.data);
-        File.WriteAllText(Path.Combine(server, policy + "-manifest.json"), manifest);
-        int code = -1;
-        AssetBundleManager.Instance.Init("d", policy, "file://" + server + "/", null, v => code = v);
-        Assert.True(EngineLoop.RunUntil(() => code == 0, 10));
-    }
+    const string DoorwayPrefab = "Assets/Art/AbResources/HopEnv/Areas/DoorwayPrefab/DoorwayPrefab.prefab";
 
     static string Md5(byte[] bytes)
     {
@@ -34,62 +22,112 @@ public class AssetTests
         return Path.Combine(AssetBundleManager.Instance.localAssetsPath, GameConfig.CurrABPolicy() + "-" + bundle);
     }
 
-    // The first area's bundles are missing once the server lists them; the map's download queue fetches them with the
-    // download box up, saves them, and a second start offline finds nothing missing.
+    // The assets server: a folder holding the first area's bundles (the prefab's bundle lists the asset it holds,
+    // one path a line) and the manifest (bundle name -> size, MD5 and, for the prefab's bundle, its assets), whose
+    // prefab hash is the given one or the bundle's own.
+    static string Server(string prefabHash, out byte[] prefab, out byte[] icons)
+    {
+        string policy = GameConfig.CurrABPolicy();
+        string server = Path.Combine(Path.GetTempPath(), "assets-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(server);
+        prefab = System.Text.Encoding.UTF8.GetBytes(DoorwayPrefab + "\n");
+        icons = new byte[3000];
+        new System.Random(1).NextBytes(icons);
+        File.WriteAllBytes(Path.Combine(server, policy + "-doorwayprefab.ab"), prefab);
+        File.WriteAllBytes(Path.Combine(server, policy + "-doorway_skinicons.ab"), icons);
+        File.WriteAllText(Path.Combine(server, policy + "-manifest.json"), "{\"doorway_skinicons.ab\": {\"size\": 3000, \"hash\": \""
+            + Md5(icons) + "\"}, \"doorwayprefab.ab\": {\"size\": " + prefab.Length + ", \"hash\": \"" + (prefabHash ?? Md5(prefab))
+            + "\", \"assets\": [\"" + DoorwayPrefab + "\"]}}");
+        return "file://" + server + "/";
+    }
+
+    // The assets server answers from the folder: the manager's start against it (the manifest is kept for later starts).
+    static void Serve(string serverUrl)
+    {
+        int code = -1;
+        AssetBundleManager.Instance.Init("d", GameConfig.CurrABPolicy(), serverUrl, null, v => code = v);
+        Assert.True(EngineLoop.RunUntil(() => code == 0, 10));
+    }
+
+    // On the map with the server reachable, the first area's bundles download as the launcher's step downloads them
+    // (in any network state, before the necessary ones are marked done), pass their MD5 check and are kept; the next
+    // start finds nothing missing and its map's first area comes from the bundle.
     [Fact]
-    public void TheAreasBundlesDownloadPassTheirMd5CheckAndAreKept()
+    public void TheFirstAreasBundlesDownloadPassTheirMd5CheckAndAreKeptAndLoaded()
     {
         GameHost.Launch();
+        byte[] prefab, icons;
+        Serve(Server(null, out prefab, out icons));
         AreaItem doorway = AreaConfig.Current.GetItem("Doorway");
-        byte[] icons = new byte[3000], prefab = new byte[5000];
-        new System.Random(1).NextBytes(icons);
-        new System.Random(2).NextBytes(prefab);
-        Serve("{\"doorway_skinicons.ab\": {\"size\": 3000, \"hash\": \"" + Md5(icons) + "\"}, \"doorwayprefab.ab\": {\"size\": 5000, \"hash\": \""
-            + Md5(prefab) + "\", \"assets\": [\"" + doorway.UnlockResourcePath() + "\"]}}", ("doorway_skinicons.ab", icons), ("doorwayprefab.ab", prefab));
         Assert.True(doorway.HasUnlockMissingAsset());
 
         GameManager.Instance.MarkUpdateMapResouceAssetsDownloaderByCurrUser();
-        EngineLoop.Step();
-        Assert.Equal(8000, AssetBundleManager.Instance.GetMissingAssetsBytesTotal());
-        PopupPanelManager.Current.ShowResourcesDownloadBox();
-        GameHost.Shown<ResourcesDownloadBox>();
+        GameManager.Instance.HasDownloadSmallNecessaryAssetBundle = false;
         Assert.True(EngineLoop.RunUntil(() => !doorway.HasUnlockMissingAsset(), 60));
         EngineLoop.Run(10);
 
         Assert.Equal(prefab, File.ReadAllBytes(Saved("doorwayprefab.ab")));
         Assert.Equal(icons, File.ReadAllBytes(Saved("doorway_skinicons.ab")));
-        Assert.True(AssetBundleManager.Instance.IsMissingAssetsDownloadComplete());
-        Assert.Null(UnityEngine.Object.FindObjectOfType<ResourcesDownloadBox>());
         Assert.Empty(EngineLoop.Exceptions);
         EngineLoop.Quit();
         GameHost.Relaunch();
         Assert.False(AreaConfig.Current.GetItem("Doorway").HasUnlockMissingAsset());
+        Assert.True(AssetBundleManager.Instance.IsBundleAsset(DoorwayPrefab));
+        Assert.True(MapManager.Current.mapArea["Doorway"].IsUnlock);
+        Assert.NotNull(AssetBundleManager.Instance.LoadAsset<GameObject>(DoorwayPrefab));
         Assert.Empty(EngineLoop.Exceptions);
     }
 
     // A bundle whose bytes don't match the manifest's MD5 fails as a disk error: nothing is saved, it stays missing,
-    // and with room on the disk no storage notice shows.
+    // the download box stays up and with room on the disk no storage notice shows.
     [Fact]
     public void ABundleFailingItsMd5CheckIsNotSaved()
     {
         GameHost.Launch();
-        byte[] data = new byte[2000];
-        Serve("{\"dailybonus.ab\": {\"size\": 2000, \"hash\": \"0123456789abcdef0123456789abcdef\"}}", ("dailybonus.ab", data));
+        byte[] prefab, icons;
+        Serve(Server("0123456789abcdef0123456789abcdef", out prefab, out icons));
         AssetDownloader.ErrorType? error = null;
         QuabeRex.EventManager.RegisterEvent<AssetDownloader.ErrorType, AssetInfo, string>("AssetBundleManager.DownloadMissingAssetFailed",
             (e, info, message) => error = error ?? e);
 
-        AssetBundleManager.Instance.SetMissingAssetsHighestPriority(true, "dailybonus.ab");
-        AssetBundleManager.Instance.DownloadMissingAssets(true, "dailybonus.ab");
+        GameManager.Instance.MarkUpdateMapResouceAssetsDownloaderByCurrUser();
+        GameManager.Instance.HasDownloadSmallNecessaryAssetBundle = false;
+        EngineLoop.Step();
         PopupPanelManager.Current.ShowResourcesDownloadBox();
         EngineLoop.Run(10);
 
         Assert.Equal(AssetDownloader.ErrorType.Disk, error);
-        Assert.True(AssetBundleManager.Instance.HasMissingAssets(true, "dailybonus.ab"));
-        Assert.False(File.Exists(Saved("dailybonus.ab")));
-        Assert.False(File.Exists(Saved("dailybonus.ab") + ".download"));
+        Assert.True(AreaConfig.Current.GetItem("Doorway").HasUnlockMissingAsset());
+        Assert.False(File.Exists(Saved("doorwayprefab.ab")));
+        Assert.False(File.Exists(Saved("doorwayprefab.ab") + ".download"));
         GameHost.Shown<ResourcesDownloadBox>();
         Assert.Null(UnityEngine.Object.FindObjectOfType<NotEnoughStorageBox>());
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // Offline, with the first area's bundles listed by the kept manifest and missing: the launcher's download fails
+    // once and is not retried, and the launcher holds the map back (which opens on that area) with the download box.
+    [Fact]
+    public void OfflineTheLauncherDoesNotLoopAndHoldsTheMapWhileTheFirstAreaIsMissing()
+    {
+        GameHost.Launch();
+        byte[] prefab, icons;
+        Serve(Server(null, out prefab, out icons));
+        EngineLoop.Quit();
+        GameHost.Restart();
+        int failures = 0;
+        QuabeRex.EventManager.RegisterEvent<AssetDownloader.ErrorType, AssetInfo, string>("AssetBundleManager.DownloadMissingAssetFailed",
+            (e, info, message) => failures++);
+        SceneTable.Register();
+        SceneManager.LoadSceneNow("LauncherScene", LoadSceneMode.Single);
+        Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<ResourcesDownloadBox>() != null, 300));
+        EngineLoop.RunSeconds(5);
+
+        Assert.Equal(1, failures);
+        Assert.False(AssetBundleManager.Instance.isDownloadingMissingAssets);
+        Assert.True(GameManager.Instance.HasDownloadSmallNecessaryAssetBundle);
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<ResourcesDownloadBox>());
+        Assert.Equal("LauncherScene", SceneManager.GetActiveScene().name);
         Assert.Empty(EngineLoop.Exceptions);
     }
 }
