@@ -105,6 +105,30 @@ public class AssetTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
+    // An area that opens while its bundles are missing shows its lock's spinner, which opens the download box.
+    [Fact]
+    public void AnOpenAreaWithMissingBundlesShowsItsSpinnerWhichOpensTheDownloadBox()
+    {
+        GameHost.Launch();
+        string entrance = "Assets/Art/AbResources/HopEnv/Areas/EntrancePrefab/EntrancePrefab.prefab";
+        string server = Path.Combine(Path.GetTempPath(), "assets-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(server);
+        File.WriteAllText(Path.Combine(server, GameConfig.CurrABPolicy() + "-manifest.json"),
+            "{\"entranceprefab.ab\": {\"size\": 100, \"hash\": \"0123456789abcdef0123456789abcdef\", \"assets\": [\"" + entrance + "\"]}}");
+        Serve("file://" + server + "/");
+        Assert.Null(HostInput.Find("EntranceLock/UIRotateLoading"));
+
+        GameManager.Instance.User.GetTaskInfo("T_EntranceCleanFloor").SetStatus(TaskStatus.Active);
+        EngineLoop.Run(2);
+        MapManager.Current.LoadArea();
+        GameHost.Click("EntranceLock/UIRotateLoading");
+
+        Assert.False(MapManager.Current.mapArea["Entrance"].IsUnlock);
+        Assert.True(HostInput.Find("EntranceLock/UIRotateLoading/loadingView") != null);
+        GameHost.Shown<ResourcesDownloadBox>();
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
     // Offline, with the first area's bundles listed by the kept manifest and missing: the launcher's download fails
     // once and is not retried, and the launcher holds the map back (which opens on that area) with the download box.
     [Fact]
