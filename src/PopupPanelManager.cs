@@ -48,9 +48,12 @@ public class PopupPanelManager : MonoBehaviour
         {
             if (panel != null && panel.transform.parent == transform)
                 continue;
+            _panels.Remove(panel);
             if (panel != null)
+            {
+                _onClose.Remove(panel);
                 Destroy(panel.gameObject);
-            OnPanelDestroyed(panel);
+            }
         }
     }
 
