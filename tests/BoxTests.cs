@@ -8,28 +8,51 @@ using Xunit;
 // The boxes of the map: the generic ones, the shop, lives, gifts, mail, settings and rating.
 public class BoxTests
 {
-    // Job 4: offline, the connectivity check shows the disconnect box; an alert's OK runs its callback; the
-    // quit box lets the back key close it.
+    // The back key, pressed for a frame.
+    public static void Back()
+    {
+        HostInput.Key(KeyCode.Escape, true);
+        EngineLoop.Step();
+        HostInput.Key(KeyCode.Escape, false);
+    }
+
+    // Job 4: offline, the connectivity check shows the disconnect box; a close-only alert shows once and its Close
+    // runs its callback; the back
+    // key closes the top box, and on the bare map shows the quit box, which the back key (Continue) closes.
     [Fact]
     public void OfflineTheNetworkBoxShowsAndAlertAndQuitBoxesClose()
     {
         GameHost.Launch();
 
         Assert.False(QuabeRex.Singleton<NetworkStatus>.Instance.IsConnectivityWithFailedNotice());
-        GameHost.Shown<NetworkDisconnectivityBox>().OnClose();
+        GameHost.Shown<NetworkDisconnectivityBox>();
+        PopupPanelManager.Current.ShowSettingBox();
+        Back();
+        GameHost.Gone<SettingBox>();
+        GameHost.Shown<NetworkDisconnectivityBox>();
+        Back();
         GameHost.Gone<NetworkDisconnectivityBox>();
-        bool ensured = false;
+        Assert.Null(Object.FindObjectOfType<GameQuitComfirmBox>());
+        bool closed = false;
         AlertInfo info = new AlertInfo();
         info.content = "hello";
-        info.onEnsure = () => ensured = true;
-        PopupPanelManager.Current.ShowAlert(PopupPanelType.Default, info, AlertType.OK);
+        info.onClose = () => closed = true;
+        PopupPanelManager.Current.ShowAlert(PopupPanelType.Alert_UserId, info, AlertType.Close);
+        PopupPanelManager.Current.ShowAlert(PopupPanelType.Alert_UserId, info, AlertType.Close);
         Alert alert = GameHost.Shown<Alert>();
+        Assert.Single(Object.FindObjectsOfType<Alert>());
         Assert.Equal("hello", alert.GetComponentInChildren<Text>().text);
-        alert.OnEnsure();
+        Assert.Null(HostInput.Find("Alert/OK"));
+        Assert.Null(HostInput.Find("Alert/Cancel"));
+        GameHost.Click("Alert/Close");
         GameHost.Gone<Alert>();
-        Assert.True(ensured);
-        PopupPanelManager.Current.ShowQuitGameConfirmBox();
-        Assert.True(GameHost.Shown<GameQuitComfirmBox>().CanEscape());
+        Assert.True(closed);
+        Back();
+        GameHost.Shown<GameQuitComfirmBox>();
+        Back();
+        GameHost.Gone<GameQuitComfirmBox>();
+        Back();
+        GameHost.Click("GameQuitComfirmBox/Continue");
         GameHost.Gone<GameQuitComfirmBox>();
         Assert.Empty(EngineLoop.Exceptions);
     }
