@@ -94,6 +94,7 @@ public class UWRAssetDownloader : AssetDownloader {
                 try {
                     if (_asset.hash != MTSecurity.Md5File(_asset.downloadFile)) {
                         File.Delete(_asset.downloadFile);
+                        _asset.bytesDownloaded = 0;
                         throw new Exception("Checksum failed!");
                     }
 

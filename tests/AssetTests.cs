@@ -5,11 +5,17 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Job 3, the asset bundles: the launcher downloads the first areas' bundles from the assets server (a file:// folder
-// here) before the map; they are saved only when their MD5 matches the server's manifest, and loaded from.
-public class AssetTests
+// Job 3, the asset bundles: the launcher downloads the first areas' bundles from the assets server (a folder attached
+// as the Player's --assets attaches it) before the map; they are saved only when their MD5 matches the server's
+// manifest, and loaded from.
+public class AssetTests : IDisposable
 {
     const string DoorwayPrefab = "Assets/Art/AbResources/HopEnv/Areas/DoorwayPrefab/DoorwayPrefab.prefab";
+
+    public void Dispose()
+    {
+        UrlLoader.Handler = null;
+    }
 
     static string Md5(byte[] bytes)
     {
@@ -25,7 +31,7 @@ public class AssetTests
     // The assets server: a folder holding the first area's bundles (the prefab's bundle lists the asset it holds,
     // one path a line) and the manifest (bundle name -> size, MD5 and, for the prefab's bundle, its assets), whose
     // prefab hash is the given one or the bundle's own.
-    static string Server(string prefabHash, out byte[] prefab, out byte[] icons)
+    static string Folder(string prefabHash, out byte[] prefab, out byte[] icons)
     {
         string policy = GameConfig.CurrABPolicy();
         string server = Path.Combine(Path.GetTempPath(), "assets-" + Guid.NewGuid().ToString("N"));
@@ -38,70 +44,72 @@ public class AssetTests
         File.WriteAllText(Path.Combine(server, policy + "-manifest.json"), "{\"doorway_skinicons.ab\": {\"size\": 3000, \"hash\": \""
             + Md5(icons) + "\"}, \"doorwayprefab.ab\": {\"size\": " + prefab.Length + ", \"hash\": \"" + (prefabHash ?? Md5(prefab))
             + "\", \"assets\": [\"" + DoorwayPrefab + "\"]}}");
-        return "file://" + server + "/";
+        return server;
     }
 
     // The assets server answers from the folder: the manager's start against it (the manifest is kept for later starts).
-    static void Serve(string serverUrl)
+    static void Serve(string folder)
     {
         int code = -1;
-        AssetBundleManager.Instance.Init("d", GameConfig.CurrABPolicy(), serverUrl, null, v => code = v);
+        AssetBundleManager.Instance.Init("d", GameConfig.CurrABPolicy(), "file://" + folder + "/", null, v => code = v);
         Assert.True(EngineLoop.RunUntil(() => code == 0, 10));
     }
 
-    // On the map with the server reachable, the first area's bundles download as the launcher's step downloads them
-    // (in any network state, before the necessary ones are marked done), pass their MD5 check and are kept; the next
-    // start finds nothing missing and its map's first area comes from the bundle.
+    // Job: with the assets server's folder attached, the launch downloads the first area's bundles before the map
+    // (offline as the game counts it); they pass their MD5 check and are kept, and the map's first area comes from its
+    // bundle. The next start, with no server, finds them kept and loads the area from them again.
     [Fact]
-    public void TheFirstAreasBundlesDownloadPassTheirMd5CheckAndAreKeptAndLoaded()
+    public void TheLauncherDownloadsTheFirstAreasBundlesWhichAreKeptAndLoaded()
     {
-        GameHost.Launch();
         byte[] prefab, icons;
-        Serve(Server(null, out prefab, out icons));
-        AreaItem doorway = AreaConfig.Current.GetItem("Doorway");
-        Assert.True(doorway.HasUnlockMissingAsset());
-
-        GameManager.Instance.MarkUpdateMapResouceAssetsDownloaderByCurrUser();
-        GameManager.Instance.HasDownloadSmallNecessaryAssetBundle = false;
-        Assert.True(EngineLoop.RunUntil(() => !doorway.HasUnlockMissingAsset(), 60));
-        EngineLoop.Run(10);
+        GameServer.Attach(null, Folder(null, out prefab, out icons));
+        GameHost.Launch();
 
         Assert.Equal(prefab, File.ReadAllBytes(Saved("doorwayprefab.ab")));
         Assert.Equal(icons, File.ReadAllBytes(Saved("doorway_skinicons.ab")));
-        Assert.Empty(EngineLoop.Exceptions);
-        EngineLoop.Quit();
-        GameHost.Relaunch();
-        Assert.False(AreaConfig.Current.GetItem("Doorway").HasUnlockMissingAsset());
         Assert.True(AssetBundleManager.Instance.IsBundleAsset(DoorwayPrefab));
         Assert.True(MapManager.Current.mapArea["Doorway"].IsUnlock);
-        Assert.NotNull(AssetBundleManager.Instance.LoadAsset<GameObject>(DoorwayPrefab));
+        Assert.NotNull(HostInput.Find("HopEnv/DoorwayPrefab"));
+        Assert.Empty(EngineLoop.Exceptions);
+
+        EngineLoop.Quit();
+        UrlLoader.Handler = null;
+        GameHost.Relaunch();
+        Assert.True(AssetBundleManager.Instance.IsBundleAsset(DoorwayPrefab));
+        Assert.False(AreaConfig.Current.GetItem("Doorway").HasUnlockMissingAsset());
+        Assert.NotNull(HostInput.Find("HopEnv/DoorwayPrefab"));
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // A bundle whose bytes don't match the manifest's MD5 fails as a disk error: nothing is saved, it stays missing,
-    // the download box stays up and with room on the disk no storage notice shows.
+    // A bundle whose bytes don't match the manifest's MD5 fails the launcher's download as a disk error: nothing is
+    // saved, the first area stays missing and the launcher holds the map with the download box, which (online, the game
+    // server's time service answering) shows the download unfinished with its Start button; with room on the disk no
+    // storage notice shows.
     [Fact]
-    public void ABundleFailingItsMd5CheckIsNotSaved()
+    public void ABundleFailingItsMd5CheckIsNotSavedAndTheDownloadBoxSaysSo()
     {
-        GameHost.Launch();
         byte[] prefab, icons;
-        Serve(Server("0123456789abcdef0123456789abcdef", out prefab, out icons));
+        GameServer.Attach(new GameServer(GameServer.DefaultWorldFile(GameHost.AssetsPath)),
+            Folder("0123456789abcdef0123456789abcdef", out prefab, out icons));
+        GameHost.Start();
         AssetDownloader.ErrorType? error = null;
         QuabeRex.EventManager.RegisterEvent<AssetDownloader.ErrorType, AssetInfo, string>("AssetBundleManager.DownloadMissingAssetFailed",
             (e, info, message) => error = error ?? e);
-
-        GameManager.Instance.MarkUpdateMapResouceAssetsDownloaderByCurrUser();
-        GameManager.Instance.HasDownloadSmallNecessaryAssetBundle = false;
-        EngineLoop.Step();
-        PopupPanelManager.Current.ShowResourcesDownloadBox();
-        EngineLoop.Run(10);
+        SceneTable.Register();
+        SceneManager.LoadSceneNow("LauncherScene", LoadSceneMode.Single);
+        Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<ResourcesDownloadBox>() != null, 300));
+        EngineLoop.RunSeconds(2);
 
         Assert.Equal(AssetDownloader.ErrorType.Disk, error);
         Assert.True(AreaConfig.Current.GetItem("Doorway").HasUnlockMissingAsset());
         Assert.False(File.Exists(Saved("doorwayprefab.ab")));
         Assert.False(File.Exists(Saved("doorwayprefab.ab") + ".download"));
-        GameHost.Shown<ResourcesDownloadBox>();
+        ResourcesDownloadBox box = UnityEngine.Object.FindObjectOfType<ResourcesDownloadBox>();
+        Assert.True(box.downloadInfoView.activeInHierarchy);
+        Assert.True(box.downloadProgress.CurrValue < 1);
+        Assert.True(box.downloadStartButton.activeInHierarchy);
         Assert.Null(UnityEngine.Object.FindObjectOfType<NotEnoughStorageBox>());
+        Assert.Equal("LauncherScene", SceneManager.GetActiveScene().name);
         Assert.Empty(EngineLoop.Exceptions);
     }
 
@@ -115,7 +123,7 @@ public class AssetTests
         Directory.CreateDirectory(server);
         File.WriteAllText(Path.Combine(server, GameConfig.CurrABPolicy() + "-manifest.json"),
             "{\"entranceprefab.ab\": {\"size\": 100, \"hash\": \"0123456789abcdef0123456789abcdef\", \"assets\": [\"" + entrance + "\"]}}");
-        Serve("file://" + server + "/");
+        Serve(server);
         Assert.Null(HostInput.Find("EntranceLock/UIRotateLoading"));
 
         GameManager.Instance.User.GetTaskInfo("T_EntranceCleanFloor").SetStatus(TaskStatus.Active);
@@ -136,7 +144,7 @@ public class AssetTests
     {
         GameHost.Launch();
         byte[] prefab, icons;
-        Serve(Server(null, out prefab, out icons));
+        Serve(Folder(null, out prefab, out icons));
         EngineLoop.Quit();
         GameHost.Restart();
         int failures = 0;
