@@ -146,7 +146,7 @@ public class BoxTests
         PopupPanelManager.Current.ShowEnergyBox(new EnergyBoxInfo(null), PopupPanelWayType.Normal);
         EnergyBox energy = GameHost.Shown<EnergyBox>();
         Assert.True(energy.countdownView.activeSelf);
-        Assert.False(energy.GetComponentInChildren<AdsButtonEnergy>(true).gameObject.activeSelf);
+        Assert.False(energy.GetComponentsInChildren<AdsButtonEnergy>(true).Single().gameObject.activeSelf);
         energy.OnBuy();
         GameHost.Gone<EnergyBox>();
         GameHost.Shown<DiamondShopBox>().ClickClose();
@@ -195,7 +195,7 @@ public class BoxTests
         lc.level.moves = 1;
         lc.TrySwap(guided[0], guided[1]);
         Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<AddFiveStep>() != null, 900));
-        AdsButton offerAd = GameHost.Shown<AddFiveStep>().GetComponentInChildren<AdsButtonColdDownAdd5>(true);
+        AdsButton offerAd = GameHost.Shown<AddFiveStep>().GetComponentsInChildren<AdsButtonColdDownAdd5>(true).Single();
         Assert.NotNull(offerAd);
         Assert.False(offerAd.gameObject.activeSelf);
         GameHost.Click("buyButton");
@@ -205,7 +205,7 @@ public class BoxTests
         SwapablePair pair = Engine.Instance.GetAllSwapablePairs(lc.level.currentGrid.activeRange).First();
         lc.TrySwap(pair.activeCell, pair.passiveCell);
         Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<UILevelReward>() != null, 1500));
-        AdsButton rewardAd = GameHost.Shown<UILevelReward>().GetComponentInChildren<AdsButtonColdDownDoubleLevelWinCoins>(true);
+        AdsButton rewardAd = GameHost.Shown<UILevelReward>().GetComponentsInChildren<AdsButtonColdDownDoubleLevelWinCoins>(true).Single();
         Assert.NotNull(rewardAd);
         Assert.False(rewardAd.gameObject.activeSelf);
         Assert.Empty(EngineLoop.Exceptions);

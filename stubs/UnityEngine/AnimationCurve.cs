@@ -33,16 +33,6 @@ namespace UnityEngine
             get { return _keys.Count; }
         }
 
-        public Keyframe this[int index]
-        {
-            get { return _keys[index]; }
-        }
-
-        public int AddKey(float time, float value)
-        {
-            return AddKey(new Keyframe(time, value));
-        }
-
         public int AddKey(Keyframe key)
         {
             int i = 0;

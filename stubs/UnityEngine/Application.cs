@@ -16,7 +16,6 @@ namespace UnityEngine
         public static event Action quitting;
 
         public static bool isPlaying { get; set; } = true;
-        public static bool isEditor { get { return false; } }
         public static bool isQuitting { get; internal set; }
 
         // Set by Quit(); the engine loop quits at the end of the frame.

@@ -15,21 +15,7 @@ namespace UnityEngine
 
         public float progress { get; protected internal set; }
 
-        public int priority { get; set; }
-
         public bool allowSceneActivation { get; set; } = true;
-
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                if (_isDone)
-                    value(this);
-                else
-                    _completed += value;
-            }
-            remove { _completed -= value; }
-        }
 
         protected internal void SetDone()
         {

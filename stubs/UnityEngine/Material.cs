@@ -27,14 +27,8 @@ namespace UnityEngine
         public int renderQueue { get; set; } = 2000;
         public Texture mainTexture { get; set; }
 
-        public void SetFloat(string name, float value) { _props[name] = value; }
-        public float GetFloat(string name) { return _props.TryGetValue(name, out object v) && v is float f ? f : 0f; }
         public void SetInt(string name, int value) { _props[name] = value; }
-        public int GetInt(string name) { return _props.TryGetValue(name, out object v) && v is int i ? i : 0; }
-        public void SetColor(string name, Color value) { _props[name] = value; }
-        public Color GetColor(string name) { return _props.TryGetValue(name, out object v) && v is Color c ? c : Color.white; }
         public void SetTextureOffset(string name, Vector2 value) { _props[name + "_ST_offset"] = value; }
         public void SetTextureScale(string name, Vector2 value) { _props[name + "_ST_scale"] = value; }
-        public bool HasProperty(string name) { return _props.ContainsKey(name); }
     }
 }

@@ -9,11 +9,6 @@ namespace UnityEngine
         public Color[] colors { get; set; } = new Color[0];
         public Vector3[] normals { get; set; } = new Vector3[0];
 
-        public void Clear()
-        {
-            Clear(true);
-        }
-
         public void Clear(bool keepVertexLayout)
         {
             vertices = new Vector3[0];

@@ -3,7 +3,6 @@ namespace UnityEngine
 {
     public class ParticleEmitter : Component
     {
-        public bool emit { get; set; } = true;
         public float minSize { get; set; }
         public float maxSize { get; set; }
         public Vector3 worldVelocity { get; set; }

@@ -47,36 +47,6 @@ namespace UnityEngine
                 get { return _owner._startColor; }
                 set { _owner._startColor = value; }
             }
-
-            public MinMaxCurve startSize
-            {
-                get { return _owner.startSize; }
-                set { _owner.startSize = value.constant; }
-            }
-
-            public MinMaxCurve startSpeed
-            {
-                get { return _owner.startSpeed; }
-                set { _owner.startSpeed = value.constant; }
-            }
-
-            public MinMaxCurve startLifetime
-            {
-                get { return _owner.startLifetime; }
-                set { _owner.startLifetime = value.constant; }
-            }
-
-            public float duration
-            {
-                get { return _owner._duration; }
-                set { _owner._duration = value; }
-            }
-
-            public bool loop
-            {
-                get { return _owner.loop; }
-                set { _owner.loop = value; }
-            }
         }
 
         public struct EmissionModule
@@ -107,12 +77,6 @@ namespace UnityEngine
         public float gravityModifier { get; set; }
         public bool loop { get; set; } = true;
 
-        public Color startColor
-        {
-            get { return _startColor.color; }
-            set { _startColor = value; }
-        }
-
         public MainModule main
         {
             get { return new MainModule(this); }
@@ -121,16 +85,6 @@ namespace UnityEngine
         public EmissionModule emission
         {
             get { return new EmissionModule(this); }
-        }
-
-        public bool isPlaying
-        {
-            get { return _isPlaying; }
-        }
-
-        public bool isStopped
-        {
-            get { return !_isPlaying && !_isPaused; }
         }
 
         public void Play()
@@ -143,19 +97,9 @@ namespace UnityEngine
             SetState(true, false, withChildren);
         }
 
-        public void Stop()
-        {
-            Stop(true);
-        }
-
         public void Stop(bool withChildren)
         {
             SetState(false, false, withChildren);
-        }
-
-        public void Pause()
-        {
-            Pause(true);
         }
 
         public void Pause(bool withChildren)
@@ -170,11 +114,6 @@ namespace UnityEngine
             if (withChildren)
                 foreach (ParticleSystem ps in GetComponentsInChildren<ParticleSystem>(true))
                     ps.SetState(playing, paused, false);
-        }
-
-        public void Clear()
-        {
-            Clear(true);
         }
 
         public void Clear(bool withChildren)

@@ -10,11 +10,6 @@ namespace UnityEngine
             s_random = new System.Random(seed);
         }
 
-        public static int seed
-        {
-            set { InitState(value); }
-        }
-
         public static float value
         {
             get { return (float)s_random.NextDouble(); }
@@ -43,11 +38,6 @@ namespace UnityEngine
                         return v;
                 }
             }
-        }
-
-        public static Quaternion rotation
-        {
-            get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); }
         }
     }
 }

@@ -10,10 +10,5 @@ namespace UnityEngine
             _asset = asset;
             SetDone();
         }
-
-        public Object asset
-        {
-            get { return _asset; }
-        }
     }
 }

@@ -55,27 +55,6 @@ namespace UnityEngine
             return new ResourceRequest(Load(path));
         }
 
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object
-        {
-            return new ResourceRequest(Load<T>(path));
-        }
-
-        // The text assets of a folder under Assets/Resources; other kinds have no data, so none.
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            List<T> result = new List<T>();
-            string dir = Path.Combine(RootPath, path ?? "");
-            if ((typeof(T) == typeof(TextAsset) || typeof(T) == typeof(Object)) && Directory.Exists(dir))
-            {
-                string[] files = Directory.GetFiles(dir);
-                Array.Sort(files, StringComparer.Ordinal);
-                foreach (string f in files)
-                    if (!f.EndsWith(".meta"))
-                        result.Add((T)(Object)new TextAsset(File.ReadAllBytes(f)) { name = Path.GetFileNameWithoutExtension(f) });
-            }
-            return result.ToArray();
-        }
-
         public static AsyncOperation UnloadUnusedAssets()
         {
             AsyncOperation op = new AsyncOperation();

@@ -3,7 +3,5 @@ namespace UnityEngine
 {
     public class Rigidbody2D : Component
     {
-        public Vector2 velocity { get; set; }
-        public float mass { get; set; } = 1f;
     }
 }

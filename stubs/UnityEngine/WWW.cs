@@ -28,7 +28,6 @@ namespace UnityEngine
         public string url { get; private set; }
         public string error { get; private set; }
         public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
         public Dictionary<string, string> responseHeaders { get; private set; }
 
         public byte[] bytes

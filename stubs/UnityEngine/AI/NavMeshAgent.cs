@@ -8,7 +8,6 @@ namespace UnityEngine.AI
         private bool _hasPath;
 
         public float speed { get; set; } = 3.5f;
-        public float acceleration { get; set; } = 8f;
         public float stoppingDistance { get; set; }
         public bool isStopped { get; set; }
         public Vector3 velocity { get; set; }
@@ -17,12 +16,6 @@ namespace UnityEngine.AI
         public bool isOnNavMesh
         {
             get { return enabled && gameObject.activeInHierarchy; }
-        }
-
-        public Vector3 destination
-        {
-            get { return _destination; }
-            set { SetDestination(value); }
         }
 
         public float remainingDistance

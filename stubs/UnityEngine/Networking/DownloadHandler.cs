@@ -18,11 +18,6 @@ namespace UnityEngine.Networking
             get { return _data != null ? Encoding.UTF8.GetString(_data) : null; }
         }
 
-        public bool isDone
-        {
-            get { return _data != null; }
-        }
-
         public void Dispose()
         {
         }

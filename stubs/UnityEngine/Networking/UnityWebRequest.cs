@@ -8,7 +8,6 @@ namespace UnityEngine.Networking
     {
         public const string kHttpVerbGET = "GET";
 
-
         public UnityWebRequest()
         {
         }
@@ -29,9 +28,7 @@ namespace UnityEngine.Networking
         public string error { get; private set; }
         public bool isDone { get; private set; }
         public long responseCode { get; private set; }
-        public int timeout { get; set; }
         public ulong downloadedBytes { get; private set; }
-        public float downloadProgress { get { return isDone ? 1f : 0f; } }
 
         public bool isError
         {

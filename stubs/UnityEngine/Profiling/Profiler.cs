@@ -5,8 +5,6 @@ namespace UnityEngine.Profiling
 {
     public static class Profiler
     {
-        public static bool enabled { get; set; }
-
         public static uint GetTotalAllocatedMemory()
         {
             return (uint)Math.Min(GC.GetTotalMemory(false), uint.MaxValue);

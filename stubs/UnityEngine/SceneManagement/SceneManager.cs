@@ -133,11 +133,6 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        public static AsyncOperation UnloadSceneAsync(Scene scene)
-        {
-            return UnloadSceneAsync(scene.name);
-        }
-
         private static bool CheckKnown(string sceneName)
         {
             if (HostHasScene(sceneName))

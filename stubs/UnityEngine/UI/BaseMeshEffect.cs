@@ -7,16 +7,6 @@ namespace UnityEngine.UI
     {
         private Graphic _graphic;
 
-        protected Graphic graphic
-        {
-            get
-            {
-                if (ReferenceEquals(_graphic, null))
-                    _graphic = GetComponent<Graphic>();
-                return _graphic;
-            }
-        }
-
         public abstract void ModifyMesh(VertexHelper vh);
     }
 }

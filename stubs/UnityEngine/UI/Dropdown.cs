@@ -20,7 +20,6 @@ namespace UnityEngine.UI
             }
 
             public string text { get; set; }
-            public Sprite image { get; set; }
         }
 
         [Serializable]
@@ -31,12 +30,6 @@ namespace UnityEngine.UI
         [SerializeField] private Text _captionText;
         private List<OptionData> _options = new List<OptionData>();
         private int _value;
-
-        public List<OptionData> options
-        {
-            get { return _options; }
-            set { _options = value; RefreshShownValue(); }
-        }
 
         public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
 
@@ -70,12 +63,6 @@ namespace UnityEngine.UI
         {
             foreach (string option in options)
                 _options.Add(new OptionData(option));
-            RefreshShownValue();
-        }
-
-        public void AddOptions(List<OptionData> options)
-        {
-            _options.AddRange(options);
             RefreshShownValue();
         }
 

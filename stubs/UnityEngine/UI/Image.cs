@@ -20,8 +20,6 @@ namespace UnityEngine.UI
             set { _sprite = value; }
         }
 
-        public Type type { get; set; }
-
         public float fillAmount
         {
             get { return _fillAmount; }
