@@ -150,6 +150,7 @@ public class MapTests
         for (int i = 0; i < 8; i++)
             StartNextTask();
         Assert.Equal(TaskStatus.Build, user.GetTaskInfo("T_BedroomCleanWishtree").Status);
+        EngineLoop.RunSeconds(5f); // the build's start cutscene
         int cash = user.Cash;
 
         GameHost.Click("T_BedroomCleanWishtree");
@@ -163,6 +164,23 @@ public class MapTests
         Assert.Equal(TaskStatus.Finish, user.GetTaskInfo("T_BedroomCleanWishtree").Status);
         Assert.Equal(1, MapWishingTree.instance.CurrentSkinIndex);
         Assert.True(MapWishingTree.instance.CurrSkin.activeSelf);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // Job 26: a restart while the tree's task is building replays its start cutscene and keeps the build.
+    [Fact]
+    public void ARestartDuringTheTreesBuildKeepsBuilding()
+    {
+        GameHost.Launch();
+        GameManager.Instance.User.StarInfo.AddStar(18, TrackGotSource.PassLevel);
+        for (int i = 0; i < 8; i++)
+            StartNextTask();
+        EngineLoop.Quit();
+
+        GameHost.Relaunch();
+
+        Assert.Equal(TaskStatus.Build, GameManager.Instance.User.GetTaskInfo("T_BedroomCleanWishtree").Status);
+        Assert.NotNull(CutsceneManager.Current.Get("Task_BedroomCleanWishtree_Build"));
         Assert.Empty(EngineLoop.Exceptions);
     }
 }
