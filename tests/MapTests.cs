@@ -74,7 +74,7 @@ public class MapTests
     }
 
     // Job 12: once the couch task is done, a long press on the couch opens the skin panel; another skin shows
-    // at once and confirming keeps it.
+    // at once, confirming keeps it, and it stays after a restart.
     [Fact]
     public void ALongPressOnTheCouchChangesItsSkin()
     {
@@ -93,15 +93,17 @@ public class MapTests
         Assert.Equal(HopEnvStatus.Editer, HopEnvController.Current.Status);
         Assert.True(SkinCustomizePanel.Current.IsShow);
         SkinChoiceItem other = Object.FindObjectsOfType<SkinChoiceItem>().First(c => c.gameObject.activeInHierarchy && c.skin != null && c.skin.index != before);
-        other.OnClick();
-        EngineLoop.Run(2);
+        GameHost.Click(other.gameObject);
         Assert.Equal(other.skin.index, couch.CurrentSkinIndex);
-        SkinCustomizePanel.Current.OnClickConfirm();
+        GameHost.Click("SkinCustomizePanel/Confirm");
         EngineLoop.Run(30);
 
         Assert.Equal(other.skin.index, user.GetSkinStatus("EntranceCouch").CurrSkin);
         Assert.Equal(other.skin.index, couch.CurrentSkinIndex);
         Assert.Empty(EngineLoop.Exceptions);
+        EngineLoop.Quit();
+        GameHost.Relaunch();
+        Assert.Equal(other.skin.index, MapManager.Current.GetMapEnviromentObject("EntranceCouch").CurrentSkinIndex);
     }
 
     // Job 13: the map asks a name for the neighbour; the box offers the default name and keeps the typed one,
