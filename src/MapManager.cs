@@ -319,6 +319,7 @@ public class MapManager : MonoBehaviour
         EventManager.RegisterEvent<Cutscene, CutsceneStartType>(CutsceneManager.CutsceneStartEvent, OnCutsceneStarted);
         EventManager.RegisterEvent<Cutscene, CutsceneStartType>(CutsceneManager.CutsceneFinishEvent, OnCutsceneFinished);
         EventManager.RegisterEvent<HashSet<string>>(MapObjectConfig.ITEMS_SPECIAL_ACTIVCE_COUNT_CHANGE, OnItemsSpecialActiveCountChange);
+        EventManager.RegisterEvent<string>(TaskInfo.FinishTaskEvent, OnTaskFinished);
     }
 
     void OnDestroy()
@@ -326,6 +327,7 @@ public class MapManager : MonoBehaviour
         EventManager.UnregisterEvent<Cutscene, CutsceneStartType>(CutsceneManager.CutsceneStartEvent, OnCutsceneStarted);
         EventManager.UnregisterEvent<Cutscene, CutsceneStartType>(CutsceneManager.CutsceneFinishEvent, OnCutsceneFinished);
         EventManager.UnregisterEvent<HashSet<string>>(MapObjectConfig.ITEMS_SPECIAL_ACTIVCE_COUNT_CHANGE, OnItemsSpecialActiveCountChange);
+        EventManager.UnregisterEvent<string>(TaskInfo.FinishTaskEvent, OnTaskFinished);
     }
 
     void Update()
@@ -616,6 +618,15 @@ public class MapManager : MonoBehaviour
     public void SetObjectName(string key)
     {
         PopupPanelManager.Current.ShowInputNameBox(key);
+    }
+
+    // A task that unlocks a nameable object or pet (ObjectNameConfig) asks the player for its name.
+    private void OnTaskFinished(string taskId)
+    {
+        foreach (string key in ObjectNameConfig.Current.GetKeysUnlockedBy(taskId))
+        {
+            SetObjectName(key);
+        }
     }
     #endregion
 

@@ -74,6 +74,22 @@ public class ObjectNameConfig
         }
     }
 
+    /// <summary>
+    /// The keys whose name the given task unlocks.
+    /// </summary>
+    public List<string> GetKeysUnlockedBy(string taskId)
+    {
+        List<string> keys = new List<string>();
+        foreach (KeyValuePair<string, string> item in _items)
+        {
+            if (item.Value == taskId)
+            {
+                keys.Add(item.Key);
+            }
+        }
+        return keys;
+    }
+
     public void DebugInfo()
     {
         var itor = _items.GetEnumerator();

@@ -106,21 +106,32 @@ public class MapTests
         Assert.Equal(other.skin.index, MapManager.Current.GetMapEnviromentObject("EntranceCouch").CurrentSkinIndex);
     }
 
-    // Job 13: the map asks a name for the neighbour; the box offers the default name and keeps the typed one,
-    // trimmed.
+    // Job 13: meeting the neighbour asks her name: the box offers the default name, refuses a blank one and keeps
+    // the typed one, trimmed; after a restart the settings box's name row offers it again.
     [Fact]
-    public void NamingTheNeighbourKeepsTheTypedName()
+    public void MeetingTheNeighbourAsksHerNameAndKeepsIt()
     {
         GameHost.Launch();
+        GameManager.Instance.User.StarInfo.AddStar(18, TrackGotSource.PassLevel);
+        for (int i = 0; i < 7; i++)
+            StartNextTask();
 
-        MapManager.Current.SetObjectName("C4");
         InputNameBox box = GameHost.Shown<InputNameBox>();
+        Assert.Equal("C4", box.Key);
         Assert.Equal(LangConfig.Current.GetDefaultLangByKey("objName.default.C4"), box.input.text);
+        box.input.text = "  ";
+        GameHost.Click("InputNameBox/OK");
+        GameHost.Shown<InputNameBox>();
         box.input.text = "  Rosie ";
-        box.OnClick();
-
+        GameHost.Click("InputNameBox/OK");
         GameHost.Gone<InputNameBox>();
         Assert.Equal("Rosie", GameManager.Instance.User.GetObjectName("C4"));
+
+        EngineLoop.Quit();
+        GameHost.Relaunch();
+        GameHost.Click("Settings");
+        GameHost.Click("C4/Name");
+        Assert.Equal("Rosie", GameHost.Shown<InputNameBox>().input.text);
         Assert.Empty(EngineLoop.Exceptions);
     }
 
@@ -149,8 +160,12 @@ public class MapTests
         GameHost.Launch();
         UserModel user = GameManager.Instance.User;
         user.StarInfo.AddStar(18, TrackGotSource.PassLevel);
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < 7; i++)
             StartNextTask();
+        GameHost.Click("InputNameBox/OK"); // the neighbour's name, asked on meeting her
+        if (MailBoxUI.current != null) // the mails, shown once the name box is closed
+            MailBoxUI.current.OnClose();
+        StartNextTask();
         Assert.Equal(TaskStatus.Build, user.GetTaskInfo("T_BedroomCleanWishtree").Status);
         EngineLoop.RunSeconds(5f); // the build's start cutscene
         int cash = user.Cash;

@@ -67,7 +67,7 @@ public static class SceneTable
         "Popup/ResourcesDownloadBox: ResourcesDownloadBox; Download(ResourcesDownloadBox.downloadInfoView); Download/Start(Button=ResourcesDownloadBox.OnStart, ResourcesDownloadBox.downloadStartButton); Download/Pause(Button=ResourcesDownloadBox.OnPause, ResourcesDownloadBox.downloadPauseButton); Disconnected(ResourcesDownloadBox.disconnectView); Close(Button=ResourcesDownloadBox.OnClose)",
         "Popup/SaveMoneyActivityBox: SaveMoneyActivityBox; Normal/Buy(HighLightButton, Button=SaveMoneyActivityBox.Buy, SaveMoneyActivityBox._buyNormal); Blue/Buy(HighLightButton, Button=SaveMoneyActivityBox.Buy, SaveMoneyActivityBox._buyBlue); Close(Button=SaveMoneyActivityBox.Close)",
         "Popup/SendMessageBox: SendMessageBox; Close(Button=SendMessageBox.OnClose)",
-        "Popup/SettingBox: SettingBox; Music(Toggle=SettingBox.OnMusic, SettingBox.musicToggle); Sound(Toggle=SettingBox.OnSound, SettingBox.soundToggle); Language(Button=SettingBox.OnLanguage); Rate(Button=SettingBox.OnRate, SettingBox.rateButton); Support(Button=SettingBox.OnSupport); Achievement(Button=SettingBox.OnAchievement, SettingBox.achievementButton); Connect(Button=SettingBox.ConnectFaceBook, SettingBox.facebookDisconnectedButton); Disconnect(Button=SettingBox.DisConnectFaceBook, SettingBox.facebookConnectedButton); UserId(Button=SettingBox.OnUserInfo); Close(Button=SettingBox.OnClose)",
+        "Popup/SettingBox: SettingBox; Music(Toggle=SettingBox.OnMusic, SettingBox.musicToggle); Sound(Toggle=SettingBox.OnSound, SettingBox.soundToggle); Language(Button=SettingBox.OnLanguage); Rate(Button=SettingBox.OnRate, SettingBox.rateButton); Support(Button=SettingBox.OnSupport); Achievement(Button=SettingBox.OnAchievement, SettingBox.achievementButton); Connect(Button=SettingBox.ConnectFaceBook, SettingBox.facebookDisconnectedButton); Disconnect(Button=SettingBox.DisConnectFaceBook, SettingBox.facebookConnectedButton); UserId(Button=SettingBox.OnUserInfo); Close(Button=SettingBox.OnClose); Names/P0/Locked; Names/P0/Name(Button=SettingBox.OnChangeName:0); Names/C4/Locked; Names/C4/Name(Button=SettingBox.OnChangeName:1); Names/C9/Locked; Names/C9/Name(Button=SettingBox.OnChangeName:2)",
         "Popup/TaskUpdateShow: TaskUpdateShow; OK(Button=TaskUpdateShow.ConfirmUpdate, TaskUpdateShow.btn_ok)",
         "Popup/TimeSpeedUpBox: TimeSpeedUpBox; Building(TimeSpeedUpBox.buildingView); Building/SpeedUp(Button=TimeSpeedUpBox.OnSpeedUp); Finished(TimeSpeedUpBox.finishedView); Close(Button=TimeSpeedUpBox.OnClose)",
         "Popup/UserSyncChooseBox: UserSyncChooseBox; Local(Button=UserSyncChooseBox.OnLocal)",
@@ -167,6 +167,17 @@ public static class SceneTable
             {
                 truck.giftBoxIcons[i] = boxes.GetChild(i).gameObject;
                 truck.giftBoxIcons[i].SetActive(false);
+            }
+        }
+        foreach (SettingBox settings in prefab.GetComponents<SettingBox>())
+        {
+            // Its name rows, each named after the object it names, with the locked view and the unlocked one (its button).
+            Transform names = prefab.transform.Find("Names");
+            settings.nameItems = new NameItem[names.childCount];
+            for (int i = 0; i < names.childCount; i++)
+            {
+                Transform row = names.GetChild(i);
+                settings.nameItems[i] = new NameItem { name = row.name, lockView = row.Find("Locked").gameObject, unlockView = row.Find("Name").gameObject };
             }
         }
         foreach (UILevelReward reward in prefab.GetComponents<UILevelReward>()) // the coin counter's group, hidden once the coins fly

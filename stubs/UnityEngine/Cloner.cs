@@ -27,7 +27,7 @@ namespace UnityEngine
             GameObject root = CloneTree(sourceGo, map, added);
             root.name = sourceGo.name + "(Clone)";
             foreach (Component c in added)
-                RemapFields(c, map);
+                RemapFields(c, map, 0);
 
             Transform rt = root.transform;
             if (usePositionRotation)
@@ -114,25 +114,33 @@ namespace UnityEngine
 
         // Fields pointing into the copied hierarchy are pointed at the copies; arrays, lists, sets and
         // dictionaries are copied (no copy shares one with its original); a UnityEvent keeps its inspector-wired calls
-        // (pointed at the copies) and starts without the runtime listeners, as in Unity.
-        private static void RemapFields(Component c, Dictionary<Object, Object> map)
+        // (pointed at the copies) and starts without the runtime listeners, as in Unity; a serialized field's
+        // [Serializable] class value (and an array of them) is copied with its fields, as Unity copies it by value.
+        private static void RemapFields(object c, Dictionary<Object, Object> map, int depth)
         {
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-            for (Type t = c.GetType(); t != null && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
+            for (Type t = c.GetType(); t != null && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(flags))
                 {
                     if (f.IsLiteral)
                         continue;
+                    bool serialized = (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsDefined(typeof(NonSerializedAttribute), false);
                     object value = f.GetValue(c);
-                    object copy = CopyValue(value, map);
+                    object copy = CopyValue(value, map, serialized ? depth + 1 : int.MaxValue);
                     if (!ReferenceEquals(copy, value))
                         f.SetValue(c, copy);
                 }
             }
         }
 
-        private static object CopyValue(object value, Dictionary<Object, Object> map)
+        // Unity serializes the scripts' [Serializable] classes only, to a depth of 10.
+        private static bool CopiedByValue(Type type, int depth)
+        {
+            return depth <= 10 && type.IsClass && type.IsSerializable && type.Assembly != typeof(object).Assembly && !typeof(Delegate).IsAssignableFrom(type);
+        }
+
+        private static object CopyValue(object value, Dictionary<Object, Object> map, int depth)
         {
             if (value == null)
                 return null;
@@ -147,6 +155,14 @@ namespace UnityEngine
                 for (int i = 0; i < copy.Length; i++)
                     if (copy.GetValue(i) is Object e && map.TryGetValue(e, out Object m))
                         copy.SetValue(m, i);
+                    else if (copy.GetValue(i) != null && CopiedByValue(copy.GetValue(i).GetType(), depth))
+                        copy.SetValue(CopyValue(copy.GetValue(i), map, depth), i);
+                return copy;
+            }
+            if (CopiedByValue(type, depth))
+            {
+                object copy = MemberwiseCopy(value);
+                RemapFields(copy, map, depth);
                 return copy;
             }
             if (!type.IsGenericType)
@@ -178,6 +194,13 @@ namespace UnityEngine
                 return copy;
             }
             return value;
+        }
+
+        private static readonly MethodInfo s_memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+
+        private static object MemberwiseCopy(object value)
+        {
+            return s_memberwiseClone.Invoke(value, null);
         }
     }
 }
