@@ -92,7 +92,7 @@ public class EventTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // Job 21: eggs found on the map fill the set of five, which gives unlimited lives in their own panel; the
+    // Job 21: eggs tapped on the map fill the set of five, which gives unlimited lives in their own panel; the
     // entry opens the event's panel, whose play button opens the next level's start box.
     [Fact]
     public void FiveEasterEggsGiveUnlimitedLives()
@@ -101,11 +101,13 @@ public class EventTests
         Assert.NotNull(MapEggManager.instance);
         var model = ActivityManager.Instance.GetController(ActivityType.EasterDay).GetUserModel<EasterDayActivityUserModel>();
 
+        Transform eggs = MapEggManager.instance.transform;
         for (int i = 0; i < 4; i++)
-            EventManager.ExecuteEvent(EasterDayActivityController.FoundAnEggInMapEvent, Vector3.zero, "1");
+            GameHost.Click(eggs.GetChild(i).gameObject); // a tap on the map, which finds the egg by the camera's ray
         EngineLoop.RunSeconds(3);
         Assert.Equal(4, model.eggsCount);
-        EventManager.ExecuteEvent(EasterDayActivityController.FoundAnEggInMapEvent, Vector3.zero, "2");
+        Assert.False(eggs.GetChild(0).gameObject.activeSelf);
+        GameHost.Click(eggs.GetChild(4).gameObject);
         EngineLoop.RunSeconds(3);
 
         Assert.Equal(0, model.eggsCount);

@@ -37,6 +37,28 @@ public class MapTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
+    // Job 10: a drag on the map moves the map camera against the finger.
+    [Fact]
+    public void ADragMovesTheMapCamera()
+    {
+        GameHost.Launch();
+        if (MailBoxUI.current != null)
+            MailBoxUI.current.OnClose();
+        EngineLoop.Run(30);
+        GameObject door = MapManager.Current.MapObjects["DoorwayDoor"].gameObject;
+        Vector3 before = Camera.main.transform.position;
+
+        HostInput.Down(door);
+        EngineLoop.Step();
+        HostInput.Drag(door, new Vector2(100f, 0f));
+        EngineLoop.Step();
+        HostInput.Up(door);
+        EngineLoop.Run(2);
+
+        Assert.True(Camera.main.transform.position.x < before.x - 0.5f);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
     // Job 11: the first task pays its star, finishes, activates the next one and shows the mended door.
     [Fact]
     public void TheFirstTaskPaysItsStarAndMendsTheDoor()

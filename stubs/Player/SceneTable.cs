@@ -72,7 +72,7 @@ public static class SceneTable
         "Popup/TimeSpeedUpBox: TimeSpeedUpBox; Building(TimeSpeedUpBox.buildingView); Building/SpeedUp(Button=TimeSpeedUpBox.OnSpeedUp); Finished(TimeSpeedUpBox.finishedView); Close(Button=TimeSpeedUpBox.OnClose)",
         "Popup/UserSyncChooseBox: UserSyncChooseBox; Local(Button=UserSyncChooseBox.OnLocal)",
         "UI/MailBox/MailBoxUI: MailBoxUI; Claim(Button=MailBoxUI.OnClaim); Close(Button=MailBoxUI.OnClose)",
-        "Activity/EasterDay/Mapegg: MapEggManager; Egg_e_1/Collider; Egg_e_2/Collider; Egg_e_3/Collider; Egg_e_4/Collider; Egg_h_1/Collider; Egg_h_2/Collider; Egg_h_3/Collider",
+        "Activity/EasterDay/Mapegg: MapEggManager; Egg_e_1/Collider(BoxCollider); Egg_e_2/Collider(BoxCollider); Egg_e_3/Collider(BoxCollider); Egg_e_4/Collider(BoxCollider); Egg_h_1/Collider(BoxCollider); Egg_h_2/Collider(BoxCollider); Egg_h_3/Collider(BoxCollider)",
         "Assets/Art/AbResources/DailyEventFoodTruck/DailyEventFoodTruck.prefab: IcecreamCar",
         "Level/Elements/: SkeletonAnimation",
         "Level/Additions/: SkeletonAnimation",
@@ -84,6 +84,11 @@ public static class SceneTable
     // The components that the scripts add themselves at runtime: the pool manager's pools, and the PooledObj it puts on
     // the copies of a prefab that has none. A blank prefab or object holds neither (see Placeholder.AddedAtRuntime).
     public static readonly Type[] AddedAtRuntime = { typeof(GameObjectPool), typeof(PooledObj) };
+
+    // The serialized fields ("Type.field") that a prefab leaves empty: the map camera follows a target only when one
+    // is given, and the map prefab's camera is the scene's, handed on by HopEnvController. A placeholder leaves them
+    // empty too (see Placeholder.LeftEmpty).
+    public static readonly string[] LeftEmpty = { "MapCamera._followTarget", "MapManager.mapCamera" };
 
     private static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
 
@@ -99,6 +104,7 @@ public static class SceneTable
         }
         Placeholder.PrefabBuilder = BuildPrefab;
         Placeholder.AddedAtRuntime = AddedAtRuntime;
+        Placeholder.LeftEmpty = LeftEmpty;
     }
 
     // A prefab line's parts: the root's components, then "Child/Path(A, B)" children (made by name) with theirs.
@@ -168,6 +174,12 @@ public static class SceneTable
                 truck.giftBoxIcons[i] = boxes.GetChild(i).gameObject;
                 truck.giftBoxIcons[i].SetActive(false);
             }
+        }
+        foreach (MapEggManager eggs in prefab.GetComponents<MapEggManager>())
+        {
+            // Its egg spots lie apart on the map, two units from each other.
+            for (int i = 0; i < prefab.transform.childCount; i++)
+                prefab.transform.GetChild(i).localPosition = new Vector3(2f * i - 6f, 0f, 0f);
         }
         foreach (SettingBox settings in prefab.GetComponents<SettingBox>())
         {

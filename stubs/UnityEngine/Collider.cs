@@ -1,4 +1,4 @@
-// Stand-in for Unity's Collider (UnityEngine): keeps its state; there is no physics here.
+// Stand-in for Unity's Collider (UnityEngine): keeps its state; its world bounds are what Physics' rays hit.
 namespace UnityEngine
 {
     public class Collider : Component
@@ -6,7 +6,7 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
 
-        public Bounds bounds
+        public virtual Bounds bounds
         {
             get { return new Bounds(transform.position, Vector3.zero); }
         }

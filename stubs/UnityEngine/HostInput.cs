@@ -78,9 +78,18 @@ namespace UnityEngine
         {
             Vector3 p = go.transform.position;
             Camera cam = Camera.main;
-            if (cam != null && !(go.transform is RectTransform))
+            if (cam != null && !OnCanvas(go.transform))
                 p = cam.WorldToScreenPoint(p);
             return new Vector2(p.x, p.y);
+        }
+
+        // A UI object (under a Canvas) is placed in screen space; any other in the world, seen by the main camera.
+        private static bool OnCanvas(Transform t)
+        {
+            for (; t != null; t = t.parent)
+                if (t.gameObject.GetComponents<Canvas>().Length > 0)
+                    return true;
+            return false;
         }
 
         public static void Down(GameObject go)

@@ -38,6 +38,10 @@ namespace UnityEngine
         // placeholder gives no blank one: GetComponent finds none, and a serialized field of that type stays null.
         public static ICollection<Type> AddedAtRuntime = new Type[0];
 
+        // The host's part: serialized fields ("Type.field") that a prefab leaves empty and the script checks for empty
+        // (an optional link, or one that another script hands on); a placeholder leaves them empty too.
+        public static ICollection<string> LeftEmpty = new string[0];
+
         private static readonly Dictionary<string, Object> s_cache = new Dictionary<string, Object>();
 
         // A placeholder GameObject: live in the current scene, or a prefab asset (outside any scene, never awoken).
@@ -155,7 +159,7 @@ namespace UnityEngine
                         continue;
                     if (f.IsDefined(typeof(HideInInspector), false) && typeof(Object).IsAssignableFrom(f.FieldType))
                         continue; // no prefab wires a reference the inspector hides: the scripts set it
-                    if (f.GetValue(c) != null)
+                    if (f.GetValue(c) != null || LeftEmpty.Contains(t.Name + "." + f.Name))
                         continue;
                     object value = Blank(c, f.FieldType, f.Name, depth);
                     if (value != null)
