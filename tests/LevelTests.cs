@@ -103,6 +103,7 @@ public class LevelTests
         GameHost.Launch();
         UserModel user = GameManager.Instance.User;
         int cash = user.Cash;
+        UnityEngine.Random.InitState(1); // the board's refills, whatever the map drew before (its characters' idle actions)
         LevelController lc = PlayLevel1();
         lc.level.moves = 1;
 

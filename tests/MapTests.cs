@@ -59,6 +59,24 @@ public class MapTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
+    // Job 10: C1's idle action on her point lasts a while, and her speech bubble shows its text meanwhile.
+    [Fact]
+    public void TheFirstCharacterTalksOnHerPoint()
+    {
+        GameHost.Launch();
+        if (MailBoxUI.current != null)
+            MailBoxUI.current.OnClose();
+        EngineLoop.Run(10);
+
+        SpeechBubble bubble = Object.FindObjectOfType<SpeechBubble>();
+        Assert.True(bubble != null && bubble.content.activeInHierarchy, "no speech bubble shown");
+        Assert.Equal(LangConfig.Current.GetLangByKey("sb.default.1_1_1"), bubble.GetComponentInChildren<UnityEngine.UI.Text>().text);
+        MapCharactorObject c1 = MapManager.Current.Charactors["C1"];
+        Assert.True(c1.IsAnim("Talk"));
+        Assert.True(EngineLoop.RunUntil(() => !c1.IsAnim("Talk"), 600)); // the talk ends, she stands again
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
     // Job 11: the first task pays its star, finishes, activates the next one and shows the mended door.
     [Fact]
     public void TheFirstTaskPaysItsStarAndMendsTheDoor()

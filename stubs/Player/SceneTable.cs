@@ -175,6 +175,13 @@ public static class SceneTable
                 truck.giftBoxIcons[i].SetActive(false);
             }
         }
+        foreach (MapCharactorObject character in prefab.GetComponents<MapCharactorObject>())
+        {
+            // Its controller's talk clips play once, for four seconds, then it stands (or sits) again.
+            Animator animator = prefab.GetComponent<Animator>();
+            animator.HostAddExit("Talk", MapCharactorObject.StandAction, 4f);
+            animator.HostAddExit("SitTalk", MapCharactorObject.SitAction, 4f);
+        }
         foreach (MapEggManager eggs in prefab.GetComponents<MapEggManager>())
         {
             // Its egg spots lie apart on the map, two units from each other.

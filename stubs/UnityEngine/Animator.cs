@@ -1,5 +1,7 @@
 // Stand-in for Unity's Animator (UnityEngine): animates nothing; keeps the played state, parameters and speed.
-// A state's length is taken as one second, so normalizedTime counts seconds since the state began.
+// A state's length is taken as one second, so normalizedTime counts seconds since the state began; a state that the
+// controller leaves by an exit transition (the host gives them, as the controller asset holds them) plays once for
+// its length and then goes on to the next state.
 using System.Collections.Generic;
 using System.Text;
 
@@ -11,6 +13,7 @@ namespace UnityEngine
         private readonly Dictionary<int, string> _names = new Dictionary<int, string>();
         private readonly Dictionary<int, int> _stateHash = new Dictionary<int, int>();
         private readonly Dictionary<int, float> _stateTime = new Dictionary<int, float>();
+        private readonly Dictionary<int, KeyValuePair<int, float>> _exits = new Dictionary<int, KeyValuePair<int, float>>();
 
         public float speed { get; set; } = 1f;
 
@@ -62,17 +65,30 @@ namespace UnityEngine
             return hash;
         }
 
+        // Host side: the controller's exit transition from a state that plays once (length seconds at speed 1) to the next.
+        public void HostAddExit(string state, string next, float length)
+        {
+            _exits[Hash(state)] = new KeyValuePair<int, float>(Hash(next), length);
+        }
+
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             AnimatorStateInfo info = new AnimatorStateInfo();
+            info.m_Length = 1f;
             if (_stateHash.TryGetValue(layerIndex, out int h))
             {
+                while (_exits.TryGetValue(h, out KeyValuePair<int, float> exit) && exit.Value > 0f && (Time.time - _stateTime[layerIndex]) * speed >= exit.Value)
+                {
+                    _stateTime[layerIndex] += exit.Value / Mathf.Max(speed, 0.0001f);
+                    _stateHash[layerIndex] = h = exit.Key;
+                }
+                if (_exits.TryGetValue(h, out KeyValuePair<int, float> playing))
+                    info.m_Length = playing.Value;
                 info.m_Name = h;
                 info.m_Path = h;
                 info.m_FullPath = _names.TryGetValue(h, out string n) ? StringToHash("Base Layer." + n) : h;
-                info.m_NormalizedTime = (Time.time - _stateTime[layerIndex]) * speed;
+                info.m_NormalizedTime = (Time.time - _stateTime[layerIndex]) * speed / info.m_Length;
             }
-            info.m_Length = 1f;
             info.m_Speed = 1f;
             return info;
         }
