@@ -132,7 +132,7 @@ public class EventTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // Job 21: a won level adds an egg (0/5 to 1/5 on the entry), as eggs found on the map do; the fifth, from a won
+    // Job 21: a won level adds an egg (0/5 to 1/5 on the entry), as eggs tapped on the map do; the fifth, from a won
     // level, gives unlimited lives; the entry opens the event's panel, whose play button opens the next level's start box.
     [Fact]
     public void EggsFromWonLevelsAndTheMapFillTheSetOfFiveWhichGivesUnlimitedLives()
@@ -145,10 +145,15 @@ public class EventTests
         WinTheNextLevel();
         Assert.Equal(1, model.eggsCount);
         Assert.Equal("<color=#009933>1</color>/5", HostInput.Find("Easter/Content/EggCounter/text").GetComponent<Text>().text);
+        foreach (PopupPanel p in Object.FindObjectsOfType<PopupPanel>())
+            PopupPanelManager.Current.HideBox(p);
+        EngineLoop.RunSeconds(1);
+        Transform eggs = MapEggManager.instance.transform;
         for (int i = 0; i < 3; i++)
-            EventManager.ExecuteEvent(EasterDayActivityController.FoundAnEggInMapEvent, Vector3.zero, "1");
+            GameHost.Click(eggs.GetChild(i).gameObject); // a tap on the map, which finds the egg by the camera's ray
         EngineLoop.RunSeconds(3);
         Assert.Equal(4, model.eggsCount);
+        Assert.False(eggs.GetChild(0).gameObject.activeSelf);
         foreach (PopupPanel p in Object.FindObjectsOfType<PopupPanel>())
             PopupPanelManager.Current.HideBox(p);
         EngineLoop.RunSeconds(1);

@@ -56,6 +56,10 @@ public class LevelTests
 
         GuidedSwapByInput(lc);
         Assert.Equal(19, lc.level.moves);
+        // The ended guide holds the back key for a moment; then the key asks to quit.
+        Assert.True(lc.IsBackBtnBlocked);
+        BoxTests.Back();
+        GameHost.Gone<GameQuitComfirmBox>();
         Assert.True(EngineLoop.RunUntil(() => Engine.Instance.isStable, 300));
         Assert.Empty(QuabeRex.Singleton<TutorManager>.Instance.CtrlList);
 
@@ -65,10 +69,6 @@ public class LevelTests
         Assert.Equal(49, onBoard.Count);
         Assert.All(onBoard, e => Assert.NotNull(lc.currGridView.GetElement(e)));
         Assert.Equal(49, lc.currGridView.items.Count);
-        // The ended guide holds the back key for a moment; then the key asks to quit.
-        Assert.True(lc.IsBackBtnBlocked);
-        BoxTests.Back();
-        GameHost.Gone<GameQuitComfirmBox>();
         EngineLoop.RunSeconds(2);
         BoxTests.Back();
         EngineLoop.Run(2);
@@ -111,6 +111,7 @@ public class LevelTests
         GameHost.Launch();
         UserModel user = GameManager.Instance.User;
         int cash = user.Cash;
+        UnityEngine.Random.InitState(1); // the board's refills, whatever the map drew before (its characters' idle actions)
         LevelController lc = PlayLevel1();
         lc.level.moves = 1;
 

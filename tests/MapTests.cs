@@ -37,6 +37,46 @@ public class MapTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
+    // Job 10: a drag on the map moves the map camera against the finger.
+    [Fact]
+    public void ADragMovesTheMapCamera()
+    {
+        GameHost.Launch();
+        if (MailBoxUI.current != null)
+            MailBoxUI.current.OnClose();
+        EngineLoop.Run(30);
+        GameObject door = MapManager.Current.MapObjects["DoorwayDoor"].gameObject;
+        Vector3 before = Camera.main.transform.position;
+
+        HostInput.Down(door);
+        EngineLoop.Step();
+        HostInput.Drag(door, new Vector2(100f, 0f));
+        EngineLoop.Step();
+        HostInput.Up(door);
+        EngineLoop.Run(2);
+
+        Assert.True(Camera.main.transform.position.x < before.x - 0.5f);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // Job 10: C1's idle action on her point lasts a while, and her speech bubble shows its text meanwhile.
+    [Fact]
+    public void TheFirstCharacterTalksOnHerPoint()
+    {
+        GameHost.Launch();
+        if (MailBoxUI.current != null)
+            MailBoxUI.current.OnClose();
+        EngineLoop.Run(10);
+
+        SpeechBubble bubble = Object.FindObjectOfType<SpeechBubble>();
+        Assert.True(bubble != null && bubble.content.activeInHierarchy, "no speech bubble shown");
+        Assert.Equal(LangConfig.Current.GetLangByKey("sb.default.1_1_1"), bubble.GetComponentInChildren<UnityEngine.UI.Text>().text);
+        MapCharactorObject c1 = MapManager.Current.Charactors["C1"];
+        Assert.True(c1.IsAnim("Talk"));
+        Assert.True(EngineLoop.RunUntil(() => !c1.IsAnim("Talk"), 600)); // the talk ends, she stands again
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
     // Jobs 11 and 29: the first task pays its star, finishes, activates the next one and shows the mended door; its
     // achievement unlocks locally, and nothing is reported while not signed in.
     [Fact]
@@ -79,7 +119,7 @@ public class MapTests
     }
 
     // Job 12: once the couch task is done, a long press on the couch opens the skin panel; another skin shows
-    // at once and confirming keeps it.
+    // at once, confirming keeps it, and it stays after a restart.
     [Fact]
     public void ALongPressOnTheCouchChangesItsSkin()
     {
@@ -98,32 +138,45 @@ public class MapTests
         Assert.Equal(HopEnvStatus.Editer, HopEnvController.Current.Status);
         Assert.True(SkinCustomizePanel.Current.IsShow);
         SkinChoiceItem other = Object.FindObjectsOfType<SkinChoiceItem>().First(c => c.gameObject.activeInHierarchy && c.skin != null && c.skin.index != before);
-        other.OnClick();
-        EngineLoop.Run(2);
+        GameHost.Click(other.gameObject);
         Assert.Equal(other.skin.index, couch.CurrentSkinIndex);
-        SkinCustomizePanel.Current.OnClickConfirm();
+        GameHost.Click("SkinCustomizePanel/Confirm");
         EngineLoop.Run(30);
 
         Assert.Equal(other.skin.index, user.GetSkinStatus("EntranceCouch").CurrSkin);
         Assert.Equal(other.skin.index, couch.CurrentSkinIndex);
         Assert.Empty(EngineLoop.Exceptions);
+        EngineLoop.Quit();
+        GameHost.Relaunch();
+        Assert.Equal(other.skin.index, MapManager.Current.GetMapEnviromentObject("EntranceCouch").CurrentSkinIndex);
     }
 
-    // Job 13: the map asks a name for the neighbour; the box offers the default name and keeps the typed one,
-    // trimmed.
+    // Job 13: meeting the neighbour asks her name: the box offers the default name, refuses a blank one and keeps
+    // the typed one, trimmed; after a restart the settings box's name row offers it again.
     [Fact]
-    public void NamingTheNeighbourKeepsTheTypedName()
+    public void MeetingTheNeighbourAsksHerNameAndKeepsIt()
     {
         GameHost.Launch();
+        GameManager.Instance.User.StarInfo.AddStar(18, TrackGotSource.PassLevel);
+        for (int i = 0; i < 7; i++)
+            StartNextTask();
 
-        MapManager.Current.SetObjectName("C4");
         InputNameBox box = GameHost.Shown<InputNameBox>();
+        Assert.Equal("C4", box.Key);
         Assert.Equal(LangConfig.Current.GetDefaultLangByKey("objName.default.C4"), box.input.text);
+        box.input.text = "  ";
+        GameHost.Click("InputNameBox/OK");
+        GameHost.Shown<InputNameBox>();
         box.input.text = "  Rosie ";
-        box.OnClick();
-
+        GameHost.Click("InputNameBox/OK");
         GameHost.Gone<InputNameBox>();
         Assert.Equal("Rosie", GameManager.Instance.User.GetObjectName("C4"));
+
+        EngineLoop.Quit();
+        GameHost.Relaunch();
+        GameHost.Click("Settings");
+        GameHost.Click("C4/Name");
+        Assert.Equal("Rosie", GameHost.Shown<InputNameBox>().input.text);
         Assert.Empty(EngineLoop.Exceptions);
     }
 
@@ -152,9 +205,14 @@ public class MapTests
         GameHost.Launch();
         UserModel user = GameManager.Instance.User;
         user.StarInfo.AddStar(18, TrackGotSource.PassLevel);
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < 7; i++)
             StartNextTask();
+        GameHost.Click("InputNameBox/OK"); // the neighbour's name, asked on meeting her
+        if (MailBoxUI.current != null) // the mails, shown once the name box is closed
+            MailBoxUI.current.OnClose();
+        StartNextTask();
         Assert.Equal(TaskStatus.Build, user.GetTaskInfo("T_BedroomCleanWishtree").Status);
+        EngineLoop.RunSeconds(5f); // the build's start cutscene
         int cash = user.Cash;
 
         GameHost.Click("T_BedroomCleanWishtree");
@@ -168,6 +226,23 @@ public class MapTests
         Assert.Equal(TaskStatus.Finish, user.GetTaskInfo("T_BedroomCleanWishtree").Status);
         Assert.Equal(1, MapWishingTree.instance.CurrentSkinIndex);
         Assert.True(MapWishingTree.instance.CurrSkin.activeSelf);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // Job 26: a restart while the tree's task is building replays its start cutscene and keeps the build.
+    [Fact]
+    public void ARestartDuringTheTreesBuildKeepsBuilding()
+    {
+        GameHost.Launch();
+        GameManager.Instance.User.StarInfo.AddStar(18, TrackGotSource.PassLevel);
+        for (int i = 0; i < 8; i++)
+            StartNextTask();
+        EngineLoop.Quit();
+
+        GameHost.Relaunch();
+
+        Assert.Equal(TaskStatus.Build, GameManager.Instance.User.GetTaskInfo("T_BedroomCleanWishtree").Status);
+        Assert.NotNull(CutsceneManager.Current.Get("Task_BedroomCleanWishtree_Build"));
         Assert.Empty(EngineLoop.Exceptions);
     }
 }

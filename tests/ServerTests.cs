@@ -113,7 +113,11 @@ public class ServerTests : IDisposable
         UserModel user = GameManager.Instance.User;
         foreach (string task in new[] { "T_DoorwayRepairDoor", "T_DoorwayPlantFlowers", "T_EntranceCleanFloor", "T_EntranceCouch" })
             user.GetTaskInfo(task).SetStatus(TaskStatus.Finish, false);
-        Assert.DoesNotContain(2, user.GetSkinStatus("EntranceCouch").UnlockSkins);
+        // Anna's couch shows a style found by visiting that the player has not unlocked (the player's couch group
+        // draws its three at random when first asked).
+        UnityEngine.Random.InitState(1);
+        int style = new[] { 2, 3, 4 }.First(i => user.IsLockSkin("EntranceCouch", i));
+        EditWorld(w => w["friends"][0]["map"]["skins"]["EntranceCouch"] = JsonNode.Parse("{\"currSkin\": " + style + ", \"ownSkins\": [" + style + "], \"unlockedSkins\": [" + style + "]}"));
 
         HopEnvController.Current.StartVisit("friend-anna");
         EngineLoop.RunSeconds(3);
@@ -121,7 +125,7 @@ public class ServerTests : IDisposable
         Assert.True(marker.transform.Find("Content/NoticeView").gameObject.activeInHierarchy);
         GameHost.Click(marker.gameObject);
 
-        Assert.Contains(2, user.GetSkinStatus("EntranceCouch").UnlockSkins);
+        Assert.Contains(style, user.GetSkinStatus("EntranceCouch").UnlockSkins);
         Assert.False(MapManager.Current.User.IsNoticeSkin("EntranceCouch"));
         Assert.Empty(EngineLoop.Exceptions);
     }
