@@ -139,14 +139,14 @@ public class MapTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // Jobs 26 and 11: the tasks up to the wishing tree's; its build time is sped up with coins, and the tree
-    // then stands at its first stage.
+    // Jobs 26 and 11: a star for each shipped level pays the tasks up to the wishing tree's, unlocking every
+    // character and fun fact; the tree's build time is sped up with coins, and the tree then stands at its first stage.
     [Fact]
     public void TheWishingTreeTaskSpedUpWithCoinsShowsTheTree()
     {
         GameHost.Launch();
         UserModel user = GameManager.Instance.User;
-        user.StarInfo.AddStar(18, TrackGotSource.PassLevel);
+        user.StarInfo.AddStar(QuabeRex.Singleton<GameConfig>.Instance.levelIdList.Count, TrackGotSource.PassLevel);
         for (int i = 0; i < 8; i++)
             StartNextTask();
         Assert.Equal(TaskStatus.Build, user.GetTaskInfo("T_BedroomCleanWishtree").Status);
@@ -163,6 +163,9 @@ public class MapTests
         Assert.Equal(TaskStatus.Finish, user.GetTaskInfo("T_BedroomCleanWishtree").Status);
         Assert.Equal(1, MapWishingTree.instance.CurrentSkinIndex);
         Assert.True(MapWishingTree.instance.CurrSkin.activeSelf);
+        CharacterInfoUserModel infos = user.GetDataModel<CharacterInfoUserModel>();
+        Assert.Equal(new[] { "C1", "C4", "C9" }, infos.unlockedCharacters.Keys.OrderBy(k => k).ToArray());
+        Assert.Equal(new[] { "F1", "F2" }, infos.unlockedCharacters.Values.SelectMany(c => c.unlockedFunFacts).OrderBy(k => k).ToArray());
         Assert.Empty(EngineLoop.Exceptions);
     }
 }

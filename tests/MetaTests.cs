@@ -63,17 +63,26 @@ public class MetaTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // Job 31: notifications are scheduled at login, on a life spent and on a task build.
+    // Job 31: notifications are scheduled through the device's side at login, on a life spent (when the lives will
+    // be full again) and on a task build (when it ends).
     [Fact]
     public void NotificationsAreScheduledOnALifeSpentATaskBuildAndLogin()
     {
         GameHost.Launch();
+        List<string> alarms = new List<string>();
+        Application.logMessageReceived += (message, stack, type) => { if (message.Contains(".startAlarm(")) alarms.Add(message); };
+        EnergyStatus energy = GameManager.Instance.User.EnergyStatus;
 
-        GameManager.Instance.User.EnergyStatus.ReduceEnergy(1);
+        energy.ReduceEnergy(1);
         EngineLoop.Run(5);
+        Assert.Single(alarms);
+        Assert.EndsWith(", " + (int)energy.lastEnergyCount + ", " + NotificationManager.LIFE_FULL_NOTI_ID + ")", alarms[0]);
+        Assert.Contains(new[] { 1, 2, 3 }, i => alarms[0].Contains(LangConfig.Current.GetLangByKey("notification_fullEnergy" + i)));
         NotificationManager.Instance.NotifyTaskBuild(60);
+        Assert.EndsWith(", 60, " + NotificationManager.TASK_BUILD_NOTI_ID + ")", alarms[1]);
         NotificationManager.Instance.OnUserLogin();
 
+        Assert.EndsWith(", " + NotificationManager.LOGIN_DAILY_NOTI_ID + ")", alarms[2]);
         Assert.Empty(EngineLoop.Exceptions);
     }
 

@@ -1,35 +1,23 @@
-// Stand-in for Unity's AndroidJavaObject (UnityEngine): the device's Java side is not here, so a call does nothing
-// and a call for a value gives its default.
+// Stand-in for Unity's AndroidJavaObject (UnityEngine): the device's Java side is not here, so each call is logged
+// with its class, method and arguments (a player sees what was asked of the device, e.g. a scheduled notification).
 using System;
+using System.Globalization;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
+        private readonly string _className;
+
         public AndroidJavaObject(string className, params object[] args)
         {
-        }
-
-        public void Call(string methodName, params object[] args)
-        {
-        }
-
-        public T Call<T>(string methodName, params object[] args)
-        {
-            return default(T);
+            _className = className;
         }
 
         public void CallStatic(string methodName, params object[] args)
         {
-        }
-
-        public T CallStatic<T>(string methodName, params object[] args)
-        {
-            return default(T);
-        }
-
-        public void Dispose()
-        {
+            string[] shown = Array.ConvertAll(args, a => a is string s ? "\"" + s + "\"" : Convert.ToString(a, CultureInfo.InvariantCulture));
+            Debug.Log("[Android] " + _className + "." + methodName + "(" + string.Join(", ", shown) + ")");
         }
     }
 }

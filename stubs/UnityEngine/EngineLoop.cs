@@ -32,12 +32,29 @@ namespace UnityEngine
 
         public static bool HasQuit { get; private set; }
 
+        // The host's clock in seconds. The player sets one, so that its frames keep pace with the clock as Unity's
+        // do: each frame waits for its due time (and frames run back to back while behind), realtimeSinceStartup
+        // reads the clock, and while paused no frames run and the clock goes on. Tests leave it unset, so their runs
+        // repeat.
+        public static Func<double> Clock;
+        private static double s_due;
+        private static bool s_paused;
+
         public static void Step()
         {
+            if (Clock != null)
+            {
+                if (s_paused)
+                    return;
+                double wait = s_due - Clock();
+                if (wait > 0)
+                    System.Threading.Thread.Sleep(TimeSpan.FromSeconds(wait));
+                s_due += Time.fixedStep;
+            }
             Time.frameCount++;
             Time.time += Time.deltaTime;
             Time.unscaledTime += Time.unscaledDeltaTime;
-            Time.realtimeSinceStartup += Time.unscaledDeltaTime;
+            Time.realtimeSinceStartup = Clock != null ? (float)Clock() : Time.realtimeSinceStartup + Time.unscaledDeltaTime;
             Time.timeSinceLevelLoad += Time.deltaTime;
 
             SceneManagement.SceneManager.ProcessPending();
@@ -67,6 +84,11 @@ namespace UnityEngine
 
         public static void RunSeconds(float seconds)
         {
+            if (Clock != null && s_paused)
+            {
+                System.Threading.Thread.Sleep(TimeSpan.FromSeconds(seconds));
+                return;
+            }
             int frames = Mathf.CeilToInt(seconds / Time.fixedStep);
             Run(frames);
         }
@@ -86,6 +108,13 @@ namespace UnityEngine
         // OnApplicationPause(bool) on every active behaviour, as when the app goes to or comes back from the background.
         public static void Pause(bool paused)
         {
+            s_paused = paused;
+            if (Clock != null && !paused)
+            {
+                // Frames start again from now: the paused span is the clock's, not made up with frames.
+                s_due = Clock();
+                Time.realtimeSinceStartup = (float)s_due;
+            }
             Broadcast("OnApplicationPause", paused);
         }
 
@@ -123,6 +152,8 @@ namespace UnityEngine
             s_batch = null;
             s_batchDepth = 0;
             s_fixedTime = 0f;
+            s_due = 0;
+            s_paused = false;
             Exceptions.Clear();
             HasQuit = false;
             Time.ResetForHost();
