@@ -96,20 +96,20 @@ public class MailManager : MonoBehaviour
     /// </summary>
     public void ShowMailLetterPaper(MailData data)
     {
-        ShowMailBoxUI();
         if (data != null)
             SetActiveItem(data.ID);
+        ShowMailBoxUI();
     }
 
     public void ShowMailBoxUI()
     {
         if (MailBoxUI.current == null)
         {
-            GameObject go = AssetUtility.InstantiatePrefab(MailBoxUIPath);
-            if (go == null)
-                return;
-            go.GetComponent<MailBoxUI>();
-            UIManager.Instance.AddToHolder(UIHolderType.Box, go.transform, false);
+            // A box as the others: above the dimming overlay, which takes the clicks behind it.
+            PopupPanelAnimInfo animInfo = new PopupPanelAnimInfo();
+            animInfo.popupPanelType = typeof(MailBoxUI);
+            animInfo.url = MailBoxUIPath;
+            PopupPanelManager.Current.ShowBox(animInfo);
         }
         _lastOpenDay = DateTime.Now.Date;
         Tracker.Instance.TrackClickMail();

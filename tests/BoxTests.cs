@@ -178,35 +178,36 @@ public class BoxTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // Job 27: the version-update mail opens the mail box on a first start; once closed, the map's mail button
-    // opens it again, the balloon mail first; its Claim grants its 50 coins once and removes it.
+    // Job 27: a first start gives the version-update mail; the map's mail button opens the mail box as a box over the
+    // dimming overlay, the active mail (the balloon's) first with its text; Claim grants its 50 coins once, removes
+    // it and shows the next mail's text.
     [Fact]
-    public void TheMailBoxOpensOnAFirstStartAndFromTheMailButton()
+    public void TheMailBoxShowsEachMailsTextAndClaimGrantsItsAttachment()
     {
         GameHost.Launch();
-        Assert.NotNull(MailBoxUI.current);
-        Assert.Equal(CommonConfig.GameVersion, MailBoxUI.current.Mails[0].ID);
-        MailBoxUI.current.OnClose();
-        EngineLoop.Run(5);
-        Assert.Null(Object.FindObjectOfType<MailBoxUI>());
-
+        Assert.NotNull(MailManager.current.GetMailData(CommonConfig.GameVersion));
         MailManager.CheatMail("Localmail_Balloon");
         MailManager.current.SetActiveItem("Localmail_Balloon");
-        int count = MailManager.current.MailCount;
         int cash = GameManager.Instance.User.Cash;
-        GameHost.Click("MailBox");
-        Assert.NotNull(MailBoxUI.current);
-        Assert.Equal("Localmail_Balloon", MailBoxUI.current.Mails[0].ID);
-        GameHost.Click(MailBoxUI.current.transform.Find("Claim").gameObject);
-        Assert.Equal(cash + 50, GameManager.Instance.User.Cash);
-        Assert.Equal(count - 1, MailManager.current.MailCount);
-        Assert.Null(MailManager.current.GetMailData("Localmail_Balloon"));
-        GameHost.Click(MailBoxUI.current.transform.Find("Claim").gameObject);
-        Assert.Equal(cash + 50, GameManager.Instance.User.Cash);
-        MailBoxUI.current.OnClose();
-        EngineLoop.Run(2);
 
-        Assert.Null(MailBoxUI.current);
+        GameHost.Click("MailBox");
+        MailBoxUI box = GameHost.Shown<MailBoxUI>();
+        Assert.True(UIBoxOverlay.HasBox());
+        Text content = box.transform.Find("_content").GetComponent<Text>();
+        Assert.Equal(LangConfig.Current.GetLangByKey("mail.balloon.content"), content.text);
+        GameHost.Click(box.transform.Find("Claim").gameObject);
+        Assert.Equal(cash + 50, GameManager.Instance.User.Cash);
+        Assert.Null(MailManager.current.GetMailData("Localmail_Balloon"));
+        Assert.Equal(LangConfig.Current.GetLangByKey("mail.update.content"), content.text);
+        GameHost.Click(box.transform.Find("Claim").gameObject);
+        GameHost.Click(box.transform.Find("Claim").gameObject);
+        Assert.Equal(cash + 100, GameManager.Instance.User.Cash);
+        Assert.Equal(0, MailManager.current.MailCount);
+        Assert.Equal("", content.text);
+        GameHost.Click(box.transform.Find("Close").gameObject);
+
+        GameHost.Gone<MailBoxUI>();
+        Assert.False(UIBoxOverlay.HasBox());
         Assert.Empty(EngineLoop.Exceptions);
     }
 

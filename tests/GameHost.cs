@@ -62,6 +62,13 @@ public static class GameHost
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MapScene"
             && GameManager.Instance.CurrSceneType == SceneType.MapScene && HopEnvController.Current != null, 300));
         EngineLoop.Run(30);
+        // A first start opens the version-update mail, a box over the map that holds the other entry popups back;
+        // the player closes it.
+        if (MailBoxUI.current != null)
+        {
+            MailBoxUI.current.OnClose();
+            EngineLoop.Run(30);
+        }
     }
 
     // A tap as the player gives it: down, a frame, up over the same object, then frames for its effects.
