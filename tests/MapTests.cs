@@ -139,6 +139,25 @@ public class MapTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
+    // Jobs 30 and 11: the tasks before the neighbour's ask no rating; the one that brings in C4, who asks for it,
+    // shows the rating box on the map.
+    [Fact]
+    public void TheRatingBoxShowsAfterTheTaskThatUnlocksTheNeighbour()
+    {
+        GameHost.Launch();
+        GameManager.Instance.User.StarInfo.AddStar(7, TrackGotSource.PassLevel);
+        for (int i = 0; i < 6; i++)
+            StartNextTask();
+        EngineLoop.Run(60);
+        Assert.Null(Object.FindObjectOfType<EvaluationBox>());
+
+        Assert.Equal("T_EntranceMeettheNeighbors", StartNextTask());
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<EvaluationBox>() != null, 900));
+
+        GameHost.Shown<EvaluationBox>();
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
     // Jobs 26 and 11: a star for each shipped level pays the tasks up to the wishing tree's, unlocking every
     // character and fun fact; the tree's build time is sped up with coins, and the tree then stands at its first stage.
     [Fact]
@@ -150,6 +169,8 @@ public class MapTests
         for (int i = 0; i < 8; i++)
             StartNextTask();
         Assert.Equal(TaskStatus.Build, user.GetTaskInfo("T_BedroomCleanWishtree").Status);
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<EvaluationBox>() != null, 900));
+        GameHost.Click("EvaluationBox/Close");
         int cash = user.Cash;
 
         GameHost.Click("T_BedroomCleanWishtree");
