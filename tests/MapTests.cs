@@ -197,14 +197,34 @@ public class MapTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // Jobs 26 and 11: the tasks up to the wishing tree's; its build time is sped up with coins, and the tree
-    // then stands at its first stage.
+    // Jobs 30 and 11: the tasks before the neighbour's ask no rating; the one that brings in C4, who asks for it,
+    // shows the rating box on the map.
+    [Fact]
+    public void TheRatingBoxShowsAfterTheTaskThatUnlocksTheNeighbour()
+    {
+        GameHost.Launch();
+        GameManager.Instance.User.StarInfo.AddStar(7, TrackGotSource.PassLevel);
+        for (int i = 0; i < 6; i++)
+            StartNextTask();
+        EngineLoop.Run(60);
+        Assert.Null(Object.FindObjectOfType<EvaluationBox>());
+
+        Assert.Equal("T_EntranceMeettheNeighbors", StartNextTask());
+        GameHost.Click("InputNameBox/OK"); // the neighbour's name, asked on meeting her
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<EvaluationBox>() != null, 900));
+
+        GameHost.Shown<EvaluationBox>();
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // Jobs 26 and 11: a star for each shipped level pays the tasks up to the wishing tree's, unlocking every
+    // character and fun fact; the tree's build time is sped up with coins, and the tree then stands at its first stage.
     [Fact]
     public void TheWishingTreeTaskSpedUpWithCoinsShowsTheTree()
     {
         GameHost.Launch();
         UserModel user = GameManager.Instance.User;
-        user.StarInfo.AddStar(18, TrackGotSource.PassLevel);
+        user.StarInfo.AddStar(QuabeRex.Singleton<GameConfig>.Instance.levelIdList.Count, TrackGotSource.PassLevel);
         for (int i = 0; i < 7; i++)
             StartNextTask();
         GameHost.Click("InputNameBox/OK"); // the neighbour's name, asked on meeting her
@@ -212,6 +232,8 @@ public class MapTests
             MailBoxUI.current.OnClose();
         StartNextTask();
         Assert.Equal(TaskStatus.Build, user.GetTaskInfo("T_BedroomCleanWishtree").Status);
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<EvaluationBox>() != null, 900));
+        GameHost.Click("EvaluationBox/Close");
         EngineLoop.RunSeconds(5f); // the build's start cutscene
         int cash = user.Cash;
 
@@ -226,6 +248,9 @@ public class MapTests
         Assert.Equal(TaskStatus.Finish, user.GetTaskInfo("T_BedroomCleanWishtree").Status);
         Assert.Equal(1, MapWishingTree.instance.CurrentSkinIndex);
         Assert.True(MapWishingTree.instance.CurrSkin.activeSelf);
+        CharacterInfoUserModel infos = user.GetDataModel<CharacterInfoUserModel>();
+        Assert.Equal(new[] { "C1", "C4", "C9" }, infos.unlockedCharacters.Keys.OrderBy(k => k).ToArray());
+        Assert.Equal(new[] { "F1", "F2" }, infos.unlockedCharacters.Values.SelectMany(c => c.unlockedFunFacts).OrderBy(k => k).ToArray());
         Assert.Empty(EngineLoop.Exceptions);
     }
 
