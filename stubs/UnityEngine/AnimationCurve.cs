@@ -33,15 +33,6 @@ namespace UnityEngine
             get { return _keys.Count; }
         }
 
-        public int AddKey(Keyframe key)
-        {
-            int i = 0;
-            while (i < _keys.Count && _keys[i].time < key.time)
-                i++;
-            _keys.Insert(i, key);
-            return i;
-        }
-
         public float Evaluate(float time)
         {
             if (_keys.Count == 0)

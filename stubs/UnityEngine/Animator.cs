@@ -40,7 +40,6 @@ namespace UnityEngine
         public void Play(string stateName, int layer) { Play(Hash(stateName), layer, float.NegativeInfinity); }
         public void Play(string stateName, int layer, float normalizedTime) { Play(Hash(stateName), layer, normalizedTime); }
         public void Play(int stateNameHash) { Play(stateNameHash, -1, float.NegativeInfinity); }
-        public void Play(int stateNameHash, int layer) { Play(stateNameHash, layer, float.NegativeInfinity); }
 
         public void Play(int stateNameHash, int layer, float normalizedTime)
         {
@@ -51,10 +50,6 @@ namespace UnityEngine
             if (!same || !float.IsNegativeInfinity(normalizedTime))
                 _stateTime[l] = Time.time - (float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime) / Mathf.Max(speed, 0.0001f);
         }
-
-        public void CrossFade(string stateName, float transitionDuration) { Play(stateName); }
-        public void CrossFade(string stateName, float transitionDuration, int layer) { Play(stateName, layer); }
-        public void CrossFade(int stateNameHash, float transitionDuration) { Play(stateNameHash); }
 
         // A full path hash ("Base Layer.Name") played back is turned into its short name hash when known.
         private int ShortHash(int hash)
@@ -108,20 +103,8 @@ namespace UnityEngine
         }
 
         public void SetBool(string name, bool value) { _params[Hash(name)] = value; }
-        public void SetBool(int id, bool value) { _params[id] = value; }
-        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
         public bool GetBool(int id) { return _params.TryGetValue(id, out object v) && v is bool b && b; }
-        public void SetFloat(string name, float value) { _params[Hash(name)] = value; }
-        public void SetFloat(int id, float value) { _params[id] = value; }
-        public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
         public float GetFloat(int id) { return _params.TryGetValue(id, out object v) && v is float f ? f : 0f; }
-        public void SetInteger(string name, int value) { _params[Hash(name)] = value; }
-        public void SetInteger(int id, int value) { _params[id] = value; }
-        public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
         public int GetInteger(int id) { return _params.TryGetValue(id, out object v) && v is int i ? i : 0; }
-        public void SetTrigger(string name) { _params[Hash(name)] = true; }
-        public void SetTrigger(int id) { _params[id] = true; }
-        public void ResetTrigger(string name) { _params.Remove(StringToHash(name)); }
-        public void ResetTrigger(int id) { _params.Remove(id); }
     }
 }

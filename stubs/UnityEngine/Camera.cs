@@ -13,17 +13,9 @@ namespace UnityEngine
             }
         }
 
-        public static Camera current
-        {
-            get { return main; }
-        }
-
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
-        public float depth { get; set; }
-        public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 
         public float aspect
         {
@@ -70,10 +62,6 @@ namespace UnityEngine
         {
             Vector3 origin = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
             return new Ray(origin, transform.forward);
-        }
-
-        public void Render()
-        {
         }
     }
 }

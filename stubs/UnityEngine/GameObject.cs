@@ -87,11 +87,6 @@ namespace UnityEngine
             set { _tag = value; }
         }
 
-        public bool CompareTag(string tag)
-        {
-            return _tag == tag;
-        }
-
         public bool activeSelf
         {
             get { return _activeSelf; }
@@ -261,14 +256,6 @@ namespace UnityEngine
                 && !Placeholder.AddedAtRuntime.Contains(type);
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in _components)
-                if (c.GetType().Name == type && !c._destroyed)
-                    return c;
-            return null;
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> result = new List<T>();
@@ -304,14 +291,6 @@ namespace UnityEngine
             if (all.Length == 0 && _isPlaceholder)
                 return GetComponent<T>();
             return all.Length > 0 ? all[0] : default(T);
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            Component[] all = GetComponentsInChildren(type, false);
-            if (all.Length == 0 && _isPlaceholder)
-                return GetComponent(type);
-            return all.Length > 0 ? all[0] : null;
         }
 
         public T[] GetComponentsInChildren<T>()
@@ -364,17 +343,6 @@ namespace UnityEngine
             return _isPlaceholder ? GetComponent<T>() : default(T);
         }
 
-        public Component GetComponentInParent(Type type)
-        {
-            for (Transform t = _transform; t != null; t = t.parent)
-            {
-                Component found = t.gameObject.GetComponent(type);
-                if (found != null)
-                    return found;
-            }
-            return null;
-        }
-
         public T[] GetComponentsInParent<T>()
         {
             return GetComponentsInParent<T>(false);
@@ -392,21 +360,11 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null);
-        }
-
         public void SendMessage(string methodName, object value)
         {
             foreach (Component c in _components.ToArray())
                 if (c is MonoBehaviour mb && !c._destroyed)
                     CallByName(mb, methodName, value);
-        }
-
-        public void BroadcastMessage(string methodName)
-        {
-            BroadcastMessage(methodName, null);
         }
 
         public void BroadcastMessage(string methodName, object parameter)

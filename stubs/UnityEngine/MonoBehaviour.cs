@@ -19,14 +19,6 @@ namespace UnityEngine
             return EngineLoop.StartCoroutine(this, routine, null);
         }
 
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            IEnumerator routine = GameObject.CallByName(this, methodName, value) as IEnumerator;
-            if (routine == null)
-                return null;
-            return EngineLoop.StartCoroutine(this, routine, methodName);
-        }
-
         public void StopAllCoroutines()
         {
             EngineLoop.StopCoroutines(this, null);

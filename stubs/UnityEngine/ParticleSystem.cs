@@ -11,11 +11,6 @@ namespace UnityEngine
             {
                 this.constant = constant;
             }
-
-            public static implicit operator MinMaxCurve(float constant)
-            {
-                return new MinMaxCurve(constant);
-            }
         }
 
         public struct MinMaxGradient
@@ -73,9 +68,7 @@ namespace UnityEngine
 
         public float startSize { get; set; } = 1f;
         public float startSpeed { get; set; } = 5f;
-        public float startLifetime { get; set; } = 5f;
         public float gravityModifier { get; set; }
-        public bool loop { get; set; } = true;
 
         public MainModule main
         {
@@ -97,16 +90,6 @@ namespace UnityEngine
             SetState(true, false, withChildren);
         }
 
-        public void Stop(bool withChildren)
-        {
-            SetState(false, false, withChildren);
-        }
-
-        public void Pause(bool withChildren)
-        {
-            SetState(false, true, withChildren);
-        }
-
         private void SetState(bool playing, bool paused, bool withChildren)
         {
             _isPlaying = playing;
@@ -114,10 +97,6 @@ namespace UnityEngine
             if (withChildren)
                 foreach (ParticleSystem ps in GetComponentsInChildren<ParticleSystem>(true))
                     ps.SetState(playing, paused, false);
-        }
-
-        public void Clear(bool withChildren)
-        {
         }
     }
 }

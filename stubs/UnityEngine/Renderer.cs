@@ -7,10 +7,8 @@ namespace UnityEngine
         private Material _sharedMaterial;
 
         public bool enabled { get; set; } = true;
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
-        public int sortingLayerID { get; set; }
 
         public Material sharedMaterial
         {
@@ -32,12 +30,6 @@ namespace UnityEngine
                 _material = value;
                 _sharedMaterial = value;
             }
-        }
-
-        public Material[] materials
-        {
-            get { return new[] { material }; }
-            set { material = value != null && value.Length > 0 ? value[0] : null; }
         }
 
         public virtual Bounds bounds

@@ -68,12 +68,6 @@ namespace CinemaDirector
             Finish();
         }
 
-        public void Stop()
-        {
-            RunningTime = 0;
-            State = CutsceneState.Inactive;
-        }
-
         public void Update()
         {
             if (State != CutsceneState.Playing) return;

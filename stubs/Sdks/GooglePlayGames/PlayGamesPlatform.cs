@@ -7,11 +7,8 @@ namespace GooglePlayGames
     {
         public static bool DebugLogEnabled { get; set; }
 
-        public static PlayGamesClientConfiguration Configuration { get; private set; }
-
         public static void InitializeInstance(PlayGamesClientConfiguration configuration)
         {
-            Configuration = configuration;
         }
 
         public static void Activate()

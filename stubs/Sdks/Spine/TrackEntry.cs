@@ -35,11 +35,6 @@ namespace Spine
 
         public TrackEntry Next { get; set; }
 
-        public bool IsComplete
-        {
-            get { return TrackTime >= animation.duration; }
-        }
-
         public float AnimationTime
         {
             get

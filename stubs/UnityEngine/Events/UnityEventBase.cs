@@ -52,13 +52,6 @@ namespace UnityEngine.Events
                 _listeners.Add(call);
         }
 
-        protected void RemoveDelegate(Delegate call)
-        {
-            int i = _listeners.LastIndexOf(call);
-            if (i >= 0)
-                _listeners.RemoveAt(i);
-        }
-
         protected void InvokePersistent(object[] args)
         {
             foreach (PersistentCall call in _persistentCalls.ToArray())
