@@ -1,4 +1,5 @@
 using UnityEngine;
+using QuabeRex;
 
 /// <summary>
 /// View of an addition (ice layer, honey, tiles, red carpet) on a cell.
@@ -8,6 +9,38 @@ public class Addition : ItemView
     public AdditionModel addition
     {
         get { return _model as AdditionModel; }
+    }
+
+    /// <summary>
+    /// The skin comes from type and hp, e.g. an ice layer with hp 2 uses "IceLayer_2". A dead
+    /// addition hides (base).
+    /// </summary>
+    protected override void UpdateAnimSkin(string animName = null, bool loop = false, float startTime = 0.0f)
+    {
+        base.UpdateAnimSkin(animName, loop, startTime);
+        if (!addition.isDead)
+            SetAnimSkin(addition.type + "_" + addition.hp, animName, loop, startTime);
+    }
+
+    /// <summary>
+    /// A crushed layer flies to its target slot, and the slot counts it down when it lands. A type
+    /// with no flying icon counts down at once.
+    /// </summary>
+    public override bool ShowCollectAnim(int index)
+    {
+        if (!base.ShowCollectAnim(index))
+            return false;
+        TargetModel targetModel = LevelController.Current.level.targets[index];
+        GameObject obj = AssetUtility.CreateFlyingTargetByTargetModel(targetModel, null);
+        if (obj == null)
+        {
+            ModelBinder.OnPropChanged(ModelPropKey.LevelTargets.ToString(), new TargetModelChangeInfo(targetModel));
+            return false;
+        }
+        obj.transform.position = transform.position;
+        EffectController ec = EffectController.Current;
+        ec.ItemFlyToTarget(obj, index, ec.uiEffectsHolder);
+        return true;
     }
 
     public static class Factory

@@ -381,6 +381,8 @@ public class ElementModel : ItemModel
         {
             _hp = GameConfig.GetMaxHP(_type);
         }
+        // Loose blockers (they fall but never swap or match) are heavy: they don't fill a fill cell.
+        _isHeavy = _isMovable && !_isSwappable;
         // Closed alternaters take no hits, nor do telephones but the ringing one (GridModel.SortPieces frees the first).
         _isInvincible = (_type == ElementType.Alternater && _subType == 0) || _type == ElementType.Telephone;
         _maxHp = System.Math.Max(GameConfig.GetMaxHP(_type, _subType), _hp);

@@ -4615,8 +4615,22 @@ public partial class Engine : MonoBehaviour
         _commander.AddCommand(new ElimSquareNoColorCmd(element, 2), 0, false);
     }
 
+    /// <summary>
+    /// The fish takes the other special in: two fish that carry a striped or square bomb, or five
+    /// plain fish with another fish (ElimFishOtherCmd).
+    /// </summary>
     private void EliminateFishAndOther(CellModel fishCell, CellModel otherCell)
     {
+        CellModel jamCell = hasJamInCells(fishCell, otherCell);
+
+        ElementModel fish = fishCell.element;
+        ElementModel other = otherCell.element;
+
+        EliminateCell(fishCell, ElimSource.Undefined, true, jamCell);
+        EliminateCell(otherCell, ElimSource.Undefined, true, jamCell);
+        StartSideEliminate();
+
+        _commander.AddCommand(new ElimFishOtherCmd(fish, other, _sharedFishFinders), 0, false);
     }
 
     /// <summary>

@@ -7,11 +7,11 @@ using UnityEngine;
 public class MapUINormal : MapUIBase
 {
     /// <summary>
-    /// The level after the highest one passed.
+    /// The level after the highest one passed; past the last opened level, the last one again.
     /// </summary>
     public static int GetPlayLevelID()
     {
-        return GameManager.Instance.User.CurrMaxLevel + 1;
+        return Mathf.Min(GameManager.Instance.User.CurrMaxLevel + 1, LevelSetConfig.Current.MaxOpenedLevel);
     }
 
     public void OnPlayClick()

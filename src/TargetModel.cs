@@ -166,7 +166,8 @@ public class TargetModel
 
 	private bool UpdateTargetsInstantly()
 	{
-		if (type == ItemType.Element && subType == 10)
+		// Cotton candy and jam spread on the board with no flight to the bar.
+		if ((type == ItemType.Element && subType == 10) || type == ItemType.Jam)
 		{
 			return true;
 		}
