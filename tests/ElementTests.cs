@@ -12,7 +12,8 @@ public class ElementTests
 
     // The board: "row,col" -> an element's JSON; every other cell a jelly coloured so that no match stands ready (along
     // a row two colours alternate, down a column four follow each other). Row 0 is the bottom; the top row makes jellies.
-    static LevelController Play(Dictionary<string, string> pieces)
+    static LevelController Play(Dictionary<string, string> pieces, Dictionary<string, string> cellExtras = null,
+        string targets = "{\"type\":3,\"subType\":1,\"color\":1,\"num\":99}")
     {
         GameHost.Launch();
         StringBuilder cells = new StringBuilder();
@@ -22,9 +23,12 @@ public class ElementTests
                 string e;
                 if (!pieces.TryGetValue(r + "," + c, out e))
                     e = "{\"type\":1,\"color\":" + ((r + 2 * c) % 4 + 1) + "}";
-                cells.Append((cells.Length > 0 ? "," : "") + "{\"element\":" + e + (r == N - 1 ? ",\"generatorId\":1" : "") + "}");
+                string extra;
+                if (cellExtras == null || !cellExtras.TryGetValue(r + "," + c, out extra))
+                    extra = "";
+                cells.Append((cells.Length > 0 ? "," : "") + "{\"element\":" + e + (r == N - 1 ? ",\"generatorId\":1" : "") + extra + "}");
             }
-        string level = "{\"id\":9001,\"moves\":30,\"targets\":[{\"type\":3,\"subType\":1,\"color\":1,\"num\":99}],\"seeds\":[{\"id\":0,"
+        string level = "{\"id\":9001,\"moves\":30,\"targets\":[" + targets + "],\"seeds\":[{\"id\":0,"
             + "\"grids\":[{\"id\":0,\"startRow\":0,\"startCol\":0,\"rowSpan\":" + N + ",\"colSpan\":" + N + ",\"cells\":[" + cells + "]}],"
             + "\"generators\":[{\"id\":1,\"elements\":[{\"type\":1,\"weight\":1}]}],\"levelGenerator\":{\"colorWeight\":[1,1,1,1,0,0,0,0,0,0,0]}}]}";
         GameManager.Instance.TestLevelSeed(9001, 0, MTJSON.Deserialize(level));
@@ -110,6 +114,77 @@ public class ElementTests
                 if (Cell(lc, r, c).addition != null && Cell(lc, r, c).addition.type == AdditionType.Honey)
                     honey++;
         Assert.Equal(6, honey);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    static string Label(int target)
+    {
+        return HostInput.Find("require" + target + "/numLabel").GetComponent<UnityEngine.UI.Text>().text;
+    }
+
+    // The yellow row over ice layers, one of them under jam: the three layers are crushed and the jam spreads to the two
+    // other matched cells; the top bar counts both targets down (the fourth layer, at (4,4), stays).
+    [Fact]
+    public void CrushedIceAndSpreadJamCountDownOnTheTopBar()
+    {
+        const string ice = ",\"addition\":{\"type\":1,\"hp\":1}";
+        Dictionary<string, string> extras = new Dictionary<string, string>
+            { { "1,1", ice + ",\"Jam\":true" }, { "1,2", ice }, { "1,3", ice }, { "4,4", ice } };
+        LevelController lc = Play(YellowRowOver("{\"type\":1,\"color\":1}"), extras, "{\"type\":2,\"subType\":1},{\"type\":7}");
+        Assert.Equal("4", Label(0));
+        int jamLeft = lc.level.targets[1].GetRemainNum();
+        Assert.Equal(jamLeft.ToString(), Label(1));
+
+        SwapTheYellowDown(lc);
+        EngineLoop.RunSeconds(1);
+
+        Assert.Equal("1", Label(0));
+        Assert.Equal((jamLeft - 2).ToString(), Label(1));
+        Assert.Equal(jamLeft - 2, lc.level.targets[1].GetRemainNum());
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // A fish swapped with a horizontal striped candy: both go, and the two fish carry the stripe, each firing a row.
+    [Fact]
+    public void AFishSwappedWithAStripedCandyFiresBoth()
+    {
+        Dictionary<string, string> pieces = new Dictionary<string, string>
+            { { "2,2", "{\"type\":102,\"color\":2}" }, { "2,3", "{\"type\":2,\"subType\":1,\"color\":3}" } };
+        LevelController lc = Play(pieces);
+        ElementModel fish = Cell(lc, 2, 2).element, striped = Cell(lc, 2, 3).element;
+
+        Assert.True(lc.TrySwap(Cell(lc, 2, 2), Cell(lc, 2, 3)));
+        Assert.True(EngineLoop.RunUntil(() => Engine.Instance.isStable, 1800));
+
+        Assert.Equal(29, lc.level.moves);
+        Assert.True(fish.isDead && striped.isDead);
+        // Two rows of six, a third of them red (colour 1), all cleared by the striped fish.
+        Assert.True(lc.level.targets[0].numElim >= 4, "reds cleared: " + lc.level.targets[0].numElim);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // Column 2 matched from below, up to a lollipop that nothing passes, with lollipops beside it: only the cup cakes
+    // beside the top lollipop could slide in, but they are heavy and (2,2) is a fill cell, so the column stays empty.
+    [Fact]
+    public void AHeavyPieceNeverSlidesIntoAFillCell()
+    {
+        Dictionary<string, string> pieces = new Dictionary<string, string>
+        {
+            { "3,2", "{\"type\":111}" }, { "3,1", "{\"type\":3}" }, { "3,3", "{\"type\":3}" },
+            { "1,1", "{\"type\":111}" }, { "1,3", "{\"type\":111}" }, { "2,1", "{\"type\":111}" }, { "2,3", "{\"type\":111}" },
+            { "1,2", "{\"type\":1,\"color\":2}" }, { "2,2", "{\"type\":1,\"color\":2}" }, { "0,3", "{\"type\":1,\"color\":2}" },
+        };
+        LevelController lc = Play(pieces, new Dictionary<string, string> { { "2,2", ",\"isFill\":true" } });
+        ElementModel left = Cell(lc, 3, 1).element, right = Cell(lc, 3, 3).element;
+        Assert.True(left.isHeavy && right.isHeavy);
+
+        Assert.True(lc.TrySwap(Cell(lc, 0, 3), Cell(lc, 0, 2)));
+        Assert.True(EngineLoop.RunUntil(() => Engine.Instance.isStable, 900));
+
+        Assert.Same(left, Cell(lc, 3, 1).element);
+        Assert.Same(right, Cell(lc, 3, 3).element);
+        for (int r = 0; r <= 2; r++)
+            Assert.Null(Cell(lc, r, 2).element);
         Assert.Empty(EngineLoop.Exceptions);
     }
 }
