@@ -411,8 +411,13 @@ public class PopupPanelManager : MonoBehaviour
         Show(typeof(PropClaimBox), info);
     }
 
+    // The prop unlocked by the level just passed comes with its starting count, however the box is closed.
     public void HidePropClaimBox(PropClaimBox box, PropClaimInfo info, PopupPanelWayType wayType, PopupPanelCloseType closeType)
     {
+        if (info.type == 1)
+            GameManager.Instance.User.AddStartProp((StartPropType)info.id, info.num, TrackGotSource.PassLevel);
+        else if (info.type == 2)
+            GameManager.Instance.User.AddProp((PropsType)info.id, info.num, TrackGotSource.PassLevel);
         HideBox(box);
     }
 

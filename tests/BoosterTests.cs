@@ -88,8 +88,8 @@ public class BoosterTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // Winning level 7 reaches level 8, where the spoon unlocks: back on the map its claim box shows, and not again on
-    // the next start.
+    // Winning level 7 reaches level 8, where the spoon unlocks: back on the map its claim box shows, its Claim gives
+    // the spoon's starting count, and the box does not show again on the next start.
     [Fact]
     public void TheSpoonsClaimBoxShowsOnceOnReachingItsLevel()
     {
@@ -106,8 +106,10 @@ public class BoosterTests
 
         Assert.Equal("x3", GameHost.Shown<PropClaimBox>().numText.text);
         Assert.Equal(8, GameManager.Instance.User.LevelStatus.Level);
+        int spoons = GameManager.Instance.User.GetProp(PropsType.Spoon, false);
         GameHost.Click("Claim");
         GameHost.Gone<PropClaimBox>();
+        Assert.Equal(spoons + 3, GameManager.Instance.User.GetProp(PropsType.Spoon, false));
         EngineLoop.Quit();
         GameHost.Relaunch();
         EngineLoop.Run(60);
