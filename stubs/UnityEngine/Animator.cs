@@ -37,7 +37,6 @@ namespace UnityEngine
         }
 
         public void Play(string stateName) { Play(Hash(stateName), -1, float.NegativeInfinity); }
-        public void Play(string stateName, int layer) { Play(Hash(stateName), layer, float.NegativeInfinity); }
         public void Play(string stateName, int layer, float normalizedTime) { Play(Hash(stateName), layer, normalizedTime); }
         public void Play(int stateNameHash) { Play(stateNameHash, -1, float.NegativeInfinity); }
 
@@ -103,8 +102,5 @@ namespace UnityEngine
         }
 
         public void SetBool(string name, bool value) { _params[Hash(name)] = value; }
-        public bool GetBool(int id) { return _params.TryGetValue(id, out object v) && v is bool b && b; }
-        public float GetFloat(int id) { return _params.TryGetValue(id, out object v) && v is float f ? f : 0f; }
-        public int GetInteger(int id) { return _params.TryGetValue(id, out object v) && v is int i ? i : 0; }
     }
 }

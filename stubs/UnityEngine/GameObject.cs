@@ -322,13 +322,6 @@ namespace UnityEngine
                 CollectInChildren(go._transform.GetChild(i).gameObject, includeInactive, results);
         }
 
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            List<Component> all = new List<Component>();
-            CollectInChildren(this, includeInactive, all);
-            return all.FindAll(c => type.IsInstanceOfType(c)).ToArray();
-        }
-
         public T GetComponentInParent<T>()
         {
             for (Transform t = _transform; t != null; t = t.parent)
@@ -358,22 +351,6 @@ namespace UnityEngine
                 result.AddRange(t.gameObject.GetComponents<T>());
             }
             return result.ToArray();
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            foreach (Component c in _components.ToArray())
-                if (c is MonoBehaviour mb && !c._destroyed)
-                    CallByName(mb, methodName, value);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter)
-        {
-            if (!activeInHierarchy)
-                return;
-            SendMessage(methodName, parameter);
-            for (int i = 0; i < _transform.childCount; i++)
-                _transform.GetChild(i).gameObject.BroadcastMessage(methodName, parameter);
         }
 
         internal static object CallByName(object target, string methodName, object value)

@@ -23,8 +23,6 @@ namespace UnityEngine
         {
         }
 
-        public static Vector4 zero { get { return new Vector4(0f, 0f, 0f, 0f); } }
-
         public float sqrMagnitude { get { return x * x + y * y + z * z + w * w; } }
 
         public static Vector4 operator -(Vector4 a, Vector4 b) { return new Vector4(a.x - b.x, a.y - b.y, a.z - b.z, a.w - b.w); }
