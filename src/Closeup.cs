@@ -13,11 +13,6 @@ public class Closeup : MonoBehaviour
 
     private CloseupItem _item;
 
-    public CloseupItem Item
-    {
-        get { return _item; }
-    }
-
     void Awake()
     {
         Current = this;

@@ -14,11 +14,6 @@ public class GridMask : MonoBehaviour
 
     private readonly List<GridPosition> _positions = new List<GridPosition>();
 
-    public List<GridPosition> Positions
-    {
-        get { return _positions; }
-    }
-
     public void MaskGameObject(GameObject go)
     {
         SetStencilComp(go, COMPARE_EQUAL);

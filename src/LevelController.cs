@@ -710,11 +710,6 @@ public class LevelController : MonoBehaviour
     {
         private readonly List<ElementModel> _mobs = new List<ElementModel>();
 
-        public List<ElementModel> Mobs
-        {
-            get { return _mobs; }
-        }
-
         public void AddMob(ElementModel mob)
         {
             _mobs.Add(mob);

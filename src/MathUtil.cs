@@ -7,9 +7,4 @@ public static class MathUtil
     {
         return value < min ? min : (value > max ? max : value);
     }
-
-    public static float Between(float min, float max, float value)
-    {
-        return value < min ? min : (value > max ? max : value);
-    }
 }

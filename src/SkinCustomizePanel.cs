@@ -22,17 +22,7 @@ public class SkinCustomizePanel : ContentUIBase<SkinCustomizePanel>
     private readonly List<SkinItem> _skins = new List<SkinItem>();
     private readonly List<SkinChoiceItem> _items = new List<SkinChoiceItem>();
 
-    public string Id
-    {
-        get { return _id; }
-    }
-
     public int SelectedIndex { get; private set; }
-
-    public List<SkinItem> Skins
-    {
-        get { return _skins; }
-    }
 
     public void Show(string id, bool isEdit, SkinCustomizePanelEntry entry)
     {

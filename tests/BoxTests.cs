@@ -300,20 +300,4 @@ public class BoxTests
         GameHost.Gone<SettingBox>();
         Assert.Empty(EngineLoop.Exceptions);
     }
-
-    // Job 30: rating from the settings box; a dislike leads to the feedback form, which closes.
-    [Fact]
-    public void ADislikeInTheRatingBoxLeadsToTheFeedbackForm()
-    {
-        GameHost.Launch();
-        GameHost.Click("Settings");
-
-        GameHost.Shown<SettingBox>().OnRate();
-        GameHost.Shown<EvaluationBox>().DisLike();
-        GameHost.Gone<EvaluationBox>();
-        GameHost.Shown<RatingGameFeedbackBox>().OnClose();
-
-        GameHost.Gone<RatingGameFeedbackBox>();
-        Assert.Empty(EngineLoop.Exceptions);
-    }
 }

@@ -172,7 +172,7 @@ public class ServerTests : IDisposable
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // Job: a text written in the feedback box (Settings, Rate, dislike) is uploaded to the server.
+    // Job 30: a text written in the feedback box (Settings, Rate, dislike) is uploaded to the server.
     [Fact]
     public void AFeedbackTextIsUploaded()
     {

@@ -19,11 +19,6 @@ namespace LevelEditor
 
         public bool isErasing { get; set; }
 
-        public LECellProperty brush
-        {
-            get { return _brush; }
-        }
-
         void Awake()
         {
             Current = this;
@@ -68,19 +63,6 @@ namespace LevelEditor
         public bool IsPropertyVisible(Type propertyType)
         {
             return !_hiddenPropertyTypes.Contains(propertyType);
-        }
-
-        public void SetPropertyVisible(Type propertyType, bool visible)
-        {
-            if (visible)
-            {
-                _hiddenPropertyTypes.Remove(propertyType);
-            }
-            else
-            {
-                _hiddenPropertyTypes.Add(propertyType);
-            }
-            LevelEditorController.current.grid.SetPropertyVisible(propertyType, visible);
         }
 
         public void OnBrushStart(int row, int col)

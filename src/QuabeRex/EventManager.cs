@@ -42,11 +42,6 @@ namespace QuabeRex
 			Unregister(eventName, handler);
 		}
 
-		public static void UnregisterEvent<T1, T2, T3>(string eventName, Action<T1, T2, T3> handler)
-		{
-			Unregister(eventName, handler);
-		}
-
 		public static void ExecuteEvent(string eventName)
 		{
 			foreach (Delegate handler in Handlers(eventName))

@@ -63,29 +63,9 @@ namespace QuabeRex.Actions
             return target.gameObject.RunActions(actions);
         }
 
-        public static MTActionState RepeatForever(this Component target, params MTAction[] actions)
-        {
-            return target.gameObject.RepeatForever(actions);
-        }
-
-        public static MTActionState GetActionState(this Component target, int tag)
-        {
-            return target.gameObject.GetActionState(tag);
-        }
-
-        public static bool IsRunning(this Component target)
-        {
-            return target.gameObject.IsRunning();
-        }
-
         public static void StopAction(this Component target, int tag)
         {
             target.gameObject.StopAction(tag);
-        }
-
-        public static void StopAllActions(this Component target)
-        {
-            target.gameObject.StopAllActions();
         }
     }
 }

@@ -356,11 +356,6 @@ namespace QuabeRex.Utils
 			return value != null;
 		}
 
-		public bool ContainsKey(string key)
-		{
-			return _type == JsonType.Dict && key != null && _dict.ContainsKey(key);
-		}
-
 		public bool GetBool(string key, bool defaultValue = false)
 		{
 			MTJSONObject value = Get(key);
@@ -423,14 +418,6 @@ namespace QuabeRex.Utils
 		public bool Remove(string key)
 		{
 			return _type == JsonType.Dict && key != null && _dict.Remove(key);
-		}
-
-		public void RemoveAt(int index)
-		{
-			if (_type == JsonType.List)
-			{
-				_list.RemoveAt(index);
-			}
 		}
 
 		public void Clear()
