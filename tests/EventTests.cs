@@ -132,8 +132,8 @@ public class EventTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // Job 21: a won level adds an egg (0/5 to 1/5 on the entry), as eggs tapped on the map do; the fifth, from a won
-    // level, gives unlimited lives; the entry opens the event's panel, whose play button opens the next level's start box.
+    // Job 21: a won level adds an egg (0/5 to 1/5 on the entry), as eggs tapped on the map do; the fifth gives unlimited
+    // lives, which its box's heart brings to the counter; the entry opens the event's panel, whose play button opens the next level's start box.
     [Fact]
     public void EggsFromWonLevelsAndTheMapFillTheSetOfFiveWhichGivesUnlimitedLives()
     {
@@ -149,18 +149,17 @@ public class EventTests
             PopupPanelManager.Current.HideBox(p);
         EngineLoop.RunSeconds(1);
         Transform eggs = MapEggManager.instance.transform;
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < 4; i++)
             GameHost.Click(eggs.GetChild(i).gameObject); // a tap on the map, which finds the egg by the camera's ray
-        EngineLoop.RunSeconds(3);
-        Assert.Equal(4, model.eggsCount);
-        Assert.False(eggs.GetChild(0).gameObject.activeSelf);
-        foreach (PopupPanel p in Object.FindObjectsOfType<PopupPanel>())
-            PopupPanelManager.Current.HideBox(p);
-        EngineLoop.RunSeconds(1);
-        WinTheNextLevel();
-
+        EngineLoop.RunSeconds(4);
         Assert.Equal(0, model.eggsCount);
+        Assert.False(eggs.GetChild(0).gameObject.activeSelf);
+        GameHost.Click("UIBoxOverlay"); // a tap on the box's overlay sends its heart to the lives counter
+        EngineLoop.RunSeconds(3);
+        GameHost.Gone<EasterDayActivityMapEnegyUI>();
         Assert.True(GameManager.Instance.User.EnergyStatus.IsUnLimitEnergy);
+        Assert.Equal(UserInfo.FormatUnlimitedTime(GameManager.Instance.User.EnergyStatus.UnLimitEnergyRemainTime),
+            UserInfo.Current.energyPropertyView.heartCoolDown.text);
         GameHost.Click("Easter/Content");
         PlayOpensTheNextLevelsStartBox(GameHost.Shown<EasterDayActivityMainUI>().PlayLevel);
         Assert.Empty(EngineLoop.Exceptions);
