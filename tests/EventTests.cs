@@ -74,7 +74,7 @@ public class EventTests
     // The next level, from the map's play button, won: its targets are set complete before one swap (the guided one
     // where the level guides it); the reward is tapped through back to the map, whose boxes are closed. Returns the
     // coins won.
-    static int WinTheNextLevel()
+    internal static int WinTheNextLevel()
     {
         GameHost.Click("Play");
         GameHost.Click("LevelStart/Play");

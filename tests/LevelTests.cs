@@ -228,21 +228,8 @@ public class LevelTests
     {
         GameHost.Launch();
         GameManager.Instance.User.LevelStatus.Reset(8);
-        GameHost.Click("Play");
-        GameHost.Click("LevelStart/Play");
-        Assert.True(EngineLoop.RunUntil(() => LevelController.Current != null && LevelController.Current.PlayStep == LevelPlayStep.Playing
-            && !LoadingTips.Instance.gameObject.activeSelf, 900));
-        LevelController lc = LevelController.Current;
-        foreach (TargetModel target in lc.level.targets)
-            target.SetCheatWin();
-        SwapablePair pair = Engine.Instance.GetAllSwapablePairs(lc.level.currentGrid.activeRange).First();
-        SwapByInput(lc, pair.activeCell, pair.passiveCell);
-        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<UILevelReward>() != null, 1500));
-        EngineLoop.RunSeconds(4);
-        GameHost.Click(Object.FindObjectOfType<UILevelReward>().gameObject);
-        Assert.True(EngineLoop.RunUntil(BackOnTheMap, 6000));
+        EventTests.WinTheNextLevel();
         Assert.Equal(8, GameManager.Instance.User.CurrMaxLevel);
-        EngineLoop.RunSeconds(3);
 
         GameHost.Click("Play");
         Assert.Equal(8, LevelStart.LevelId);
