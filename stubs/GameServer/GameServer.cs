@@ -1,9 +1,9 @@
 // Stand-in for the game's own server: the commands GameServerHelper (and MailManager) post to urlCommon, the time
 // service under urlGeneral, and the asset host (GameConfig.ServerAssetsUrl) served from a folder. It answers from a
 // world file (world.json beside it: friends and their maps, events on offer, the balloon event's bots, mails,
-// wishing-tree taps), re-read when it changes, and from what the game has sent it (saves, gifts sent, asked and
-// accepted, feedback, time offsets). Reached in-process through the engine stand-in's UrlLoader.Handler, which the
-// Player (--server, --assets DIR) and tests set with Attach; nothing else is reached.
+// wishing-tree taps), re-read when it changes, and from what the game has sent it (gifts sent and asked, feedback,
+// time offsets); a save or an accepted gift is acknowledged. Reached in-process through the engine stand-in's
+// UrlLoader.Handler, which the Player (--server, --assets DIR) and tests set with Attach; nothing else is reached.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -20,10 +20,8 @@ public class GameServer
     private DateTime _worldTime;
 
     // What the game has sent, by player uid.
-    private readonly Dictionary<string, string> _saves = new Dictionary<string, string>();
     private readonly Dictionary<string, HashSet<string>> _giftsSent = new Dictionary<string, HashSet<string>>();
     public readonly Dictionary<string, HashSet<string>> GiftsAsked = new Dictionary<string, HashSet<string>>();
-    private readonly List<string> _giftsAccepted = new List<string>();
     public readonly List<string> Feedback = new List<string>();
     private readonly Dictionary<string, long> _timeOffsets = new Dictionary<string, long>();
 
@@ -130,7 +128,7 @@ public class GameServer
         switch (cmd)
         {
             case "save":
-                _saves[uid] = (string)request["data"];
+            case "acceptGift":
                 break;
             case "getIfSrUsesr":
                 reply["srVersion"] = string.Empty;
@@ -171,9 +169,6 @@ public class GameServer
                 Debug.Log("[GameServer] " + cmd + " to " + string.Join(", ", friends));
                 break;
             }
-            case "acceptGift":
-                _giftsAccepted.Add((string)request["id"] + " " + (string)request["type"]);
-                break;
             case "uploadFeedback":
                 Feedback.Add((string)request["content"]);
                 Debug.Log("[GameServer] feedback: " + (string)request["content"]);
