@@ -83,12 +83,19 @@ public class PopupPanelManager : MonoBehaviour
         return panel;
     }
 
-    private PopupPanel Show(Type type, object data, string trackV4 = null, Action onClose = null)
+    // A box of the type, from its prefab under Popup/.
+    private static PopupPanelAnimInfo AnimInfo(Type type, object data)
     {
         PopupPanelAnimInfo animInfo = new PopupPanelAnimInfo();
         animInfo.popupPanelType = type;
         animInfo.url = "Popup/" + type.Name;
         animInfo.data = data;
+        return animInfo;
+    }
+
+    private PopupPanel Show(Type type, object data, string trackV4 = null, Action onClose = null)
+    {
+        PopupPanelAnimInfo animInfo = AnimInfo(type, data);
         animInfo.trackV4 = trackV4;
         PopupPanel panel = ShowBox(animInfo);
         if (onClose != null)
@@ -262,12 +269,8 @@ public class PopupPanelManager : MonoBehaviour
             Show(typeof(EnergyBox), info);
             return;
         }
-        PopupPanelAnimInfo animInfo = new PopupPanelAnimInfo();
-        animInfo.popupPanelType = typeof(EnergyBox);
-        animInfo.url = "Popup/EnergyBox";
-        animInfo.data = info;
         box.transform.SetAsLastSibling();
-        box.ShowPopupPanel(animInfo);
+        box.ShowPopupPanel(AnimInfo(typeof(EnergyBox), info));
         UIBoxOverlay.StaticUpdateView();
     }
 
