@@ -35,8 +35,13 @@ namespace LevelEditor
         // The palette's pick: a hidden template of the property that strokes paint, set up through its info views.
         public T SelectBrush<T>() where T : LECellProperty
         {
+            return (T)SelectBrush(typeof(T));
+        }
+
+        public LECellProperty SelectBrush(Type propertyType)
+        {
             SelectCellBrush();
-            T template = LECellViewManager.Current.CreateCellProperty<T>();
+            LECellProperty template = LECellViewManager.Current.CreateCellProperty(propertyType);
             template.isUI = true;
             template.gameObject.SetActive(false);
             template.transform.SetParent(transform, false);
@@ -48,9 +53,16 @@ namespace LevelEditor
         public void SelectElementBrush(string elementType)
         {
             SelectBrush<LEElement>().SetData((ElementType)Enum.Parse(typeof(ElementType), elementType));
+            _brush.GetPropertyInfoView(true);
         }
 
-        // Strokes add or delete cells.
+        // A palette button's pick: strokes paint that cell property (the name of a type that LECellViewManager lists).
+        public void SelectPropertyBrush(string propertyType)
+        {
+            SelectBrush(Array.Find(LECellViewManager.Current.GetAllPropertyTypes(), t => t.Name == propertyType)).GetPropertyInfoView(true);
+        }
+
+        // Strokes add or delete cells; the property panel drops the last brush's info views.
         public void SelectCellBrush()
         {
             if (_brush != null)
@@ -58,6 +70,7 @@ namespace LevelEditor
                 Destroy(_brush.gameObject);
                 _brush = null;
             }
+            PropertyViewManager.Current.transform.RemoveAllChildren();
         }
 
         public bool IsPropertyVisible(Type propertyType)
