@@ -1,8 +1,11 @@
+using System;
 using System.IO;
+using System.Linq;
 using LevelEditor;
 using QuabeRex.Utils;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 // The level editor, as the cheat panel opens it (its authorization never passes here, so the test begins behind it).
@@ -49,6 +52,71 @@ public class LevelEditorTests
         EngineLoop.Run(2);
         Assert.Null(LevelEditorController.testLevelConf);
         Assert.Equal(ElementType.CupCake, LevelEditorController.current.grid.GetCell(3, 4).GetProperty<LEElement>().type);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // Behind the check, the palette picks each cell property that LECellViewManager lists (the element through Jelly
+    // and CupCake) and paints it on a cell, which Cells with Erase on then erases. A conveyor stroke and a teleporter
+    // pair (the id view's 1, in, then 2, out) are saved, test-played and read back; the erased cell stays out.
+    [Fact]
+    public void ThePalettePaintsAConveyorAndTeleportersAndErasesACell()
+    {
+        GameHost.Launch();
+        MetaTests.BehindTheCheck();
+        GameHost.Click("Cheat/LevelEditor");
+        Assert.True(EngineLoop.RunUntil(EditorIsOpen, 600));
+        EngineLoop.Run(2);
+        LEGrid grid = LevelEditorController.current.grid;
+        foreach (Type type in LECellViewManager.Current.GetAllPropertyTypes().Where(t => t != typeof(LEElement)))
+        {
+            GameHost.Click("Palette/" + type.Name.Substring(2));
+            GameHost.Click(grid.GetCell(5, 3).gameObject);
+            Assert.True(grid.GetCell(5, 3).HasProperty(type));
+        }
+        GameHost.Click("Palette/Conveyor");
+        GameObject start = grid.GetCell(3, 1).gameObject;
+        float oneCell = HostInput.ScreenPosition(grid.GetCell(3, 2).gameObject).x - HostInput.ScreenPosition(start).x;
+        HostInput.Down(start);
+        foreach (float dx in new[] { 10f, oneCell, oneCell })
+        {
+            EngineLoop.Step();
+            HostInput.Drag(start, new Vector2(dx, 0f));
+        }
+        EngineLoop.Step();
+        HostInput.Up(start);
+        EngineLoop.Run(10);
+        GameHost.Click("Palette/Teleporter");
+        GameHost.Click(grid.GetCell(0, 1).gameObject);
+        InputField id = HostInput.Find("Properties/PropertyInputView/Input").GetComponent<InputField>();
+        id.text = "2";
+        id.onEndEdit.Invoke(id.text);
+        GameHost.Click(grid.GetCell(6, 5).gameObject);
+        GameHost.Click("Palette/Cells");
+        GameHost.Click("Palette/Erase");
+        GameHost.Click(grid.GetCell(5, 3).gameObject);
+        GameHost.Click("Palette/Erase");
+        Assert.Null(grid.GetCell(5, 3));
+        GameHost.Click("LevelEditorUI/Save");
+
+        MTJSONObject cells = MTJSON.Deserialize(File.ReadAllText(Path.Combine(Application.persistentDataPath, "LevelEditor/Versions/Current/Levels/1.conf")))["seeds"][0]["grids"][0]["cells"];
+        Assert.Equal((int)Direction.Right, cells[3 * 7 + 3]["conveyor"]["outDirection"].i);
+        Assert.Equal(1, cells[0 * 7 + 1]["teleId"].i);
+        Assert.Equal(2, cells[6 * 7 + 5]["teleId"].i);
+        Assert.True(cells[5 * 7 + 3].isNull);
+        GameHost.Click("LevelEditorUI/Test");
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "LevelScene" && LevelController.Current != null, 600));
+        EngineLoop.Run(30);
+        GridModel played = LevelController.Current.currGridView.model;
+        Assert.NotNull(played.GetCellAt(3, 2).conveyor);
+        Assert.Equal(1, played.GetCellAt(0, 1).teleporterId);
+        Assert.Null(played.GetCellAt(5, 3));
+        GameHost.Click("Cheat/LevelEditor");
+        Assert.True(EngineLoop.RunUntil(EditorIsOpen, 600));
+        EngineLoop.Run(2);
+        grid = LevelEditorController.current.grid;
+        Assert.Equal(Direction.Right, grid.GetCell(3, 1).GetProperty<LEConveyor>().outDirection);
+        Assert.Equal(2, grid.GetCell(6, 5).GetProperty<LETeleporter>().id);
+        Assert.True(grid.GetCell(5, 3).isDisable);
         Assert.Empty(EngineLoop.Exceptions);
     }
 }
