@@ -236,6 +236,18 @@ public class GameServerHelper : MonoBehaviour
         }, null);
     }
 
+    /// <summary>
+    /// onResult gets the server's answer: 0 accepted, above 0 refused (it holds no such mail), -1 none.
+    /// </summary>
+    public void CurrUserAcceptMail(MailData mail, Action<int> onResult)
+    {
+        Request(GameServerRequestCmd.acceptMail, new Dictionary<string, object>
+        {
+            {"uid", CurrUser.devId},
+            {"id", mail.ID},
+        }, (ret, item, res) => onResult(ret));
+    }
+
     public void Rating(int level, int stars, string content, string lastCompleteTask)
     {
         Request(GameServerRequestCmd.uploadFeedback, new Dictionary<string, object>

@@ -52,19 +52,23 @@ public class MailBoxUI : PopupPanel
     }
 
     /// <summary>
-    /// Shows the first mail's text and photo; a mail that the config does not hold shows none.
+    /// Shows the first mail's text and photo: the config's for a mail it holds, else the mail's own (a server mail's).
     /// </summary>
     private void Refresh()
     {
         List<MailData> mails = Mails;
-        MTJSONObject data = mails.Count > 0 ? LocalMailsConfig.Instance.GetLocalMailData(mails[0].ID) : null;
-        _content.text = data != null ? LangConfig.Current.GetLangByKey(data.GetString(KeylocalMailsEnum.Content.ToString(), string.Empty)) : string.Empty;
-        _photo.sprite = data != null ? AssetUtility.CreateMultiLangSprite(data.GetString(KeylocalMailsEnum.Photo.ToString(), string.Empty)) : null;
+        MailData mail = mails.Count > 0 ? mails[0] : null;
+        MTJSONObject data = mail != null ? LocalMailsConfig.Instance.GetLocalMailData(mail.ID) : null;
+        string content = data != null ? data.GetString(KeylocalMailsEnum.Content.ToString(), string.Empty) : mail != null ? mail.Content : null;
+        string photo = data != null ? data.GetString(KeylocalMailsEnum.Photo.ToString(), string.Empty) : mail != null ? mail.Photo : null;
+        _content.text = !string.IsNullOrEmpty(content) ? LangConfig.Current.GetLangByKey(content) : string.Empty;
+        _photo.sprite = !string.IsNullOrEmpty(photo) ? AssetUtility.CreateMultiLangSprite(photo) : null;
         _shownTime = Time.realtimeSinceStartup;
     }
 
     /// <summary>
-    /// Grants the first mail's attachment ("Type-SubType-Num") and removes the mail.
+    /// Grants the first mail's attachment ("Type-SubType-Num") and removes the mail. A server mail is granted once the
+    /// server accepts it; one the server refuses (it holds it no more) is removed unpaid, and with no answer it stays.
     /// </summary>
     public void OnClaim()
     {
@@ -74,8 +78,16 @@ public class MailBoxUI : PopupPanel
         MailData data = mails[0];
         // Handled by its claim (act 1), after the seconds it was shown.
         Tracker.Instance.TrackHandleMail(data, 1, (int)(Time.realtimeSinceStartup - _shownTime));
+        if (data.mailType != MailManager.ServerMailType)
+            Claim(data, true);
+        else
+            GameServerHelper.Instance.CurrUserAcceptMail(data, ret => { if (ret >= 0) Claim(data, ret == 0); });
+    }
+
+    private static void Claim(MailData data, bool grant)
+    {
         MailManager.current.RemoveMail(data);
-        if (!string.IsNullOrEmpty(data.Attachment))
+        if (grant && !string.IsNullOrEmpty(data.Attachment))
         {
             SystemAwardItem item = new SystemAwardItem(data.Attachment, TrackGotSource.Mail);
             GameManager.Instance.User.GetAward(item, item.trackSource);

@@ -202,6 +202,8 @@ public class MailManager : MonoBehaviour
                 data.ID = item.GetString("id", string.Empty);
                 data.mailType = ServerMailType;
                 data.Attachment = item.GetString("attachment", string.Empty);
+                data.Content = item.GetString("content", string.Empty);
+                data.Photo = item.GetString("photo", string.Empty);
                 received.Add(data);
             }
         }
@@ -247,6 +249,8 @@ public class MailManager : MonoBehaviour
             data.ID = item.GetString("id", string.Empty);
             data.mailType = item.GetInt("type", 0);
             data.Attachment = item.GetString("attachment", string.Empty);
+            data.Content = item.GetString("content", string.Empty);
+            data.Photo = item.GetString("photo", string.Empty);
             _mails.Add(data);
         }
     }
@@ -260,6 +264,8 @@ public class MailManager : MonoBehaviour
             item.Set("id", data.ID);
             item.Set("type", data.mailType);
             item.Set("attachment", data.Attachment);
+            item.Set("content", data.Content);
+            item.Set("photo", data.Photo);
             json.Add(item);
         }
         return json;

@@ -190,4 +190,27 @@ public class ServerTests : IDisposable
         Assert.Equal(new[] { "The tiles are too small" }, _server.Feedback);
         Assert.Empty(EngineLoop.Exceptions);
     }
+
+    // Job: a server mail shows its own text; Claim has the server accept it and pays it once: after a restart the
+    // mail list no longer brings it.
+    [Fact]
+    public void AServerMailShowsItsTextAndIsPaidOnce()
+    {
+        EditWorld(w => w["events"] = new JsonArray());
+        GameHost.Launch();
+        int cash = GameManager.Instance.User.Cash;
+        MailManager.current.SetActiveItem("welcome-1");
+        GameHost.Click("MailBox");
+        MailBoxUI box = GameHost.Shown<MailBoxUI>();
+        Assert.Equal((string)JsonNode.Parse(File.ReadAllText(_world))["mails"][0]["content"], box.transform.Find("_content").GetComponent<Text>().text);
+        GameHost.Click(box.transform.Find("Claim").gameObject);
+        Assert.Equal(cash + 20, GameManager.Instance.User.Cash);
+        Assert.Null(MailManager.current.GetMailData("welcome-1"));
+
+        EngineLoop.Quit();
+        GameHost.Relaunch();
+        Assert.Null(MailManager.current.GetMailData("welcome-1"));
+        Assert.Equal(cash + 20, GameManager.Instance.User.Cash);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
 }

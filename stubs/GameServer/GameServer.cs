@@ -2,8 +2,9 @@
 // service under urlGeneral, and the asset host (GameConfig.ServerAssetsUrl) served from a folder. It answers from a
 // world file (world.json beside it: friends and their maps, events on offer, the balloon event's bots, mails,
 // wishing-tree taps), re-read when it changes, and from what the game has sent it (gifts sent and asked, feedback,
-// time offsets); a save or an accepted gift is acknowledged. Reached in-process through the engine stand-in's
-// UrlLoader.Handler, which the Player (--server, --assets DIR) and tests set with Attach; nothing else is reached.
+// time offsets; the mails accepted, kept in a state file across runs when given); a save or an accepted gift is
+// acknowledged. Reached in-process through the engine stand-in's UrlLoader.Handler, which the Player (--server,
+// --assets DIR) and tests set with Attach; nothing else is reached.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,10 +25,22 @@ public class GameServer
     public readonly Dictionary<string, HashSet<string>> GiftsAsked = new Dictionary<string, HashSet<string>>();
     public readonly List<string> Feedback = new List<string>();
     private readonly Dictionary<string, long> _timeOffsets = new Dictionary<string, long>();
+    // By uid: the mails accepted ("acceptedMails"); in _stateFile when there is one.
+    private readonly string _stateFile;
+    private readonly JsonObject _state;
 
-    public GameServer(string worldFile)
+    public GameServer(string worldFile, string stateFile = null)
     {
         _worldFile = worldFile;
+        _stateFile = stateFile;
+        _state = stateFile != null && File.Exists(stateFile) ? JsonNode.Parse(File.ReadAllText(stateFile)).AsObject()
+            : new JsonObject { ["acceptedMails"] = new JsonObject() };
+    }
+
+    private void SaveState()
+    {
+        if (_stateFile != null)
+            File.WriteAllText(_stateFile, _state.ToJsonString());
     }
 
     // The file beside this project in the repository holding Assets/.
@@ -202,12 +215,28 @@ public class GameServer
                 break;
             }
             case "getMailList":
-                reply["mails"] = world["mails"]?.DeepClone() ?? new JsonArray();
+                reply["mails"] = new JsonArray(Mails(world, uid).Select(m => m.DeepClone()).ToArray());
                 break;
+            case "acceptMail":
+            {
+                string id = (string)request["id"];
+                if (!Mails(world, uid).Any(m => (string)m["id"] == id))
+                    return new JsonObject { ["ret"] = 2 };
+                (_state["acceptedMails"][uid] ??= new JsonArray()).AsArray().Add(id);
+                SaveState();
+                break;
+            }
             default:
                 return null;
         }
         return reply;
+    }
+
+    // The world's mails that the player has not accepted.
+    private IEnumerable<JsonNode> Mails(JsonObject world, string uid)
+    {
+        JsonArray accepted = _state["acceptedMails"][uid]?.AsArray();
+        return (world["mails"]?.AsArray() ?? new JsonArray()).Where(m => accepted == null || !accepted.Any(a => (string)a == (string)m["id"]));
     }
 
     // The events whose window, relative to now, holds now.
