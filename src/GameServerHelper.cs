@@ -14,6 +14,10 @@ using UnityEngine;
 public class GameServerHelper : MonoBehaviour
 {
     public const string VisitFinishedEvent = "GameServerHelper_VisitFinishedEvent";
+    // A save's answers besides 0: the server holds another copy of the user ("data", with its "syncNum"), or it takes
+    // no data from this app's version.
+    public const int RetSyncConflict = 3;
+    public const int RetVersionLow = 4;
 
     public static GameServerHelper Instance { get; private set; }
 
@@ -25,9 +29,18 @@ public class GameServerHelper : MonoBehaviour
 
     public bool IsSyncing { get; private set; }
 
+    // The box that a save's answer asks for (the sync choice, version low), shown once the game takes a notice box.
+    private Func<bool> _showNotice;
+
     void Awake()
     {
         Instance = this;
+    }
+
+    void Update()
+    {
+        if (_showNotice != null && _showNotice())
+            _showNotice = null;
     }
 
     void OnDestroy()
@@ -88,7 +101,7 @@ public class GameServerHelper : MonoBehaviour
             }
         }
         if (item.callBack != null)
-            item.callBack(ret, item, ret == 0 ? res : null);
+            item.callBack(ret, item, res);
     }
 
     private static List<MTJSONObject> ListOf(MTJSONObject res, string key)
@@ -109,12 +122,20 @@ public class GameServerHelper : MonoBehaviour
         Request(GameServerRequestCmd.save, new Dictionary<string, object>
         {
             {"uid", user.devId},
+            {"syncNum", user.SyncNum},
             {"data", user.SerializeToJson(UserDataSerializeType.ServerFull).ToString()},
         }, (ret, item, res) =>
         {
             IsSyncing = false;
             if (ret == 0)
+            {
                 user.SyncIsDirty = false;
+                user.SyncNum = res.GetInt("syncNum", user.SyncNum);
+            }
+            else if (ret == RetSyncConflict)
+                _showNotice = () => GameManager.Instance.ShowSyncChoose(res["data"]);
+            else if (ret == RetVersionLow)
+                _showNotice = GameManager.Instance.ShowVersionLow;
         });
         return true;
     }

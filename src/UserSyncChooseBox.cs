@@ -8,7 +8,7 @@ using QuabeRex.Utils;
 public class UserSyncChooseBox : PopupPanel
 {
     /// <summary>
-    /// Keeps this device's data: it is uploaded over the server's copy.
+    /// Keeps this device's data: it is uploaded over the server's copy, as the next of the copy's sync number.
     /// </summary>
     public void OnLocal()
     {
@@ -16,6 +16,8 @@ public class UserSyncChooseBox : PopupPanel
         MTJSONObject serverJson = _popupPanelAnimInfo.data as MTJSONObject;
         Tracker.Instance.TrackSyncChoose(false, user.SerializeToJson(UserDataSerializeType.ServerFull).ToString(),
             serverJson == null ? string.Empty : serverJson.ToString());
+        if (serverJson != null)
+            user.SyncNum = serverJson.GetInt("syncNum", user.SyncNum);
         Singleton<GameManager>.Instance.MarkUserDataSyncIsDirty();
         PopupPanelManager.Current.HideBox(this);
     }

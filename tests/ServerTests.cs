@@ -213,4 +213,36 @@ public class ServerTests : IDisposable
         Assert.Equal(cash + 20, GameManager.Instance.User.Cash);
         Assert.Empty(EngineLoop.Exceptions);
     }
+
+    // Job: a save that finds another copy of the player on the server brings the sync choice once the mail box is
+    // closed; Local keeps this device's data and uploads it after the copy. With the server asking a newer app, a
+    // save brings the version-low alert, whose close leads to the store.
+    [Fact]
+    public void ASaveBringsTheSyncChoiceAndTheVersionLowAlert()
+    {
+        EditWorld(w => { w["events"] = new JsonArray(); w["user"] = JsonNode.Parse("{\"syncNum\": 4, \"cash\": 900}"); });
+        GameHost.Launch();
+        UserModel user = GameManager.Instance.User;
+        GameHost.Click("MailBox");
+        GameHost.Click("MailBoxUI/Claim");
+        int cash = user.Cash;
+        GameHost.Click("MailBoxUI/Close");
+        GameHost.Shown<UserSyncChooseBox>();
+        GameHost.Click("UserSyncChooseBox/Local");
+        GameHost.Gone<UserSyncChooseBox>();
+        Assert.Equal(5, user.SyncNum);
+        Assert.Equal(cash, user.Cash);
+
+        EditWorld(w => w["minVersion"] = 2);
+        string opened = null;
+        Application.logMessageReceived += (message, stack, type) => { if (message.StartsWith("OpenURL: ")) opened = message; };
+        GameHost.Click("MailBox");
+        GameHost.Click("MailBoxUI/Claim");
+        GameHost.Click("MailBoxUI/Close");
+        Assert.Equal(LangConfig.Current.GetLangByKey("notice.sync.disable"), GameHost.Shown<Alert>().transform.Find("_content").GetComponent<Text>().text);
+        GameHost.Click("Alert/Close");
+        Assert.Equal("OpenURL: market://details?id=" + Application.identifier, opened);
+        Assert.Equal(5, user.SyncNum);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
 }

@@ -1,10 +1,11 @@
 // Stand-in for the game's own server: the commands GameServerHelper (and MailManager) post to urlCommon, the time
 // service under urlGeneral, and the asset host (GameConfig.ServerAssetsUrl) served from a folder. It answers from a
 // world file (world.json beside it: friends and their maps, events on offer, the balloon event's bots, mails,
-// wishing-tree taps), re-read when it changes, and from what the game has sent it (gifts sent and asked, feedback,
-// time offsets; the mails accepted, kept in a state file across runs when given); a save or an accepted gift is
-// acknowledged. Reached in-process through the engine stand-in's UrlLoader.Handler, which the Player (--server,
-// --assets DIR) and tests set with Attach; nothing else is reached.
+// wishing-tree taps, a copy of the player, the lowest app version it takes), re-read when it changes, and from what
+// the game has sent it (gifts sent and asked, feedback, time offsets; the mails accepted and the player's saved copy,
+// kept in a state file across runs when given); an accepted gift is acknowledged. Reached in-process through the
+// engine stand-in's UrlLoader.Handler, which the Player (--server, --assets DIR) and tests set with Attach; nothing
+// else is reached.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,7 +26,7 @@ public class GameServer
     public readonly Dictionary<string, HashSet<string>> GiftsAsked = new Dictionary<string, HashSet<string>>();
     public readonly List<string> Feedback = new List<string>();
     private readonly Dictionary<string, long> _timeOffsets = new Dictionary<string, long>();
-    // By uid: the mails accepted ("acceptedMails"); in _stateFile when there is one.
+    // By uid: the mails accepted ("acceptedMails") and the user's saved copy ("users"); in _stateFile when there is one.
     private readonly string _stateFile;
     private readonly JsonObject _state;
 
@@ -34,7 +35,7 @@ public class GameServer
         _worldFile = worldFile;
         _stateFile = stateFile;
         _state = stateFile != null && File.Exists(stateFile) ? JsonNode.Parse(File.ReadAllText(stateFile)).AsObject()
-            : new JsonObject { ["acceptedMails"] = new JsonObject() };
+            : new JsonObject { ["acceptedMails"] = new JsonObject(), ["users"] = new JsonObject() };
     }
 
     private void SaveState()
@@ -111,7 +112,7 @@ public class GameServer
         {
             JsonObject request = JsonNode.Parse(message).AsObject();
             string cmd = (string)request["cmd"];
-            JsonObject answer = Answer(cmd, request);
+            JsonObject answer = Answer(cmd, request, headers);
             Debug.Log("[GameServer] " + cmd + (answer == null ? ": unknown command" : ""));
             if (answer != null)
                 reply = answer;
@@ -133,7 +134,7 @@ public class GameServer
         return new JsonArray(values.Select(v => (JsonNode)v).ToArray());
     }
 
-    private JsonObject Answer(string cmd, JsonObject request)
+    private JsonObject Answer(string cmd, JsonObject request, Dictionary<string, string> headers)
     {
         string uid = (string)request["uid"] ?? string.Empty;
         JsonObject world = World;
@@ -141,6 +142,22 @@ public class GameServer
         switch (cmd)
         {
             case "save":
+            {
+                // An app below the world's minVersion saves nothing; a save that doesn't follow the server's copy of the
+                // user (its own last save, else the world's user) gets that copy back.
+                if (int.Parse(headers["version"]) < ((int?)world["minVersion"] ?? 0))
+                    return new JsonObject { ["ret"] = GameServerHelper.RetVersionLow };
+                JsonNode copy = _state["users"][uid] ?? world["user"];
+                int syncNum = (int)request["syncNum"];
+                if (copy != null && (int?)copy["syncNum"] != syncNum)
+                    return new JsonObject { ["ret"] = GameServerHelper.RetSyncConflict, ["data"] = copy.DeepClone() };
+                JsonObject data = JsonNode.Parse((string)request["data"]).AsObject();
+                data["syncNum"] = syncNum + 1;
+                reply["syncNum"] = syncNum + 1;
+                _state["users"][uid] = data;
+                SaveState();
+                break;
+            }
             case "acceptGift":
                 break;
             case "getIfSrUsesr":
