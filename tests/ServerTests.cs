@@ -190,4 +190,59 @@ public class ServerTests : IDisposable
         Assert.Equal(new[] { "The tiles are too small" }, _server.Feedback);
         Assert.Empty(EngineLoop.Exceptions);
     }
+
+    // Job: a server mail shows its own text; Claim has the server accept it and pays it once: after a restart the
+    // mail list no longer brings it.
+    [Fact]
+    public void AServerMailShowsItsTextAndIsPaidOnce()
+    {
+        EditWorld(w => w["events"] = new JsonArray());
+        GameHost.Launch();
+        int cash = GameManager.Instance.User.Cash;
+        MailManager.current.SetActiveItem("welcome-1");
+        GameHost.Click("MailBox");
+        MailBoxUI box = GameHost.Shown<MailBoxUI>();
+        Assert.Equal((string)JsonNode.Parse(File.ReadAllText(_world))["mails"][0]["content"], box.transform.Find("_content").GetComponent<Text>().text);
+        GameHost.Click(box.transform.Find("Claim").gameObject);
+        Assert.Equal(cash + 20, GameManager.Instance.User.Cash);
+        Assert.Null(MailManager.current.GetMailData("welcome-1"));
+
+        EngineLoop.Quit();
+        GameHost.Relaunch();
+        Assert.Null(MailManager.current.GetMailData("welcome-1"));
+        Assert.Equal(cash + 20, GameManager.Instance.User.Cash);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // Job: a save that finds another copy of the player on the server brings the sync choice once the mail box is
+    // closed; Local keeps this device's data and uploads it after the copy. With the server asking a newer app, a
+    // save brings the version-low alert, whose close leads to the store.
+    [Fact]
+    public void ASaveBringsTheSyncChoiceAndTheVersionLowAlert()
+    {
+        EditWorld(w => { w["events"] = new JsonArray(); w["user"] = JsonNode.Parse("{\"syncNum\": 4, \"cash\": 900}"); });
+        GameHost.Launch();
+        UserModel user = GameManager.Instance.User;
+        GameHost.Click("MailBox");
+        GameHost.Click("MailBoxUI/Claim");
+        int cash = user.Cash;
+        GameHost.Click("MailBoxUI/Close");
+        GameHost.Shown<UserSyncChooseBox>();
+        GameHost.Click("UserSyncChooseBox/Local");
+        GameHost.Gone<UserSyncChooseBox>();
+        Assert.Equal(5, user.SyncNum);
+        Assert.Equal(cash, user.Cash);
+
+        EditWorld(w => w["minVersion"] = 2);
+        string opened = null;
+        Application.logMessageReceived += (message, stack, type) => { if (message.StartsWith("OpenURL: ")) opened = message; };
+        GameHost.Click("MailBox");
+        GameHost.Click("MailBoxUI/Claim");
+        GameHost.Click("MailBoxUI/Close");
+        Assert.Equal(LangConfig.Current.GetLangByKey("notice.sync.disable"), GameHost.Shown<Alert>().transform.Find("_content").GetComponent<Text>().text);
+        GameHost.Click("Alert/Close");
+        Assert.Equal("OpenURL: market://details?id=" + Application.identifier, opened);
+        Assert.Equal(5, user.SyncNum);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
 }
