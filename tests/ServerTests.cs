@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -169,6 +170,24 @@ public class ServerTests : IDisposable
         Assert.Empty(box.Infos);
         GameHost.Click(box.sendButton.gameObject);
         Assert.Empty(_server.GiftsAsked[GameManager.Instance.User.devId]);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // Job: the tracker's events reach the server stand-in, which prints each: a level played and won logs its start
+    // and its end with the result (the fourth value, 1 a win).
+    [Fact]
+    public void TheTrackersEventsOfAWonLevelArePrinted()
+    {
+        EditWorld(w => w["events"] = new JsonArray());
+        GameHost.Launch();
+        List<string> logs = new List<string>();
+        Application.logMessageReceived += (text, stack, type) => logs.Add(text);
+
+        EventTests.WinTheNextLevel();
+
+        Assert.Contains(logs, l => l.StartsWith("[GameServer] track levelStart 1: "));
+        string end = logs.Single(l => l.StartsWith("[GameServer] track levelEnd 1: "));
+        Assert.Equal(((int)LevelResult.Win).ToString(), end.Substring(end.IndexOf(": ") + 2).Split(", ")[3]);
         Assert.Empty(EngineLoop.Exceptions);
     }
 

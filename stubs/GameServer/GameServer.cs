@@ -4,6 +4,7 @@
 // wishing-tree taps), re-read when it changes, and from what the game has sent it (gifts sent and asked, feedback,
 // time offsets); a save or an accepted gift is acknowledged. Reached in-process through the engine stand-in's
 // UrlLoader.Handler, which the Player (--server, --assets DIR) and tests set with Attach; nothing else is reached.
+// The tracker's events (posted to Tracker.baseUrl) are logged one a line, as the commands are.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -49,6 +50,9 @@ public class GameServer
                     return server.Command(body, headers, responseHeaders, helper.signKey, out code);
                 if (url.StartsWith(helper.urlGeneral + "/", StringComparison.Ordinal))
                     return server.TimeService(url.Substring(helper.urlGeneral.Length), out code);
+                Tracker tracker = helper.GetComponent<Tracker>();
+                if (tracker != null && url == tracker.baseUrl)
+                    return server.Track(body, headers, tracker.signKey, out code);
             }
             if (assetsDir != null && url.StartsWith(GameConfig.ServerAssetsUrl, StringComparison.Ordinal))
             {
@@ -106,6 +110,27 @@ public class GameServer
         string text = reply.ToJsonString();
         responseHeaders["sign"] = Md5(text + signKey);
         return Encoding.UTF8.GetBytes(text);
+    }
+
+    // The tracker's post: a signed JSON message whose items each hold an action, the player's level and the values
+    // v1, v2...; each item is logged as "[GameServer] track <action> <level>: v1, v2...". A wrong sign answers 400.
+    private byte[] Track(byte[] body, Dictionary<string, string> headers, string signKey, out long code)
+    {
+        string message = body != null ? Encoding.UTF8.GetString(body) : string.Empty;
+        string sign = null;
+        if (headers != null)
+            headers.TryGetValue("sign", out sign);
+        code = sign == Md5(message + signKey) ? 200 : 400;
+        if (code != 200)
+            return null;
+        foreach (JsonNode item in JsonNode.Parse(message)["items"].AsArray())
+        {
+            List<string> values = new List<string>();
+            for (int i = 1; item["v" + i] != null; i++)
+                values.Add((string)item["v" + i]);
+            Debug.Log("[GameServer] track " + (string)item["action"] + " " + (int)item["level"] + ": " + string.Join(", ", values));
+        }
+        return Encoding.UTF8.GetBytes("{\"ret\":0}");
     }
 
     private static HashSet<string> Of(Dictionary<string, HashSet<string>> sets, string uid)
