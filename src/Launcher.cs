@@ -68,6 +68,7 @@ public class Launcher : MonoBehaviour
 		}
 
 		Step = LauncherLoadingStep.LoadMapScene;
+		GameServerHelper.Instance.GetWishingTreeTapsCount(); // as LoadingScene asks on each scene change
 		AsyncOperation load = SceneManager.LoadSceneAsync(SceneType.MapScene.ToString(), LoadSceneMode.Additive);
 		while (!load.isDone)
 			yield return null;

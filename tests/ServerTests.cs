@@ -191,6 +191,30 @@ public class ServerTests : IDisposable
         Assert.Empty(EngineLoop.Exceptions);
     }
 
+    // Job: with the wishing tree built, a start asks the server's tap count; a count risen since last seen flies the
+    // tree's new ribbon in, and the seen count follows, so the next rise flies the next ribbon.
+    [Fact]
+    public void ARisenTapCountFliesTheTreesNewRibbonInAtStart()
+    {
+        EditWorld(w => w["events"] = new JsonArray());
+        GameHost.Launch();
+        foreach (string task in TaskConfig.Current.items.Keys.TakeWhile(t => t != "T_BedroomCleanWishtree").Append("T_BedroomCleanWishtree"))
+            GameManager.Instance.User.GetTaskInfo(task).SetStatus(TaskStatus.Finish, false);
+        EngineLoop.Quit();
+
+        foreach (int taps in new[] { 12, 16 }) // 2 taps a ribbon: the 6th, then the 8th flies in
+        {
+            EditWorld(w => w["wishingTreeTaps"] = taps);
+            GameHost.Relaunch();
+            EngineLoop.RunSeconds(1);
+            Assert.Equal("Ribbon" + taps / 2, MapWishingTree.instance.CurTree.ribbonNeadToShow.name);
+            Assert.True(MapWishingTree.instance.CurTree.ribbonNeadToShow.activeSelf);
+            Assert.Equal(taps, GameManager.Instance.User.LastWishingTreeTapsCount);
+            Assert.Empty(EngineLoop.Exceptions);
+            EngineLoop.Quit();
+        }
+    }
+
     // Job 30: a text written in the feedback box (Settings, Rate, dislike) is uploaded to the server.
     [Fact]
     public void AFeedbackTextIsUploaded()

@@ -234,6 +234,9 @@ public static class SceneTable
         foreach (MapBirdPoint point in prefab.GetComponentsInChildren<MapBirdPoint>(true))
             if (point.name.StartsWith("Bonus")) // the bonus birds of BirdsWeights
                 point.targetBirdTypes = new[] { BirdType.BlackMagpie, BirdType.WhiteHomer, BirdType.Flamingo, BirdType.Peacock, BirdType.BaldEagle };
+        foreach (MapWishingTreeItem tree in prefab.GetComponents<MapWishingTreeItem>()) // each ribbon's art (its sprite names the flying ribbon's skin)
+            foreach (Transform ribbon in tree.ribbons)
+                ribbon.Find("Ribbon").GetComponent<SpriteRenderer>().sprite = (Sprite)Placeholder.Load(ribbon.name, typeof(Sprite));
     }
 
     // A root component's public array of components holds the line's children that carry its element type, in table

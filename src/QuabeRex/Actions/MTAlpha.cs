@@ -8,10 +8,10 @@ namespace QuabeRex.Actions
     {
         public static float Get(GameObject target)
         {
-            CanvasGroup group = target.GetComponent<CanvasGroup>();
-            if (group != null) return group.alpha;
-            SpriteRenderer sprite = target.GetComponentInChildren<SpriteRenderer>();
-            if (sprite != null) return sprite.color.a;
+            CanvasGroup[] group = target.GetComponents<CanvasGroup>();
+            if (group.Length > 0) return group[0].alpha;
+            SpriteRenderer[] sprites = target.GetComponentsInChildren<SpriteRenderer>();
+            if (sprites.Length > 0) return sprites[0].color.a;
             Graphic graphic = target.GetComponentInChildren<Graphic>();
             if (graphic != null) return graphic.color.a;
             return 1f;
@@ -19,10 +19,10 @@ namespace QuabeRex.Actions
 
         public static void Set(GameObject target, float alpha)
         {
-            CanvasGroup group = target.GetComponent<CanvasGroup>();
-            if (group != null)
+            CanvasGroup[] group = target.GetComponents<CanvasGroup>();
+            if (group.Length > 0)
             {
-                group.alpha = alpha;
+                group[0].alpha = alpha;
                 return;
             }
             foreach (SpriteRenderer sprite in target.GetComponentsInChildren<SpriteRenderer>())
