@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -170,6 +171,48 @@ public class ServerTests : IDisposable
         GameHost.Click(box.sendButton.gameObject);
         Assert.Empty(_server.GiftsAsked[GameManager.Instance.User.devId]);
         Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // Job: the tracker's events reach the server stand-in, which prints each: a level played and won logs its start
+    // and its end with the result (the fourth value, 1 a win).
+    [Fact]
+    public void TheTrackersEventsOfAWonLevelArePrinted()
+    {
+        EditWorld(w => w["events"] = new JsonArray());
+        GameHost.Launch();
+        List<string> logs = new List<string>();
+        Application.logMessageReceived += (text, stack, type) => logs.Add(text);
+
+        EventTests.WinTheNextLevel();
+
+        Assert.Contains(logs, l => l.StartsWith("[GameServer] track levelStart 1: "));
+        string end = logs.Single(l => l.StartsWith("[GameServer] track levelEnd 1: "));
+        Assert.Equal(((int)LevelResult.Win).ToString(), end.Substring(end.IndexOf(": ") + 2).Split(", ")[3]);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // Job: with the wishing tree built, a start asks the server's tap count; a count risen since last seen flies the
+    // tree's new ribbon in, and the seen count follows, so the next rise flies the next ribbon.
+    [Fact]
+    public void ARisenTapCountFliesTheTreesNewRibbonInAtStart()
+    {
+        EditWorld(w => w["events"] = new JsonArray());
+        GameHost.Launch();
+        foreach (string task in TaskConfig.Current.items.Keys.TakeWhile(t => t != "T_BedroomCleanWishtree").Append("T_BedroomCleanWishtree"))
+            GameManager.Instance.User.GetTaskInfo(task).SetStatus(TaskStatus.Finish, false);
+        EngineLoop.Quit();
+
+        foreach (int taps in new[] { 12, 16 }) // 2 taps a ribbon: the 6th, then the 8th flies in
+        {
+            EditWorld(w => w["wishingTreeTaps"] = taps);
+            GameHost.Relaunch();
+            EngineLoop.RunSeconds(1);
+            Assert.Equal("Ribbon" + taps / 2, MapWishingTree.instance.CurTree.ribbonNeadToShow.name);
+            Assert.True(MapWishingTree.instance.CurTree.ribbonNeadToShow.activeSelf);
+            Assert.Equal(taps, GameManager.Instance.User.LastWishingTreeTapsCount);
+            Assert.Empty(EngineLoop.Exceptions);
+            EngineLoop.Quit();
+        }
     }
 
     // Job 30: a text written in the feedback box (Settings, Rate, dislike) is uploaded to the server.
