@@ -1,8 +1,9 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Base of every box that PopupPanelManager shows. Boxes show and hide at once (no animation):
-/// the effect hooks run in order and a hidden box is destroyed. The back key reaches a shown box
+/// Base of every box that PopupPanelManager shows. Boxes show at once (no animation); a hide's
+/// effect takes a frame, then the box is hidden and destroyed. The back key reaches a shown box
 /// through CanEscape (EscapeTraverse).
 /// </summary>
 public class PopupPanel : MonoBehaviour, IEscape
@@ -72,6 +73,21 @@ public class PopupPanel : MonoBehaviour, IEscape
         _state = State.Hiding;
         PlayHideEffectSound();
         OnHideEffectStart();
+        // The hide ends after its effect, a frame on; a box put aside (inactive) ends at once.
+        if (gameObject.activeInHierarchy)
+            StartCoroutine(EndHide());
+        else
+            EndHideNow();
+    }
+
+    private IEnumerator EndHide()
+    {
+        yield return null;
+        EndHideNow();
+    }
+
+    private void EndHideNow()
+    {
         _state = State.Hidden;
         OnHideEffectDone();
         // Deactivated first, so the overlay stops counting the box before it is destroyed.

@@ -158,8 +158,7 @@ public class BoxTests
     }
 
     // Job 19: with no life left and too few coins to buy them, the player asks friends from the lives box; closing
-    // the friends box brings the lives box back, one of it, which then closes. Blocked: the friends box throws with
-    // no friends (SendMessageBox, the game-server issue); only that exception fails it.
+    // the friends box brings the lives box back, one of it, which then closes.
     [Fact]
     public void AskingFriendsForLivesAndClosingComesBackToOneLivesBox()
     {

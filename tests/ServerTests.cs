@@ -172,7 +172,8 @@ public class ServerTests : IDisposable
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // Job 30: a text written in the feedback box (Settings, Rate, dislike) is uploaded to the server.
+    // Job 30: a text written in the feedback box (Settings, Rate, dislike) is uploaded to the server, and the box's
+    // hide ends with the thanks alert.
     [Fact]
     public void AFeedbackTextIsUploaded()
     {
@@ -188,6 +189,8 @@ public class ServerTests : IDisposable
         EngineLoop.RunSeconds(1);
 
         Assert.Equal(new[] { "The tiles are too small" }, _server.Feedback);
+        GameHost.Gone<RatingGameFeedbackBox>();
+        Assert.Equal("Thank you for your feedback!", HostInput.Find("Alert/_content").GetComponent<Text>().text);
         Assert.Empty(EngineLoop.Exceptions);
     }
 }
