@@ -112,8 +112,8 @@ public class BoxTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // Job 16: the sale gift box shows its pay item at its pack's configured price; buying it goes to the billing
-    // check, which answers unpaid: the box closes and the prompt shows the failure.
+    // Job 16: the sale gift box shows its pay item, titled with its pack's name, at its pack's configured price; buying
+    // it goes to the billing check, which answers unpaid: the box closes and the prompt shows the failure's texts.
     [Fact]
     public void TheSaleGiftBoxClosesOnAnUnpaidPurchase()
     {
@@ -123,12 +123,16 @@ public class BoxTests
         PopupPanelManager.Current.ShowSaleGiftBoxUI(DiamondPayConfig.Current.diamondPayItems[0], "ClickBtn");
         CoinSaleGiftBoxPop box = GameHost.Shown<CoinSaleGiftBoxPop>();
         Assert.Equal("ClickBtn", box.sourse);
+        EngineLoop.Step();
+        Assert.Equal("Small Coin Pack", box.Title.text.text);
         Assert.Equal((IAPConfig.Current.GetIAPItemByID(DiamondPayConfig.Current.diamondPayItems[0].iapId).defaultPrice / 100).ToString("0.00") + " USD", box.Price1.text);
         box.Purchase();
         EngineLoop.RunSeconds(3);
 
         GameHost.Gone<CoinSaleGiftBoxPop>();
-        Assert.True(GameHost.Shown<PurchasePromptBox>().failedView.activeSelf);
+        PurchasePromptBox prompt = GameHost.Shown<PurchasePromptBox>();
+        Assert.True(prompt.failedView.activeSelf);
+        Assert.Equal(new[] { "Purchase failed", "The purchase was not completed.", "OK" }, new[] { prompt.failedTitle, prompt.failedDes, prompt.failedButton }.Select(t => t.text.text));
         Assert.Equal(cash, GameManager.Instance.User.Cash);
         Assert.Empty(EngineLoop.Exceptions);
     }

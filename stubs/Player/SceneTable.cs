@@ -55,8 +55,8 @@ public static class SceneTable
         "CharacterInfoHead/HeadPrefab: CharacterInfoHeadIcon, Button=CharacterInfoHeadIcon.OnClick",
         "Popup/CheatPanel: CheatPanel; Close(Button=CheatPanel.OnClose); Commands(CheatPanel.bg); Command(Button=CheatPanel.onButtonClick:self, CheatPanel._cheatButton); Command/Label(Text); UserTime(InputField, CheatPanel.userTimeText); UserTime/Placeholder(Text, InputField._placeholder)",
         "ErrorBox: ErrorBox; Close(Button=ErrorBox.Hide)",
-        "Popup/CoinSaleGiftBoxPop: CoinSaleGiftBoxPop; Buttons(CoinSaleGiftBoxPop.ButtonContent); Buttons/Buy(Button=CoinSaleGiftBoxPop.Purchase); Close(Button=CoinSaleGiftBoxPop.Close)",
-        "Popup/CoinSaleFeatureGiftBoxPop: CoinSaleFeatureGiftBoxPop; Buttons(CoinSaleFeatureGiftBoxPop.ButtonContent); Buttons/Buy(Button=CoinSaleFeatureGiftBoxPop.Purchase); Close(Button=CoinSaleFeatureGiftBoxPop.Close)",
+        "Popup/CoinSaleGiftBoxPop: CoinSaleGiftBoxPop; Buttons(CoinSaleGiftBoxPop.ButtonContent); Buttons/Buy(Button=CoinSaleGiftBoxPop.Purchase); Close(Button=CoinSaleGiftBoxPop.Close); Title(UITextLanguage, CoinSaleGiftBoxPop.Title)",
+        "Popup/CoinSaleFeatureGiftBoxPop: CoinSaleFeatureGiftBoxPop; Buttons(CoinSaleFeatureGiftBoxPop.ButtonContent); Buttons/Buy(Button=CoinSaleFeatureGiftBoxPop.Purchase); Close(Button=CoinSaleFeatureGiftBoxPop.Close); Title(UITextLanguage, CoinSaleFeatureGiftBoxPop.Title)",
         "Popup/EnergyBox: EnergyBox; Full(EnergyBox.fullView); Full/Send(Button=EnergyBox.OnSendFriends, EnergyBox.fullSendButton); Countdown(EnergyBox.countdownView); Countdown/Buy(Button=EnergyBox.OnBuy); Countdown/Ask(Button=EnergyBox.OnAskFriends, EnergyBox.countdownAskButton); Close(Button=EnergyBox.OnClose)",
         "Popup/EvaluationBox: EvaluationBox; Like(Button=EvaluationBox.Like); DisLike(Button=EvaluationBox.DisLike); Close(Button=EvaluationBox.OnClose)",
         "Popup/FacebookConnectedBox: FacebookConnectedBox; OK(Button=FacebookConnectedBox.OnOk); Close(Button=FacebookConnectedBox.OnClose)",
@@ -68,7 +68,7 @@ public static class SceneTable
         "Popup/NoticeBox: NoticeBox; OK(Button=NoticeBox.OnConfirm); NotNow(Button=NoticeBox.OnNotNow)",
         "Popup/PropBuyBox: PropBuyBox; Buy(Button=PropBuyBox.OnBuyItem); Close(Button=PropBuyBox.OnClose)",
         "Popup/PropClaimBox: PropClaimBox; Claim(Button=PropClaimBox.OnClaim); Close(Button=PropClaimBox.OnClose)",
-        "Popup/PurchasePromptBox: PurchasePromptBox; Succeeded(PurchasePromptBox.succView); Succeeded/Continue(Button=PurchasePromptBox.OnContinue, PurchasePromptBox.succButton); Failed(PurchasePromptBox.failedView); Failed/Continue(Button=PurchasePromptBox.OnContinue)",
+        "Popup/PurchasePromptBox: PurchasePromptBox; Succeeded(PurchasePromptBox.succView); Succeeded/Continue(Button=PurchasePromptBox.OnContinue, PurchasePromptBox.succButton); Failed(PurchasePromptBox.failedView); Failed/Continue(Button=PurchasePromptBox.OnContinue); Succeeded/Name(UITextLanguage, PurchasePromptBox.succName); Failed/Title(UITextLanguage, PurchasePromptBox.failedTitle); Failed/Des(UITextLanguage, PurchasePromptBox.failedDes); Failed/Continue/Label(UITextLanguage, PurchasePromptBox.failedButton)",
         "Popup/RatingGameFeedbackBox: RatingGameFeedbackBox; OK(Button=RatingGameFeedbackBox.OnConfirm); Close(Button=RatingGameFeedbackBox.OnClose)",
         "Popup/ResourcesDownloadBox: ResourcesDownloadBox; Download(ResourcesDownloadBox.downloadInfoView); Download/Start(Button=ResourcesDownloadBox.OnStart, ResourcesDownloadBox.downloadStartButton); Download/Pause(Button=ResourcesDownloadBox.OnPause, ResourcesDownloadBox.downloadPauseButton); Disconnected(ResourcesDownloadBox.disconnectView); Close(Button=ResourcesDownloadBox.OnClose)",
         "Popup/SaveMoneyActivityBox: SaveMoneyActivityBox; Normal/Buy(HighLightButton, Button=SaveMoneyActivityBox.Buy, SaveMoneyActivityBox._buyNormal); Blue/Buy(HighLightButton, Button=SaveMoneyActivityBox.Buy, SaveMoneyActivityBox._buyBlue); Close(Button=SaveMoneyActivityBox.Close)",
@@ -228,6 +228,18 @@ public static class SceneTable
                 Transform row = names.GetChild(i);
                 settings.nameItems[i] = new NameItem { name = row.name, lockView = row.Find("Locked").gameObject, unlockView = row.Find("Name").gameObject };
             }
+        }
+        foreach (CoinSaleGiftBoxPop sale in prefab.GetComponents<CoinSaleGiftBoxPop>()) // its title: the pack's name, by its store key
+            sale.Title.langKey = "iap.name.";
+        foreach (CoinSaleFeatureGiftBoxPop feature in prefab.GetComponents<CoinSaleFeatureGiftBoxPop>())
+            feature.Title.langKey = "iap.name.";
+        foreach (PurchasePromptBox prompt in prefab.GetComponents<PurchasePromptBox>())
+        {
+            // The pack bought by its store key; the failure's title, text and button by the result ("failed", "invalid"...).
+            prompt.succName.langKey = "iap.name.";
+            prompt.failedTitle.langKey = "purchase.title.";
+            prompt.failedDes.langKey = "purchase.des.";
+            prompt.failedButton.langKey = "purchase.button.";
         }
         foreach (UILevelReward reward in prefab.GetComponents<UILevelReward>()) // the coin counter's group, hidden once the coins fly
             reward.LabelCoinReward = reward.transform.Find("CoinReward/Coin/LabelCoinReward").GetComponent<UnityEngine.UI.Text>();
