@@ -56,13 +56,23 @@ public class Launcher : MonoBehaviour
 
 		// The map opens on its first area (MapManager.Init looks up its character): while that area's
 		// bundles are missing, the download box shows and the launcher waits, the area kept queued.
+		// Closed (Close, the back key), the box gives way to the quit box, whose Continue brings it back.
 		AreaItem firstArea = AreaConfig.Current.items[0];
 		if (firstArea.HasUnlockMissingAsset())
 		{
 			PopupPanelManager.Current.ShowResourcesDownloadBox();
+			bool boxShown = true;
 			while (firstArea.HasUnlockMissingAsset())
 			{
 				firstArea.DownLoadMissingAsset();
+				if (FindObjectOfType<PopupPanel>() == null)
+				{
+					boxShown = !boxShown;
+					if (boxShown)
+						PopupPanelManager.Current.ShowResourcesDownloadBox();
+					else
+						PopupPanelManager.Current.ShowQuitGameConfirmBox();
+				}
 				yield return null;
 			}
 		}

@@ -84,7 +84,7 @@ public class AssetTests : IDisposable
     // A bundle whose bytes don't match the manifest's MD5 fails the launcher's download as a disk error: nothing is
     // saved, the first area stays missing and the launcher holds the map with the download box, which (online, the game
     // server's time service answering) shows the download unfinished with its Start button; with room on the disk no
-    // storage notice shows.
+    // storage notice shows. Closed, the box gives way to the quit box, whose Continue brings it back.
     [Fact]
     public void ABundleFailingItsMd5CheckIsNotSavedAndTheDownloadBoxSaysSo()
     {
@@ -110,6 +110,11 @@ public class AssetTests : IDisposable
         Assert.True(box.downloadStartButton.activeInHierarchy);
         Assert.Null(UnityEngine.Object.FindObjectOfType<NotEnoughStorageBox>());
         Assert.Equal("LauncherScene", SceneManager.GetActiveScene().name);
+
+        GameHost.Click("ResourcesDownloadBox/Close");
+        Assert.Null(UnityEngine.Object.FindObjectOfType<ResourcesDownloadBox>());
+        GameHost.Click("GameQuitComfirmBox/Continue");
+        Assert.True(UnityEngine.Object.FindObjectOfType<ResourcesDownloadBox>().downloadStartButton.activeInHierarchy);
         Assert.Empty(EngineLoop.Exceptions);
     }
 
