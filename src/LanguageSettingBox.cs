@@ -3,7 +3,7 @@ using QuabeRex;
 /// <summary>
 /// Lists the languages (LangConfig.ActiveLang); confirming a choice switches the texts, has every
 /// UITextLanguage label re-read its text, and sends LanguageSettingComfirmBox_SURE, which closes the
-/// setting box too.
+/// setting box too; the map then reloads, so the texts that the scripts set are read again too.
 /// </summary>
 public class LanguageSettingBox : PopupPanel
 {
@@ -32,6 +32,7 @@ public class LanguageSettingBox : PopupPanel
             LangConfig.Current.CurLangCode = SelectedLangCode;
             EventManager.ExecuteEvent(UITextLanguage.CHANGE_UI_LANG_CONTENT_EVENT);
             EventManager.ExecuteEvent(SureEvent);
+            GameManager.Instance.GotoMapScene();
         }
     }
 

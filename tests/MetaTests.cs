@@ -68,20 +68,14 @@ public class MetaTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // Job 33: choosing Arabic in the settings' language box re-reads the labels and is kept for the next start;
-    // the swear filter replaces a name holding a listed word.
+    // Job 33: choosing Arabic in the settings' language box shows at once on the map (reloaded) in the lives' label,
+    // its letters joined; it is kept for the next start, where the first character's speech bubble joins its letters
+    // too; the swear filter replaces a name holding a listed word.
     [Fact]
     public void ChoosingArabicRereadsTheLabelsAndIsKept()
     {
         GameHost.Launch();
-        GameObject go = new GameObject("label");
-        go.AddComponent<RectTransform>();
-        go.AddComponent<Text>();
-        UITextLanguage label = go.AddComponent<UITextLanguage>();
-        label.checkStartKeys = new string[0];
-        label.langKey = "timeDisplay.hour";
-        EngineLoop.Run(3);
-        Assert.Equal("{0} hour", go.GetComponent<Text>().text);
+        Assert.Equal("Full", UserInfo.Current.energyPropertyView.heartCoolDown.text);
 
         GameHost.Click("Settings");
         GameHost.Shown<SettingBox>().OnLanguage();
@@ -91,15 +85,17 @@ public class MetaTests
         GameHost.Gone<LanguageSettingBox>();
         GameHost.Gone<SettingBox>();
 
-        Assert.Equal("\uFE94\uFECB\uFE8E\uFEB3 {0}", go.GetComponent<Text>().text); // ساعة joined, in visual order
+        // The lives' label "ممتلئ" (full), its letters joined, laid out right to left.
+        Assert.True(EngineLoop.RunUntil(() => UserInfo.Current != null && UserInfo.Current.energyPropertyView.heartCoolDown.text == "\uFE8A\uFEE0\uFE98\uFEE4\uFEE3", 600));
         Assert.Equal("hello", SwearWordsConfig.Current.SwearWordsFilter_beta("hello"));
         Assert.Equal("Player", SwearWordsConfig.Current.SwearWordsFilter_beta("you idiot"));
         Assert.Empty(EngineLoop.Exceptions);
         EngineLoop.Quit();
         GameHost.Relaunch();
         Assert.Equal("ar", LangConfig.Current.CurLangCode);
-        // The lives' label "ممتلئ" (full) on the map, its letters joined, laid out right to left.
-        Assert.Equal("\uFE8A\uFEE0\uFE98\uFEE4\uFEE3", UserInfo.Current.energyPropertyView.heartCoolDown.text);
+        Func<Text> bubble = () => UnityEngine.Object.FindObjectOfType<SpeechBubble>()?.GetComponentInChildren<Text>();
+        Assert.True(EngineLoop.RunUntil(() => bubble() != null && bubble().text.Any(c => c >= '\u0600' && c <= '\u06FF' || c >= '\uFE70'), 600));
+        Assert.DoesNotContain(bubble().text, c => c >= '\u0621' && c <= '\u064A'); // no letter left unjoined
     }
 
     // Music switched off in the settings stops the map's music; switched on, it plays again.

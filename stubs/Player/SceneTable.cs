@@ -46,12 +46,12 @@ public static class SceneTable
         "Popup/AddFiveStep: AddFiveStep; AdsButton(Button, AdsButtonColdDownAdd5)",
         "Popup/LevelStart: LevelStart; Play(LevelStart.playButton); Close(LevelStart.closeButton); Props/ColorBomb(Prop, Button=Prop.OnClick); Props/Stripe(Prop, Button=Prop.OnClick); Props/Square(Prop, Button=Prop.OnClick); Props/Fire(Prop, Button=Prop.OnClick)",
         "Popup/AddStarBox: AddStarBox; Play(Button=AddStarBox.OnLevelButtonClick); Close(Button=AddStarBox.OnClose)",
-        "Popup/Alert: Alert; OK(Button=Alert.OnEnsure, Alert._okButton); Cancel(Button=Alert.OnCancel, Alert._cancelButton); Close(Button=Alert.OnClose, Alert._closeButton)",
+        "Popup/Alert: Alert; OK(Button=Alert.OnEnsure, Alert._okButton); Cancel(Button=Alert.OnCancel, Alert._cancelButton); Close(Button=Alert.OnClose, Alert._closeButton); _content(Text, UITextAutoUpdateArabic, Alert._content)",
         "Popup/NoVideoAdsBox: Alert; OK(Button=Alert.OnEnsure); Close(Button=Alert.OnClose)",
         "Popup/ConfirmBox: ConfirmBox; OK(Button=ConfirmBox.OnEnsure); Cancel(Button=ConfirmBox.OnCancel); Close(Button=ConfirmBox.OnClose)",
         "Popup/BalloonActivityMainUI: BalloonActivityMainUI; Play(Button=BalloonActivityMainUI.PlayLevel); Info(Button=BalloonActivityMainUI.ShowDescUI); Rank(Button=BalloonActivityMainUI.ShowRankUI); Close(Button=BalloonActivityMainUI.ClosePanel)",
         "Popup/BalloonCollectPromptAddFive: BalloonCollectPromptAddFive; Play(Button=BalloonCollectPromptAddFive.KeepPlaying); Close(Button=BalloonCollectPromptAddFive.OnClose)",
-        "Popup/CharacterInfoPanel: CharacterInfoPanel; Close(Button=CharacterInfoPanel.OnClose)",
+        "Popup/CharacterInfoPanel: CharacterInfoPanel; Close(Button=CharacterInfoPanel.OnClose); relation(Text, UITextAutoUpdateArabic, CharacterInfoPanel.relation); biography(Text, UITextAutoUpdateArabic, CharacterInfoPanel.biography)",
         "CharacterInfoHead/HeadPrefab: CharacterInfoHeadIcon, Button=CharacterInfoHeadIcon.OnClick",
         "Popup/CheatPanel: CheatPanel; Close(Button=CheatPanel.OnClose); Commands(CheatPanel.bg); Command(Button=CheatPanel.onButtonClick:self, CheatPanel._cheatButton); Command/Label(Text); UserTime(InputField, CheatPanel.userTimeText); UserTime/Placeholder(Text, InputField._placeholder)",
         "ErrorBox: ErrorBox; Close(Button=ErrorBox.Hide)",
@@ -65,20 +65,22 @@ public static class SceneTable
         "Popup/LanguageSettingBox: LanguageSettingBox; Languages/en(Button=LanguageSettingBox.OnSelect:en); Languages/ar(Button=LanguageSettingBox.OnSelect:ar); OK(Button=LanguageSettingBox.OnConfirm); Close(Button=LanguageSettingBox.OnClose)",
         "Popup/NetworkDisconnectivityBox: NetworkDisconnectivityBox; Close(Button=NetworkDisconnectivityBox.OnClose)",
         "Popup/NotEnoughStorageBox: NotEnoughStorageBox; Close(Button=NotEnoughStorageBox.OnClose)",
-        "Popup/NoticeBox: NoticeBox; OK(Button=NoticeBox.OnConfirm); NotNow(Button=NoticeBox.OnNotNow)",
+        "Popup/NoticeBox: NoticeBox; OK(Button=NoticeBox.OnConfirm); NotNow(Button=NoticeBox.OnNotNow); content(Text, UITextAutoUpdateArabic, NoticeBox.content)",
         "Popup/PropBuyBox: PropBuyBox; Buy(Button=PropBuyBox.OnBuyItem); Close(Button=PropBuyBox.OnClose)",
         "Popup/PropClaimBox: PropClaimBox; Claim(Button=PropClaimBox.OnClaim); Close(Button=PropClaimBox.OnClose)",
         "Popup/PurchasePromptBox: PurchasePromptBox; Succeeded(PurchasePromptBox.succView); Succeeded/Continue(Button=PurchasePromptBox.OnContinue, PurchasePromptBox.succButton); Failed(PurchasePromptBox.failedView); Failed/Continue(Button=PurchasePromptBox.OnContinue); Succeeded/Name(UITextLanguage, PurchasePromptBox.succName); Failed/Title(UITextLanguage, PurchasePromptBox.failedTitle); Failed/Des(UITextLanguage, PurchasePromptBox.failedDes); Failed/Continue/Label(UITextLanguage, PurchasePromptBox.failedButton)",
         "Popup/RatingGameFeedbackBox: RatingGameFeedbackBox; OK(Button=RatingGameFeedbackBox.OnConfirm); Close(Button=RatingGameFeedbackBox.OnClose)",
         "Popup/ResourcesDownloadBox: ResourcesDownloadBox; Download(ResourcesDownloadBox.downloadInfoView); Download/Start(Button=ResourcesDownloadBox.OnStart, ResourcesDownloadBox.downloadStartButton); Download/Pause(Button=ResourcesDownloadBox.OnPause, ResourcesDownloadBox.downloadPauseButton); Disconnected(ResourcesDownloadBox.disconnectView); Close(Button=ResourcesDownloadBox.OnClose)",
-        "Popup/SaveMoneyActivityBox: SaveMoneyActivityBox; Normal/Buy(HighLightButton, Button=SaveMoneyActivityBox.Buy, SaveMoneyActivityBox._buyNormal); Blue/Buy(HighLightButton, Button=SaveMoneyActivityBox.Buy, SaveMoneyActivityBox._buyBlue); Close(Button=SaveMoneyActivityBox.Close)",
+        "Popup/SaveMoneyActivityBox: SaveMoneyActivityBox; Normal/Buy(HighLightButton, Button=SaveMoneyActivityBox.Buy, SaveMoneyActivityBox._buyNormal); Blue/Buy(HighLightButton, Button=SaveMoneyActivityBox.Buy, SaveMoneyActivityBox._buyBlue); Close(Button=SaveMoneyActivityBox.Close); _desc(Text, UITextAutoUpdateArabic, SaveMoneyActivityBox._desc)",
         "Popup/SendMessageBox: SendMessageBox; Close(Button=SendMessageBox.OnClose); Send(Button=SendMessageBox.OnSend, SendMessageBox.sendButton)",
         "Popup/SettingBox: SettingBox; Music(Toggle=SettingBox.OnMusic, SettingBox.musicToggle); Sound(Toggle=SettingBox.OnSound, SettingBox.soundToggle); Language(Button=SettingBox.OnLanguage); Rate(Button=SettingBox.OnRate, SettingBox.rateButton); Support(Button=SettingBox.OnSupport); Achievement(Button=SettingBox.OnAchievement, SettingBox.achievementButton); Connect(Button=SettingBox.ConnectFaceBook, SettingBox.facebookDisconnectedButton); Disconnect(Button=SettingBox.DisConnectFaceBook, SettingBox.facebookConnectedButton); UserId(Button=SettingBox.OnUserInfo); Close(Button=SettingBox.OnClose); Names/P0/Locked; Names/P0/Name(Button=SettingBox.OnChangeName:0); Names/C4/Locked; Names/C4/Name(Button=SettingBox.OnChangeName:1); Names/C9/Locked; Names/C9/Name(Button=SettingBox.OnChangeName:2)",
         "Popup/TaskUpdateShow: TaskUpdateShow; OK(Button=TaskUpdateShow.ConfirmUpdate, TaskUpdateShow.btn_ok)",
         "Popup/TimeSpeedUpBox: TimeSpeedUpBox; Building(TimeSpeedUpBox.buildingView); Building/SpeedUp(Button=TimeSpeedUpBox.OnSpeedUp); Finished(TimeSpeedUpBox.finishedView); Close(Button=TimeSpeedUpBox.OnClose)",
         "Popup/UserSyncChooseBox: UserSyncChooseBox; Local(Button=UserSyncChooseBox.OnLocal)",
-        "Tutor/TutorCanvas: tutoBtn; BottomPanel(tutoBtn._bottomPanel, Button=tutoBtn.OnBottomPanelClick)",
-        "UI/MailBox/MailBoxUI: MailBoxUI; Claim(Button=MailBoxUI.OnClaim); Close(Button=MailBoxUI.OnClose)",
+        "Tutor/TutorCanvas: tutoBtn; BottomPanel(tutoBtn._bottomPanel, Button=tutoBtn.OnBottomPanelClick); _title(Text, UITextAutoUpdateArabic, tutoBtn._title); _content(Text, UITextAutoUpdateArabic, tutoBtn._content)",
+        "Bubbles/SpeechBubble: SpeechBubble; Text(Text, UITextAutoUpdateArabic)",
+        "Bubbles/NoticeBubble: NoticeBubble; _text(Text, UITextAutoUpdateArabic, NoticeBubble._text)",
+        "UI/MailBox/MailBoxUI: MailBoxUI; Claim(Button=MailBoxUI.OnClaim); Close(Button=MailBoxUI.OnClose); _content(Text, UITextAutoUpdateArabic, MailBoxUI._content)",
         "Activity/EasterDay/Mapegg: MapEggManager; Egg_e_1/Collider(BoxCollider); Egg_e_2/Collider(BoxCollider); Egg_e_3/Collider(BoxCollider); Egg_e_4/Collider(BoxCollider); Egg_h_1/Collider(BoxCollider); Egg_h_2/Collider(BoxCollider); Egg_h_3/Collider(BoxCollider)",
         "Assets/Art/AbResources/DailyEventFoodTruck/DailyEventFoodTruck.prefab: IcecreamCar",
         "Assets/Art/AbResources/Activity/DailyEventBalloon/DailyEventBalloon_Map.prefab: FireBalloon",
@@ -95,9 +97,9 @@ public static class SceneTable
     public static readonly Type[] AddedAtRuntime = { typeof(GameObjectPool), typeof(PooledObj) };
 
     // The serialized fields ("Type.field") that a prefab leaves empty: the map camera follows a target only when one
-    // is given, and the map prefab's camera is the scene's, handed on by HopEnvController. A placeholder leaves them
-    // empty too (see Placeholder.LeftEmpty).
-    public static readonly string[] LeftEmpty = { "MapCamera._followTarget", "MapManager.mapCamera" };
+    // is given, and the map prefab's camera is the scene's, handed on by HopEnvController; an Arabic layout takes the
+    // label it is on. A placeholder leaves them empty too (see Placeholder.LeftEmpty).
+    public static readonly string[] LeftEmpty = { "MapCamera._followTarget", "MapManager.mapCamera", "UITextAutoUpdateArabic.text" };
 
     private static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
 
