@@ -414,13 +414,16 @@ public class PopupPanelManager : MonoBehaviour
         Show(typeof(PropClaimBox), info);
     }
 
-    // The prop unlocked by the level just passed comes with its starting count, however the box is closed.
+    // The prop unlocked by the level just passed comes with its starting count, however the box is closed. A locked
+    // prop's stock already holds that count hidden when the new player's stock began with it (StartPropModel.num), so
+    // only what is short of it is added.
     public void HidePropClaimBox(PropClaimBox box, PropClaimInfo info, PopupPanelWayType wayType, PopupPanelCloseType closeType)
     {
-        if (info.type == 1)
-            GameManager.Instance.User.AddStartProp((StartPropType)info.id, info.num, TrackGotSource.PassLevel);
-        else if (info.type == 2)
-            GameManager.Instance.User.AddProp((PropsType)info.id, info.num, TrackGotSource.PassLevel);
+        UserModel user = GameManager.Instance.User;
+        if (info.type == 1 && user.GetStartProp((StartPropType)info.id, true) < info.num)
+            user.AddStartProp((StartPropType)info.id, info.num - user.GetStartProp((StartPropType)info.id, true), TrackGotSource.PassLevel);
+        else if (info.type == 2 && user.GetProp((PropsType)info.id, true) < info.num)
+            user.AddProp((PropsType)info.id, info.num - user.GetProp((PropsType)info.id, true), TrackGotSource.PassLevel);
         HideBox(box);
     }
 

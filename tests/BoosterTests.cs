@@ -88,13 +88,16 @@ public class BoosterTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // Winning level 7 reaches level 8, where the spoon unlocks: back on the map its claim box shows, its Claim gives
-    // the spoon's starting count, and the box does not show again on the next start.
-    [Fact]
-    public void TheSpoonsClaimBoxShowsOnceOnReachingItsLevel()
+    // Winning the level before a prop's unlock level reaches it: back on the map its claim box shows, and its Claim
+    // leaves the player the box's count, whether a new player's stock held it already, hidden while locked (the
+    // spoon), or not (the cross); the box does not show again on the next start, where the level's button offers them.
+    [Theory]
+    [InlineData(7, PropsType.Spoon, 3)]
+    [InlineData(5, PropsType.Cross, 2)]
+    public void APropsClaimBoxGivesItsCountOnceOnReachingItsLevel(int won, PropsType prop, int count)
     {
         GameHost.Launch();
-        LevelController lc = PlayFromTheMap(7);
+        LevelController lc = PlayFromTheMap(won);
         foreach (TargetModel target in lc.level.targets)
             target.SetCheatWin();
         SwapablePair pair = Engine.Instance.GetAllSwapablePairs(lc.level.currentGrid.activeRange).First();
@@ -104,17 +107,17 @@ public class BoosterTests
         GameHost.Click(Object.FindObjectOfType<UILevelReward>().gameObject);
         Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<PropClaimBox>() != null, 3000));
 
-        Assert.Equal("x3", GameHost.Shown<PropClaimBox>().numText.text);
-        Assert.Equal(8, GameManager.Instance.User.LevelStatus.Level);
-        int spoons = GameManager.Instance.User.GetProp(PropsType.Spoon, false);
+        Assert.Equal("x" + count, GameHost.Shown<PropClaimBox>().numText.text);
+        Assert.Equal(won + 1, GameManager.Instance.User.LevelStatus.Level);
         GameHost.Click("Claim");
         GameHost.Gone<PropClaimBox>();
-        Assert.Equal(spoons + 3, GameManager.Instance.User.GetProp(PropsType.Spoon, false));
         EngineLoop.Quit();
         GameHost.Relaunch();
         EngineLoop.Run(60);
 
         Assert.Null(Object.FindObjectOfType<PropClaimBox>());
+        PlayFromTheMap(won + 1);
+        Assert.Equal(count.ToString(), Stock(prop.ToString()));
         Assert.Empty(EngineLoop.Exceptions);
     }
 }
