@@ -459,8 +459,8 @@ public class LevelController : MonoBehaviour
 
     /// <summary>
     /// A prop button's tap: picks the prop (a second tap puts it back) and opens its cells on the
-    /// board's mask. +5 moves needs no cell and acts at once. With none held, an unlocked prop is
-    /// offered in the buy box.
+    /// board's mask. +5 moves needs no cell and acts at once. With none usable, an unlocked prop is
+    /// offered in the buy box; either way the picked prop and the board's mask stay as they were.
     /// </summary>
     public void SelectProp(PropsType type)
     {
@@ -471,7 +471,6 @@ public class LevelController : MonoBehaviour
             CancelProp();
             return;
         }
-        CancelProp();
         UserModel user = Singleton<GameManager>.Instance.User;
         if (GetUsablePropNum(type) <= 0)
         {
@@ -479,6 +478,7 @@ public class LevelController : MonoBehaviour
                 PopupPanelManager.Current.ShowPropBuyBox(new PropBuyInfo((int)type, 2, typeof(LevelController)), PopupPanelWayType.Normal);
             return;
         }
+        CancelProp();
         if (type == PropsType.Add5Moves)
         {
             level.moves += AddFiveStep.ADD_MOVES;

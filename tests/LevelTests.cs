@@ -158,8 +158,9 @@ public class LevelTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // Job 32: a new player's level 1 opens with the swap guide: another swap is refused, the guided one passes the
-    // tutorial, and after a restart level 1 opens without it.
+    // Job 32: a new player's level 1 opens with the swap guide: another swap is refused, a tap on the locked spoon picks
+    // nothing and leaves the guide's cells lit, the guided swap passes the tutorial, and after a restart level 1 opens
+    // without it.
     [Fact]
     public void TheSwapGuideRefusesOtherSwapsAndIsNotShownAgain()
     {
@@ -171,6 +172,9 @@ public class LevelTests
 
         SwapByInput(lc, other.activeCell, other.passiveCell);
         Assert.Equal(20, lc.level.moves);
+        GameHost.Click("Props/Spoon");
+        Assert.Equal(PropsType.None, lc.SelectedProp);
+        Assert.True(lc.gridMaskForUseProp.gameObject.activeSelf);
         GuidedSwapByInput(lc);
         Assert.False(TutorManager.isTutorAct());
         Assert.True(GameManager.Instance.User.IsTutorPassed(1));
