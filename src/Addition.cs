@@ -1,5 +1,6 @@
 using UnityEngine;
 using QuabeRex;
+using QuabeRex.Utils;
 
 /// <summary>
 /// View of an addition (ice layer, honey, tiles, red carpet) on a cell.
@@ -9,6 +10,13 @@ public class Addition : ItemView
     public AdditionModel addition
     {
         get { return _model as AdditionModel; }
+    }
+
+    // On the grid's additions layer, at its cell.
+    public override void UpdateHolder(Grid grid)
+    {
+        TransformUtil.AddChild(grid.GetHolder(GridHolderType.Addition), transform, false);
+        AdjustZOrder(grid);
     }
 
     /// <summary>

@@ -109,7 +109,6 @@ public class LevelController : MonoBehaviour
         // The scene's board, masks and grid view, or new ones.
         if (board == null)
             board = new GameObject("Board").transform;
-        board.localScale = new Vector3(boardScale, boardScale, 1f);
         if (gridMask == null)
             gridMask = new GameObject("GridMask").AddComponent<GridMask>();
         gridMask.transform.SetParent(board, false);
@@ -120,6 +119,9 @@ public class LevelController : MonoBehaviour
         if (currGridView == null)
             currGridView = new GameObject("Grid").AddComponent<Grid>();
         currGridView.transform.SetParent(board, false);
+        // The effects shown on cells stand in the grid's cell space, as its own layers do.
+        if (EffectController.Current != null)
+            EffectController.Current.gridEffectsHolder.SetParent(currGridView.transform, false);
 
         _engine = Engine.Instance;
         _engine.Init(level);
@@ -181,10 +183,16 @@ public class LevelController : MonoBehaviour
         return info;
     }
 
-    // Puts the active range in the middle of the grid camera's view.
+    // Puts the active range in the middle of the grid camera's view, its cells made smaller where the range is
+    // wider or taller than the view.
     private void CenterBoard()
     {
         GridRange range = level.currentGrid.activeRange;
+        Camera cam = GridCamera.current != null ? GridCamera.current.GetComponent<Camera>() : null;
+        if (cam != null)
+            boardScale = Mathf.Min(boardScale, Mathf.Min(2f * cam.orthographicSize * cam.aspect / (range.maxCol - range.minCol + 1),
+                2f * cam.orthographicSize / (range.maxRow - range.minRow + 1)));
+        board.localScale = new Vector3(boardScale, boardScale, 1f);
         float x = (range.minCol + range.maxCol) * 0.5f * boardScale;
         float y = (range.minRow + range.maxRow) * 0.5f * boardScale;
         board.position = new Vector3(-x, -y, 0f);

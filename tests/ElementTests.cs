@@ -143,6 +143,29 @@ public class ElementTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
+    // The 6-column board is wider than the camera shows at one unit a cell: it is made smaller so that the whole of it,
+    // its edge cells' halves included, lies on the screen; the ice under a piece and an effect shown on that cell stand
+    // where the piece stands.
+    [Fact]
+    public void TheWholeBoardIsOnScreenAndEachLayerOfACellStandsAtIt()
+    {
+        LevelController lc = Play(new Dictionary<string, string>(), new Dictionary<string, string> { { "0,5", ",\"addition\":{\"type\":1,\"hp\":1}" } },
+            "{\"type\":2,\"subType\":1}");
+        Vector2 corner = HostInput.ScreenPosition(lc.GetElementView(0, 5).gameObject);
+        Vector2 opposite = HostInput.ScreenPosition(lc.GetElementView(N - 1, 0).gameObject);
+        float half = (corner.x - opposite.x) / (N - 1) / 2f;
+        Assert.InRange(opposite.x - half, -0.5f, Screen.width + 0.5f);
+        Assert.InRange(corner.x + half, -0.5f, Screen.width + 0.5f);
+        Assert.InRange(corner.y - half, -0.5f, Screen.height + 0.5f);
+        Assert.InRange(opposite.y + half, -0.5f, Screen.height + 0.5f);
+
+        GameObject ice = lc.currGridView.GetHolder(GridHolderType.Addition).GetChild(0).gameObject;
+        GameObject effect = EffectController.Current.ShowEffectAndDestroy("Level/Effect/HoneyExplode", 0, 5);
+        Assert.True(Vector2.Distance(corner, HostInput.ScreenPosition(ice)) < 0.5f);
+        Assert.True(Vector2.Distance(corner, HostInput.ScreenPosition(effect)) < 0.5f);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
     // A fish swapped with a horizontal striped candy: both go, and the two fish carry the stripe, each firing a row.
     [Fact]
     public void AFishSwappedWithAStripedCandyFiresBoth()
