@@ -31,6 +31,12 @@ public class BoosterTests
         return HostInput.Find("Props/" + prop).GetComponent<LevelPropButton>().numLabel.text;
     }
 
+    // The names of a start box slot's parts shown, in order.
+    static string[] ShownParts(string slot)
+    {
+        return HostInput.Find(slot).GetComponentsInChildren<Transform>(false).Skip(1).Select(t => t.name).ToArray();
+    }
+
     // A new player holds 3 striped candies, unlocked from level 6: on level 7 the firework's slot (locked until level
     // 30) picks nothing, the stripe's does; the level opens with one striped candy on the board and 2 left.
     [Fact]
@@ -45,6 +51,20 @@ public class BoosterTests
         Assert.Equal(2, user.GetStartProp(StartPropType.Stripe, true));
         Assert.Equal(1, Pieces(lc).Count(e => e.isStripedBomb));
         Assert.Empty(GameManager.Instance.SelectedStartPropDict);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // On level 7 the start box's slot of the firework (locked until level 30) shows its lock alone; the stripe's shows
+    // its picture and count.
+    [Fact]
+    public void ALockedStartPropsSlotShowsItsLockAlone()
+    {
+        GameHost.Launch();
+        GameManager.Instance.User.LevelStatus.Reset(7);
+        GameHost.Click("Play");
+
+        Assert.Equal(new[] { "lockedView" }, ShownParts("Props/Fire"));
+        Assert.Equal(new[] { "unlockedView", "itemRender", "numView", "numLabel" }, ShownParts("Props/Stripe"));
         Assert.Empty(EngineLoop.Exceptions);
     }
 
