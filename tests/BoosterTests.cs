@@ -31,6 +31,12 @@ public class BoosterTests
         return HostInput.Find("Props/" + prop).GetComponent<LevelPropButton>().numLabel.text;
     }
 
+    // The names of a start box slot's parts shown, in order.
+    static string[] ShownParts(string slot)
+    {
+        return HostInput.Find(slot).GetComponentsInChildren<Transform>(false).Skip(1).Select(t => t.name).ToArray();
+    }
+
     // A new player holds 3 striped candies, unlocked from level 6: on level 7 the firework's slot (locked until level
     // 30) picks nothing, the stripe's does; the level opens with one striped candy on the board and 2 left.
     [Fact]
@@ -45,6 +51,20 @@ public class BoosterTests
         Assert.Equal(2, user.GetStartProp(StartPropType.Stripe, true));
         Assert.Equal(1, Pieces(lc).Count(e => e.isStripedBomb));
         Assert.Empty(GameManager.Instance.SelectedStartPropDict);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // On level 7 the start box's slot of the firework (locked until level 30) shows its lock alone; the stripe's shows
+    // its picture and count.
+    [Fact]
+    public void ALockedStartPropsSlotShowsItsLockAlone()
+    {
+        GameHost.Launch();
+        GameManager.Instance.User.LevelStatus.Reset(7);
+        GameHost.Click("Play");
+
+        Assert.Equal(new[] { "lockedView" }, ShownParts("Props/Fire"));
+        Assert.Equal(new[] { "unlockedView", "itemRender", "numView", "numLabel" }, ShownParts("Props/Stripe"));
         Assert.Empty(EngineLoop.Exceptions);
     }
 
@@ -88,13 +108,16 @@ public class BoosterTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // Winning level 7 reaches level 8, where the spoon unlocks: back on the map its claim box shows, its Claim gives
-    // the spoon's starting count, and the box does not show again on the next start.
-    [Fact]
-    public void TheSpoonsClaimBoxShowsOnceOnReachingItsLevel()
+    // Winning the level before a prop's unlock level reaches it: back on the map its claim box shows, and its Claim
+    // leaves the player the box's count, whether a new player's stock held it already, hidden while locked (the
+    // spoon), or not (the cross); the box does not show again on the next start, where the level's button offers them.
+    [Theory]
+    [InlineData(7, PropsType.Spoon, 3)]
+    [InlineData(5, PropsType.Cross, 2)]
+    public void APropsClaimBoxGivesItsCountOnceOnReachingItsLevel(int won, PropsType prop, int count)
     {
         GameHost.Launch();
-        LevelController lc = PlayFromTheMap(7);
+        LevelController lc = PlayFromTheMap(won);
         foreach (TargetModel target in lc.level.targets)
             target.SetCheatWin();
         SwapablePair pair = Engine.Instance.GetAllSwapablePairs(lc.level.currentGrid.activeRange).First();
@@ -104,17 +127,17 @@ public class BoosterTests
         GameHost.Click(Object.FindObjectOfType<UILevelReward>().gameObject);
         Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<PropClaimBox>() != null, 3000));
 
-        Assert.Equal("x3", GameHost.Shown<PropClaimBox>().numText.text);
-        Assert.Equal(8, GameManager.Instance.User.LevelStatus.Level);
-        int spoons = GameManager.Instance.User.GetProp(PropsType.Spoon, false);
+        Assert.Equal("x" + count, GameHost.Shown<PropClaimBox>().numText.text);
+        Assert.Equal(won + 1, GameManager.Instance.User.LevelStatus.Level);
         GameHost.Click("Claim");
         GameHost.Gone<PropClaimBox>();
-        Assert.Equal(spoons + 3, GameManager.Instance.User.GetProp(PropsType.Spoon, false));
         EngineLoop.Quit();
         GameHost.Relaunch();
         EngineLoop.Run(60);
 
         Assert.Null(Object.FindObjectOfType<PropClaimBox>());
+        PlayFromTheMap(won + 1);
+        Assert.Equal(count.ToString(), Stock(prop.ToString()));
         Assert.Empty(EngineLoop.Exceptions);
     }
 }
