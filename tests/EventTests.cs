@@ -33,7 +33,6 @@ public class EventTests
         }
         File.WriteAllText(Path.Combine(Application.persistentDataPath, "activity_conf.db"), list.ToString());
         GameHost.Restart();
-        PreparePanels();
         GameHost.FromTheLauncherToTheMap();
         EngineLoop.RunSeconds(2);
         if (MailBoxUI.current != null)
@@ -43,37 +42,14 @@ public class EventTests
         EngineLoop.RunSeconds(1);
     }
 
-    // What the panel prefabs hold in their arrays (a blank prefab's are empty): the food truck panel's seven gift
-    // box icons and the Easter panel's five eggs.
-    static void PreparePanels()
-    {
-        GameObject truck = (GameObject)Placeholder.Load("Popup/FoodTruckActivityMainUI", typeof(GameObject));
-        FoodTruckActivityMainUI t = (FoodTruckActivityMainUI)Placeholder.AddComponent(truck, typeof(FoodTruckActivityMainUI));
-        t.giftBoxIcons = new GameObject[7];
-        for (int i = 0; i < 7; i++)
-        {
-            t.giftBoxIcons[i] = new GameObject("gift" + i);
-            t.giftBoxIcons[i].transform.SetParent(truck.transform, false);
-        }
-        GameObject easter = (GameObject)Placeholder.Load("Popup/EasterDayActivityMainUI", typeof(GameObject));
-        EasterDayActivityMainUI e = (EasterDayActivityMainUI)Placeholder.AddComponent(easter, typeof(EasterDayActivityMainUI));
-        e.eggs = new Spine.Unity.SkeletonGraphic[5];
-        for (int i = 0; i < 5; i++)
-        {
-            GameObject egg = new GameObject("egg" + i);
-            egg.transform.SetParent(easter.transform, false);
-            e.eggs[i] = egg.AddComponent<Spine.Unity.SkeletonGraphic>();
-        }
-    }
-
     static bool BackOnTheMap()
     {
         return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "MapScene" && GameManager.Instance.CurrSceneType == SceneType.MapScene;
     }
 
     // The next level, from the map's play button, won: its targets are set complete before one swap (the guided one
-    // where the level guides it); the reward is tapped through back to the map, whose boxes are closed. Returns the
-    // coins won.
+    // where the level guides it); the reward is tapped through back to the map (on the food truck's gifts, once they
+    // lie over it), whose boxes are closed. Returns the coins won.
     internal static int WinTheNextLevel()
     {
         GameHost.Click("Play");
@@ -91,7 +67,10 @@ public class EventTests
         for (int i = 0; i < 300 && !BackOnTheMap(); i++)
         {
             UILevelReward reward = Object.FindObjectOfType<UILevelReward>();
-            if (reward != null)
+            FoodTruckActivityLvRewardUI gifts = Object.FindObjectOfType<FoodTruckActivityLvRewardUI>();
+            if (gifts != null)
+                GameHost.Click(gifts.gameObject);
+            else if (reward != null)
                 GameHost.Click(reward.gameObject);
             EngineLoop.RunSeconds(1);
         }
@@ -165,8 +144,9 @@ public class EventTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // Job 22: the food truck stands on the map; a level won adds a food; the entry opens the panel, whose
-    // play button opens the next level's start box.
+    // Job 22: the food truck stands on the map; a level won adds a food, and the second food, the first gift tier,
+    // shows its gifts over the win box, tapped away back to the map; the entry opens the panel, whose play button
+    // opens the next level's start box.
     [Fact]
     public void EachLevelWonAddsAFoodToTheFoodTruck()
     {
@@ -175,8 +155,11 @@ public class EventTests
         Assert.NotNull(IcecreamCar.instance);
 
         WinTheNextLevel();
-
         Assert.Equal(1, c.GetUserModel<FoodTruckActivityUserModel>().foodCount);
+        WinTheNextLevel();
+
+        Assert.Equal(2, c.GetUserModel<FoodTruckActivityUserModel>().foodCount);
+        Assert.True(GameManager.Instance.User.EnergyStatus.IsUnLimitEnergy); // one of the tier's gifts
         GameHost.Click("FoodTruck/Content");
         PlayOpensTheNextLevelsStartBox(GameHost.Shown<FoodTruckActivityMainUI>().PlayLevel);
         Assert.Empty(EngineLoop.Exceptions);

@@ -140,7 +140,7 @@ public class MapTests
         SkinChoiceItem other = Object.FindObjectsOfType<SkinChoiceItem>().First(c => c.gameObject.activeInHierarchy && c.skin != null && c.skin.index != before);
         GameHost.Click(other.gameObject);
         Assert.Equal(other.skin.index, couch.CurrentSkinIndex);
-        GameHost.Click("SkinCustomizePanel/_content/Confirm");
+        GameHost.Click("SkinCustomizePanel/Content/Confirm");
         EngineLoop.Run(30);
 
         Assert.Equal(other.skin.index, user.GetSkinStatus("EntranceCouch").CurrSkin);
