@@ -119,7 +119,7 @@ public class MapTests
     }
 
     // Job 12: once the couch task is done, a long press on the couch opens the skin panel; another skin shows
-    // at once, confirming keeps it, and it stays after a restart.
+    // at once, and with no Back meanwhile, confirming keeps it, and it stays after a restart.
     [Fact]
     public void ALongPressOnTheCouchChangesItsSkin()
     {
@@ -140,6 +140,7 @@ public class MapTests
         SkinChoiceItem other = Object.FindObjectsOfType<SkinChoiceItem>().First(c => c.gameObject.activeInHierarchy && c.skin != null && c.skin.index != before);
         GameHost.Click(other.gameObject);
         Assert.Equal(other.skin.index, couch.CurrentSkinIndex);
+        Assert.Null(HostInput.Find("MapUIEditer/Back")); // the choice ends by Confirm
         GameHost.Click("SkinCustomizePanel/Content/Confirm");
         EngineLoop.Run(30);
 
