@@ -31,7 +31,7 @@ public class MapTests
         Assert.Equal(HopEnvStatus.Normal, HopEnvController.Current.Status);
         Assert.True(map.mapArea["Doorway"].IsUnlock);
         Assert.False(map.mapArea["Entrance"].IsUnlock);
-        Assert.Equal(new[] { "C1", "DoorwayDoor", "DoorwayFlowers" }, map.MapObjects.Keys.OrderBy(k => k).ToArray());
+        Assert.Equal(new[] { "C1", "DoorwayDoor", "DoorwayFlowers", "DoorwaySign" }, map.MapObjects.Keys.OrderBy(k => k).ToArray());
         Assert.Contains(map.MapPoints["Doorway_P1"], map.Charactors["C1"].IdelPoints);
         Assert.Equal("DoorwayDoor", clicked);
         Assert.Empty(EngineLoop.Exceptions);
@@ -153,7 +153,7 @@ public class MapTests
     }
 
     // Job 13: meeting the neighbour asks her name: the box offers the default name, refuses a blank one and keeps
-    // the typed one, trimmed; after a restart the settings box's name row offers it again.
+    // the typed one, trimmed, which her head then reads; after a restart the settings box's name row offers it again.
     [Fact]
     public void MeetingTheNeighbourAsksHerNameAndKeepsIt()
     {
@@ -172,6 +172,9 @@ public class MapTests
         GameHost.Click("InputNameBox/OK");
         GameHost.Gone<InputNameBox>();
         Assert.Equal("Rosie", GameManager.Instance.User.GetObjectName("C4"));
+        GameHost.Click("CharacterInfo");
+        Assert.Contains(Object.FindObjectsOfType<CharacterInfoHeadIcon>(), h => h.GetComponentInChildren<UITextLanguage>().textStr == "Rosie");
+        GameHost.Click("MapUICharacterInfo/Close");
 
         EngineLoop.Quit();
         GameHost.Relaunch();
