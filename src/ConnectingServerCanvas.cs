@@ -7,9 +7,13 @@ public class ConnectingServerCanvas : MonoBehaviour
 {
     public static ConnectingServerCanvas instance { get; private set; }
 
+    /// <summary>
+    /// Hidden until a wait shows it.
+    /// </summary>
     void Awake()
     {
         instance = this;
+        gameObject.SetActive(false);
     }
 
     void OnDestroy()

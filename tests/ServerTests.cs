@@ -130,13 +130,15 @@ public class ServerTests : IDisposable
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // Job: with a life missing, the lives box's Ask lists the friends, and Send asks them on the server.
+    // Job: with a life missing (and no waiting overlay up), the lives box's Ask lists the friends, all selected; a row's
+    // tap unselects its friend, and Send asks the selected ones on the server.
     [Fact]
     public void ALifeIsAskedOfTheFriends()
     {
         EditWorld(w => w["events"] = new JsonArray());
         GameHost.Launch();
         CloseBoxes();
+        Assert.False(ConnectingServerCanvas.instance.gameObject.activeSelf); // no wait for the server going on
         UserModel user = GameManager.Instance.User;
         user.EnergyStatus.ReduceEnergy(1);
         PopupPanelManager.Current.ShowEnergyBox(new EnergyBoxInfo(null), PopupPanelWayType.Normal);
@@ -145,11 +147,13 @@ public class ServerTests : IDisposable
 
         SendMessageBox box = GameHost.Shown<SendMessageBox>();
         Assert.Equal(2, box.Infos.Count);
+        GameHost.Click(box.GetComponentsInChildren<SendMessageItem>().Single(i => i.info.friendModel.Id == "friend-ben").gameObject);
         GameHost.Click(box.sendButton.gameObject);
         EngineLoop.RunSeconds(1);
 
-        Assert.Equal(new[] { "friend-anna", "friend-ben" }, _server.GiftsAsked[user.devId].OrderBy(f => f));
+        Assert.Equal(new[] { "friend-anna" }, _server.GiftsAsked[user.devId]);
         Assert.True(user.GetFriendModel("friend-anna").GiftAsked);
+        Assert.False(user.GetFriendModel("friend-ben").GiftAsked);
         GameHost.Shown<EnergyBox>();
         Assert.Empty(EngineLoop.Exceptions);
     }
