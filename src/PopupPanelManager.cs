@@ -420,10 +420,18 @@ public class PopupPanelManager : MonoBehaviour
     public void HidePropClaimBox(PropClaimBox box, PropClaimInfo info, PopupPanelWayType wayType, PopupPanelCloseType closeType)
     {
         UserModel user = GameManager.Instance.User;
-        if (info.type == 1 && user.GetStartProp((StartPropType)info.id, true) < info.num)
-            user.AddStartProp((StartPropType)info.id, info.num - user.GetStartProp((StartPropType)info.id, true), TrackGotSource.PassLevel);
-        else if (info.type == 2 && user.GetProp((PropsType)info.id, true) < info.num)
-            user.AddProp((PropsType)info.id, info.num - user.GetProp((PropsType)info.id, true), TrackGotSource.PassLevel);
+        if (info.type == 1)
+        {
+            int held = user.GetStartProp((StartPropType)info.id, true);
+            if (held < info.num)
+                user.AddStartProp((StartPropType)info.id, info.num - held, TrackGotSource.PassLevel);
+        }
+        else if (info.type == 2)
+        {
+            int held = user.GetProp((PropsType)info.id, true);
+            if (held < info.num)
+                user.AddProp((PropsType)info.id, info.num - held, TrackGotSource.PassLevel);
+        }
         HideBox(box);
     }
 
