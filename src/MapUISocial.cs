@@ -348,7 +348,7 @@ public class MapUISocial : MapUIBase
 		{
 			return;
 		}
-		RefreshFaceButtonsState();
+		RefreshFaceButtonsState(obj);
 		RefreshFriendViewAfterFriendsChanged(QuabeRex.Singleton<GameManager>.Instance.User);
 	}
 

@@ -21,4 +21,18 @@ public class UserSyncChooseBox : PopupPanel
         Singleton<GameManager>.Instance.MarkUserDataSyncIsDirty();
         PopupPanelManager.Current.HideBox(this);
     }
+
+    /// <summary>
+    /// Keeps the server's data: it is laid over this device's, whose next save then follows the copy's sync number.
+    /// </summary>
+    public void OnServer()
+    {
+        UserModel user = Singleton<GameManager>.Instance.User;
+        MTJSONObject serverJson = _popupPanelAnimInfo.data as MTJSONObject;
+        Tracker.Instance.TrackSyncChoose(true, user.SerializeToJson(UserDataSerializeType.ServerFull).ToString(),
+            serverJson == null ? string.Empty : serverJson.ToString());
+        if (serverJson != null)
+            user.DeserializeFromJson(serverJson, UserDataDeserializeType.ServerOverride);
+        PopupPanelManager.Current.HideBox(this);
+    }
 }

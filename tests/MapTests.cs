@@ -153,7 +153,8 @@ public class MapTests
     }
 
     // Job 13: meeting the neighbour asks her name: the box offers the default name, refuses a blank one and keeps
-    // the typed one, trimmed, which her head then reads; after a restart the settings box's name row offers it again.
+    // the typed one, trimmed, which her head then reads; after a restart the settings box's name row offers it again,
+    // and the player's name row renames the player, whose name the map's sign then shows.
     [Fact]
     public void MeetingTheNeighbourAsksHerNameAndKeepsIt()
     {
@@ -181,6 +182,11 @@ public class MapTests
         GameHost.Click("Settings");
         GameHost.Click("C4/Name");
         Assert.Equal("Rosie", GameHost.Shown<InputNameBox>().input.text);
+        GameHost.Click("InputNameBox/OK");
+        GameHost.Click("P0/Name");
+        GameHost.Shown<InputNameBox>().input.text = "Sam";
+        GameHost.Click("InputNameBox/OK");
+        Assert.Equal("Sam", ((MapSign)MapManager.Current.GetMapEnviromentObject("DoorwaySign")).signText.text);
         Assert.Empty(EngineLoop.Exceptions);
     }
 

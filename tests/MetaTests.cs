@@ -68,9 +68,9 @@ public class MetaTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // Job 33: choosing Arabic in the settings' language box shows at once on the map (reloaded) in the lives' label,
-    // its letters joined; it is kept for the next start, where the first character's speech bubble joins its letters
-    // too; the swear filter replaces a name holding a listed word.
+    // Job 33: choosing Arabic in the settings' language box shows at once on the map (reloaded) in the lives' label
+    // and the map's sign, their letters joined; it is kept for the next start, where the first character's speech
+    // bubble joins its letters too; the swear filter replaces a name holding a listed word.
     [Fact]
     public void ChoosingArabicRereadsTheLabelsAndIsKept()
     {
@@ -87,6 +87,8 @@ public class MetaTests
 
         // The lives' label "ممتلئ" (full), its letters joined, laid out right to left.
         Assert.True(EngineLoop.RunUntil(() => UserInfo.Current != null && UserInfo.Current.energyPropertyView.heartCoolDown.text == "\uFE8A\uFEE0\uFE98\uFEE4\uFEE3", 600));
+        // The map's sign, the player's default name "لاعب", joined too.
+        Assert.True(EngineLoop.RunUntil(() => ((MapSign)MapManager.Current.GetMapEnviromentObject("DoorwaySign")).signText.text == "\uFE90\uFECB\uFEFB", 300));
         Assert.Equal("hello", SwearWordsConfig.Current.SwearWordsFilter_beta("hello"));
         Assert.Equal("Player", SwearWordsConfig.Current.SwearWordsFilter_beta("you idiot"));
         Assert.Empty(EngineLoop.Exceptions);

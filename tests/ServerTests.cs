@@ -77,7 +77,7 @@ public class ServerTests : IDisposable
         Assert.Contains(ranked, bots.Contains);
     }
 
-    // Job: the social panel lists the server's two friends; a visit opens the friend's map and Back returns to the
+    // Job: the social panel's Connect waits only while its login runs; the panel lists the server's two friends; a visit opens the friend's map and Back returns to the
     // player's own.
     [Fact]
     public void TheSocialPanelListsTwoFriendsAndAVisitOpensAFriendsMap()
@@ -87,6 +87,10 @@ public class ServerTests : IDisposable
         CloseBoxes();
         GameHost.Click("Social");
         EngineLoop.RunSeconds(1);
+        GameHost.Click("MapUISocial/facebookItemConnect");
+        EngineLoop.RunSeconds(1);
+        Assert.False(FacebookHelper.Instance.IsLoggedIn);
+        Assert.False(ConnectingServerCanvas.instance.gameObject.activeSelf); // the login ended, so its wait is over
 
         MapUISocialItem[] items = UnityEngine.Object.FindObjectsOfType<MapUISocialItem>().Where(i => i.gameObject.activeInHierarchy).ToArray();
         Assert.Equal(new[] { "Anna", "Ben" }, items.Select(i => i.fullName.text).OrderBy(n => n));
@@ -293,6 +297,37 @@ public class ServerTests : IDisposable
         GameHost.Click("Alert/Close");
         Assert.Equal("OpenURL: market://details?id=" + Application.identifier, opened);
         Assert.Equal(5, user.SyncNum);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // Job: choosing the server's copy in the sync choice lays it over the player, tracks the choice, and is kept: the
+    // next save follows the copy and asks nothing.
+    [Fact]
+    public void TheServersCopyChosenInTheSyncChoiceReplacesThePlayersData()
+    {
+        EditWorld(w => { w["events"] = new JsonArray(); w["user"] = JsonNode.Parse("{\"syncNum\": 4, \"cash\": 900}"); });
+        GameHost.Launch();
+        List<string> logs = new List<string>();
+        Application.logMessageReceived += (text, stack, type) => logs.Add(text);
+        GameHost.Click("MailBox");
+        GameHost.Click("MailBoxUI/Claim");
+        GameHost.Click("MailBoxUI/Close");
+        GameHost.Click("UserSyncChooseBox/Server");
+        GameHost.Gone<UserSyncChooseBox>();
+        EngineLoop.RunSeconds(1);
+
+        Assert.StartsWith("[GameServer] track syncChoose 1: 1, ", logs.Single(l => l.Contains("track syncChoose")));
+        Assert.Equal(900, GameManager.Instance.User.Cash);
+        Assert.Equal(5, GameManager.Instance.User.SyncNum);
+        EngineLoop.Quit();
+        GameHost.Relaunch();
+        Assert.Equal(900, GameManager.Instance.User.Cash);
+        GameHost.Click("MailBox");
+        GameHost.Click("MailBoxUI/Claim");
+        GameHost.Click("MailBoxUI/Close");
+        EngineLoop.RunSeconds(1);
+        GameHost.Gone<UserSyncChooseBox>();
+        Assert.Equal(6, GameManager.Instance.User.SyncNum);
         Assert.Empty(EngineLoop.Exceptions);
     }
 }
