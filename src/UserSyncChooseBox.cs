@@ -13,9 +13,7 @@ public class UserSyncChooseBox : PopupPanel
     public void OnLocal()
     {
         UserModel user = Singleton<GameManager>.Instance.User;
-        MTJSONObject serverJson = _popupPanelAnimInfo.data as MTJSONObject;
-        Tracker.Instance.TrackSyncChoose(false, user.SerializeToJson(UserDataSerializeType.ServerFull).ToString(),
-            serverJson == null ? string.Empty : serverJson.ToString());
+        MTJSONObject serverJson = TrackChoice(false);
         if (serverJson != null)
             user.SyncNum = serverJson.GetInt("syncNum", user.SyncNum);
         Singleton<GameManager>.Instance.MarkUserDataSyncIsDirty();
@@ -27,12 +25,18 @@ public class UserSyncChooseBox : PopupPanel
     /// </summary>
     public void OnServer()
     {
-        UserModel user = Singleton<GameManager>.Instance.User;
-        MTJSONObject serverJson = _popupPanelAnimInfo.data as MTJSONObject;
-        Tracker.Instance.TrackSyncChoose(true, user.SerializeToJson(UserDataSerializeType.ServerFull).ToString(),
-            serverJson == null ? string.Empty : serverJson.ToString());
+        MTJSONObject serverJson = TrackChoice(true);
         if (serverJson != null)
-            user.DeserializeFromJson(serverJson, UserDataDeserializeType.ServerOverride);
+            Singleton<GameManager>.Instance.User.DeserializeFromJson(serverJson, UserDataDeserializeType.ServerOverride);
         PopupPanelManager.Current.HideBox(this);
+    }
+
+    // Tracks the copy chosen, with both copies; returns the server's.
+    private MTJSONObject TrackChoice(bool chooseServer)
+    {
+        MTJSONObject serverJson = _popupPanelAnimInfo.data as MTJSONObject;
+        Tracker.Instance.TrackSyncChoose(chooseServer, Singleton<GameManager>.Instance.User.SerializeToJson(UserDataSerializeType.ServerFull).ToString(),
+            serverJson == null ? string.Empty : serverJson.ToString());
+        return serverJson;
     }
 }
