@@ -64,11 +64,8 @@ public abstract class AdsButtonColdDown : AdsButton
                 }
                 else
                 {
-                    // CheckVisible is called only to refresh hideReason for the show event. Its
-                    // result is not used, and the state returns to Normal.
-                    CheckVisible();
-                    Tracker.Instance.TrackVideoAds(VideoAdsTrackAction.ShowEntry, GetTrackSource(), GetAward(), hideReason);
-                    SetState(State.Normal);
+                    // Visibility is re-evaluated, and the state follows its result.
+                    CheckVisibleAndSetActive();
                 }
                 break;
         }
@@ -76,9 +73,9 @@ public abstract class AdsButtonColdDown : AdsButton
 
     void SetState(State s)
     {
-        // Repeating the current state does nothing, so re-applying Normal does not re-enable a
-        // button disabled after playback.
-        if (_state == s)
+        // Repeating the current state (other than Invisible) does nothing, so re-applying Normal
+        // does not re-enable a button disabled after playback.
+        if (_state == s && s != State.Invisible)
         {
             return;
         }
