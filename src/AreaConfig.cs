@@ -164,7 +164,7 @@ public class AreaItem
 	public bool IsFinished(UserModel user) {
 		// With no finish tasks the area counts as finished.
 		for (int i = 0; i < finishTasks.Count; i++) {
-			if (!string.IsNullOrEmpty(activeTask)) {
+			if (!string.IsNullOrEmpty(finishTasks[i])) {
 				if (user.GetTaskInfo(finishTasks[i]).Status != TaskStatus.Finish) {
 					return false;
 				}
@@ -281,6 +281,9 @@ public class AreaConfig
 				items.Sort((x, y) => {
 					if (x.order < y.order) {
 						return -1;
+					}
+					if (x.order == y.order) {
+						return 0;
 					}
 					return 1;
 				});
