@@ -214,9 +214,15 @@ public class BalloonActivityController: ActivityController {
 				PropertyViewDelayInfo<int> info = UserInfo.Current.goldPropertyView.AddDelayInfo(float.MaxValue, sa.num, true);
 				currGoldDelayInfo = info;
 			} else if (sa.type == SysteItemType.Energy) {
+				if (currEnergyDelayInfo != null) {
+					UserInfo.Current.energyPropertyView.RemoveDelayInfo(currEnergyDelayInfo);
+				}
 				PropertyViewDelayInfo<EnergyStruct> info = UserInfo.Current.energyPropertyView.AddDelayInfo(float.MaxValue, new EnergyStruct(sa.num, 0), true);
 				currEnergyDelayInfo = info;
 			} else if (sa.type == SysteItemType.UnlimitEnergy) {
+				if (currEnergyDelayInfo != null) {
+					UserInfo.Current.energyPropertyView.RemoveDelayInfo(currEnergyDelayInfo);
+				}
 				PropertyViewDelayInfo<EnergyStruct> info = UserInfo.Current.energyPropertyView.AddDelayInfo(float.MaxValue, new EnergyStruct(0, sa.num), true);
 				currEnergyDelayInfo = info;
 			}
