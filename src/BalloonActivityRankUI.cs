@@ -306,7 +306,7 @@ public class BalloonActivityRankUI : MonoBehaviour
             {
                 if (i >= minDisplayIndex && i <= maxDisplayIndex)
                 {
-                    if (!_listItemUIDic.ContainsKey(i))
+                    if (force || !_listItemUIDic.ContainsKey(i))
                     {
                         CreateItem(i);
                     }
@@ -315,6 +315,10 @@ public class BalloonActivityRankUI : MonoBehaviour
                 {
                     DestroyItem(i);
                 }
+            }
+            else
+            {
+                DestroyItem(i);
             }
         }
     }
@@ -325,6 +329,7 @@ public class BalloonActivityRankUI : MonoBehaviour
         BalloonActivityUserModel.RankListItemData itemData = _userModel.rankList[index];
         if (_listItemUIDic.ContainsKey(index))
         {
+            _listItemUIDic[index].transform.localPosition = CalculateNPCItemPos(index);
             _listItemUIDic[index].SetData(itemData);
             return;
         }
