@@ -389,7 +389,7 @@ public class BalloonActivityUserModel : ActivityUserModel
     }
 
     /// <summary>
-    /// lastBombCount must be taken before the cache is applied, because RefreshNPCs feeds bombCount
+    /// lastBombCount must be taken before the cache is applied, because it passes bombCount
     /// - lastBombCount to every NPC as the player's gain. The total never drops below zero: 3 with
     /// a cache of -5 becomes 0, which is a gain of -3.
     /// </summary>
@@ -397,7 +397,7 @@ public class BalloonActivityUserModel : ActivityUserModel
     {
         lastBombCount = bombCount;
         bombCount = Mathf.Max(bombCount + bombCache, 0);
-        RefreshNPCs(bombCache);
+        RefreshNPCs(bombCount - lastBombCount);
         bombCache = 0;
         lastGotBombTime = lastRefreshTime;
     }
@@ -489,7 +489,7 @@ public class BalloonActivityUserModel : ActivityUserModel
                 }
                 npc.SetConf(npcGroupId, npcGroup);
                 // Every NPC sees the same player gain.
-                npc.RefreshBombCount(bombCount - lastBombCount, lastRefreshTime);
+                npc.RefreshBombCount(playerBombGotInLevel, lastRefreshTime);
                 npcCount++;
             }
         }
