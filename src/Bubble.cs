@@ -276,7 +276,6 @@ public static class BubbleExtension
                     if (bubble == null && b.target == null)
                     {
                         bubble = b;
-                        break;
                     }
                 }
                 i++;
