@@ -61,7 +61,7 @@ public class ButtonHome : MonoBehaviour
                     _state = State.In;
                     caution.gameObject.SetActive(true);
                     caution.AnimationState.SetAnimation(0, CAUSION_ANIM_IN, false);
-                    _inAnimationTime = caution.AnimationState.GetCurrent(0).AnimationTime;
+                    _inAnimationTime = caution.AnimationState.GetCurrent(0).Animation.Duration;
                 }
 
                 break;

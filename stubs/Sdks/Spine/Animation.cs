@@ -12,5 +12,7 @@ namespace Spine
         }
 
         public string Name { get; private set; }
+
+        public float Duration { get { return duration; } }
     }
 }
