@@ -38,7 +38,10 @@ public class CoinSaleFeatureGiftBoxPop : PopupPanel,MTPurchaseManagerPurchaseLis
         // UpdateView assigns iapItem, which the tracking call below reads.
         UpdateView();
 
-        Tracker.Instance.Track("giftBox", new string[] { "BoxShow", sourse, iapItem.iapKey, iapItem.iapID });
+        if (iapItem != null)
+        {
+            Tracker.Instance.Track("giftBox", new string[] { "BoxShow", sourse, iapItem.iapKey, iapItem.iapID });
+        }
     }
 
     void Update()
@@ -79,11 +82,11 @@ public class CoinSaleFeatureGiftBoxPop : PopupPanel,MTPurchaseManagerPurchaseLis
         }
        
         iapItem = IAPConfig.Current.GetIAPItemByKey(payItem.iapKey);
-        Title.langKeyTail = iapItem.iapKey;
         if (iapItem == null)
         {
             return;
         }
+        Title.langKeyTail = iapItem.iapKey;
         string iapID = IAPConfig.Current.GetIAPIDByItem(iapItem);
         string price = MTPurchaseManager.Instance.PriceStringOfItem(iapID);
         Price1.text = Price2.text = price;
@@ -113,10 +116,9 @@ public class CoinSaleFeatureGiftBoxPop : PopupPanel,MTPurchaseManagerPurchaseLis
             return;
         }
 
-        Tracker.Instance.Track("giftBox", new string[] { "GiftBuy", sourse, iapItem.iapKey, iapItem.iapID });
-
         if (iapItem != null)
         {
+            Tracker.Instance.Track("giftBox", new string[] { "GiftBuy", sourse, iapItem.iapKey, iapItem.iapID });
             // This popup is passed as the listener, so the start and finish callbacks below are
             // delivered to it.
             MTPurchaseManager.Instance.PurchaseItem(iapItem.iapID, PaySourceVia.GiftBox.ToString(), this);
