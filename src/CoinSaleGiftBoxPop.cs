@@ -40,7 +40,10 @@ public class CoinSaleGiftBoxPop : PopupPanel, MTPurchaseManagerPurchaseListener
         UpdateView();
         // Every show reports a payment-wall view, and Close reports the matching close.
         ScientificRevenueManager.NotifyPaymentWallViewed(payItem.srAdKey, sourse);
-        Tracker.Instance.Track("giftBox", new string[] { "BoxShow", sourse, iapItem.iapKey, iapItem.iapID });
+        if (iapItem != null)
+        {
+            Tracker.Instance.Track("giftBox", new string[] { "BoxShow", sourse, iapItem.iapKey, iapItem.iapID });
+        }
     }
 
     void Update()
@@ -148,10 +151,9 @@ public class CoinSaleGiftBoxPop : PopupPanel, MTPurchaseManagerPurchaseListener
             return;
         }
 
-        Tracker.Instance.Track("giftBox", new string[] { "GiftBuy", sourse, iapItem.iapKey, iapItem.iapID });
-
         if (iapItem != null)
         {
+            Tracker.Instance.Track("giftBox", new string[] { "GiftBuy", sourse, iapItem.iapKey, iapItem.iapID });
             MTPurchaseManager.Instance.PurchaseItem(iapItem.iapID, PaySourceVia.GiftBox.ToString(), this);
         }
     }
