@@ -134,8 +134,8 @@ public class CutsceneSim : MonoBehaviour
             }
             GameObject MapUITaskGo = GameObject.Find("UI/Box/MapUIInfo/Content/MapUITask");
             // Find returns null for inactive objects, so this path and the skin and closeup paths
-            // below must be active when looked up.
-            if (MapUITaskGo.activeSelf)
+            // below are checked for null before use.
+            if (MapUITaskGo != null && MapUITaskGo.activeSelf)
             {
                 Transform tsfCommingSoon = MapUITaskGo.transform.Find("Content/CommingSoon");
                 GameObject CommingSoonGo = tsfCommingSoon.gameObject;
@@ -199,7 +199,7 @@ public class CutsceneSim : MonoBehaviour
             }
 
             GameObject skinPanel = GameObject.Find("UI/HUD/SkinCustomizePanel/Content");
-            if (skinPanel.activeSelf)
+            if (skinPanel != null && skinPanel.activeSelf)
             {
                 SkinCustomizePanel scp = skinPanel.GetComponentInParent<SkinCustomizePanel>();
                 SkinChoiceItem[] choiceItems = scp.GetComponentsInChildren<SkinChoiceItem>();
@@ -224,7 +224,7 @@ public class CutsceneSim : MonoBehaviour
             }
 
             GameObject closeupGo = GameObject.Find("UI/HUD/Closeup/Content");
-            if (closeupGo.activeSelf)
+            if (closeupGo != null && closeupGo.activeSelf)
             {
                 Closeup scp = closeupGo.GetComponentInParent<Closeup>();
                 yield return new WaitForSeconds(1f);
