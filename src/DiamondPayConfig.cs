@@ -227,7 +227,7 @@ public class DiamondPayItem
         json.Set("srAdKey", srAdKey);
 
         MTJSONObject itemsJson = MTJSONObject.CreateList();
-        for (int j = 0; j < awardItems.Count; ++j)
+        for (int j = 0; awardItems != null && j < awardItems.Count; ++j)
         {
             itemsJson.Add(awardItems[j].SerializeToJson());
         }
@@ -341,13 +341,16 @@ public class DiamondPayConfig
                     }
                 }
 
-                // Ascending by order. The comparer never returns 0, so rows with equal order land
-                // in no fixed order.
+                // Ascending by order; rows with equal order land in no fixed order.
                 diamondPayItems.Sort(delegate(DiamondPayItem x, DiamondPayItem y)
                     {
                         if (x.order < y.order)
                         {
                             return -1;
+                        }
+                        else if (x.order == y.order)
+                        {
+                            return 0;
                         }
                         else
                         {
@@ -434,7 +437,7 @@ public class DiamondPayConfig
 
     /// <summary>
     /// Searches regular, grade-0, graded, then feature items, and the first match wins. It assumes
-    /// a grade-0 item was loaded and every graded slot is filled.
+    /// a grade-0 item was loaded; empty graded slots are skipped.
     /// </summary>
     public DiamondPayItem GetPayItem(string iapKey)
     {
@@ -455,7 +458,7 @@ public class DiamondPayConfig
         {
             for (int i = 0; i < items.Length; ++i)
             {
-                if (items[i].iapKey == iapKey)
+                if (items[i] != null && items[i].iapKey == iapKey)
                 {
                     return items[i];
                 }
