@@ -278,7 +278,8 @@ public class DiamondShopBox : PopupPanel
                 {
                     item = itemGold;
                 }
-                item.UpdateDiamondPayItem(this, CurrentGiftItems[i], _info.paySourceVia);
+                if(item != null)
+                    item.UpdateDiamondPayItem(this, giftItems[i], _info.paySourceVia);
             }
         }
 
@@ -681,7 +682,7 @@ public class DiamondShopBox : PopupPanel
         {
             return;
         }
-        if(giftItem.iapKey == CurrentGift.iapKey)
+        if(CurrentGift != null && giftItem.iapKey == CurrentGift.iapKey)
         {
             CurrentGift = null;
         }
