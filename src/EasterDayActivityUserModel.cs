@@ -69,7 +69,7 @@ public class EasterDayActivityUserModel : ActivityUserModel {
 			lastEggsCount = data.GetInt ("lastEggsCount", 0);
 			lastPutEggsTime = data.GetLong ("lastPutEggTime", 0);
 			// After loading, the array length follows the number of stored segments.
-			eggsSkin = data.GetString ("eggsSkin", string.Empty).Split ('|');
+			eggsSkin = data.GetString ("eggsSkin", string.Join ("|", new string[5])).Split ('|');
 		} else {
 			Reset ();
 		}
