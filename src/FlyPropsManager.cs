@@ -73,13 +73,13 @@ public class FlyPropsManager : MonoBehaviour
     System.Collections.IEnumerator FlyDiamond(FlyProp prop, System.Action flyItemGenerateOver, System.Action flyOver)
     {
         // Four coins per decimal digit, rounded up. For example, num 50 gives ceil(1.699) = 2, so
-        // 8 coins of 6 each. The last coin is 6 + 50 % 6 = 8, for a total of 7 × 6 + 8 = 50. Num 1
+        // 8 coins of 6 each. The last coin is 6 + 50 % 8 = 8, for a total of 7 × 6 + 8 = 50. Num 1
         // gives log 0, so 1 coin.
         int goldNum = Mathf.CeilToInt(Mathf.Log10((float)prop.item.num)) * 4;
         if (goldNum <= 0) goldNum = 1;
         int coinValue = prop.item.num / goldNum;
         int lastCoinValue = coinValue;
-        if (coinValue != 0) lastCoinValue += prop.item.num % coinValue;
+        if (goldNum != 0) lastCoinValue += prop.item.num % goldNum;
 
         if (goldNum == 0)
         {
