@@ -52,6 +52,8 @@ public class FollowingMissileCmd:BaseCommand
         if (elementView == null)
         {
             UnityEngine.Debug.LogErrorFormat("target{0} was destroyed at {1}", elementView, Time.frameCount);
+            Done();
+            return;
         }
         base.Update(deltaTime);
         
