@@ -1,4 +1,4 @@
 public enum GameEventType{
 None=0,
-FestivalA=0,
+FestivalA,
 }
