@@ -43,7 +43,7 @@ public class GameObjectPoolManager : MonoBehaviour, ISerializationCallbackReceiv
     void Awake()
     {
         // A second manager destroys itself, so one instance survives scene loads.
-        if (_instance != null)
+        if (_instance != null && _instance != this)
         {
             Destroy(gameObject);
             return;
@@ -365,7 +365,7 @@ public class GameObjectPoolManager : MonoBehaviour, ISerializationCallbackReceiv
             foreach (PooledObj ppp in childPools)
             {
                 if (ppp.gameObject != obj)
-                    Release(ppp.gameObject, delay, true);
+                    Release(ppp.gameObject, delay, false);
             }
             Release(obj, delay, false);
         }
@@ -513,8 +513,8 @@ public class GameObjectPoolManager : MonoBehaviour, ISerializationCallbackReceiv
     }
 
     /// <summary>
-    /// Unity restores only configArray; entries are matched to places by position, so it needs one
-    /// entry per PoolPlace except None, in Enum.GetValues order, or indexing throws.
+    /// Unity restores only configArray; entries are matched to places by position, one entry per
+    /// PoolPlace except None, in Enum.GetValues order; a missing entry gives an empty array.
     /// </summary>
     public void OnAfterDeserialize()
     {
@@ -524,7 +524,7 @@ public class GameObjectPoolManager : MonoBehaviour, ISerializationCallbackReceiv
         {
             if (scene == PoolPlace.None)
                 continue;
-            poolConfig.Add(scene, configArray[i].array);
+            poolConfig.Add(scene, configArray != null && i < configArray.Length && configArray[i] != null ? configArray[i].array : new PoolObjConfig[0]);
             i++;
         }
     }
