@@ -83,6 +83,11 @@ public class ItemGeneratorConfig
       QuabeRex.Utils.MTJSONObject ret = QuabeRex.Utils.MTJSONObject.CreateDict();
       ret.Add("generatorID", generatorID);
 
+      if (GeneRedCarpetRolls)
+      {
+         ret.Add("geneRedCarpetRolls", GeneRedCarpetRolls);
+      }
+
       if (defaultConfig != null)
       {
          ret.Add("geneConditionDefault", defaultConfig.GetJsonData());
