@@ -61,8 +61,8 @@ public class ItemGeneratorManagerConfig
 	public MTJSONObject GetJsonData()
   {
     var jsonObject = MTJSONObject.CreateDict();
-    // UseNewMethod and weightedItems are always written. Generators are written only when present,
-    // and multiDrop only when set.
+    // UseNewMethod, weightedItems and the two red carpet settings are always written. Generators
+    // are written only when present, and multiDrop only when set.
     jsonObject.Add("UseNewMethod", useNewMethod);
 
     if (itemGenerators.Count > 0)
@@ -81,6 +81,9 @@ public class ItemGeneratorManagerConfig
     {
       jsonObject.Add("multiDrop", multiDrop.GetJsonData());
     }
+
+    jsonObject.Add("minRedCarpetOnBoard", MinRedCarpetOnBoard);
+    jsonObject.Add("continuesRedCarpetRollsStop", ContinuesRedCarpetRollsStop);
 
     return jsonObject;
   }
