@@ -133,6 +133,7 @@ public abstract class ItemView : MonoBehaviour
 		if (this.anim != null)
 		{
 			this._anim.state.Complete -= OnAnimCompleteDelegate;
+			this._anim = null;
 		}
 	}
 
@@ -169,7 +170,7 @@ public abstract class ItemView : MonoBehaviour
 			// item is masked.
 			_anim.Skeleton.SetSkin(skinName);
 
-			if (this.isGridMasked)
+			if (this.isGridMasked && LevelController.Current != null && LevelController.Current.gridMask != null)
 			{
 				LevelController.Current.gridMask.MaskGameObject(_anim.gameObject);
 			}
@@ -221,7 +222,8 @@ public abstract class ItemView : MonoBehaviour
 		Grid currGridView = LevelController.Current.currGridView;
 		if (currGridView != null)
 			UpdateHolder(currGridView);
-		this.anim.AnimationState.Data.DefaultMix = 0.0f;
+		if (this.anim != null)
+			this.anim.AnimationState.Data.DefaultMix = 0.0f;
 
 		if (this.transform.childCount > 0)
 		{
