@@ -206,6 +206,18 @@ public class LevelConfig
 		{
 			iljo.Add((int)items[i]);
 		}
+		List<object> pljo = new List<object>();
+		dict.Add("props", pljo);
+		for (int i = 0; i < _propInLvList.Count; i++)
+		{
+			pljo.Add(_propInLvList[i].ToString());
+		}
+		List<object> spljo = new List<object>();
+		dict.Add("startProps", spljo);
+		for (int i = 0; i < startPropList.Count; i++)
+		{
+			spljo.Add(startPropList[i].ToString());
+		}
 		// Both flags are written only when they differ from their defaults (false and true).
 		// Reading the file back restores the same values.
 		if (isShowDirection)
