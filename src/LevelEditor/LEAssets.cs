@@ -187,7 +187,9 @@ namespace LevelEditor
                 {
                     // The clone is a new Sprite that shares the source texture. The original
                     // cached sprite is left untouched.
-                    i_result = Sprite.Create(i_result.texture, i_result.textureRect, i_result.pivot);
+                    Rect i_rect = i_result.textureRect;
+                    Vector2 i_pivot = new Vector2((i_result.pivot.x - i_result.textureRectOffset.x) / i_rect.width, (i_result.pivot.y - i_result.textureRectOffset.y) / i_rect.height);
+                    i_result = Sprite.Create(i_result.texture, i_rect, i_pivot);
                 }
             }
             else
