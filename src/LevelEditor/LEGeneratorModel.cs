@@ -127,6 +127,7 @@ namespace LevelEditor
 			}
 			data.Set ("generatorID", _id);
 			if (elemWeightsEnabled) {
+				data.Remove ("weightedItems");
 				data.Set ("generatorWeights", _elemWeights.Clone ());
 			} else {
 				data.Remove ("weightedItems");
