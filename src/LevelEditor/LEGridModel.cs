@@ -465,18 +465,26 @@ namespace LevelEditor
 				// cell inside the range changes nothing.
 				if (row < _rowMin)
 				{
+					for (int r = row + 1; r < _rowMin; ++r)
+						_emptyRows.Add(r);
 					rowMin = row;
 				}
 				else if (row > _rowMax)
 				{
+					for (int r = _rowMax + 1; r < row; ++r)
+						_emptyRows.Add(r);
 					rowMax = row;
 				}
 				if (col < _colMin)
 				{
+					for (int c = col + 1; c < _colMin; ++c)
+						_emptyCols.Add(c);
 					colMin = col;
 				}
 				else if (col > _colMax)
 				{
+					for (int c = _colMax + 1; c < col; ++c)
+						_emptyCols.Add(c);
 					colMax = col;
 				}
 			}
