@@ -52,7 +52,7 @@ public class MapAutoDoorForSpine : MonoBehaviour {
         {
             _charactors.Remove(col);
         }
-        if (_lastCharactorsCount != count)
+        if ((_lastCharactorsCount == 0) != (count == 0))
         {
             _lastCharactorsCount = count;
             if (doors != null && doors.Length > 0)
