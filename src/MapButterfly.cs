@@ -289,7 +289,7 @@ public class MapButterfly : MapSortingOrderItem
 	void RandomAction()
 	{
 		int result = Random.Range(0,50);
-		if(result < 25 && _isInAir)
+		if(result < 25 && !_isInAir)
 		{
 			Fly();
 		}
