@@ -168,6 +168,9 @@ public class MapButtonEntry : MonoBehaviour {
             if (!fromAutoShow) {
                 notRemoveFromList = true;
             }
+            if(state == State.SlideOut && !notRemoveFromList) {
+                SetState(State.Hide);
+            }
             _container.OnItemShow(this);
         }
     }
@@ -176,6 +179,9 @@ public class MapButtonEntry : MonoBehaviour {
         if(state == State.None||state==State.SlideOut||state==State.Hide) {
             if(!CreateContentIfContentNull()) {
                 return;
+            }
+            if(state == State.SlideOut && !notRemoveFromList) {
+                SetState(State.Hide);
             }
             // Puts the entry at the top of the list before it slides in. This only reorders while
             // the container is hidden.
