@@ -230,9 +230,9 @@ public class MapButtonEntryContainer : MonoBehaviour {
     }
 
     public void ShowAll() {
-        foreach(MapButtonEntry item in items) {
-            // Show(true) does not pin entries. Hide(true) below keeps every entry in the list, so
-            // neither call removes items while this loop runs.
+        foreach(MapButtonEntry item in new List<MapButtonEntry>(items)) {
+            // Show(true) does not pin entries. An entry still sliding out may be removed from the
+            // list during Show(true), so this loop runs over a copy.
             item.Show(true);
         }
     }
