@@ -185,9 +185,9 @@ public class MapCamera : MonoBehaviour
     /// </summary>
     public float CurrOrthographicSizePercent()
     {
-        // Divides by the max size, not by the range. At default 5.5 this gives 2 / 8.5 ≈ 0.24, and
-        // at max 8.5 about 0.59.
-        return Mathf.Clamp((camera.orthographicSize - cameraMinOrthographicSize) / cameraMaxOrthographicSize, 0, 1);
+        // Divides by the min-to-max range. At default 5.5 this gives 2 / 5 = 0.4, and at max 8.5
+        // it gives 1.
+        return Mathf.Clamp((camera.orthographicSize - cameraMinOrthographicSize) / (cameraMaxOrthographicSize - cameraMinOrthographicSize), 0, 1);
     }
 
     public bool Operable
@@ -266,11 +266,11 @@ public class MapCamera : MonoBehaviour
         // 2.04.
         _sceneDiagonalRate = Mathf.Sqrt(_sceneRate * _sceneRate + 1f);
 
-        // Setup runs only when a camera is assigned. The reference is then replaced by the first
-        // Camera found on this object or its children.
+        // The reference is set to the first Camera found on this object or its children. Setup
+        // runs only when one is found.
+        camera = gameObject.GetComponentInChildren<Camera>();
         if (camera != null)
         {
-            camera = gameObject.GetComponentInChildren<Camera>();
             camera.farClipPlane = cameraFar;
             SetOrthographicSizeToDefault();
         }
