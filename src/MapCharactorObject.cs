@@ -498,16 +498,17 @@ public class MapCharactorObject : MapObject
     /// <summary>
     /// Picks the next idle point, skipping the last point and points that cannot act. Once a usable
     /// boss point is seen, only boss points stay candidates. Points nearer than 20 are picked at
-    /// random; otherwise the nearest farther one is used. With no candidate nothing is triggered.
+    /// random; otherwise the nearest farther one is used. With no candidate the last point is
+    /// triggered again if it can act.
     /// </summary>
     public void ChangeMapPoint()
     {
         _targetIdelPoints.Clear();
-        MapPoint mapPoint = _lastMapPoint;
+        MapPoint mapPoint = _lastMapPoint != null && _lastMapPoint.CanAction(true) ? _lastMapPoint : null;
         float distance = float.MaxValue;
 
-        bool inBoss = mapPoint == null ? false
-            : mapPoint.IsBoss();
+        bool inBoss = _lastMapPoint == null ? false
+            : _lastMapPoint.IsBoss();
         foreach (MapPoint point in IdelPoints)
         {
             if (_lastMapPoint == point
@@ -656,7 +657,8 @@ public class MapCharactorObject : MapObject
             }
             else if (asInfo.IsName(StandUpAction))
             {
-                changeMapPoint = true;
+                // A pending move waits for StandUp to end in Stand, where walking starts.
+                changeMapPoint = _moveTarget == null;
             }
             else if (CharactorMoveAnimConfig.Current.IsMoveReturnAnim(id, asInfo, out _currMoveAnim))
             {
@@ -738,12 +740,11 @@ public class MapCharactorObject : MapObject
 
             if (changeMapPoint)
             {
-                // The target is handed to the agent and cleared, so Step does no arrival handling
-                // or finish callback for it.
+                // checkAnim false forces the walk or run animation so the move branch takes over
+                // the pending target.
                 if (this._moveTarget != null)
                 {
-                    this.NavMeshAgent.SetDestination(this._moveTarget.Position);
-                    this._moveTarget = null;
+                    SetSpeed(NavMeshAgent.speed, false);
                 }
             }
         }

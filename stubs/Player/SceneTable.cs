@@ -215,6 +215,7 @@ public static class SceneTable
             Animator animator = prefab.GetComponent<Animator>();
             animator.HostAddExit("Talk", MapCharactorObject.StandAction, 4f);
             animator.HostAddExit("SitTalk", MapCharactorObject.SitAction, 4f);
+            animator.HostAddExit(MapCharactorObject.StandUpAction, MapCharactorObject.StandAction, 1f);
         }
         foreach (MapEggManager eggs in prefab.GetComponents<MapEggManager>())
         {
