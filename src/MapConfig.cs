@@ -29,7 +29,7 @@ public class MapConfig
             mainZones.Add(zone);
             maxZone = Math.Max(maxZone, zone.id);
             endLevelId = Math.Max(endLevelId, zone.endLevel);
-            startLevelId = Math.Min(startLevelId, zone.startLevel);
+            startLevelId = i == 0 ? zone.startLevel : Math.Min(startLevelId, zone.startLevel);
         }
     }
 }
