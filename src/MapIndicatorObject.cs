@@ -201,6 +201,7 @@ public class MapIndicatorObject : MonoBehaviour {
 				if (active) {
 					SkinItem item = SkinConfig.Current.GetItem(id, MapManager.Current.User.GetSkinStatus(id).CurrSkin);
 					bool hasCatch = false;
+					if (item != null)
 					foreach (var skin in item.objs)
 					{
 						MapEnviromentObject obj = MapManager.Current.GetMapEnviromentObject(skin);
