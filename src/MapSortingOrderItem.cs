@@ -46,6 +46,7 @@ public class MapSortingOrderItem : MonoBehaviour
         }
         else
         {
+            _currentOrderTag = null;
             _currentOrder = 0;
         }
         return _currentOrder + orderOffset;
