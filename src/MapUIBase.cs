@@ -16,6 +16,7 @@ public class MapUIBase : MonoBehaviour {
     public virtual void Show() {
         // Stops a pending hide so HideFinish does not deactivate a panel being shown again.
         MTActionManager.StopAction(_hideAction);
+        _hideAction = null;
     }
 
     /// <summary>
