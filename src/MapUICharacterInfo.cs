@@ -54,7 +54,7 @@ public class MapUICharacterInfo : MapUIBase {
             }
             else
             {
-                return (x.screenIndex < y.screenIndex ? -1 : 1);
+                return (x.screenIndex < y.screenIndex ? -1 : (x.screenIndex > y.screenIndex ? 1 : 0));
             }
         });
 
