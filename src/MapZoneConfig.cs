@@ -97,7 +97,7 @@ public class ObstacleConfig
         MTJSONObject jo = MTJSONObject.CreateDict();
         jo.Add("type", (int)this.type);
         jo.Add("hp", this.hp);
-        jo.Add("color", this.color);
+        jo.Add("color", (int)this.color);
         return jo;
     }
 }
