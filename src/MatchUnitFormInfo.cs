@@ -51,7 +51,7 @@ public class MatchUnitFormInfo
             // Index 1 is the adjacent cell along mainDir, and index 2 is one step further from it.
             for (int index = 1; index < 3; ++index)
             {
-                if(index != 1)
+                if(index != 1 && temp != null)
                 {
                     temp = grid.GetCellByDirection(temp.row, temp.col, mainDir.dirToV2());
                 }
