@@ -65,6 +65,7 @@ public static class MiscUtils
     Vector3 scale = Vector3.one;
     for (int i = 0; i < items.Count; i++)
     {
+      scale = Vector3.one;
       if (items[i].type == SysteItemType.Skin)
       {
         scale = new Vector3(2, 2, 1);
