@@ -128,6 +128,7 @@ public class Obstacle : ItemView
 				obj.transform.position = transform.position;
 				var ec = EffectController.Current;
 				obj.transform.localScale = new Vector3(0.9f, 0.9f, 1f);
+				ec.ItemFlyToTarget(obj, index, ec.uiEffectsHolder);
 				return true;
 			}
 		}
