@@ -82,7 +82,7 @@ public class ProgressBar : MonoBehaviour
     {
         // If the bar is already at or past the target, the callback runs now and the bar does not
         // move back. A tween only ever raises the value.
-        this.progressRate = per;
+        this.progressRate = Mathf.Min(per, this.maxValue);
         if (this.CurrValue >= this.progressRate)
         {
             if (onTweenCompleted != null)
@@ -101,7 +101,7 @@ public class ProgressBar : MonoBehaviour
     /// </summary>
     public void SetValueImmedia(float per)
     {
-        this.progressRate = per;
+        this.progressRate = Mathf.Min(per, this.maxValue);
         this.CurrValue = per;
     }
 
