@@ -37,6 +37,7 @@ public class Prop : MonoBehaviour
             if (itemRender.sprite == null || itemRender.sprite.name != type.ToString()) {
                 itemRender.sprite = AssetUtility.CreateStartPropImage(type);
             }
+            propType = type;
         }
     }
 
