@@ -143,16 +143,27 @@ namespace QuabeRex.Net
 		
 		void OnHttpRequest (IAsyncResult result)
 		{
-			if (_httpListener == null) {
+			HttpListener listener = _httpListener;
+			if (listener == null) {
 				return;
 			}
 			
-			HttpListenerContext context = _httpListener.EndGetContext(result);
+			HttpListenerContext context;
+			try {
+				context = listener.EndGetContext(result);
+			} catch (Exception) {
+				try {
+					listener.BeginGetContext(OnHttpRequest, result.AsyncState);
+				} catch (Exception) {
+				}
+				return;
+			}
 			HttpListenerRequest request = context.Request;
 			HttpListenerResponse response = context.Response;
 			Stream request_stream = request.InputStream;
 			Stream response_stream = response.OutputStream;
 			
+			try {
 			string request_file = request.Url.AbsolutePath;
 			request_file = System.Uri.UnescapeDataString(request_file);
 			request_file = Path.Combine(_docRoot, request_file.Substring(1));
@@ -172,7 +183,7 @@ namespace QuabeRex.Net
 			}
 			
 			if (insideDocRoot && Directory.Exists(request_file)) {
-				if (request.HttpMethod == "POST" && request.ContentType.StartsWith("multipart/form-data; boundary=", StringComparison.Ordinal)) {
+				if (request.HttpMethod == "POST" && request.ContentType != null && request.ContentType.StartsWith("multipart/form-data; boundary=", StringComparison.Ordinal)) {
 					string boundary = request.ContentType.Substring("multipart/form-data; boundary=".Length);
 					HandleMultipartFormData(request_stream, boundary, request.ContentEncoding, request_file);
 				}
@@ -202,8 +213,14 @@ namespace QuabeRex.Net
 				writer.Write(message);
 				writer.Close();
 			}
+			} catch (Exception) {
+				response.Abort();
+			}
 			
-			_httpListener.BeginGetContext(OnHttpRequest, result.AsyncState);
+			try {
+				listener.BeginGetContext(OnHttpRequest, result.AsyncState);
+			} catch (Exception) {
+			}
 		}
 
 		bool IsInsideDocRoot (string path)
@@ -369,6 +386,12 @@ namespace QuabeRex.Net
 								// Even the buffer is not enough, we can't shift the buffered data.
 								else {
 									// Buffer overflow...
+									if (trimCarriageReturned > 1) {
+										file.WriteByte((byte)'\r');
+									}
+									if (trimCarriageReturned > 0) {
+										file.WriteByte((byte)'\n');
+									}
 									file.Write(data, 0, data.Length);
 									buffer_index = buffered = trimCarriageReturned = 0;
 									bufferIsPartialBoundary = true;
@@ -467,16 +490,16 @@ namespace QuabeRex.Net
 				}
 				relativeUrl += paths[i] + "/";
 				sb.Append("<a href=\"");
-				sb.Append(relativeUrl);
+				sb.Append(WebUtility.HtmlEncode(relativeUrl));
 				sb.Append("\">");
-				sb.Append(paths[i]);
+				sb.Append(WebUtility.HtmlEncode(paths[i]));
 				sb.Append("/</a>");
 			}
 			sb.Append("</h2>\n");
 			sb.Append("<br />\n");
 			
 			sb.Append("<form id=\"upload-form\" action=\"");
-			sb.Append(relativeUrl);
+			sb.Append(WebUtility.HtmlEncode(relativeUrl));
 			sb.Append("\" method=\"post\" enctype=\"multipart/form-data\" >\n");
 			sb.Append("<input type=\"file\" id=\"file\" name=\"file\" />\n");
 			sb.Append("<input type=\"submit\" value=\"");
@@ -504,9 +527,9 @@ namespace QuabeRex.Net
 					sb.Append("<li>");
 				}
 				sb.Append("<a href=\"");
-				sb.Append(name);
+				sb.Append(WebUtility.HtmlEncode(name));
 				sb.Append("/\">");
-				sb.Append(name);
+				sb.Append(WebUtility.HtmlEncode(name));
 				sb.Append("/</a>");
 				sb.Append("<span>");
 				sb.Append(Directory.GetLastWriteTime(directories[i]).ToString("yyyy-MM-dd HH:mm:ss"));
@@ -523,9 +546,9 @@ namespace QuabeRex.Net
 					sb.Append("<li>");
 				}
 				sb.Append("<a href=\"");
-				sb.Append(info.Name);
+				sb.Append(WebUtility.HtmlEncode(info.Name));
 				sb.Append("\">");
-				sb.Append(info.Name);
+				sb.Append(WebUtility.HtmlEncode(info.Name));
 				sb.Append("</a>");
 				sb.Append("<span>");
 				sb.Append(GetBytesReadable(info.Length));
