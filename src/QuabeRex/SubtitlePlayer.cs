@@ -14,6 +14,7 @@ namespace QuabeRex
 		#pragma warning restore
 
 		private float _startTime;
+		private float _pauseTime;
 		private Subtitle[] _subs;
 		private int _cur;
 
@@ -39,6 +40,10 @@ namespace QuabeRex
 
 		public void Pause()
 		{
+			if (_state != State.Paused)
+			{
+				_pauseTime = Time.time;
+			}
 			_state = State.Paused;
 		}
 
@@ -46,6 +51,7 @@ namespace QuabeRex
 		{
 			if ( _state == State.Paused )
 			{
+				_startTime += Time.time - _pauseTime;
 				_state = State.Playing;
 			}
 		}
