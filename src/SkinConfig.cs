@@ -187,10 +187,26 @@ public class SkinGroupItem
             {
                 foreach (var val in mutex[index[i]])
                 {
-                    selectMutex.Remove(val);
+                    if (!IsMutexOfSelected(val, selectIndex, mutex))
+                    {
+                        selectMutex.Remove(val);
+                    }
                 }
             }
         }
+    }
+
+    private bool IsMutexOfSelected(int val, HashSet<int> selectIndex, Dictionary<int, HashSet<int>> mutex)
+    {
+        foreach (var sel in selectIndex)
+        {
+            HashSet<int> partners;
+            if (mutex.TryGetValue(sel, out partners) && partners.Contains(val))
+            {
+                return true;
+            }
+        }
+        return false;
     }
 
     private int GetValidIndex(HashSet<int> selectMutex, int startIndex, List<int> index)
