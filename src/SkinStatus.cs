@@ -233,6 +233,7 @@ public class SkinStatus
     public bool IsInitFree()
     {
         SkinGroupStatus groupStatus = _user.GetSkinGroupStatus(SkinConfig.Current.GetGroupIdBySkinId(Id));
+        if (groupStatus == null) { return true; }
         foreach (var skinIndex in groupStatus.UnlockSkins)
         {
             if (this.IsOwnSkin(skinIndex))
