@@ -243,7 +243,7 @@ public class SprawlCottonCmd : BaseCommand
             return tempId;
         }
 
-        for (int i = 0; i < tempIdCheckArrays.Length; i++)
+        for (int i = 0; i < tempIdCheckArrays.GetLength(0); i++)
         {
             tempId = 1 << i;
             if ((oldId & newId & tempId) != 0)
