@@ -33,6 +33,7 @@ public class TargetCollectEffect {
 		if (_view != value) {
 			ResetView();
 			_view = value;
+			_anim = null;
 			_lastAnimTime = 0;
 			// The scale captured here is the rest scale every punch returns to.
 			_scale = _view.transform.localScale;
