@@ -193,7 +193,7 @@ public class ToyTrainModel
 
         for (var node = trainTracks.First; node != null; node = node.Next) {
             if (node.Value == null) break;
-            if (node.Value.element.type != ElementType.TrainCarriage) { break; }
+            if (node.Value.element == null || node.Value.element.type != ElementType.TrainCarriage) { break; }
             trainCarriagesCells.AddFirst(node.Value);
             trainCarriages.AddFirst(node.Value.element);
         }
