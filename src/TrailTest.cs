@@ -89,8 +89,8 @@ public class TrailTest : MonoBehaviour
         Vector3 v = Vector3.Lerp(startPos,endPos,dist);
         dist = Vector3.Distance(startPos, v);
 
-        float pointX = Mathf.Sin(angle) * dist;
-        float pointY = Mathf.Cos(angle) * dist;
+        float pointX = Mathf.Cos(angle * Mathf.Deg2Rad) * dist;
+        float pointY = Mathf.Sin(angle * Mathf.Deg2Rad) * dist;
         Vector3 pos = new Vector3(pointX + startPos.x,pointY + startPos.y, 0);
         // controllerPoint only shows where the control point landed.
         controllerPoint.localPosition = pos;
