@@ -19,6 +19,7 @@ public class TrainRollingCmd : BaseCommand
         if (!_toyTrainModel.IsActive())
         {
             this.Done();
+            return;
         }
             
 
