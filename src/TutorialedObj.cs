@@ -26,6 +26,7 @@ public class TutorialedObj : MonoBehaviour
     {
         if (couldChangeSortingLayer)
         {
+            couldChangeSortingLayer = false;
             ChangeTargetSortingLayer();
         }
     }
@@ -52,7 +53,10 @@ public class TutorialedObj : MonoBehaviour
 
     public virtual void End()
     {
-        BackTargetSortingLayer();
+        if (!couldChangeSortingLayer)
+        {
+            BackTargetSortingLayer();
+        }
         couldChangeSortingLayer = false;
 
         if (onEnd != null)
