@@ -35,8 +35,8 @@ public class UIBackgroundAdjustor : MonoBehaviour
         float bgHeight = spriteBg.bounds.size.y;
         // Bounds are in world units, so current scale is included. For example, camera width 10,
         // sprite width 5 and local scale 1 give wScale 2.
-        float wScale = (transform.localScale.x * cameraSize.width) / bgWidth;
-        float hScale = (transform.localScale.y*cameraSize.height) / bgHeight;
+        float wScale = (transformBg.localScale.x * cameraSize.width) / bgWidth;
+        float hScale = (transformBg.localScale.y*cameraSize.height) / bgHeight;
         Vector3 sacle = Vector3.zero;
 
         // Width and Height fit one axis and keep aspect. Max covers the camera, Min fits inside
