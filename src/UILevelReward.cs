@@ -160,6 +160,7 @@ public class UILevelReward : PopupPanel
         continueWord.gameObject.SetActive(false);
 
         starIsArrived = true;
+        delayTime = 0f;
         _coinCountIsGrowing = false;
         starIsFlying = false;
         if (QuabeRex.Singleton<GameManager>.Instance.CurrLevelStatus == BonusDataManager.Instance.BonusLevelStatus)
@@ -170,6 +171,7 @@ public class UILevelReward : PopupPanel
         else
         {
             starAwardSpine = starAwardSpine1;
+            curState = UIRewardState.ScreenIn;
         }
         
         // Unsubscribe first so a reused panel does not stack Event handlers.
