@@ -6,7 +6,7 @@ using QuabeRex;
 
 /// <summary>
 /// Advances only when the caller calls Update each frame. Received bytes stay in memory until the
-/// request ends or is stopped, then they are written to disk.
+/// request ends or is stopped, then they are written to disk; a failed request writes nothing.
 /// </summary>
 public class UWRAssetDownloader : AssetDownloader {
     private UnityWebRequest _loader;
@@ -78,11 +78,14 @@ public class UWRAssetDownloader : AssetDownloader {
                 }
                 else {
                     // 下载结束，检查结果
-                    SaveCurDataDownloaded(false);
                     if (_loader.isError || (_loader.responseCode != 200 && _loader.responseCode != 206)) {
                         _error = ErrorType.Network;
                         _errorMessage = "[UAD] " + _loader.error;
                         _state = State.Error;
+                        _asset.EnsureBytesDownloaded();
+                    }
+                    else {
+                        SaveCurDataDownloaded(false);
                     }
                     _loader.Dispose();
                     _loader = null;
