@@ -134,7 +134,7 @@ namespace UnMatch
                     graph.nodes[row, col] = new Node(row, col, colorWeights, cell.element.color, cell.element.type != ElementType.Jelly, canSwap, canMatch, colorId);
                     for (int index = 0; index < 4; ++index)
                     {
-                        graph.nodes[row, col].hasBorder[index] = grid.GetBorder(row, col, directions[index]) != null;
+                        graph.nodes[row, col].hasBorder[index] = grid.GetBorder(i, j, directions[index]) != null;
                     }
                     // Each node links only to the earlier row and column, so every adjacent pair
                     // is linked exactly once.
