@@ -1929,7 +1929,7 @@ public class UserModel {
         }
         foreach (string item in _friendModels.Keys)
         {
-            if (item == uid)
+            if (item == uid && _friendModels[item].IsFbFriend)
             {
                 return true;
             }
@@ -2390,7 +2390,6 @@ public class UserModel {
 					GameServerHelper.Instance.CurrUserAcceptGift(info);
 					GetAward(new SystemAwardItem(mainType, subType, 1), TrackGotSource.FacebookAccept);
 					RemoveMessageInfo(info);
-					GameServerHelper.Instance.CurrUserAcceptGift(info);
 				} else {
 					PromptInfo.Current.ShowPrompt(LangConfig.Current.GetLangByKey("accept.failed.resend"), 1.5f);
 				}
@@ -2533,7 +2532,7 @@ public class UserModel {
 		string uniqueId = Application.systemLanguage + "-"
 				+ Application.platform + "-"
 				+ string.Format("{0:X}", Convert.ToInt32(utc)) + "-"
-				+ string.Format("{0:X}", Convert.ToInt32(Time.time * 1000000)) + "-"
+				+ string.Format("{0:X}", Convert.ToInt64(Time.time * 1000000)) + "-"
 				+ string.Format("{0:X}", random.Next(1000000000));
 		// Built once and kept in PlayerPrefs under "PlayUID"; later calls return the stored id and
 		// discard the freshly built one.
