@@ -60,22 +60,24 @@ public class testFloorAnim : MonoBehaviour
 
         blockSize = FloorBlock.size;
         int maxNum = Mathf.Max(RowNum, LineNum);
-        int minNum = Mathf.Min(RowNum, maxNum);
+        int minNum = Mathf.Min(RowNum, LineNum);
         int midNum = Mathf.Min(maxNum, LineNum);
+        bool transpose = RowNum < LineNum;
         // Builds the grid in square shells growing from the corner. For row i it adds (i,0)…(i,i),
         // then column i above it, e.g. i=2 adds (2,0),(2,1),(2,2),(1,2),(0,2). If minNum is at
-        // most i, only the first minNum cells of that row are made.
+        // most i, only the first minNum cells of that row are made. With more lines than rows,
+        // row and line are swapped when creating each block.
         for (int i = 0; i < maxNum; i++)
         {
             for (int j = 0; j < minNum; j++)
             {
-                GameObject block = CreateBlock(i, j);
+                GameObject block = CreateBlock(transpose ? j : i, transpose ? i : j);
                 floorBlocks.Add(block);
                 if (j == i)
                 {
                     for (int k = i - 1; k >= 0; k--)
                     {
-                        GameObject block2 = CreateBlock(k, i);
+                        GameObject block2 = CreateBlock(transpose ? i : k, transpose ? k : i);
                         floorBlocks.Add(block2);
                     }
                     break;

@@ -296,7 +296,7 @@ public class MetaTests
         GameHost.Click(uiButton.gameObject);
         Assert.Equal("IceLayer1_blank", ice.AnimationName);
 
-        // Key A lays the floor blocks in square shells (3 rows: 1 + 3 + 5), key B colours them red one by one.
+        // Key A lays the 3 x 2 floor blocks in square shells (1 + 3 + 2), key B colours them red one by one.
         testFloorAnim floor = Add<testFloorAnim>();
         floor.RowNum = 3;
         floor.LineNum = 2;
@@ -307,7 +307,7 @@ public class MetaTests
             EngineLoop.Run(1);
             HostInput.Key(key, false);
         }
-        Assert.Equal(9, floor.floorBlocks.Count);
+        Assert.Equal(6, floor.floorBlocks.Count);
         Assert.Equal(Color.red, floor.floorBlocks[0].GetComponent<SpriteRenderer>().color);
         Assert.NotEqual(Color.red, floor.floorBlocks[5].GetComponent<SpriteRenderer>().color);
         EngineLoop.RunSeconds(1f);
