@@ -224,6 +224,10 @@ public class EventTests
         int rank = model.selfRankListItemData.rank;
         WinTheNextLevel();
         Assert.True(model.bombCount > 0);
+        int botBombs = model.npcs.Sum(n => n.bombCount);
+        for (int i = 0; i < 5; i++)
+            model.RefreshRankList(); // the bots take the level's gain once, not again on each refresh
+        Assert.Equal(botBombs, model.npcs.Sum(n => n.bombCount));
         EngineLoop.RunSeconds(12); // the map's balloon says its lines
         GameHost.Click("Balloon/Content");
         BalloonActivityMainUI ui = GameHost.Shown<BalloonActivityMainUI>();
