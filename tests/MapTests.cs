@@ -227,6 +227,27 @@ public class MapTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
+    // Job 10: once the neighbour is met, C1 and her neighbour talk on the couch; C1 then stands up and walks on to
+    // talk at another point.
+    [Fact]
+    public void AfterTheCouchTalkC1WalksOnToAnotherPoint()
+    {
+        GameHost.Launch();
+        GameManager.Instance.User.StarInfo.AddStar(18, TrackGotSource.PassLevel);
+        for (int i = 0; i < 7; i++)
+            StartNextTask();
+        GameHost.Click("InputNameBox/OK");
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<EvaluationBox>() != null, 900));
+        GameHost.Click("EvaluationBox/Close");
+
+        MapCharactorObject c1 = MapManager.Current.Charactors["C1"];
+        Assert.True(EngineLoop.RunUntil(() => c1.IsAnim("SitTalk"), 900));
+        Assert.True(EngineLoop.RunUntil(() => c1.IsAnim(MapCharactorObject.StandUpAction), 900));
+        Assert.True(EngineLoop.RunUntil(() => c1.IsAnim("Talk"), 300));
+        Assert.NotEqual("Entrance_P2", c1.CurrMapPoint.id);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
     // Jobs 26 and 11: a star for each shipped level pays the tasks up to the wishing tree's, unlocking every
     // character and fun fact; the tree's build time is sped up with coins, and the tree then stands at its first stage.
     [Fact]
