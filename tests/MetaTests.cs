@@ -206,6 +206,12 @@ public class MetaTests
                 form.Headers.TryAddWithoutValidation("Content-Type", "multipart/form-data; boundary=----b1");
                 Assert.Equal(HttpStatusCode.OK, client.PostAsync(root, form).Result.StatusCode);
                 Assert.Equal("uploaded\nbody", File.ReadAllText(Path.Combine(Application.persistentDataPath, "up.txt")));
+                // A line longer than the 4096-byte buffer keeps the line break before it.
+                string longText = "first\n" + new string('x', 5000);
+                form = new ByteArrayContent(System.Text.Encoding.UTF8.GetBytes(body.Replace("uploaded\nbody", longText).Replace("up.txt", "long.txt")));
+                form.Headers.TryAddWithoutValidation("Content-Type", "multipart/form-data; boundary=----b1");
+                Assert.Equal(HttpStatusCode.OK, client.PostAsync(root, form).Result.StatusCode);
+                Assert.Equal(longText, File.ReadAllText(Path.Combine(Application.persistentDataPath, "long.txt")));
                 Assert.Equal(HttpStatusCode.NotFound, client.GetAsync(root + "nothing.txt").Result.StatusCode);
             }
         }
