@@ -242,6 +242,28 @@ public class MetaTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
+    // Job 38: a paused subtitle player goes on after the pause from where it stopped, its lines not run past meanwhile.
+    [Fact]
+    public void ThePausedSubtitlePlayerGoesOnWhereItStopped()
+    {
+        GameHost.Launch();
+        SubtitlePlayer player = (SubtitlePlayer)Placeholder.AddComponent(new GameObject("subs"), typeof(SubtitlePlayer));
+        EngineLoop.Run(1);
+        Text text = (Text)typeof(SubtitlePlayer).GetField("_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(player);
+
+        player.Subtitle = "1\n00:00:00,100 --> 00:00:01,000\nHello\n\n2\n00:00:01,500 --> 00:00:02,000\nWorld\n";
+        player.Play();
+        EngineLoop.RunSeconds(0.5f);
+        player.Pause();
+        EngineLoop.RunSeconds(3f);
+        player.UnPause();
+        EngineLoop.RunSeconds(0.2f);
+        Assert.Equal("Hello", text.text);
+        EngineLoop.RunSeconds(1f);
+        Assert.Equal("World", text.text);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
     // Job 39: each developer test behaviour does what it shows, from the frame loop's messages (Update, OnGUI), the
     // pointer's OnMouse* messages and clicks, keys, and presses of its OnGUI buttons.
     [Fact]
