@@ -260,15 +260,15 @@ namespace LevelEditor
             return base.CopyFrom(other);
         }
 
-        public override bool CanDeserialize(EvroRel cellData)
+        public override bool CanDeserialize(MTJSONObject cellData)
         {
             return cellData["collection"] != null;
         }
 
-        public override bool Deserialize(EvroRel cellData)
+        public override bool Deserialize(MTJSONObject cellData)
         {
             //collection
-            EvroRel tJson = cellData["collection"];
+            MTJSONObject tJson = cellData["collection"];
             if (tJson != null)
             {
                 // type, rowSpan and colSpan are read as required keys. direction and occurrence
@@ -286,14 +286,14 @@ namespace LevelEditor
             return false;
         }
 
-        public override bool Serialize(EvroRel cellData)
+        public override bool Serialize(MTJSONObject cellData)
         {
-            EvroRel tJson = cellData["collection"];
+            MTJSONObject tJson = cellData["collection"];
             // An existing dictionary is reused; a missing entry or one that is not a dictionary
             // gets a fresh one.
             if (tJson == null || tJson.isDict == false)
             {
-                tJson = EvroRel.CreateDict();
+                tJson = MTJSONObject.CreateDict();
                 cellData.Add("collection", tJson);
             }
             tJson.Set("type", (int)_type);
@@ -306,7 +306,7 @@ namespace LevelEditor
             return base.Serialize(cellData);
         }
 
-        public override void RemoveSelfFromCellData(EvroRel cellData)
+        public override void RemoveSelfFromCellData(MTJSONObject cellData)
         {
             cellData.Remove("collection");
         }

@@ -184,15 +184,15 @@ namespace LevelEditor
 			return base.CopyFrom(other);
 		}
 
-		public override bool CanDeserialize(EvroRel cellData)
+		public override bool CanDeserialize(MTJSONObject cellData)
 		{
 			return cellData["conveyor"] != null;
 		}
 
-		public override bool Deserialize(EvroRel cellData)
+		public override bool Deserialize(MTJSONObject cellData)
 		{
 			//conveyor
-			EvroRel cJson = cellData["conveyor"];
+			MTJSONObject cJson = cellData["conveyor"];
 			if(cJson!=null)
 			{
 				// A missing key reads as Direction value 0.
@@ -207,12 +207,12 @@ namespace LevelEditor
 			return false;
 		}
 
-		public override bool Serialize(EvroRel cellData)
+		public override bool Serialize(MTJSONObject cellData)
 		{
-			EvroRel cJson = cellData["conveyor"];
+			MTJSONObject cJson = cellData["conveyor"];
 			if (cJson == null || cJson.isDict == false)
 			{
-				cJson = EvroRel.CreateDict();
+				cJson = MTJSONObject.CreateDict();
 				cellData.Add("conveyor", cJson);
 			}
 			cJson.Set ("outDirection", (int)fourDirections [_outDirectionIndex]);
@@ -234,7 +234,7 @@ namespace LevelEditor
 			return base.Serialize (cellData);
 		}
 
-		public override void RemoveSelfFromCellData(EvroRel cellData)
+		public override void RemoveSelfFromCellData(MTJSONObject cellData)
 		{
 			cellData.Remove("conveyor");
 		}

@@ -66,15 +66,15 @@ namespace LevelEditor
             return base.CopyFrom(other);
         }
 
-        public override bool CanDeserialize(EvroRel cellData)
+        public override bool CanDeserialize(MTJSONObject cellData)
         {
             return cellData["curtain"] != null;
         }
 
-        public override bool Deserialize(EvroRel cellData)
+        public override bool Deserialize(MTJSONObject cellData)
         {
             //curtain
-            EvroRel cJson = cellData["curtain"];
+            MTJSONObject cJson = cellData["curtain"];
             if (cJson != null)
             {
                 // isOpen is read as a required key.
@@ -85,19 +85,19 @@ namespace LevelEditor
             return false;
         }
 
-        public override bool Serialize(EvroRel cellData)
+        public override bool Serialize(MTJSONObject cellData)
         {
-            EvroRel cJson = cellData["curtain"];
+            MTJSONObject cJson = cellData["curtain"];
             if (cJson == null || cJson.isDict == false)
             {
-                cJson = EvroRel.CreateDict();
+                cJson = MTJSONObject.CreateDict();
                 cellData.Add("curtain", cJson);
             }
             cJson.Set("isOpen", _isOpen);
             return base.Serialize(cellData);
         }
 
-        public override void RemoveSelfFromCellData(EvroRel cellData)
+        public override void RemoveSelfFromCellData(MTJSONObject cellData)
         {
             cellData.Remove("curtain");
         }

@@ -85,16 +85,16 @@ namespace LevelEditor
             return base.CopyFrom(other);
         }
 
-        public override bool CanDeserialize(EvroRel cellData)
+        public override bool CanDeserialize(MTJSONObject cellData)
         {
             // A stored value of 2 is not taken as this property.
             return cellData["direction"] != null && cellData["direction"].i != 2;
         }
 
-        public override bool Deserialize(EvroRel cellData)
+        public override bool Deserialize(MTJSONObject cellData)
         {
             //direction
-            EvroRel dJson = cellData["direction"];
+            MTJSONObject dJson = cellData["direction"];
             if (dJson != null)
             {
                 // An unknown stored value falls back to index 1.
@@ -105,14 +105,14 @@ namespace LevelEditor
             return false;
         }
 
-        public override bool Serialize(EvroRel cellData)
+        public override bool Serialize(MTJSONObject cellData)
         {
             // Written as a plain int on the cell, not as a sub-dictionary.
             cellData.Set("direction",(int) fourDirections[_directionIndex]);
             return base.Serialize(cellData);
         }
 
-        public override void RemoveSelfFromCellData(EvroRel cellData)
+        public override void RemoveSelfFromCellData(MTJSONObject cellData)
         {
             cellData.Remove("direction");
         }

@@ -57,7 +57,7 @@ namespace LevelEditor
             return base.CopyFrom(other);
         }
 
-        public override bool CanDeserialize(EvroRel cellData)
+        public override bool CanDeserialize(MTJSONObject cellData)
         {
             var valueJson = cellData["enable"];
 
@@ -65,7 +65,7 @@ namespace LevelEditor
             return valueJson != null && valueJson.b == false;
         }
 
-        public override bool Deserialize(EvroRel cellData)
+        public override bool Deserialize(MTJSONObject cellData)
         {
             var valueJson = cellData["enable"];
 
@@ -77,14 +77,14 @@ namespace LevelEditor
             return false;
         }
 
-        public override bool Serialize(EvroRel cellData)
+        public override bool Serialize(MTJSONObject cellData)
         {
             // Removing the property deletes the key, so a missing key reads as enabled.
             cellData.Set("enable", false);
             return base.Serialize(cellData);
         }
 
-        public override void RemoveSelfFromCellData(EvroRel cellData)
+        public override void RemoveSelfFromCellData(MTJSONObject cellData)
         {
             cellData.Remove("enable");
         }

@@ -63,15 +63,15 @@ namespace LevelEditor
             return base.CopyFrom(other);
         }
 
-        public override bool CanDeserialize(EvroRel cellData)
+        public override bool CanDeserialize(MTJSONObject cellData)
         {
             return cellData["dyeRug"] != null;
         }
 
-        public override bool Deserialize(EvroRel cellData)
+        public override bool Deserialize(MTJSONObject cellData)
         {
             //dyeRug
-            EvroRel eJson = cellData["dyeRug"];
+            MTJSONObject eJson = cellData["dyeRug"];
             if (eJson != null)
             {
                 // The int is cast without a range check, so a value outside the enum is kept as it
@@ -83,13 +83,13 @@ namespace LevelEditor
             return false;
         }
 
-        public override bool Serialize(EvroRel cellData)
+        public override bool Serialize(MTJSONObject cellData)
         {
             cellData.Set("dyeRug", (int)_color);
             return base.Serialize(cellData);
         }
 
-        public override void RemoveSelfFromCellData(EvroRel cellData)
+        public override void RemoveSelfFromCellData(MTJSONObject cellData)
         {
             cellData.Remove("dyeRug");
         }

@@ -1,5 +1,3 @@
-global using EvroRel = QuabeRex.Utils.MTJSONObject;
-
 using System;
 using System.Collections;
 using System.Collections.Generic;
