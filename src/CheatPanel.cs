@@ -1254,7 +1254,7 @@ public class CheatPanel : PopupPanel
 			{
 				if (item.activeTasks[i] != string.Empty && TaskConfig.Current.GetItem(item.activeTasks[i]) == null)
 				{
-					BelraNo.LogError("[Cheat]MapConfigCheck: MapObjectItem activeTask = null! MapObjectItem = " + item.ToString());
+					MTDebug.LogError("[Cheat]MapConfigCheck: MapObjectItem activeTask = null! MapObjectItem = " + item.ToString());
 				}
 			}
 		}
@@ -1273,7 +1273,7 @@ public class CheatPanel : PopupPanel
 			}
 			if (count == 0)
 			{
-				BelraNo.LogError("[Cheat]MapConfigCheck: CloseupItem count == 0, item = " + item.ToString());
+				MTDebug.LogError("[Cheat]MapConfigCheck: CloseupItem count == 0, item = " + item.ToString());
 			}
 		}
 	}

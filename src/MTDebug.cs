@@ -1,5 +1,3 @@
-global using BelraNo = MTDebug;
-
 using UnityEngine;
 
 public static class MTDebug
