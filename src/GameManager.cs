@@ -6,6 +6,7 @@ using QuabeRex;
 using QuabeRex.Actions;
 using QuabeRex.Purchase;
 using QuabeRex.Utils;
+using MTXxtea;
 
 /// GameManager 在整个游戏中的持久化对象（不随着游戏场景切换而销毁）
 public class GameManager : Singleton<GameManager>, ValsaZoListener
@@ -340,7 +341,7 @@ public class GameManager : Singleton<GameManager>, ValsaZoListener
         if (null != byteData && byteData.Length > 0)
         {
             // Uses the same key as SaveData, and the file is always decrypted here.
-            string jstr = IxbeZo.DecryptToString(byteData, mtcryKey);
+            string jstr = MTXXTea.DecryptToString(byteData, mtcryKey);
 
             // parse json
             MTJSONObject jsonObj = StringUtil.DeserializeFromStringToMTJson(jstr);
@@ -1146,7 +1147,7 @@ public class GameManager : Singleton<GameManager>, ValsaZoListener
         // InitUser always decrypts, so it reads back only the encrypted form.
         if (isEncry)
         {
-            byte[] byteData = IxbeZo.Encrypt(jstr, mtcryKey);
+            byte[] byteData = MTXXTea.Encrypt(jstr, mtcryKey);
             FileUtil.SafeWriteAllBytes(path, byteData);
         }
         else

@@ -1,5 +1,3 @@
-global using IxbeZo = MTXxtea.MTXXTea;
-
 using System;
 using System.Text;
 
