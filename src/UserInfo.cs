@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using QuabeRex.Utils;
 using UnityEngine;
 
 /// <summary>
@@ -46,7 +47,7 @@ public class UserInfo : MonoBehaviour
     {
         if (seconds < 0)
             seconds = 0;
-        return string.Format("{0:D2}:{1:D2}:{2:D2}", seconds / 3600, seconds % 3600 / 60, seconds % 60);
+        return string.Format("{0:D2}:{1:D2}:{2:D2}", seconds / TimeUtil.SECONDS_PER_HOUR, seconds % TimeUtil.SECONDS_PER_HOUR / 60, seconds % 60);
     }
 
     public void SetBase(UserInfoParams infoParams)
