@@ -624,8 +624,7 @@ public class LevelController : MonoBehaviour
     public void DoShuffle()
     {
         levelLog.shuffleCount++;
-        List<CellModel> cells = Engine.Instance.Shuffle();
-        foreach (CellModel cell in cells)
+        foreach (CellModel cell in Engine.Instance.Shuffle())
         {
             Element view = currGridView.GetElement(cell.element);
             if (view != null)

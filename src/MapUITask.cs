@@ -32,8 +32,7 @@ public class MapUITask : MapUIBase
         {
             if (i >= _items.Count)
             {
-                MapUITaskItem item = Instantiate(itemPrefab, itemParent);
-                _items.Add(item);
+                _items.Add(Instantiate(itemPrefab, itemParent));
             }
             _items[i].taskKey = tasks[i];
             _items[i].name = tasks[i];

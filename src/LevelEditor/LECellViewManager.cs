@@ -42,8 +42,7 @@ namespace LevelEditor
 
         public LECellProperty CreateCellProperty(Type propertyType)
         {
-            GameObject gameObj = new GameObject(propertyType.Name);
-            return (LECellProperty)gameObj.AddComponent(propertyType);
+            return (LECellProperty)new GameObject(propertyType.Name).AddComponent(propertyType);
         }
 
         public float GetPropertyZOrder<T>() where T : LECellProperty
