@@ -188,8 +188,7 @@ namespace UnityEngine
                 IDictionary copy = (IDictionary)Activator.CreateInstance(type);
                 foreach (DictionaryEntry e in (IDictionary)value)
                 {
-                    object v = e.Value is Object eo && map.TryGetValue(eo, out Object m) ? m : e.Value;
-                    copy[e.Key] = v;
+                    copy[e.Key] = e.Value is Object eo && map.TryGetValue(eo, out Object m) ? m : e.Value;
                 }
                 return copy;
             }

@@ -29,8 +29,7 @@ namespace UnityEngine
         {
             get
             {
-                Vector3 s = Vector3.Scale(size, transform.lossyScale);
-                return new Bounds(transform.position, s);
+                return new Bounds(transform.position, Vector3.Scale(size, transform.lossyScale));
             }
         }
     }
