@@ -1,5 +1,5 @@
 // Stand-in for Unity's NavMeshAgent (UnityEngine.AI): keeps its destination and speed; walking it
-// in a straight line each frame belongs with the frame loop (later issue).
+// in a straight line each frame would belong with the frame loop, which does not do it.
 namespace UnityEngine.AI
 {
     public class NavMeshAgent : Behaviour
