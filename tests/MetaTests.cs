@@ -221,7 +221,7 @@ public class MetaTests
         }
     }
 
-    // Job 38: a subtitle player shows each SubRip line in its time window and nothing after.
+    // Job 38: a subtitle player shows each SubRip line in its time window and nothing after; a pause holds its place.
     [Fact]
     public void TheSubtitlePlayerShowsEachLineInItsTimeWindow()
     {
@@ -234,26 +234,6 @@ public class MetaTests
         player.Play();
         EngineLoop.RunSeconds(0.5f);
         Assert.Equal("Hello", text.text);
-        EngineLoop.RunSeconds(1.2f);
-        Assert.Equal("World", text.text);
-        EngineLoop.RunSeconds(1f);
-
-        Assert.Equal("", text.text);
-        Assert.Empty(EngineLoop.Exceptions);
-    }
-
-    // Job 38: a paused subtitle player goes on after the pause from where it stopped, its lines not run past meanwhile.
-    [Fact]
-    public void ThePausedSubtitlePlayerGoesOnWhereItStopped()
-    {
-        GameHost.Launch();
-        SubtitlePlayer player = (SubtitlePlayer)Placeholder.AddComponent(new GameObject("subs"), typeof(SubtitlePlayer));
-        EngineLoop.Run(1);
-        Text text = (Text)typeof(SubtitlePlayer).GetField("_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(player);
-
-        player.Subtitle = "1\n00:00:00,100 --> 00:00:01,000\nHello\n\n2\n00:00:01,500 --> 00:00:02,000\nWorld\n";
-        player.Play();
-        EngineLoop.RunSeconds(0.5f);
         player.Pause();
         EngineLoop.RunSeconds(3f);
         player.UnPause();
@@ -261,6 +241,9 @@ public class MetaTests
         Assert.Equal("Hello", text.text);
         EngineLoop.RunSeconds(1f);
         Assert.Equal("World", text.text);
+        EngineLoop.RunSeconds(1f);
+
+        Assert.Equal("", text.text);
         Assert.Empty(EngineLoop.Exceptions);
     }
 
