@@ -197,15 +197,7 @@ public class MailManager : MonoBehaviour
         if (mails != null && mails.isList)
         {
             foreach (MTJSONObject item in mails.list)
-            {
-                MailData data = new MailData();
-                data.ID = item.GetString("id", string.Empty);
-                data.mailType = ServerMailType;
-                data.Attachment = item.GetString("attachment", string.Empty);
-                data.Content = item.GetString("content", string.Empty);
-                data.Photo = item.GetString("photo", string.Empty);
-                received.Add(data);
-            }
+                received.Add(ReadMail(item, ServerMailType));
         }
         _mails.AddRange(received);
         Tracker.Instance.TrackReceivedMail(received);
@@ -244,15 +236,19 @@ public class MailManager : MonoBehaviour
         if (json == null || !json.isList)
             return;
         foreach (MTJSONObject item in json.list)
-        {
-            MailData data = new MailData();
-            data.ID = item.GetString("id", string.Empty);
-            data.mailType = item.GetInt("type", 0);
-            data.Attachment = item.GetString("attachment", string.Empty);
-            data.Content = item.GetString("content", string.Empty);
-            data.Photo = item.GetString("photo", string.Empty);
-            _mails.Add(data);
-        }
+            _mails.Add(ReadMail(item, item.GetInt("type", 0)));
+    }
+
+    // A mail from its JSON, a server list's or a save's, as a mail of the type given.
+    private static MailData ReadMail(MTJSONObject item, int mailType)
+    {
+        MailData data = new MailData();
+        data.ID = item.GetString("id", string.Empty);
+        data.mailType = mailType;
+        data.Attachment = item.GetString("attachment", string.Empty);
+        data.Content = item.GetString("content", string.Empty);
+        data.Photo = item.GetString("photo", string.Empty);
+        return data;
     }
 
     public MTJSONObject SerializeToJson()
