@@ -102,17 +102,24 @@ public class GameServer
         return Convert.ToHexString(MD5.HashData(new UTF8Encoding(false).GetBytes(text))).ToLowerInvariant();
     }
 
+    // The body's text when its "sign" header is the MD5 of it and the key, else null.
+    private static string Signed(byte[] body, Dictionary<string, string> headers, string signKey)
+    {
+        string message = body != null ? Encoding.UTF8.GetString(body) : string.Empty;
+        string sign = null;
+        if (headers != null)
+            headers.TryGetValue("sign", out sign);
+        return sign == Md5(message + signKey) ? message : null;
+    }
+
     // A signed JSON message in, a signed JSON reply out: "ret" 0 and the command's fields, or "ret" 1 for a
     // message whose sign doesn't match or an unknown command.
     private byte[] Command(byte[] body, Dictionary<string, string> headers, Dictionary<string, string> responseHeaders, string signKey, out long code)
     {
         code = 200;
-        string message = body != null ? Encoding.UTF8.GetString(body) : string.Empty;
-        string sign = null;
-        if (headers != null)
-            headers.TryGetValue("sign", out sign);
+        string message = Signed(body, headers, signKey);
         JsonObject reply = new JsonObject { ["ret"] = 1 };
-        if (sign == Md5(message + signKey))
+        if (message != null)
         {
             JsonObject request = JsonNode.Parse(message).AsObject();
             string cmd = (string)request["cmd"];
@@ -130,12 +137,9 @@ public class GameServer
     // v1, v2...; each item is logged as "[GameServer] track <action> <level>: v1, v2...". A wrong sign answers 400.
     private byte[] Track(byte[] body, Dictionary<string, string> headers, string signKey, out long code)
     {
-        string message = body != null ? Encoding.UTF8.GetString(body) : string.Empty;
-        string sign = null;
-        if (headers != null)
-            headers.TryGetValue("sign", out sign);
-        code = sign == Md5(message + signKey) ? 200 : 400;
-        if (code != 200)
+        string message = Signed(body, headers, signKey);
+        code = message != null ? 200 : 400;
+        if (message == null)
             return null;
         foreach (JsonNode item in JsonNode.Parse(message)["items"].AsArray())
         {
