@@ -1507,7 +1507,7 @@ public partial class Engine : MonoBehaviour
             ev.ShowTriggerAnim();
 
             CellModel[] targets = GetBubbleNozzleTargets(nozzles[i]);
-            if (targets.Length > 0)
+            if (targets != null && targets.Length > 0)
             {
                 _commander.AddCommand(new SprayBubblesCmd(element, targets), 0.2f, false);
                 triggered = true;

@@ -209,4 +209,31 @@ public class ElementTests
             Assert.Null(Cell(lc, r, 2).element);
         Assert.Empty(EngineLoop.Exceptions);
     }
+
+    // Every cell under the top row already wrapped in a bubble: a match in the top row readies the nozzle below it, which
+    // finds nothing left to wrap and waits for its next countdown.
+    [Fact]
+    public void AReadyBubbleNozzleWithNothingToWrapWaitsAgain()
+    {
+        Dictionary<string, string> pieces = new Dictionary<string, string> { { "4,1", "{\"type\":9,\"hp\":1}" } };
+        string[] top = { "1", "1", "2", "1", "3", "4" };
+        Dictionary<string, string> extras = new Dictionary<string, string>();
+        for (int c = 0; c < N; c++)
+        {
+            pieces["5," + c] = "{\"type\":1,\"color\":" + top[c] + "}";
+            for (int r = 0; r < N - 1; r++)
+                if (r != 4 || c != 1)
+                    extras[r + "," + c] = ",\"obstacle\":{\"type\":2,\"hp\":1}";
+        }
+        LevelController lc = Play(pieces, extras);
+        ElementModel nozzle = Cell(lc, 4, 1).element;
+
+        Assert.True(lc.TrySwap(Cell(lc, 5, 2), Cell(lc, 5, 3)));
+        Assert.True(EngineLoop.RunUntil(() => Engine.Instance.isStable, 900));
+
+        Assert.Equal(29, lc.level.moves);
+        Assert.Equal(nozzle.maxHp, nozzle.triggerCD);
+        Assert.True(Cell(lc, 0, 0).HasBubble && Cell(lc, 4, 0).HasBubble);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
 }
