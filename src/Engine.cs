@@ -2754,6 +2754,10 @@ public partial class Engine : MonoBehaviour
         if (!_roundInfo.isFlyMobActioned)
         {
             _roundInfo.isFlyMobActioned = true;
+            if (FlyMobsAction())
+            {
+                return true;
+            }
         }
 
         // Cotton does not spread in a round in which any cotton candy was eliminated.

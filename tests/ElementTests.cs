@@ -236,4 +236,26 @@ public class ElementTests
         Assert.True(Cell(lc, 0, 0).HasBubble && Cell(lc, 4, 0).HasBubble);
         Assert.Empty(EngineLoop.Exceptions);
     }
+
+    // A fly mob in column 5 and the one purple jelly on the board straight above or below it: when the swap round ends
+    // the mob flies there, eats the jelly and takes its place.
+    [Theory]
+    [InlineData(1, 4)]
+    [InlineData(4, 1)]
+    public void AFlyMobFliesToAJellyOfItsColourAtTheRoundEnd(int mobRow, int jellyRow)
+    {
+        Dictionary<string, string> pieces = YellowRowOver("{\"type\":1,\"color\":1}");
+        pieces[mobRow + ",5"] = "{\"type\":105,\"color\":5,\"hp\":2}";
+        pieces[jellyRow + ",5"] = "{\"type\":1,\"color\":5}";
+        LevelController lc = Play(pieces);
+        ElementModel mob = Cell(lc, mobRow, 5).element, jelly = Cell(lc, jellyRow, 5).element;
+
+        SwapTheYellowDown(lc);
+
+        Assert.True(jelly.isDead);
+        Assert.False(mob.isDead);
+        Assert.NotEqual(mobRow, mob.row);
+        Assert.Same(mob, Cell(lc, mob.row, 5).element);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
 }
