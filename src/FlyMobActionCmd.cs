@@ -45,7 +45,7 @@ public class FlyMobActionCmd : BaseCommand {
             float angle = (Mathf.Atan2(target.y, target.x) / Mathf.PI * 180 + 360) % 360;
             string animPathString = "FlyMob_path_m";
             string animObjString = "FlyMob_GameObject_m";
-            if (angle > 180) {
+            if (angle < 180) {
                 angle = Mathf.Abs(angle - 90);
                 if (angle < 10) {
                     animPathString = "FlyMob_path_u";

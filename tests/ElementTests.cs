@@ -238,11 +238,11 @@ public class ElementTests
     }
 
     // A fly mob in column 5 and the one purple jelly on the board straight above or below it: when the swap round ends
-    // the mob flies there, eats the jelly and takes its place.
+    // the mob flies there along the up or down path, eats the jelly and takes its place.
     [Theory]
-    [InlineData(1, 4)]
-    [InlineData(4, 1)]
-    public void AFlyMobFliesToAJellyOfItsColourAtTheRoundEnd(int mobRow, int jellyRow)
+    [InlineData(1, 4, "FlyMob_path_u")]
+    [InlineData(4, 1, "FlyMob_path_d")]
+    public void AFlyMobFliesToAJellyOfItsColourAtTheRoundEnd(int mobRow, int jellyRow, string path)
     {
         Dictionary<string, string> pieces = YellowRowOver("{\"type\":1,\"color\":1}");
         pieces[mobRow + ",5"] = "{\"type\":105,\"color\":5,\"hp\":2}";
@@ -250,7 +250,12 @@ public class ElementTests
         LevelController lc = Play(pieces);
         ElementModel mob = Cell(lc, mobRow, 5).element, jelly = Cell(lc, jellyRow, 5).element;
 
-        SwapTheYellowDown(lc);
+        Assert.True(lc.TrySwap(Cell(lc, 2, 2), Cell(lc, 1, 2)));
+        iTweenEvent flight = null;
+        Assert.True(EngineLoop.RunUntil(() => (flight = System.Array.Find(EffectController.Current.gridEffectsHolder.GetComponentsInChildren<iTweenEvent>(),
+            e => e.Values.ContainsKey("path"))) != null, 900));
+        Assert.Equal(path, flight.Values["path"]);
+        Assert.True(EngineLoop.RunUntil(() => Engine.Instance.isStable, 900));
 
         Assert.True(jelly.isDead);
         Assert.False(mob.isDead);
