@@ -120,6 +120,9 @@ public class FlyMobActionCmd : BaseCommand {
 		if (_flyMobView != null) {
 			_flyMobView.UpdateHolder(gridView);
 			_flyMobView.ShowAnim("landing", false);
+		} else {
+			// A monster with no view, as one launched from the queue, gets one where it lands.
+			gridView.AddItem(AssetUtility.CreateElement(_flyMob));
 		}
 		
 		SoundManager.Instance.MonsterEat();

@@ -13,7 +13,7 @@ public class ElementTests
     // The board: "row,col" -> an element's JSON; every other cell a jelly coloured so that no match stands ready (along
     // a row two colours alternate, down a column four follow each other). Row 0 is the bottom; the top row makes jellies.
     static LevelController Play(Dictionary<string, string> pieces, Dictionary<string, string> cellExtras = null,
-        string targets = "{\"type\":3,\"subType\":1,\"color\":1,\"num\":99}")
+        string targets = "{\"type\":3,\"subType\":1,\"color\":1,\"num\":99}", string gridExtra = "")
     {
         GameHost.Launch();
         StringBuilder cells = new StringBuilder();
@@ -29,7 +29,7 @@ public class ElementTests
                 cells.Append((cells.Length > 0 ? "," : "") + "{\"element\":" + e + (r == N - 1 ? ",\"generatorId\":1" : "") + extra + "}");
             }
         string level = "{\"id\":9001,\"moves\":30,\"targets\":[" + targets + "],\"seeds\":[{\"id\":0,"
-            + "\"grids\":[{\"id\":0,\"startRow\":0,\"startCol\":0,\"rowSpan\":" + N + ",\"colSpan\":" + N + ",\"cells\":[" + cells + "]}],"
+            + "\"grids\":[{\"id\":0,\"startRow\":0,\"startCol\":0,\"rowSpan\":" + N + ",\"colSpan\":" + N + gridExtra + ",\"cells\":[" + cells + "]}],"
             + "\"generators\":[{\"id\":1,\"elements\":[{\"type\":1,\"weight\":1}]}],\"levelGenerator\":{\"colorWeight\":[1,1,1,1,0,0,0,0,0,0,0]}}]}";
         GameManager.Instance.TestLevelSeed(9001, 0, MTJSON.Deserialize(level));
         Assert.True(EngineLoop.RunUntil(() => LevelController.Current != null && LevelController.Current.PlayStep == LevelPlayStep.Playing
@@ -261,6 +261,26 @@ public class ElementTests
         Assert.False(mob.isDead);
         Assert.NotEqual(mobRow, mob.row);
         Assert.Same(mob, Cell(lc, mob.row, 5).element);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // A level asking for a purple fly mob queues one off the board; with a free slot it launches at the round end into
+    // the one purple jelly, which it takes the place of, shown there.
+    [Fact]
+    public void AQueuedFlyMobLaunchesIntoAJellyOfItsColour()
+    {
+        Dictionary<string, string> pieces = YellowRowOver("{\"type\":1,\"color\":1}");
+        pieces["4,5"] = "{\"type\":1,\"color\":5}";
+        LevelController lc = Play(pieces, null, "{\"type\":3,\"subType\":1,\"color\":1,\"num\":99},{\"type\":3,\"subType\":105,\"color\":5,\"num\":1}",
+            ",\"maxActiveFlyMobNum\":1");
+        ElementModel jelly = Cell(lc, 4, 5).element, mob = Assert.Single(Engine.Instance.alternateFlyMobs);
+
+        SwapTheYellowDown(lc);
+
+        Assert.True(jelly.isDead);
+        Assert.Empty(Engine.Instance.alternateFlyMobs);
+        Assert.Same(mob, Cell(lc, 4, 5).element);
+        Assert.NotNull(lc.currGridView.GetElement(mob));
         Assert.Empty(EngineLoop.Exceptions);
     }
 }
