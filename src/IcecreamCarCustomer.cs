@@ -91,6 +91,7 @@ public class IcecreamCarCustomer : MonoBehaviour {
         if (state == newState) {
             return;
         }
+        this.state = newState;
 
         switch (newState) {
             case ECustomerState.Freeze:
@@ -164,8 +165,6 @@ public class IcecreamCarCustomer : MonoBehaviour {
             default:
                 break;
         }
-
-        this.state = newState;
     }
 
 

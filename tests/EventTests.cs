@@ -165,6 +165,30 @@ public class EventTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
+    // Job 22: the truck's queue of three (as at six foods), its spots set apart (a walk takes a second a unit), moves up
+    // as the front customers are served: the last one, whose long walk outlasts the two served ahead of it, walks on
+    // from the freed spot to the front.
+    [Fact]
+    public void TheFoodTrucksLastCustomerWalksUpToTheFrontOnceTheOnesAheadAreServed()
+    {
+        StartWith("DailyEvent_FoodTruck_A");
+        IcecreamCar car = IcecreamCar.instance;
+        for (int i = 0; i < 3; i++)
+            car.WaitPoints[i].position = new Vector3(i < 2 ? i : 11, 0, 0);
+        car.RefreshCustomer(3);
+        IcecreamCarCustomer last = car.CheckWaitPointCustomer(car.WaitPoints[2]);
+        for (int i = 0; i < 2; i++)
+        {
+            Assert.True(EngineLoop.RunUntil(() => car.CheckWaitPointCustomer(car.WaitPoints[0]) != null
+                && car.CheckWaitPointCustomer(car.WaitPoints[0]).GetState() == IcecreamCarCustomer.ECustomerState.Wait, 300));
+            car.CheckWaitPointCustomer(car.WaitPoints[0]).DeliverIceCream(); // as the truck's deliver event does
+            EngineLoop.RunSeconds(1.5f);
+        }
+        Assert.True(EngineLoop.RunUntil(() => car.CheckWaitPointCustomer(car.WaitPoints[0]) == last
+            && last.GetState() == IcecreamCarCustomer.ECustomerState.Wait, 900));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
     // Job 23: coins won in levels fill the piggy bank ten-fold, which the shop's piggy tile shows; breaking it from
     // its box goes to the billing check, which answers unpaid, so nothing is granted and the event goes on.
     [Fact]

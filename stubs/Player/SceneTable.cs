@@ -82,7 +82,7 @@ public static class SceneTable
         "Bubbles/NoticeBubble: NoticeBubble; _text(Text, UITextAutoUpdateArabic, NoticeBubble._text)",
         "UI/MailBox/MailBoxUI: MailBoxUI; Claim(Button=MailBoxUI.OnClaim); Close(Button=MailBoxUI.OnClose); _content(Text, UITextAutoUpdateArabic, MailBoxUI._content)",
         "Activity/EasterDay/Mapegg: MapEggManager; Egg_e_1/Collider(BoxCollider); Egg_e_2/Collider(BoxCollider); Egg_e_3/Collider(BoxCollider); Egg_e_4/Collider(BoxCollider); Egg_h_1/Collider(BoxCollider); Egg_h_2/Collider(BoxCollider); Egg_h_3/Collider(BoxCollider)",
-        "Assets/Art/AbResources/DailyEventFoodTruck/DailyEventFoodTruck.prefab: IcecreamCar",
+        "Assets/Art/AbResources/DailyEventFoodTruck/DailyEventFoodTruck.prefab: IcecreamCar; WaitPoints/WaitPoint1(Transform); WaitPoints/WaitPoint2(Transform); WaitPoints/WaitPoint3(Transform); WaitPoints/WaitPoint4(Transform); WaitPoints/WaitPoint5(Transform); CustomPool/Customer1(IcecreamCarCustomer); CustomPool/Customer2(IcecreamCarCustomer); CustomPool/Customer3(IcecreamCarCustomer); CustomPool/Customer4(IcecreamCarCustomer); CustomPool/Customer5(IcecreamCarCustomer)",
         "Assets/Art/AbResources/Activity/DailyEventBalloon/DailyEventBalloon_Map.prefab: FireBalloon",
         "Activity/EasterDay/LvRewardsEggInfo: ; EggInfo(EasterDayActivityLvRewardUI); EggInfo/Eggs/Egg1(SkeletonGraphic); EggInfo/Eggs/Egg2(SkeletonGraphic); EggInfo/Eggs/Egg3(SkeletonGraphic); EggInfo/Eggs/Egg4(SkeletonGraphic); EggInfo/Eggs/Egg5(SkeletonGraphic)",
         "Level/Elements/: SkeletonAnimation",
