@@ -387,15 +387,16 @@ public class CellConfig
             ret.Add("Jam", hasJam);
         }
 
+        // The reader defaults a missing "enable" to true.
+        if (!enable)
+        {
+            ret.Add("enable", enable);
+        }
+
         if (cameraTarget > 0)
         {
             ret.Add("cameraTarget", cameraTarget);
-            // enable false, cameraTargetOffset and cameraWaterLevel are written only when
-            // cameraTarget > 0. The reader defaults a missing "enable" to true.
-            if (!enable)
-            {
-                ret.Add("enable", enable);
-            }
+            // cameraTargetOffset and cameraWaterLevel are written only when cameraTarget > 0.
             if (cameraTargetOffset > 0)
             {
                 ret.Add("cameraTargetOffset", cameraTargetOffset);

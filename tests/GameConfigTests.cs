@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using QuabeRex.Utils;
 using UnityEngine;
 using Xunit;
 
@@ -68,5 +69,14 @@ public class GameConfigTests
             foreach (var cell in row)
                 if (cell != null && cell.addition != null) ice++;
         Assert.Equal(25, ice);
+    }
+
+    // A grid written by GetJsonData reads back the same: a disabled cell with no camera target stays disabled.
+    [Fact]
+    public void AGridWrittenBackKeepsADisabledCell()
+    {
+        var json = MTJSON.Deserialize("{\"id\": 0, \"startRow\": 0, \"startCol\": 0, \"rowSpan\": 1, \"colSpan\": 1, \"cells\": [{\"enable\": false}]}");
+        GridConfig grid = new GridConfig(new GridConfig(json.dict).GetJsonData().dict);
+        Assert.False(grid.cells[0][0].enable);
     }
 }
