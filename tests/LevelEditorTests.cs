@@ -119,4 +119,33 @@ public class LevelEditorTests
         Assert.True(grid.GetCell(5, 3).isDisable);
         Assert.Empty(EngineLoop.Exceptions);
     }
+
+    // A saved level with a border between the cells of its top row: Cells with Erase on erases the bottom row, and after
+    // two saves the file and the editor hold the border between those cells, now row 0.
+    [Fact]
+    public void SavesAfterTheBottomRowIsErasedKeepTheBorderBesideItsCells()
+    {
+        GameHost.Launch();
+        MetaTests.BehindTheCheck();
+        string file = Path.Combine(Application.persistentDataPath, "LevelEditor/Versions/Current/Levels/1.conf");
+        Directory.CreateDirectory(Path.GetDirectoryName(file));
+        File.WriteAllText(file, "{\"id\": 1, \"moves\": 20, \"targets\": [], \"seeds\": [{\"id\": 0, \"grids\": [{\"id\": 0, \"startRow\": 0, "
+            + "\"startCol\": 0, \"rowSpan\": 2, \"colSpan\": 2, \"cells\": [{}, {}, {}, {}], \"borders\": {\"2\": {\"1\": {\"isSteady\": true}}}}]}]}");
+        GameHost.Click("Cheat/LevelEditor");
+        Assert.True(EngineLoop.RunUntil(EditorIsOpen, 600));
+        EngineLoop.Run(2);
+        LEGrid grid = LevelEditorController.current.grid;
+        GameHost.Click("Palette/Cells");
+        GameHost.Click("Palette/Erase");
+        GameHost.Click(grid.GetCell(0, 0).gameObject);
+        GameHost.Click(grid.GetCell(0, 1).gameObject);
+        GameHost.Click("LevelEditorUI/Save");
+        GameHost.Click("LevelEditorUI/Save");
+
+        MTJSONObject saved = MTJSON.Deserialize(File.ReadAllText(file))["seeds"][0]["grids"][0];
+        Assert.Equal(1, saved["rowSpan"].i);
+        Assert.NotNull(saved["borders"]["0"]["1"]);
+        Assert.NotNull(LevelEditorController.levelModel.gridModel.GetCellBorder(0, 1));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
 }

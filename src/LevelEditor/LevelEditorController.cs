@@ -141,7 +141,9 @@ namespace LevelEditor
         }
 
         // Repairs what the grid finds broken, then writes the grid into the level data and the data into the level
-        // file, with its meta data (the data's md5 and the save time).
+        // file, with its meta data (the data's md5 and the save time). Save moves the grid's borders in the level data to
+        // start at row 0, col 0 as the saved cells do; a grid that did not start there is opened again from the file, so
+        // the editor goes on in the saved coordinates.
         public bool SaveLevel()
         {
             grid.Validate();
@@ -150,6 +152,10 @@ namespace LevelEditor
             if (!_db.WriteLevelData(level, levelModel.data))
             {
                 return false;
+            }
+            if (levelModel.gridModel.rowMin != 0 || levelModel.gridModel.colMin != 0)
+            {
+                OpenLevel(level);
             }
             MTJSONObject meta = MTJSONObject.CreateDict();
             meta.Add("md5", _db.GetLevelDataMD5(level));
