@@ -81,18 +81,18 @@ public class Water2D : MonoBehaviour
                     _velocities[i + 1] += rightDeltas[i];
                 }
             }
-        }
 
-        // Heights are nudged using the deltas left from the final pass.
-        for (int i = 0; i < _xPositions.Length; i++)
-        {
-            if (i > 0)
+            // Heights are nudged by this pass's deltas, so the next pass spreads from the new heights.
+            for (int i = 0; i < _xPositions.Length; i++)
             {
-                _yPositions[i - 1] += leftDeltas[i];
-            }
-            if (i < _xPositions.Length - 1)
-            {
-                _yPositions[i + 1] += rightDeltas[i];
+                if (i > 0)
+                {
+                    _yPositions[i - 1] += leftDeltas[i];
+                }
+                if (i < _xPositions.Length - 1)
+                {
+                    _yPositions[i + 1] += rightDeltas[i];
+                }
             }
         }
         

@@ -361,6 +361,15 @@ public class MetaTests
         Assert.True(flight.Reflect);
         UnityEngine.Object.Destroy(curve.gameObject);
 
+        // A wave laid on the water (raised on nodes 0-20, the rest on the bottom) spreads past the node beside it in one step.
+        Water2D water = Add<Water2D>();
+        EngineLoop.Run(1);
+        water.SetTargetHead(0f);
+        EngineLoop.Run(1);
+        Transform column = water.transform.Cast<Transform>().Where(c => c.name == "waterMesh(Clone)").ElementAt(23);
+        Assert.True(column.GetComponent<MeshFilter>().mesh.vertices[0].y > 0f);
+        UnityEngine.Object.Destroy(water.gameObject);
+
         // The count of live objects by type, most first.
         Add<DetectLeaks>();
         EngineLoop.Run(2);
