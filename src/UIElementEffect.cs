@@ -119,6 +119,7 @@ public class UIElementEffect : MonoBehaviour
 
 	void ResetCurrAction(bool interrupt)
 	{			
+		UIElementEffectBaseAction action = _currAction;
 		if (IsShowAction) {
 			SetSelectable (true);
 			// The auto-hide countdown starts only after the show action ends; zero or a negative
@@ -132,12 +133,13 @@ public class UIElementEffect : MonoBehaviour
 		}
 
 		// interrupt is true when StopEffect cut the action short, and false when it finished on
-		// its own.
+		// its own. An action that the callback starts stays current.
 		if (actionFinishCallback != null) {			
 			actionFinishCallback (interrupt);
 		}
 
-		_currAction = null;
+		if (_currAction == action)
+			_currAction = null;
 	}
 		
 	//动画结束后调用此方法

@@ -152,6 +152,29 @@ public class MapTests
         Assert.Equal(other.skin.index, MapManager.Current.GetMapEnviromentObject("EntranceCouch").CurrentSkinIndex);
     }
 
+    // Job 12: a button effect like the editor's Back, whose show's finish callback starts its hide (as MapUIEditer's
+    // does with a skin pending): that hide runs to its end, the button hidden and taking input again.
+    [Fact]
+    public void AHideStartedAsTheBackButtonsShowEndsRunsToItsEnd()
+    {
+        GameHost.Launch();
+        GameObject back = new GameObject("Back");
+        GameObject content = new GameObject("Content");
+        content.transform.SetParent(back.transform);
+        back.AddComponent<UnityEngine.UI.Button>();
+        UIElementEffect effect = back.AddComponent<UIElementEffect>();
+        effect.activeChange = true;
+        effect.showAction = back.AddComponent<UIElementEffectFadeInAction>();
+        effect.hideAction = back.AddComponent<UIElementEffectFadeOutAction>();
+        effect.actionFinishCallback = interrupt => { if (!interrupt && effect.IsShowAction) effect.HideAnim(); };
+
+        effect.ShowAnim();
+        EngineLoop.RunSeconds(1f);
+        Assert.False(content.activeSelf);
+        Assert.True(effect.IsSelectable());
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
     // Job 13: meeting the neighbour asks her name: the box offers the default name, refuses a blank one and keeps
     // the typed one, trimmed, which her head then reads; after a restart the settings box's name row offers it again,
     // and the player's name row renames the player, whose name the map's sign then shows.
